@@ -1,0 +1,12 @@
+using CustomerApi.Shared.DTO;
+
+namespace BraraRen.DTO.NewFeatures
+{
+    /// <remarks>
+    /// NOTE!  DTOs within this project are shared with Salesforce and therefore changes are discouraged.  If changed, 
+    /// breaking changes will need to be coordinated efforts between CXD, PC, and SFDC teams.
+    /// </remarks>
+    public record GetNewFeatureSetsRequestDTO
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace BraraRen.DTO.Order
+{
+    /// <summary>
+    /// Has no members, so it serializes as an empty JSON object.
+    /// </summary>
+    public record GetOrderHistoryRequestDTO
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace BraraRen.DTO.Prescription;
+
+/// <summary>
+/// Shares its base's name from another namespace and adds no members of its own.
+/// </summary>
+public record ArchiveCustomerPrescriptionRequestDTO : CustomerApi.Shared.DTO.Prescriptions.ArchiveCustomerPrescriptionRequestDTO
+{
+}

@@ -1,0 +1,10 @@
+namespace System.Runtime.CompilerServices.Address;
+
+/// <summary>
+/// Address is null when the place yields no address.
+/// </summary>
+public record GetPlaceDetailsResponseDTO
+{
+    public string PlaceId { get; set; } = null!;
+    public AddressDTO? Address { get; set; }
+}

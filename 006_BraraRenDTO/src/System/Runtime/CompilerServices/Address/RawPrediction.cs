@@ -1,0 +1,9 @@
+namespace System.Runtime.CompilerServices.Address;
+
+/// <summary>
+/// Description holds the full suggestion text, unlike MainText.
+/// </summary>
+public record RawPrediction
+{
+    public string Description { get; set; } = null!;
+}

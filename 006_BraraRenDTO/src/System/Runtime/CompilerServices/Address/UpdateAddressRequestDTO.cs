@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using BraraRen.DTO.User;
+
+namespace System.Runtime.CompilerServices.Address;
+
+/// <summary>
+/// Wraps a customer address type, not AddressDTO.
+/// </summary>
+public record UpdateAddressRequestDTO
+{
+    public CustomerAddressDTO Address { get; set; } = null!;
+}

@@ -1,0 +1,8 @@
+namespace System.Runtime.CompilerServices.Address;
+
+/// <summary>
+/// Empty on purpose; success carries no data.
+/// </summary>
+public record UpdateAddressResponseDTO
+{
+}

@@ -1,0 +1,21 @@
+namespace BraraRen.DTO.TokenLookup
+{
+    /// <summary>
+    /// Unset is the zero value, so an unassigned outcome never reads as Found or NotFound.
+    /// </summary>
+    public enum PerformTokenLookupOutcome
+    {
+        Unset,
+        Found,
+        NotFound,
+        NotAuthorized,
+        InvalidRequest,
+        Error,
+        Dispensed,
+        Expired,
+        Cancelled,
+        Deferred,
+        Disabled,
+        Ceased
+    }
+}

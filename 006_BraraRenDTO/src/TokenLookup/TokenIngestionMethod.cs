@@ -1,0 +1,14 @@
+namespace BraraRen.DTO.TokenLookup
+{
+    /// <summary>
+    /// Unset is the zero value, so an unrecorded ingestion method is not confused with DeepLink.
+    /// </summary>
+    public enum TokenIngestionMethod
+    {
+        Unset,
+        DeepLink,
+        Clipboard,
+        ManualEntry,
+        FromMedicationList
+    }
+}

@@ -1,0 +1,126 @@
+using System.Reactive.Disposables;
+using BraraRen.Mobile.Core.Controls;
+using BraraRen.Mobile.Core.Controls.Header;
+using BraraRen.Mobile.Core.Extensions;
+using BraraRen.Mobile.Core.Resources.Images;
+using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
+using BraraRen.Mobile.Core.Style;
+using ReactiveUI;
+using Xamarin.CommunityToolkit.Markup;
+using Xamarin.Essentials;
+using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
+using Xamarin.Forms;
+using FFImageLoading.Forms;
+
+namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
+{
+    /// <summary>
+    /// Same layout as the primary page but without the icon, and with a fixed "Shop" label.
+    /// </summary>
+    public abstract class SelrefenPrimaryWithoutMyPage<TViewModel>
+        : BasePage<TViewModel>
+        where TViewModel : class, IViewModel
+    {
+        private ContentView InnerContentView;
+        /// <summary>
+        /// This field is never assigned in this class, so HeaderTitle works only if something else
+        /// sets it first.
+        /// </summary>
+        private SelrefenDebugHeaderGrid HeaderGrid;
+        protected StackLayout HeaderStackLayout;
+        public Label PageNameLabel;
+
+        public View OuterContent => base.Content;
+        public View Content
+        {
+            get => InnerContentView.Content;
+            set => InnerContentView.Content = value;
+        }
+
+        public string HeaderTitle
+        {
+            get => HeaderGrid.TitleLabel.Text;
+            set => HeaderGrid.TitleLabel.Text = value;
+        }
+
+        /// <summary>
+        /// When presented in the tab controller the bottom spacer is 0; otherwise it is the bottom
+        /// safe-area inset.
+        /// </summary>
+        public SelrefenPrimaryWithoutMyPage(TViewModel viewModel, IStyles styles, bool presentedInTabController = true)
+            : base(viewModel, styles)
+        {
+            // The first row is Auto, so the 100 with it does not fix the header height. A white
+            // box fills the bottom spacer row.
+            base.Content = new Grid
+            {
+                BackgroundColor = Styles.AppColours.BackgroundColour,
+                RowSpacing = 0,
+                RowDefinitions = Rows.Define(
+                    new GridLength(100, GridUnitType.Auto),
+                    GridLength.Star,
+                    GridLength.Auto,
+                    presentedInTabController ? 0 : LastKnownSafeAreaInsets.Bottom),
+                Children = {
+                    Header().Row(0),
+                    ContentArea().Row(1),
+                    new BoxView{BackgroundColor = Color.White}.Row(3)
+                }
+            };
+        }
+
+        private ContentView ContentArea()
+        {
+            return new ContentView
+            {
+                Content = new ContentView().Assign(out InnerContentView)
+            }
+            .FillVertical()
+            .FillHorizontal()
+            .Margin(new Thickness(0, 0, 0, 0));
+        }
+
+        /// <summary>
+        /// Per-platform offsets as on the primary page: on iOS the pattern moves up 15 with a
+        /// matching -15 bottom margin.
+        /// </summary>
+        private Grid Header()
+        {
+            return new Grid
+            {
+                BackgroundColor = Color.White,
+                Children =
+                {
+                    new BoxView {BackgroundColor = Color.White}.FillExpand().FillExpand(),
+                    new SelrefenPrimaryImageCornerGrid(Images.PrimaryCornerPattern)
+                        {
+                            TranslationY = IsAndroid ? 0 : -15
+                        }
+                        .Margins(0,0,0, IsAndroid ? 0 : -15)
+                        .Top(),
+                    new StackLayout
+                    {
+                        TranslationY = IsAndroid ? 18 : 4,
+                        Orientation = StackOrientation.Horizontal,
+                        Padding = new Thickness(34, 0),
+                        Spacing = 0,
+                        Children =
+                        {
+                            new Label{
+                                Text = "Shop",
+                                FontSize = 24,
+                                FontFamily = "Semibold",
+                                CharacterSpacing = 0.2,
+                                TextColor = Styles.AppColours.Accent
+                            }.Top()
+                            .Assign(out PageNameLabel)
+                        }
+                    }.Top().Padding(34,-2).Margins(0, BasePage.LastKnownSafeAreaTopInset, 0, 0).Assign(out HeaderStackLayout)
+
+                }
+            }
+            .Top()
+            .Padding(new Thickness(0, 0, 0, 0));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace BraraRen.Mobile.Core.Screens.Ndss
+{
+    public static class NdssConstants
+    {
+        public static string NdssCategoryIdentifier = "diabetes-ndss";
+    }
+}

@@ -1,0 +1,12 @@
+namespace BraraRen.Mobile.Core.Screens.Rewards
+{
+    /// <summary>
+    /// Which step the rewards number dialog shows.
+    /// </summary>
+    public enum RewardsDialogMode
+    {
+        ChangeNumber=0,
+        SetNumberForMultipleMatch,
+        EnterVerificationCode
+    }
+}

@@ -1,0 +1,20 @@
+#nullable enable
+using System;
+
+namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthTokenManager
+{
+    /// <summary>
+    /// Stored token set; ExpiresAt is compared against local time to decide whether a refresh is
+    /// due.
+    /// </summary>
+    public class AuthToken
+    {
+        public string AccessToken { get; set; }
+
+        public string RefreshToken { get; set; }
+
+        public string TokenType { get; set; }
+
+        public DateTimeOffset ExpiresAt { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace BraraRen.Mobile.Core.Services.Core.StatusBar;
+
+/// <summary>
+/// Describes a platform specific status bar service.
+/// </summary>
+public interface IStatusBarService
+{
+    /// <summary>
+    /// Sets the status bar text color.
+    /// </summary>
+    /// <param name="isWhiteText">If the text should be white.</param>
+    void SetStatusBarTextColor(bool isWhiteText);
+}

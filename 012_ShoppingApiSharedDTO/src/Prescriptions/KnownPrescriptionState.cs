@@ -1,0 +1,14 @@
+namespace ShoppingApi.Shared.DTO.Prescriptions;
+
+/// <summary>
+/// Unknown is a real state value, not a default for missing data.
+/// </summary>
+public static class KnownPrescriptionState
+{
+    public const string Active    = "active";
+    public const string Ceased    = "ceased";
+    public const string Expired   = "expired";
+    public const string Deferred  = "deferred";
+    public const string Supplied  = "supplied";
+    public const string Unknown   = "unknown";
+}
