@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BraraRen.DTO.Base;
 using CustomerApi.Shared.DTO;
-using ShoppingApi.Shared.DTO.Bookings;
 using NodaTime;
 
 namespace BraraRen.DTO.Bookings

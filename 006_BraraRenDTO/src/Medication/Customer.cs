@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BraraRen.Shared.Models;
 
 
 namespace BraraRen.DTO.Medication

@@ -3,8 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using CustomerApi.Shared.DTO;
 using CustomerApi.Shared.Enums;
 using NodaTime;
-using ShoppingApi.Shared.DTO.User;
-using ShoppingApi.Shared.Enums;
 
 namespace BraraRen.DTO.User;
 

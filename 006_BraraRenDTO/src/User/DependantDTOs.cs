@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using CustomerApi.Shared.DTO;
 using CustomerApi.Shared.Enums;
 using NodaTime;
-using ShoppingApi.Shared.DTO.User;
 
 namespace BraraRen.DTO.User;
 

@@ -3,22 +3,6 @@ namespace ShoppingApi.Shared.DTO.Prescriptions;
 using System.Text.Json.Serialization;
 
 /// <summary>
-/// A data transfer object which holds a string context and a value pair.
-/// </summary>
-public interface IPrescriptionSource
-{
-    /// <summary>
-    /// Gets the name of the object with a value to the validation block.
-    /// </summary>
-    string? Name { get; }
-
-    /// <summary>
-    /// Gets the value of the object passed to the validation block.
-    /// </summary>
-    string? Value { get; }
-}
-
-/// <summary>
 /// A data transfer object describing an object which can launch a prescription.
 /// </summary>
 public readonly record struct PrescriptionSubject(

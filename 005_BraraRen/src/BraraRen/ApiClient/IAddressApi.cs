@@ -1,6 +1,6 @@
 using BraraRen.ApiClient.Base;
 using Refit;
-using System.Runtime.CompilerServices.Address;
+using BraraRen.DTO.Address;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -8,7 +8,9 @@ using CustomerApi.Shared.DTO;
 using BraraRen.DTO.Payment;
 using BraraRen.DTO.Dashboard;
 using BraraRen.DTO.NotificationHistory;
-using System.Runtime.CompilerServices.Address;
+using BraraRen.DTO.Address;
+using RemoveDependantRequestDTO = BraraRen.DTO.User.RemoveDependantRequestDTO;
+using RedeemTokenRequestDTO = BraraRen.DTO.User.RedeemTokenRequestDTO;
 
 namespace BraraRen.ApiClient
 {

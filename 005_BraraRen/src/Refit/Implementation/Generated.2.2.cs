@@ -52,8 +52,8 @@ namespace Refit.Implementation
                 {
                     // The result is cast to the declared response task type, and that type must
                     // stay in step with the interface.
-                    return await (Task<global::BraraRen.DTO.StoreLookup.GetSuburbsResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.StoreLookup.GetSuburbsResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -72,8 +72,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetStores", ______typeParameters0 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.StoreLookup.GetStoresResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.StoreLookup.GetStoresResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -92,8 +92,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetStore", ______typeParameters1 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.StoreLookup.GetStoreResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.StoreLookup.GetStoreResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -112,8 +112,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetSuburbs", ______typeParameters2 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.StoreLookup.GetSuburbsResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.StoreLookup.GetSuburbsResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -132,8 +132,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetStores", ______typeParameters3 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.StoreLookup.GetStoresResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.StoreLookup.GetStoresResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -152,8 +152,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetStore", ______typeParameters4 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.StoreLookup.GetStoreResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.StoreLookup.GetStoreResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

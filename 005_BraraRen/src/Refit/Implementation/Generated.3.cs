@@ -47,8 +47,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("LookupToken", ______typeParameters );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.TokenLookup.LookupTokenResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.TokenLookup.LookupTokenResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -69,8 +69,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("RefreshTokens", ______typeParameters0 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.TokenLookup.RefreshTokensResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.TokenLookup.RefreshTokensResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -88,8 +88,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("AddTokenToList", ______typeParameters1 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.TokenLookup.AddTokenToListResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.TokenLookup.AddTokenToListResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -107,8 +107,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("LookupToken", ______typeParameters2 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.TokenLookup.LookupTokenResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.TokenLookup.LookupTokenResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -127,8 +127,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("RefreshTokens", ______typeParameters3 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.TokenLookup.RefreshTokensResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.TokenLookup.RefreshTokensResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -147,8 +147,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("AddTokenToList", ______typeParameters4 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.TokenLookup.AddTokenToListResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.TokenLookup.AddTokenToListResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

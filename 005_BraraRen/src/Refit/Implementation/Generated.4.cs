@@ -44,8 +44,8 @@ namespace Refit.Implementation
                 try
                 {
                     // Awaiting with ConfigureAwait(false) avoids resuming on the caller's context.
-                    return await (Task<global::BraraRen.DTO.User.GetUserProfileResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.User.GetUserProfileResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -63,8 +63,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UpdateDeviceDetails", ______typeParameters0 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Device.UpdateDeviceDetailsResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Device.UpdateDeviceDetailsResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -83,8 +83,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UnregisterDeviceDetails", ______typeParameters1 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Device.UnregisterDeviceResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Device.UnregisterDeviceResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -101,8 +101,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("RegisterPushToken", ______typeParameters2 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Device.RegisterPushTokenResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Device.RegisterPushTokenResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -119,8 +119,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UnregisterPushToken", ______typeParameters3 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Device.UnregisterPushTokenResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Device.UnregisterPushTokenResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -137,8 +137,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("SetPrimaryStore", ______typeParameters4 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.User.SetPrimaryStoreResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.User.SetPrimaryStoreResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -149,15 +149,15 @@ namespace Refit.Implementation
             /// The address DTOs are referenced by their full namespace here. The cast below must
             /// use that same type.
             /// </summary>
-            public async Task<global::System.Runtime.CompilerServices.Address.UpdateAddressResponseDTO> UpdateAddress(global::System.Runtime.CompilerServices.Address.UpdateAddressRequestDTO request, CancellationToken canceller)
+            public async Task<global::BraraRen.DTO.Address.UpdateAddressResponseDTO> UpdateAddress(global::BraraRen.DTO.Address.UpdateAddressRequestDTO request, CancellationToken canceller)
             {
                 var ______arguments = new object[] { request, canceller };
                 
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UpdateAddress", ______typeParameters5 );
                 try
                 {
-                    return await (Task<global::System.Runtime.CompilerServices.Address.UpdateAddressResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Address.UpdateAddressResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -174,8 +174,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetPaymentMethods", ______typeParameters6 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Payment.GetPaymentMethodsResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Payment.GetPaymentMethodsResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -189,8 +189,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UpdatePaymentMethod", ______typeParameters7 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Payment.UpdatePaymentMethodResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Payment.UpdatePaymentMethodResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -208,8 +208,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UpdateAccount", ______typeParameters8 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.User.UpdateAccountResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.User.UpdateAccountResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -229,8 +229,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetDashboard", ______typeParameters9 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Dashboard.GetAppDashboardResponse>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Dashboard.GetAppDashboardResponse>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

@@ -40,8 +40,8 @@ namespace Refit.Implementation
                 {
                     // The cast must name the interface method's declared return type. Any other
                     // type makes the cast fail at run time.
-                    return await (Task<global::BraraRen.DTO.Rewards.GetRewardsVerificationContactResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.GetRewardsVerificationContactResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -64,8 +64,8 @@ namespace Refit.Implementation
                 {
                     // ConfigureAwait(false) lets the continuation run without returning to the
                     // caller's synchronization context.
-                    return await (Task<global::BraraRen.DTO.Rewards.GetRewardsSummaryResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.GetRewardsSummaryResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -84,8 +84,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetRewardsTransactionHistory", ______typeParameters6 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Rewards.GetRewardsTransactionHistoryResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.GetRewardsTransactionHistoryResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -104,8 +104,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("RequestLoyaltyAccountConfirmation", ______typeParameters7 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Rewards.RequestLoyaltyAccountConfirmationResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.RequestLoyaltyAccountConfirmationResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -124,8 +124,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("ConfirmLoyaltyAccount", ______typeParameters8 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Rewards.ConfirmLoyaltyAccountResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.ConfirmLoyaltyAccountResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -144,8 +144,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("LinkLoyaltyAccount", ______typeParameters9 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Rewards.LinkLoyaltyAccountResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.LinkLoyaltyAccountResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -164,8 +164,8 @@ namespace Refit.Implementation
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("GetRewardsVerificationContact", ______typeParameters10 );
                 try
                 {
-                    return await (Task<global::BraraRen.DTO.Rewards.GetRewardsVerificationContactResponseDTO>)
-                    ______func(Client, ______arguments).ConfigureAwait(false);
+                    return await ((Task<global::BraraRen.DTO.Rewards.GetRewardsVerificationContactResponseDTO>)
+                    ______func(Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

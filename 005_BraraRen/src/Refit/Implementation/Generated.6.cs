@@ -24,11 +24,11 @@ namespace Refit.Implementation {
             private static readonly global::System.Type[] ______typeParameters3 = new global::System.Type[] { typeof(global::BraraRen.DTO.Device.UnregisterPushTokenRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters4 = new global::System.Type[] { typeof(global::BraraRen.DTO.User.SetPrimaryStoreRequestDTO),typeof(global::System.Threading.CancellationToken)};
             /// <summary>
-            /// This address DTO type lives under a System.Runtime.CompilerServices.Address
+            /// This address DTO type lives under the BraraRen.DTO.Address
             /// namespace. It must name the same type as the UpdateAddress parameter, or the method
             /// lookup will not match.
             /// </summary>
-            private static readonly global::System.Type[] ______typeParameters5 = new global::System.Type[] { typeof(global::System.Runtime.CompilerServices.Address.UpdateAddressRequestDTO),typeof(global::System.Threading.CancellationToken)};
+            private static readonly global::System.Type[] ______typeParameters5 = new global::System.Type[] { typeof(global::BraraRen.DTO.Address.UpdateAddressRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters6 = new global::System.Type[] { typeof(global::BraraRen.DTO.Payment.GetPaymentMethodsRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters7 = new global::System.Type[] { typeof(global::BraraRen.DTO.Payment.UpdatePaymentMethodRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters8 = new global::System.Type[] { typeof(global::BraraRen.DTO.User.UpdateAccountRequestDTO),typeof(global::System.Threading.CancellationToken)};
@@ -56,7 +56,7 @@ namespace Refit.Implementation {
             private static readonly global::System.Type[] ______typeParameters20 = new global::System.Type[] { typeof(global::BraraRen.DTO.Device.RegisterPushTokenRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters21 = new global::System.Type[] { typeof(global::BraraRen.DTO.Device.UnregisterPushTokenRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters22 = new global::System.Type[] { typeof(global::BraraRen.DTO.User.SetPrimaryStoreRequestDTO),typeof(global::System.Threading.CancellationToken)};
-            private static readonly global::System.Type[] ______typeParameters23 = new global::System.Type[] { typeof(global::System.Runtime.CompilerServices.Address.UpdateAddressRequestDTO),typeof(global::System.Threading.CancellationToken)};
+            private static readonly global::System.Type[] ______typeParameters23 = new global::System.Type[] { typeof(global::BraraRen.DTO.Address.UpdateAddressRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters24 = new global::System.Type[] { typeof(global::BraraRen.DTO.Payment.GetPaymentMethodsRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters25 = new global::System.Type[] { typeof(global::BraraRen.DTO.Payment.UpdatePaymentMethodRequestDTO),typeof(global::System.Threading.CancellationToken)};
             private static readonly global::System.Type[] ______typeParameters26 = new global::System.Type[] { typeof(global::BraraRen.DTO.User.UpdateAccountRequestDTO),typeof(global::System.Threading.CancellationToken)};
@@ -341,15 +341,15 @@ namespace Refit.Implementation {
 
             /// <summary>
             /// Explicit implementation. Both the request and the response types come from the
-            /// System.Runtime.CompilerServices.Address namespace.
+            /// BraraRen.DTO.Address namespace.
             /// </summary>
-            async global::System.Threading.Tasks.Task<global::System.Runtime.CompilerServices.Address.UpdateAddressResponseDTO> global::BraraRen.ApiClient.IUserApi.UpdateAddress(global::System.Runtime.CompilerServices.Address.UpdateAddressRequestDTO request, CancellationToken canceller)
+            async global::System.Threading.Tasks.Task<global::BraraRen.DTO.Address.UpdateAddressResponseDTO> global::BraraRen.ApiClient.IUserApi.UpdateAddress(global::BraraRen.DTO.Address.UpdateAddressRequestDTO request, CancellationToken canceller)
             {
                 var ______arguments = new object[] { request, canceller };
                 var ______func = requestBuilder.BuildRestResultFuncForMethod("UpdateAddress", ______typeParameters23);
                 try
                 {
-                    return await ((global::System.Threading.Tasks.Task<global::System.Runtime.CompilerServices.Address.UpdateAddressResponseDTO>)______func(this.Client, ______arguments)).ConfigureAwait(false);
+                    return await ((global::System.Threading.Tasks.Task<global::BraraRen.DTO.Address.UpdateAddressResponseDTO>)______func(this.Client, ______arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

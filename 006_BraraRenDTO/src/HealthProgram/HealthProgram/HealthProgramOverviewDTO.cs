@@ -1,5 +1,4 @@
 using System;
-using BraraRen.DTO.HealthProgram.HealthProgram.Fields;
 using NodaTime;
 
 namespace BraraRen.DTO.HealthProgram.HealthProgram

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text.Json;
 using NodaTime;
 using NodaTime.Serialization.SystemTextJson;
-using ShoppingApi.Shared.NodaTimeExt;
 
 namespace BraraRen.DTO.HealthProgram.HealthProgram;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CustomerApi.Shared.Contracts;
 
 #nullable enable
 namespace BraraRen.DTO.HealthProgram.HealthProgram;

@@ -1,4 +1,3 @@
-using CustomerApi.Shared.Contracts;
 
 #nullable enable
 namespace BraraRen.DTO.HealthProgram.HealthProgram;

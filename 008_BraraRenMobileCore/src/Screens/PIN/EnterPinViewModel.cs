@@ -54,10 +54,13 @@ public class EnterPinViewModel : ViewModelBase, IExposeDebugActions, IRequireGoC
     private readonly Lazy<IAppVersionService> _appVersionService;
     public IAppVersionService AppVersionService => _appVersionService.Value;
 
-    [Reactive] public EnterPinContext Context { get; set; }
-    [Reactive] public string PIN { get; set; } = "";
-    [Reactive] public bool Authenticated { get; set; }
-    [Reactive] public bool UseBiometric { get; set; }
+    [Reactive] public EnterPinContext Context { get => _context; set => this.RaiseAndSetIfChanged(ref _context, value); }
+    [Reactive] public string PIN { get => _pin; set => this.RaiseAndSetIfChanged(ref _pin, value); }
+    [Reactive] public bool Authenticated { get => _authenticated; set => this.RaiseAndSetIfChanged(ref _authenticated, value); }
+    [Reactive] public bool UseBiometric { get => _useBiometric; set => this.RaiseAndSetIfChanged(ref _useBiometric, value); }
+    private EnterPinContext _context;
+    private string _pin = "";
+    private bool _authenticated, _useBiometric;
 
     public ReactiveCommand<Unit, Unit> ForgotPinCommand { get; set; }
     public ReactiveCommand<Unit, Unit> UsePinCommand { get; set; }

@@ -7,7 +7,7 @@ using NodaTime;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
-using static Xamarin.CommunityToolkit.Markup.LeftToRight;
+using Xamarin.CommunityToolkit.Markup.LeftToRight;
 
 namespace BraraRen.Mobile.Core.Screens.Rewards
 {

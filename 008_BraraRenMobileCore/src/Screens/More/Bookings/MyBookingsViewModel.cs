@@ -112,7 +112,8 @@ namespace BraraRen.Mobile.Core.Screens.More.Bookings
         /// </summary>
         private readonly SourceCache<CustomerBookingDTO, string> _sourceCache = new(x => x.BookingId);
         
-        [Reactive] public BookingsScreenMode Mode { get; set; }
+        [Reactive] public BookingsScreenMode Mode { get => _mode; set => this.RaiseAndSetIfChanged(ref _mode, value); }
+        private BookingsScreenMode _mode;
 
         public ReactiveCommand<Unit, Unit> NewBookingCommand { get; set; }
         

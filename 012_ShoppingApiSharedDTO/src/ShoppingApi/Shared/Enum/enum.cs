@@ -82,7 +82,9 @@ namespace ShoppingApi.Shared.Enum
 		Ndss,
 		ElectronicPrescription,
 		PaperScript,
-		PhotoScript
+		PhotoScript,
+		Medication,
+		MedicationToken
 	}
 
 	public enum OrderItemSource

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Runtime.CompilerServices;
 
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 public class AddressDTO
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// Match spans index into Text, so Text and Matches must change together.

@@ -1,4 +1,4 @@
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// PlaceId is what a place-details request later sends back.

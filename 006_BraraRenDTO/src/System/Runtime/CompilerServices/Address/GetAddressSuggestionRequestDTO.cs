@@ -1,4 +1,4 @@
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// SessionId is optional; Query is required despite the null! default.

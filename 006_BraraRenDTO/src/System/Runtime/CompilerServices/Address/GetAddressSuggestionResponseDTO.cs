@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// Suggestions starts empty, so a response with no matches serializes as an empty list.

@@ -1,4 +1,4 @@
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// RelatedSuggestion may carry the chosen suggestion alongside its PlaceId.

@@ -1,4 +1,4 @@
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// Address is null when the place yields no address.

@@ -1,4 +1,4 @@
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// Description holds the full suggestion text, unlike MainText.

@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using BraraRen.DTO.User;
 
-namespace System.Runtime.CompilerServices.Address;
+namespace BraraRen.DTO.Address;
 
 /// <summary>
 /// Wraps a customer address type, not AddressDTO.

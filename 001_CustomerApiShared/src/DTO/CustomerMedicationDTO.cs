@@ -1,0 +1,9 @@
+namespace CustomerApi.Shared.DTO
+{
+    /// <summary>
+    /// The customer medication a CustomerScriptDTO belongs to.
+    /// </summary>
+    public class CustomerMedicationDTO
+    {
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the SyveRia.Data library: 006's MeasurementDTO.cs imports its namespace and uses
+// nothing from it, so the namespace only has to exist.
+namespace SyveRia.Data
+{
+    internal static class Placeholder
+    {
+    }
+}
