@@ -11,6 +11,12 @@ namespace DebugActions.Client
     public interface IDebugActionService
     {
         Task InvokeDebugActions(object context);
+
+        /// <summary>
+        /// Whether the user is making the debug gesture, which opens the debug actions in place of
+        /// a screen's normal menu.
+        /// </summary>
+        Task<bool> IsDebugActionGestureTriggered();
     }
 
     public abstract class DebugActionService : IDebugActionService
@@ -28,6 +34,11 @@ namespace DebugActions.Client
         {
             this._debugApi = debugApi;
         }
+
+        /// <summary>
+        /// No gesture is recognised here; a platform that has one overrides this.
+        /// </summary>
+        public virtual Task<bool> IsDebugActionGestureTriggered() => Task.FromResult(false);
 
 
 

@@ -10,7 +10,11 @@ namespace BraraRen.DTO.Account
     public enum CreateAccountOutcome
     {
         Created,
-        Errored
+        Errored,
+
+        // The names the app uses for the same outcomes.
+        Success = Created,
+        Error = Errored
     }
 
     public class CreateAccountResponseDTO

@@ -7,6 +7,14 @@ namespace BraraRen.DTO.Account
     {
         Undecided,
         DoPreferGenerics,
-        DontPreferGenerics
+        DontPreferGenerics,
+
+        // The names the app uses for the same choices.
+        Default = Undecided,
+        NotSelected = Undecided,
+        Prefer = DoPreferGenerics,
+        Yes = DoPreferGenerics,
+        Generic = DoPreferGenerics,
+        DoNotPrefer = DontPreferGenerics
     }
 }

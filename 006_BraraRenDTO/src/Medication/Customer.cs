@@ -59,6 +59,7 @@ namespace BraraRen.DTO.Medication
         public string Kind { get; set; }
         public string Name { get; set; }
         public DateTime? PrescribedOn { get; set; }
+        public string PrescribedTo { get; set; }
         public int RepeatsRemaining { get; set; }
         public string State { get; set; }
         public string StoreId { get; set; }

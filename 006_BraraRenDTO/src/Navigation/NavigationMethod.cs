@@ -15,6 +15,11 @@ namespace BraraRen.DTO.Navigation
         LaunchUrl,
 
         /// <summary>Indicates that the app should select the tab specified by the target when handling the navigation request.</summary>
-        SelectTab
+        SelectTab,
+
+        /// <summary>The app's names for the same methods: a parked push tap with a URL opens it in the embedded browser.</summary>
+        EmbeddedBrowser = LaunchUrl,
+        External = LaunchUrl,
+        Tab = SelectTab
     }
 }

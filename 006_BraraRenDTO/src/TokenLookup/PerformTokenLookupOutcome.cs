@@ -16,6 +16,8 @@ namespace BraraRen.DTO.TokenLookup
         Cancelled,
         Deferred,
         Disabled,
-        Ceased
+        Ceased,
+        // Checked by the mobile app (008): a scanned QR code held only part of a token.
+        FailureQrCodeIncomplete
     }
 }

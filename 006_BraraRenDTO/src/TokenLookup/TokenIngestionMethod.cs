@@ -9,6 +9,9 @@ namespace BraraRen.DTO.TokenLookup
         DeepLink,
         Clipboard,
         ManualEntry,
-        FromMedicationList
+        FromMedicationList,
+        // Ways the mobile app (008) checks for: a token read by scanning a QR code.
+        ScanQrCode,
+        QrCodeReader
     }
 }

@@ -7,6 +7,10 @@ namespace BraraRen.DTO.User
     {
         Unset,
         New,
-        Existing
+        Existing,
+
+        // The names the app uses: a new user is greeted by name, an existing one welcomed back.
+        Onboarded = New,
+        RegisteredWithMe = Existing
     }
 }

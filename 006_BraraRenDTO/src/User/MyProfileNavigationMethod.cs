@@ -13,6 +13,11 @@ namespace BraraRen.DTO.User
         /// <summary>
         /// The profile was navigated to from the Go Code handling code.
         /// </summary>
-        FromGoCodeHandling
+        FromGoCodeHandling,
+
+        /// <summary>
+        /// The app's name for the same method: going back re-runs launch routing.
+        /// </summary>
+        Eclipse = FromGoCodeHandling
     }
 }

@@ -215,6 +215,7 @@ namespace BraraRen.Mobile.Core.Container
 				container.Register<IClipboard, ClipboardImplementation>(reuse: Reuse.Singleton);
 				container.Register<IPermissions, PermissionsImplementation>(reuse: Reuse.Singleton);
 				container.Register<ISms, SmsImplementation>(reuse: Reuse.Singleton);
+				container.Register<ILauncher, LauncherImplementation>(reuse: Reuse.Singleton);
 			}
 		}
 

@@ -9,7 +9,6 @@ using BraraRen.Mobile.Core.Playground.Controls.Input;
 using BraraRen.Mobile.Core.Screens.Abstractions.Markers;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Services.Branch;
-using BraraRen.Mobile.Core.Services.Shopping;
 using BraraRen.Mobile.Core.Style;
 using NodaTime;
 using ReactiveUI;

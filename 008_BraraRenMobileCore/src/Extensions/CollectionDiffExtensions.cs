@@ -50,7 +50,7 @@ public static class CollectionDiffExtensions
     /// as the same item, and a duplicate key on either side makes ToDictionary throw.
     /// </summary>
     public static DetailedDiffResult<TSource, TIncoming> Diff<TSource, TIncoming, TMatch>(
-        IEnumerable<TSource> source,
+        this IEnumerable<TSource> source,
         IEnumerable<TIncoming> incoming,
         Func<TSource, TMatch> matchSource,
         Func<TIncoming, TMatch> matchIncoming)

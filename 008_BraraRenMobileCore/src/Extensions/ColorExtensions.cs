@@ -26,7 +26,7 @@ namespace BraraRen.Mobile.Core.Extensions
         public static bool IsQROff(this Vector4 v) 
             => v == Off;
 
-        public static Vector4 ToVector4(this Color c)
+        public static Vector4 ToVector4(this SixLabors.ImageSharp.Color c)
             => (Vector4) c;
 
 

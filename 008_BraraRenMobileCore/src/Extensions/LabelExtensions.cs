@@ -29,4 +29,10 @@ public static class LabelExtensions
         // to be incomplete, initially displaying as though they still aren't completed.
         labels.First().label.InvalidateMeasureNonVirtual(Xamarin.Forms.Internals.InvalidationTrigger.SizeRequestChanged);
     }
+
+    /// <summary>
+    /// The same for a list of labels and their new texts.
+    /// </summary>
+    public static Task TransitionChangedLabels(this IEnumerable<(Label label, string newText)> labels) =>
+        TransitionChangedLabels(labels.ToArray());
 }

@@ -5,7 +5,7 @@ public static class MeasurementExtensions
     public static string UnitForMeasurement(this MeasurementDTO measurement)
         => UnitForMeasurementKind(measurement.MeasurementKind);
         
-    public static string UnitForMeasurementKind(string kind) => kind switch
+    public static string UnitForMeasurementKind(this string kind) => kind switch
     {
         "weight" => "kg",
         "waist" => "cm",

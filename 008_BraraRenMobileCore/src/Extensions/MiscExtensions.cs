@@ -75,4 +75,13 @@ public static class MiscExtensions
         action(self);
         return self;
     }
+
+    /// <summary>
+    /// Runs the action on the value and returns the value, for use inside initialisers.
+    /// </summary>
+    public static T Apply<T>(this T self, Action<T> action)
+    {
+        action(self);
+        return self;
+    }
 }

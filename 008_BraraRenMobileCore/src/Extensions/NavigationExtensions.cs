@@ -2,6 +2,7 @@ using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting.Models;
 
+using Prism.Common;
 using static Prism.Common.UriParsingHelper;
 
 namespace BraraRen.Mobile.Core.Extensions;

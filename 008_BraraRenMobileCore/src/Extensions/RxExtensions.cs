@@ -32,7 +32,7 @@ namespace BraraRen.Mobile.Core.Extensions
                 .ObserveOn(SynchronizationContext.Current);
         }
 
-        public static void TryShowToast(string message, TimeSpan? duration = null)
+        public static void TryShowToast(this string message, TimeSpan? duration = null)
         {
             // Always marshals to the main thread, so it can be called from background threads and
             // returns before the toast is shown.
@@ -63,6 +63,17 @@ namespace BraraRen.Mobile.Core.Extensions
                     // noop: trying to show toast is optional anyway, it shouldn't break the program
                 }
             });
+        }
+
+        /// <summary>
+        /// Sends every failure of the command to HandleCommandException (a toast and a Sentry
+        /// warning); with that subscriber ReactiveUI does not rethrow it. Returns the command.
+        /// </summary>
+        public static TCommand WithGlobalExceptionHandler<TCommand>(this TCommand command)
+            where TCommand : ReactiveUI.IHandleObservableErrors
+        {
+            command.ThrownExceptions.Subscribe(HandleCommandException);
+            return command;
         }
 
         /// <summary>

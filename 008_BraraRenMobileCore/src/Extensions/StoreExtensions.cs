@@ -1,4 +1,3 @@
-using BraraRen.Mobile.Core.Services.CustomerRanging;
 using BraraRen.DTO.StoreLookup;
 using ShoppingApi.Shared.DTO.Order;
 using Xamarin.CommunityToolkit.Extensions;
@@ -112,6 +111,11 @@ namespace BraraRen.Mobile.Core.Extensions
         public static string StoreNameWithoutTWCM(this StoreCustomerDTO s)
         {
             return s.StoreName.Replace("MelveNor Zalretor", "").Trim();
+        }
+
+        public static string StoreNameWithoutSELRALIX(this StoreCustomerDTO s)
+        {
+            return s.StoreName.Replace("SELRALIX", "").Trim();
         }
     }
 }

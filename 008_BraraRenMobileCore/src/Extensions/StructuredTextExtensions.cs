@@ -68,7 +68,7 @@ namespace BraraRen.Mobile.Core.Extensions
 		{
 			switch (kind)
 			{
-				case FormattingKind.Regular:
+				case FormattingKind.Normal:
 					return "Regular";
 				case FormattingKind.Bold:
 					return "Semibold";

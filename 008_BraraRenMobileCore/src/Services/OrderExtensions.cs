@@ -7,6 +7,6 @@ namespace BraraRen.Mobile.Core.Services
         /// <summary>
         /// Only the exact lowercase status "draft" counts; other casing or null returns false.
         /// </summary>
-        public static bool IsNewOrder(this Order order) => order.Status == "draft";
+        public static bool IsNewOrder(this ShoppingApi.Shared.DTO.Order.Order order) => order.Status == "draft";
     }
 }

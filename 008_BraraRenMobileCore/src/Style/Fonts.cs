@@ -15,6 +15,7 @@ namespace BraraRen.Mobile.Core.Style
 		public const string FontAwesome = "fa6-regular";
 		public const string FontAwesomeSolid = "fa6-solid";
 		public const string FontAwesomeThin = "fa6-thin";
+		public const string FA6Light = "fa6-light";
 		public const string FontAwesomeBrands = "fa6-brands";
 		public const string Barcode = "LibreBarcode39-Regular";
 	}

@@ -134,7 +134,7 @@ namespace BraraRen.Mobile.Core.Style
 
         private Style<Button> BaseButton => baseButton ??= AppStyle.Create<Button>(new()
         {
-            {Xamarin.Forms.Button.PaddingProperty, 14 * ScaleMultiplier * (DeviceInfo.Platform == DevicePlatform.Android ? 0.8 : 1)},
+            {Xamarin.Forms.Button.PaddingProperty, 14 * ScaleMultiplier * (DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android ? 0.8 : 1)},
             {Xamarin.Forms.Button.CornerRadiusProperty, CornerRadius},
             {Xamarin.Forms.Button.FontSizeProperty, GetNamedSize(NamedSize.Medium, typeof(Button)) * FontSizeMultiplier},
             {Xamarin.Forms.Button.FontFamilyProperty, "Semibold"},
@@ -249,7 +249,7 @@ namespace BraraRen.Mobile.Core.Style
                     ScaleMultiplier = 0.85;
                     SpacingMultiplier = 0.65;
                 }
-                else if (DeviceInfo.Platform == DevicePlatform.Android)
+                else if (DeviceInfo.Platform == Xamarin.Essentials.DevicePlatform.Android)
                 {
                     // Multiplies the current static values, so building Styles more than once on a
                     // wide Android device compounds the shrink.

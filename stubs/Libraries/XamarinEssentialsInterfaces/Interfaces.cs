@@ -110,4 +110,9 @@ namespace Xamarin.Essentials.Interfaces
     {
         Task ComposeAsync(SmsMessage message);
     }
+
+    public interface ILauncher
+    {
+        Task OpenAsync(OpenFileRequest request);
+    }
 }

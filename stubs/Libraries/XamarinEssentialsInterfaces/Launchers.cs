@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Essentials.Implementation's Browser, Email, Sms, PhoneDialer, Map and Share:
+// Stand-in for Xamarin.Essentials.Implementation's Browser, Email, Sms, PhoneDialer, Map, Share and Launcher:
 // each hands what the app asked the phone to open to the device (DeviceHost.Request), which prints it.
 using System;
 using System.Linq;
@@ -66,6 +66,16 @@ namespace Xamarin.Essentials.Implementation
         {
             var parts = new[] { request.Text, request.Uri }.Where(p => !string.IsNullOrEmpty(p));
             DeviceHost.Request("share", string.Join(" ", parts), request.Title ?? request.Subject);
+            return Task.CompletedTask;
+        }
+    }
+
+    public class LauncherImplementation : ILauncher
+    {
+        public Task OpenAsync(OpenFileRequest request)
+        {
+            if (request?.File is null) throw new ArgumentNullException(nameof(request));
+            DeviceHost.Request("file", request.File.FullPath, request.Title);
             return Task.CompletedTask;
         }
     }

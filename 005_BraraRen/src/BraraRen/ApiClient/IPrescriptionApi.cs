@@ -5,10 +5,7 @@ using System.Threading.Tasks;
 
 namespace BraraRen.ApiClient
 {
-    /// <summary>
-    /// No base interface or authorization header is declared here, unlike the sibling
-    /// prescription-related ASL interface.
-    /// </summary>
+    [Headers("Authorization: Bearer")]
     public interface IPrescriptionApi
     {
         /// <summary>

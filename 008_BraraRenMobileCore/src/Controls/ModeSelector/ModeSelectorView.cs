@@ -30,7 +30,7 @@ public class ModeSelectorView<TMode, TViewModel> : BaseContentView<TViewModel>
 
     public ModeSelectorView(TViewModel viewModel, Func<TMode, View> viewMap, Dictionary<TMode, string> valueMap = null,
         Action<TMode> beforeModeChange = null, Action<TMode> afterModeChange = null, bool bindValueMap = false) : base(
-        viewModel, Styles.Instance)
+        viewModel, BraraRen.Mobile.Core.Style.Styles.Instance)
     {
         _bindValueMap = bindValueMap;
         _viewMap = viewMap;

@@ -26,7 +26,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
         /// Looks up the style identifier first and falls back to the foreground colour only when
         /// the identifier is null; with no styling at all the lookup string is empty.
         /// </summary>
-        public Color ColorForStyling(HealthProgram.Styling? styling)
+        public Color ColorForStyling(BraraRen.DTO.HealthProgram.HealthProgram.Styling? styling)
         {
             var colourString = styling?.StyleIdentifier ?? styling?.ForegroundColor ?? string.Empty;
             
@@ -85,7 +85,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return ColorForStyling(value as HealthProgram.Styling);
+            return ColorForStyling(value as BraraRen.DTO.HealthProgram.HealthProgram.Styling);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

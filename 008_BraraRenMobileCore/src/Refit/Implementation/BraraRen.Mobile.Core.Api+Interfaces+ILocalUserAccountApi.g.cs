@@ -41,7 +41,7 @@ namespace Refit.Implementation
                 var ________func = requestBuilder.BuildRestResultFuncForMethod("RequestChangePassword", ______typeParameters);
                 try
                 {
-                    return await (Task<HttpResponseMessage>)________func(Client, ________arguments).ConfigureAwait(false);
+                    return await ((Task<HttpResponseMessage>)________func(Client, ________arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -56,7 +56,7 @@ namespace Refit.Implementation
                 var ________func = requestBuilder.BuildRestResultFuncForMethod("RequestChangeUsername", ______typeParameters0);
                 try
                 {
-                    return await (Task<HttpResponseMessage>)________func(Client, ________arguments).ConfigureAwait(false);
+                    return await ((Task<HttpResponseMessage>)________func(Client, ________arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -71,7 +71,7 @@ namespace Refit.Implementation
                 var ________func = requestBuilder.BuildRestResultFuncForMethod("RequestChangePassword", ______typeParameters1);
                 try
                 {
-                    return await (Task<HttpResponseMessage>)________func(Client, ________arguments).ConfigureAwait(false);
+                    return await ((Task<HttpResponseMessage>)________func(Client, ________arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -86,7 +86,7 @@ namespace Refit.Implementation
                 var ________func = requestBuilder.BuildRestResultFuncForMethod("RequestChangeUsername", ______typeParameters2);
                 try
                 {
-                    return await (Task<HttpResponseMessage>)________func(Client, ________arguments).ConfigureAwait(false);
+                    return await ((Task<HttpResponseMessage>)________func(Client, ________arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

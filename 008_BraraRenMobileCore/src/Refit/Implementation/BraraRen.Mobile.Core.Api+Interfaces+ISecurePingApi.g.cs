@@ -12,10 +12,6 @@ namespace Refit.Implementation
     using BraraRen.Mobile.CoreRefitInternalGenerated;
     using BraraRen.Mobile.Core.Api.Interfaces;
 
-    [ExcludeFromCodeCoverage]
-    [DebuggerNonUserCode]
-    [Preserve]
-    [EditorBrowsableAttribute(EditorBrowsableState.Never)]
     [ObfuscationAttribute(Exclude=true)]
     static partial class Generated
     {
@@ -41,7 +37,7 @@ namespace Refit.Implementation
                 var ________func = requestBuilder.BuildRestResultFuncForMethod("SecurePing", ______typeParameters);
                 try
                 {
-                    return await (Task<BraraRen.Mobile.Core.Api.Interfaces.PingEndpointResponseDTO>)________func(Client, ________arguments).ConfigureAwait(false);
+                    return await ((Task<BraraRen.Mobile.Core.Api.Interfaces.PingEndpointResponseDTO>)________func(Client, ________arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {
@@ -56,7 +52,7 @@ namespace Refit.Implementation
                 var ________func = requestBuilder.BuildRestResultFuncForMethod("SecurePing", ______typeParameters0);
                 try
                 {
-                    return await (Task<BraraRen.Mobile.Core.Api.Interfaces.PingEndpointResponseDTO>)________func(Client, ________arguments).ConfigureAwait(false);
+                    return await ((Task<BraraRen.Mobile.Core.Api.Interfaces.PingEndpointResponseDTO>)________func(Client, ________arguments)).ConfigureAwait(false);
                 }
                 catch(Exception ex)
                 {

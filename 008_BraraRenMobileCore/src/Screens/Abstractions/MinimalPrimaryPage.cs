@@ -1,4 +1,6 @@
 using BraraRen.Mobile.Core.Controls;
+using BraraRen.Mobile.Core.Screens.Abstractions.Page;
+using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 
 namespace BraraRen.Mobile.Core.Screens.Abstractions;
 
@@ -10,7 +12,7 @@ public abstract class MinimalPrimaryPage<TViewModel> : BasePage<TViewModel> wher
 {
     #region -- Page Props --
 
-    ContentView InnerContentView;
+    Xamarin.Forms.ContentView InnerContentView;
 
     public View OuterContent { get => base.Content; }
     /// <summary>
@@ -76,11 +78,11 @@ public abstract class MinimalPrimaryPage<TViewModel> : BasePage<TViewModel> wher
 
     #region -- Content Area --
 
-    ContentView ContentArea()
+    Xamarin.Forms.ContentView ContentArea()
     {
-        return new ContentView
+        return new Xamarin.Forms.ContentView
         {
-            Content = new ContentView
+            Content = new Xamarin.Forms.ContentView
             {
             }.Assign(out InnerContentView)
         }.FillVertical().FillHorizontal().Margin(new Thickness(0, 0, 0, 0));

@@ -1,4 +1,3 @@
-using BraraRen.Mobile.Core.Screens.Base;
 using BraraRen.Mobile.Core.Screens.Scene;
 using BraraRen.Mobile.Core.Style;
 using Prism.Behaviors;

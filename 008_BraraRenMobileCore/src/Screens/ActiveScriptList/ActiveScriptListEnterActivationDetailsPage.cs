@@ -186,8 +186,7 @@ public class ActiveScriptListEnterActivationDetailsPage
                 FormHelpers.GetDateOfBirthView(
                         this.ViewModel,
                         DateTime.Today,
-                        DateTime.Today.AddYears(-45),
-                        isRequired: true
+                        DateTime.Today.AddYears(-45)
                     )
                     .Row(3)
                     .Column(columnSpan: 2),

@@ -16,7 +16,6 @@ using BraraRen.DTO.ActiveScriptList;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.ActiveScriptList.Dialogs;
 using BraraRen.Mobile.Core.Screens.ActiveScriptList.Dialogs.Base;
-using BraraRen.Mobile.Core.Screens.ActiveScriptList.Utils;
 using BraraRen.Mobile.Core.Screens.Abstractions.Dialog;
 using BraraRen.Mobile.Core.Screens.Abstractions.Dialog.ActionSheet;
 using BraraRen.Mobile.Core.Screens.Abstractions.Markers;
@@ -245,7 +244,7 @@ namespace BraraRen.Mobile.Core.Screens.ActiveScriptList
             // Uses the name of the linked store that received the request, or falls back to the
             // literal name shown when no linked store matches. The cancel button returns neither
             // response, so the switch does nothing.
-            var action = await MobileDialogService.Choose("Request Sent", responses, d => d, message: $"Your request has been submitted to *{item.LinkedStores.FirstOrDefault(x => x.StoreId == item.ActivationRequestStoreId)?.StoreName ?? "MelveNor"}*.\n\nIf this is your first time setting up My Script List with your pharmacy, look out for a text message from them. They'll request your consent to proceed. Once you consent, they'll work on getting your activation code ready.\n\nExpect a push notification once your My Script List activation code is ready.\n\nHaven't heard back in 72 hours? It might be time to touch base with your pharmacy directly.", cancelButton: "OK");
+            var action = await MobileDialogService.Choose("Request Sent", responses, d => d, subtitle: $"Your request has been submitted to *{item.LinkedStores.FirstOrDefault(x => x.StoreId == item.ActivationRequestStoreId)?.StoreName ?? "MelveNor"}*.\n\nIf this is your first time setting up My Script List with your pharmacy, look out for a text message from them. They'll request your consent to proceed. Once you consent, they'll work on getting your activation code ready.\n\nExpect a push notification once your My Script List activation code is ready.\n\nHaven't heard back in 72 hours? It might be time to touch base with your pharmacy directly.", continueText: "OK");
 
             switch (action)
             {

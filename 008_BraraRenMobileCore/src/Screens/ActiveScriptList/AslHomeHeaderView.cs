@@ -60,7 +60,7 @@ public class AslHomeHeaderView : BaseContentView
                                     .CenterVertical()
                             }
                         }
-                        .BindTapGesture(nameof(ViewModel.LearnMoreTappedCommand)),
+                        .BindTapGesture(nameof(ActiveScriptListHomeViewModel.LearnMoreTappedCommand)),
 
                     new BoxView().Height(16),
 
@@ -99,7 +99,7 @@ public class AslHomeHeaderView : BaseContentView
                                     .CenterVertical()
                             }
                         }
-                        .BindTapGesture(nameof(ViewModel.HowToConnectTappedCommand))
+                        .BindTapGesture(nameof(ActiveScriptListHomeViewModel.HowToConnectTappedCommand))
                 }
             }
         }

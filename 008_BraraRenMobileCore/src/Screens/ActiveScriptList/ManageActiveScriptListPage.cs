@@ -4,8 +4,6 @@ using BraraRen.DTO.ActiveScriptList;
 using BraraRen.Mobile.Core.Controls;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.Testing.FormControls;
-using ShoppingApi.Shared.DTO.Products;
 using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using CustomerApi.Shared.DTO.ActiveScriptList;
 using BraraRen.DTO.ActiveScriptList;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers;
-using BraraRen.Mobile.Core.Helpers.Core;
 using BraraRen.Mobile.Core.Screens.Abstractions.ScreenState;
 using BraraRen.Mobile.Core.Services.ActiveScriptList;
 using BraraRen.Mobile.Core.Services.Core.Dialog;

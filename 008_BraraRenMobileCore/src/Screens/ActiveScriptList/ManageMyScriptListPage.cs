@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using System.Threading;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.Abstractions.Page.Template;
 using BraraRen.Mobile.Core.Screens.Scripts.Views;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;

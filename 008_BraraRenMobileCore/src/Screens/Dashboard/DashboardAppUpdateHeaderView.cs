@@ -43,7 +43,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
                           {
                               Padding = 15,
                               ColumnSpacing = 10,
-                              BackgroundColor = Style.Styles.Instance.AppColours.Primary,
+                              BackgroundColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Primary,
                               ColumnDefinitions = Xamarin.CommunityToolkit.Markup.GridRowsColumns.Columns.Define(Star, Auto),
                               Children =
                               {

@@ -9,7 +9,6 @@ using CustomerApi.Shared.Dashboard;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Style;
 using BraraRen.Mobile.Core.Container.Markers;
-using BraraRen.Mobile.Core.Views;
 using Xamarin.Forms;
 using Xamarin.CommunityToolkit.Markup;
 using ElementExtensions = Xamarin.CommunityToolkit.Markup.ElementExtensions;

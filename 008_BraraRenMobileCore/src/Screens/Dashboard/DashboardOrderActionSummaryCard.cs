@@ -1,6 +1,5 @@
 using ReactiveUI;
 using CustomerApi.Shared.Dashboard;
-using BraraRen.Mobile.Core.Removeables;
 using BraraRen.Mobile.Core.Style;
 using System;
 using System.Linq;

@@ -429,7 +429,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
 
             // If UserProfile is null the greeting becomes just "Hi ". Metadata itself is
             // dereferenced without a null check.
-            LabelExtensions.TransitionChangedLabels((HiLabel, "Hi " + ViewModel.UserProfile?.Metadata.GivenName));
+            Extensions.LabelExtensions.TransitionChangedLabels((HiLabel, "Hi " + ViewModel.UserProfile?.Metadata.GivenName));
         }
         
         protected override void OnAppearing()

@@ -13,7 +13,6 @@ using CustomerApi.Shared.Dashboard;
 using CustomerApi.Shared.DTO;
 using BraraRen.DTO;
 using BraraRen.DTO.AppVersion;
-using BraraRen.DTO.AslProviders;
 using BraraRen.DTO.Dashboard;
 using BraraRen.DTO.Markers;
 using BraraRen.DTO.Messaging;
@@ -23,53 +22,34 @@ using BraraRen.DTO.Offers;
 using BraraRen.DTO.Order;
 using BraraRen.DTO.Payment;
 using BraraRen.DTO.Rewards;
-using BraraRen.DTO.Scripts;
 using BraraRen.DTO.Shared;
 using BraraRen.DTO.StoreLookup;
-using BraraRen.DTO.Token;
 using BraraRen.DTO.User;
-using BraraRen.Mobile.Core.Enums;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers;
 using BraraRen.Mobile.Core.Helpers.Ads;
-using BraraRen.Mobile.Core.Helpers.Analytics;
-using BraraRen.Mobile.Core.Helpers.EncryptedStorage;
-using BraraRen.Mobile.Core.Helpers.Magento;
-using BraraRen.Mobile.Core.Repositories;
-using BraraRen.Mobile.Core.Repositories.Abstractions;
-using BraraRen.Mobile.Core.Screens.Abstractions.Analytics;
-using BraraRen.Mobile.Core.Screens.Abstractions.FetchManager;
 using BraraRen.Mobile.Core.Screens.Abstractions.ScreenState;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Checkout.Submit;
-using BraraRen.Mobile.Core.Screens.Dashboard.Helpers;
 using BraraRen.Mobile.Core.Screens.Dashboard.Models;
 using BraraRen.Mobile.Core.Screens.Dashboard.Views;
 using BraraRen.Mobile.Core.Screens.HealthProgram.Home;
-using BraraRen.Mobile.Core.Screens.His;
 using BraraRen.Mobile.Core.Screens.More.Bookings.Extensions;
 using BraraRen.Mobile.Core.Screens.Offers;
 using BraraRen.Mobile.Core.Screens.Product;
 using BraraRen.Mobile.Core.Screens.Product.Models;
-using BraraRen.Mobile.Core.Screens.Toast;
-using BraraRen.Mobile.Core.Screens.WebBrowser;
 using BraraRen.Mobile.Core.Services;
 using BraraRen.Mobile.Core.Services.Core;
 using BraraRen.Mobile.Core.Services.Core.Authentication;
 using BraraRen.Mobile.Core.Services.Core.Authentication.Models;
-using BraraRen.Mobile.Core.Services.Core.CIS2;
 using BraraRen.Mobile.Core.Services.Core.DeepLink;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.Core.Exceptions;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting;
 using BraraRen.Mobile.Core.Services.Core.PushNotification;
 using BraraRen.Mobile.Core.Services.Messaging;
 using BraraRen.Mobile.Core.Services.Offers;
-using BraraRen.Mobile.Core.Services.Opal;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.Rewards;
 using BraraRen.Mobile.Core.Services.User;
-using BraraRen.Mobile.Core.Services.User.EventArgs;
 using BraraRen.Mobile.Core.Style;
 using Refit;
 using IDialogService = BraraRen.Mobile.Core.Services.Core.Dialog.IMobileDialogService;
@@ -85,8 +65,6 @@ using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
 using System.Linq.Expressions;
 using BraraRen.Mobile.Core.Screens.Messaging.Extensions;
-using BraraRen.Mobile.Core.Screens.Toast.Extensions;
-using Unit = System.Reactive.Unit;
 
 namespace BraraRen.Mobile.Core.Screens.Dashboard
 {
@@ -762,7 +740,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
         {
             if (await EnsureStoreSet())
             {
-                if (suggestion.OrderState.Status == OrderStateStatus.Unset)
+                if (suggestion.OrderState.Status == ItemInOrderStatus.NotInOrder)
                 {
                     await OrderService.SetEcomItemQuantity(suggestion, new SponsorTags(suggestion.Product.Extensions?.SponsorAdId, suggestion.Product.Extensions?.SponsorPageLocation, suggestion.Product.Extensions?.SponsorPageViewId), 1);
                 }
@@ -797,7 +775,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
 
                     var response = await MobileDialogService.Choose(
                         "What would you like to do?",
-                        options, x => x.Item1, Symbols.HISTORY);
+                        options, x => x.Item1, icon: "history");
 
                     // An empty label means the chooser was dismissed.
                     if (!string.IsNullOrWhiteSpace(response.Item1))

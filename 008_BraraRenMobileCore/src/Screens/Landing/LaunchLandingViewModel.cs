@@ -62,7 +62,7 @@ namespace BraraRen.Mobile.Core.Screens.Landing
             
             // Navigation is skipped here because the launch routing below chooses and performs the
             // next navigation itself.
-            await AuthenticationService.Logout(new LogoutRequest(skipNavigation: true), default);
+            await AuthenticationService.Logout(new LogoutRequest(), default);
             // A fresh launch context decides the destination as if the app had just started, now
             // with no session.
             await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService, true);

@@ -96,13 +96,13 @@ namespace BraraRen.Mobile.Core.Screens.Medication
             // item from rebuilding its content twice in a row.
             this.WhenAnyValue(x => x.TabStrip.SelectedIndex)
                     .DistinctUntilChanged()
-                    .Do(x => { })
+                    .Do((int x) => { })
                     .Where(x => TabStrip.TabItems.Any())
                     .Where(x => x >= 0)
                     .Select(x => TabStrip.TabItems[x])
                     .OfType<LazyTabViewItem>()
                     .DistinctUntilChanged()
-                    .Do(x => { })
+                    .Do((LazyTabViewItem x) => { })
                     .Subscribe(x =>
                     {
                         // GetContent either returns the cached view or builds a new one, depending
@@ -279,7 +279,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                                             .Row(0).Column(0, 2)
                                             .Bind(
                                              Label.TextProperty,
-                                             nameof(Reporting.Services.PrescriptionRecord.Name)),
+                                             nameof(BraraRen.DTO.Medication.CustomerMedicationScriptDTO.Name)),
 
                                             new Label
                                             {
@@ -309,7 +309,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                                             .Row(1).Column(1)
                                             .Bind(
                                                 Label.TextProperty,
-                                                nameof(Reporting.Services.PrescriptionRecord.SuppliedOn),
+                                                nameof(BraraRen.DTO.Medication.CustomerMedicationScriptDTO.SuppliedOn),
                                                 mode: BindingMode.OneWay,
                                                 convert: (DateTime? dt) => dt switch { DateTime _dt => "Dispensed " + _dt.ToShortDateString(), _ => "Not yet dispensed" }),
 
@@ -321,7 +321,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                                             .Row(2).Column(1)
                                             .Bind(
                                             Label.TextProperty,
-                                            path: $"{nameof(Reporting.Services.PrescriptionRecord.Store)}.Name",
+                                            path: $"{nameof(BraraRen.DTO.Medication.CustomerMedicationScriptDTO.Store)}.Name",
                                             mode: BindingMode.OneWay)
                                         }
                                     }

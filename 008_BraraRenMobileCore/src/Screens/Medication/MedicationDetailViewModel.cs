@@ -93,7 +93,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
         public Func<CancellationToken, Task<Stream>> GetQRRenderStream(string token) =>
             (ct) => QrRenderService.RenderQR<Stream>(new RenderQRRequest<Stream>(
                     token ?? "",
-                    new RenderQROptions(8, nativeColours: true)
+                    new RenderQROptions(8, false, false, new ColourPreferences(Color.Black, Color.White))
                 ))
                 .ContinueWith(t => t.Result.Output);
 
@@ -160,7 +160,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                         MedicationDetailInOrderState.InOrder,
                     ({ Status: ItemInOrderStatus.Processing }, _, _, _) =>
                         OrderableState,
-                    ({ Status: ItemInOrderStatus.NotInOrder }, ProcurableState.ProcurableDirect, _, _) =>
+                    ({ Status: ItemInOrderStatus.NotInOrder }, ProcurableState.Available, _, _) =>
                         Medication.Medication.AvailableToOrderAt.Any()
                         || (Medication.HasElectronicPrescription && Medication.Medication.HasEscriptAvailable)
                             ? MedicationDetailInOrderState.NotInOrder
@@ -561,7 +561,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                 new NavigationParameters
                 {
                     { "token", Medication.ElectronicPrescriptionToken },
-                    { "token-ingestion-method", TokenIngestionMethod.Medication }
+                    { "token-ingestion-method", TokenIngestionMethod.FromMedicationList }
                 }, 
                 useModalNavigation: true,
                 animated: true

@@ -53,7 +53,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                             ItemTemplate = new DataTemplate( () => new MedicationCell()
                                                                     .BindTapGesture( nameof( MedicationsListViewModel.ShowMedicationDetailsCommand ), commandSource: ViewModel )
                                                                     .WithButton(b => b
-                                                                    .BindTapGesture( nameof( MedicationCellAddButton.AddButtonTappedCommand ), commandSource: BindingContext))
+                                                                    .BindTapGesture( nameof( MedicationsListViewModel.AddButtonTappedCommand ), commandSource: BindingContext))
                             ),
                             ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepScrollOffset,
                             EmptyView = new Label { Text = "You currently don’t have any active medications.", FontSize = 14 }

@@ -138,7 +138,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication
 				this
 					.WhenAnyValue(x => x.ListMode)
 					.Select(mode => new Func<MedicationViewModel, bool>(
-						medication => (!medication.Disabled && mode == MedicationListMode.Current) ||
+						medication => (!medication.Disabled && mode == MedicationListMode.Active) ||
 						              (medication.Disabled && mode == MedicationListMode.History)));
 
 			// Within a group, due items come first, then most recently supplied; a medication with

@@ -2,8 +2,6 @@ using CustomerApi.Shared.DTO.Messaging;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Services.Config;
-using BraraRen.Mobile.Core.Services.Customer;
 using BraraRen.Mobile.Core.Services.Messaging;
 using BraraRen.Mobile.Core.Services.User;
 using Prism.Navigation;

@@ -17,6 +17,9 @@ using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
+using Button = Xamarin.Forms.Button;
+using ListView = Xamarin.Forms.ListView;
+using ViewCell = Xamarin.Forms.ViewCell;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 
 namespace BraraRen.Mobile.Core.Screens.Messaging
@@ -72,7 +75,7 @@ namespace BraraRen.Mobile.Core.Screens.Messaging
 								.Bind(Label.TextProperty, nameof(ViewModel.StoreHoursDisplay)),
 							}
 						}
-						.Bind(Layout.IsVisibleProperty, nameof(ViewModel.StoreHoursDisplay), converter: new IsNotNullOrEmptyConverter())
+						.Bind(Xamarin.Forms.VisualElement.IsVisibleProperty, nameof(ViewModel.StoreHoursDisplay), converter: new IsNotNullOrEmptyConverter())
 						.Assign(out _storeInfoView),
 
 						new ActivityIndicator
@@ -333,7 +336,7 @@ namespace BraraRen.Mobile.Core.Screens.Messaging
 			this.WhenAnyValue(x => x.ViewModel.NewMessageContent)
 				.Select(x => string.IsNullOrWhiteSpace(x))
 				.ObserveOn(SynchronizationContext.Current!)
-				.Subscribe(isMessageEmpty => _sendMessageButton.SetStyle(isMessageEmpty ? SelrefenButtonStyle.SelrefenAccentOutline : SelrefenButtonStyle.SelrefenAccentPrimary)
+				.Subscribe(isMessageEmpty => _sendMessageButton.SetStyle(isMessageEmpty ? SelrefenButtonStyle.Secondary : SelrefenButtonStyle.Primary)
 				).DisposeWith(Disposables);
 		}
 

@@ -185,7 +185,7 @@ namespace BraraRen.Mobile.Core.Screens.Messaging
             {
                 IsBusy = true;
 
-                GetCustomerMessageListResponseDTO response = await MessagingService
+                var response = await MessagingService
                     .GetCustomerMessageList(new GetCustomerMessageListRequestDTO
                     {
                         StoreId = StoreId,

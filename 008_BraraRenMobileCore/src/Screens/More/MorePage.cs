@@ -8,7 +8,6 @@ using System.Threading;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.More.MenuSupport;
-using BraraRen.Mobile.Core.Services.Core.Navigation;
 using Prism.Navigation;
 using BraraRen.Mobile.Core.Style;
 using Xamarin.CommunityToolkit.Markup;
@@ -54,8 +53,8 @@ namespace BraraRen.Mobile.Core.Screens.More
                 {
                     TextColor = Styles.AppColours.GreyWeb,
                     FontSize = 16,
-                    FontFamily = SelrefenFont.Semibold
-                }.Padding(20, 10).Bind(Label.TextProperty, nameof(MenuGroup.Title))),
+                    FontFamily = Fonts.Semibold
+                }.Padding(20, 10).Bind(Label.TextProperty, nameof(MenuSectionModel.Title))),
                 Footer = new StackLayout
                 {
                     Children = {FooterLabel("Log out").BindTapGesture(nameof(ViewModel.LogoutCommand))}
@@ -65,7 +64,7 @@ namespace BraraRen.Mobile.Core.Screens.More
         private void ConfigureHeader()
         {
             Title = "More";
-            IconImageSource = TabIcon.Create(FontAwesomeDuotone.Menu);
+            IconImageSource = TabIcon.Create("bars");
             
             PageNameLabel.Text = "More";
             
@@ -74,7 +73,7 @@ namespace BraraRen.Mobile.Core.Screens.More
             HeaderStackLayout.Children.Add(originalLogo[1].Margins(0, 0, 10, 0));
             HeaderStackLayout.Children.Add(originalLogo[0]);
             
-            HeaderStackLayout.Children.Add(new Label {Text = "SELREFEN", FontSize = 22, FontFamily = SelrefenFont.Semibold, TextColor = Styles.AppColours.Accent }
+            HeaderStackLayout.Children.Add(new Label {Text = "SELREFEN", FontSize = 22, FontFamily = Fonts.Semibold, TextColor = Styles.AppColours.Accent }
                 .Margins(0, 0, 0, 0)
                 .CenterVertical());
             

@@ -43,7 +43,7 @@ namespace BraraRen.Mobile.Core.Screens.Offers
 
             ShowInfoCommand = ReactiveCommand.CreateFromTask(OnShowInfo);
 
-            MainThread.InvokeOnMainThreadAsync(async () =>
+            Xamarin.Forms.Device.InvokeOnMainThreadAsync(async () =>
             {
                 await Task.Delay(500);
                 Data = data;

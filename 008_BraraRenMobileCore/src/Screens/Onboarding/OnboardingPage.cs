@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using DryIoc;
-using BraraRen.Mobile.Core.Screens.Base;
 using BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.Welcome;
 using BraraRen.Mobile.Core.Screens.Scene;
 using BraraRen.Mobile.Core.Screens.Scene.Items.Abstractions;

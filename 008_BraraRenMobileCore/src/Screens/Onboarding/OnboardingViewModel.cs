@@ -310,7 +310,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding
             {
                 s.RegistrationDetails.GivenName = "Test";
                 s.RegistrationDetails.Surname = "User";
-                s.RegistrationDetails.Gender = Gender.NotExplicitlySaid;
+                s.RegistrationDetails.Gender = Gender.Undisclosed;
                 s.RegistrationDetails.ContactEmail = "testuser@mail.example";
                 s.RegistrationDetails.MobileNumber = "0412345678";
                 s.RegistrationDetails.AcceptsTerms = true;

@@ -31,10 +31,10 @@ namespace BraraRen.Mobile.Core.Screens.Order
         protected override bool PreventStatusBarColourOnFirstOnAppearing => true;
         View SummaryViewExpandedBackground;
         OrderTotalsView orderTotalsView;
-        public MyOrderPage(MyOrderViewModel viewModel, IStyles styles) : base(viewModel, styles, useScrollView: true)
+        public MyOrderPage(MyOrderViewModel viewModel, IStyles styles) : base(viewModel, styles)
         {
             Title = "myOrder";
-            IconImageSource = TabIcon.Create(text: "\ue0af");
+            IconImageSource = TabIcon.Create("\ue0af");
             PageNameLabel.Text = "Order";
 
             Content = new Grid
@@ -117,7 +117,7 @@ namespace BraraRen.Mobile.Core.Screens.Order
                                 })
                                     ;
                             }),
-                            ItemTemplate = new CartOrderItemDataTemplateSelector(editable: false),
+                            ItemTemplate = new CartOrderItemDataTemplateSelector(readOnly: false),
                             Footer = new BoxView().Height(100),
                         }
                         .Invoke(x =>
@@ -127,11 +127,11 @@ namespace BraraRen.Mobile.Core.Screens.Order
                                 .SetSeparatorStyle(SeparatorStyle.FullWidth);
                         })
                         .Row(OrderPageGridRow.Items, OrderPageGridRow.Summary)
-                        .Bind(ItemsView<Cell>.ItemsSourceProperty, nameof(ViewModel.GroupedOrderItems)),
+                        .Bind(ItemsView<Xamarin.Forms.Cell>.ItemsSourceProperty, nameof(ViewModel.GroupedOrderItems)),
                         OrderTotalsView.GetExpandedBackgroundView()
                             .RowSpan(3)
                             .Assign(out SummaryViewExpandedBackground),
-                        new OrderTotalsView(useStandardStyling: true, expandedBackground: SummaryViewExpandedBackground) { BindingContext = ViewModel }
+                        new OrderTotalsView(autoStyleBasedOnItems: true, expandedBackgroundView: SummaryViewExpandedBackground) { BindingContext = ViewModel }
                             .Bottom()
                             .Row(OrderPageGridRow.Summary)
                             .Assign(out orderTotalsView)
@@ -148,7 +148,7 @@ namespace BraraRen.Mobile.Core.Screens.Order
                     {
                         orderTotalsView.ActionButton.SetStyle(
                             x.OnlineShoppingAvailable
-                                ? SelrefenButtonStyle.IndomitableBlue
+                                ? SelrefenButtonStyle.Primary
                                 : SelrefenButtonStyle.Disabled);
                     })
                     .DisposeWith(Disposables);

@@ -241,7 +241,7 @@ namespace BraraRen.Mobile.Core.Screens.OrderDetails
                                 TextColor = Styles.AppColours.GreyBlue,
                                 FontFamily = "Semibold"
                             }.FontSize(16).Paddings(20, 10, 20, 0).Margins(top: 8).Bind("Key", convert: (ValueTuple<CanonicalOrderItemKind, string> x) => x.Item2)),
-                            ItemTemplate = new CartOrderItemDataTemplateSelector(quantityCentre: true, showStorePricingMessages: false),
+                            ItemTemplate = new CartOrderItemDataTemplateSelector(readOnly: true),
                             Footer = new Grid()
                                 {
                                     Opacity = 0,

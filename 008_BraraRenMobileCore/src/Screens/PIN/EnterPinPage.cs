@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using ImTools;
 using BraraRen.Mobile.Core.Controls;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Fonts;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;

@@ -5,15 +5,10 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.ImageSource.Icon;
-using BraraRen.Mobile.Core.Models.Common.ValidationResult;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Account.Validation;
-using BraraRen.Mobile.Core.Screens.Inbox;
 using BraraRen.Mobile.Core.Services.Core.Authentication;
 using BraraRen.Mobile.Core.Services.Core.DebugContent;
 using BraraRen.Mobile.Core.Services.Core.DeepLink;
-using BraraRen.Mobile.Core.Services.Core.Message;
 using BraraRen.Mobile.Core.Services.Core.Pin;
 using BraraRen.Mobile.Core.Services.TestToken;
 using BraraRen.Mobile.Core.Services.User;
@@ -228,7 +223,7 @@ public class EnterPinViewModel : ViewModelBase, IExposeDebugActions, IRequireGoC
             // Starts a profiler session that times the post-PIN routing.
             MiniProfiler.StartNew("PostPin");
             await LaunchRoutingService.DetermineLaunchDestination()
-                .Navigate(NavigationService, clearNavigationStack: true);
+                .Navigate(NavigationService);
         }
     }
 
@@ -239,8 +234,8 @@ public class EnterPinViewModel : ViewModelBase, IExposeDebugActions, IRequireGoC
                 "If you've forgotten your PIN, you can log out and sign back in with your braraRen account", "Ok, log me out", "I remember my PIN"))
             return;
 
-        // StashToken is set before leaving through launch routing with authenticated false.
-        await AuthenticationService.Logout(new Services.Core.Authentication.Models.LogoutRequest(StashToken: true));
+        // Logs out, then leaves through launch routing with authenticated false.
+        await AuthenticationService.Logout(new Services.Core.Authentication.Models.LogoutRequest());
         await Continue(false);
     }
 
@@ -278,7 +273,7 @@ public class EnterPinViewModel : ViewModelBase, IExposeDebugActions, IRequireGoC
     
     private async Task CheckForMandatoryVersionUpdate()
     {
-        var appVersion = await AppVersionService.FetchAppVersionStatus(new GetAppVersionStatusRequestDTO());
+        var appVersion = await AppVersionService.FetchAppVersionStatus(new GetAppVersionStatusRequestDTO(), default);
         if (appVersion.Status.MandatoryUpdateAvailable)
         {
             // Development builds show a toast so testers can see that the update was recorded.

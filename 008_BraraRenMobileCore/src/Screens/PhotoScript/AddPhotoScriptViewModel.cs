@@ -10,7 +10,6 @@ using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using AiForms.Dialogs;
 using Essential.Interfaces.Connectivity;
 using NodaTime;
-using Filter = BraraRen.Mobile.Core.Screens.Products.Models.ProductFilter.Filter;
 using Xamarin.Essentials.Interfaces;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using System.Reactive.Disposables;
@@ -18,39 +17,17 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Prism.AppModel;
-using BraraRen.ApiClient.MySite;
-using BraraRen.ApiClient.MySite.Models;
-using BraraRen.Mobile.Core.Screens.MultibuyPromo.Models;
 using BraraRen.Mobile.Core.Screens.PhotoScript.Extensions;
-using BraraRen.Mobile.Core.Services.ApiClient;
-using BraraRen.Mobile.Core.Services.ApiClient.Models.Login;
-using BraraRen.Mobile.Core.Services.Authorisation;
-using BraraRen.Mobile.Core.Services.Cart;
-using BraraRen.Mobile.Core.Services.KeyStore;
-using BraraRen.Mobile.Core.Services.Login;
-using BraraRen.Mobile.Core.Services.MultibuyPromo;
-using BraraRen.Mobile.Core.Services.Permissions;
-using BraraRen.Mobile.Core.Services.Products;
-using BraraRen.Mobile.Core.Services.Telemetry;
-using BraraRen.Mobile.Core.Services.Telemetry.Models;
 using ReactiveUI;
 using BraraRen.Mobile.Core.Services.Core.DynamicValue;
-using BraraRen.Mobile.Core.Screens.Products.Models;
-using BraraRen.Mobile.Core.Screens.Software.Models;
 using BraraRen.DTO;
 using BraraRen.Mobile.Core.Screens.PhotoScript.Models;
 using BraraRen.Mobile.Core.Services.ImageResize;
-using BraraRen.Mobile.Core.Services.Migration;
 using BraraRen.Mobile.Core.Services.Navigation;
-using BraraRen.Mobile.Core.Services.Token;
 using BraraRen.Mobile.Core.Services.Order;
 using SkiaSharp;
-using static BraraRen.ApiClient.MySite.Models.Site;
-using static BraraRen.Mobile.Core.Constants.ShoppingApiConstants;
-using BraraRen.Mobile.Core.Services.App;
 using Serilog;
 using Xamarin.Essentials.Implementation;
-using static BraraRen.Mobile.Core.Constants.IntentionConstants.PharmacyByAddressConsts;
 
 namespace BraraRen.Mobile.Core.Screens.PhotoScript
 {
@@ -182,11 +159,11 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript
             var currMaxDimension = PhotoScriptViewModelExtensions.MaxDimension;
             var newQuality = await DialogService.DisplayNativePromptAsync("Set quality", 
                 "Enter a quality value between 1 and 100", 
-                currQuality.ToString(), keyboard: Prism.AppModel.KeyboardType.Numeric);
+                currQuality.ToString(), keyboardType: Prism.AppModel.KeyboardType.Numeric);
 
             var newMaxDimension = await DialogService.DisplayNativePromptAsync("Set max dimension", 
                 "Enter a max dimension value", 
-                currMaxDimension.ToString(), keyboard: Prism.AppModel.KeyboardType.Numeric);
+                currMaxDimension.ToString(), keyboardType: Prism.AppModel.KeyboardType.Numeric);
 
             // Quality is kept only if it parses to a whole number from 1 to 100; empty, cancelled,
             // non-numeric or out-of-range input leaves the old value in place.

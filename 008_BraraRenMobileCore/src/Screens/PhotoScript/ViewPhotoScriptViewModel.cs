@@ -134,8 +134,8 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript
             var isConfirmed = await DialogService.DisplayNativeAlertAsync(
                             title: "Delete",
                             message: "Are you sure you want to delete this paper script?",
-                            positiveButtonText: "Yes",
-                            negativeButtonText: "No");
+                            acceptButton: "Yes",
+                            cancelButton: "No");
 
             if (!isConfirmed)
             {

@@ -9,7 +9,6 @@ using BraraRen.Mobile.Core.Helpers;
 using BraraRen.Mobile.Core.Playground.Controls.Input;
 using BraraRen.Mobile.Core.Resources.Images;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.Convenience;
 using BraraRen.Mobile.Core.Screens.Product.Extensions;
 using BraraRen.Mobile.Core.Screens.Product.Models;
 using BraraRen.Mobile.Core.Screens.Product.Views;
@@ -18,7 +17,6 @@ using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;
 using ShoppingApi.Shared.DTO.Product;
-using Styles;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -185,7 +183,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
 
 
                p.IsOnSale ? new Label { TextColor = AppColors.Accent, Text = "SAVE " + p.PriceOnSaleDiscountAmount?.ToDollarCurrencyString() }.Font(style: "Semibold", size: 14).Margin( horizontal: 20) : null,
-               p.Rating.HasValue ? new ProductRatingSummaryView(this.Styles, width: 20, 18, showLabel:true, showRatingCount:false) { Rating = p.Rating.Value, TotalRatings = p.RatingDistribution?.Sum(r => r.Value) }.Margin(horizontal: 20).WithNativeTouchEffect(() =>
+               p.Rating.HasValue ? new ProductRatingSummaryView(this.Styles, 20, 18, isRatingNumberVisible: true) { Rating = p.Rating.Value, TotalRatings = p.RatingDistribution?.Sum(r => r.Value) }.Margin(horizontal: 20).WithNativeTouchEffect(() =>
                {
                    // The ratings section is created only when the product has a rating. Tapping
                    // the summary does nothing until it exists.
@@ -237,8 +235,8 @@ namespace BraraRen.Mobile.Core.Screens.Product
                         Spacing = 30,
                         Children =
                             {
-                                new ProductRatingSummaryView(this.Styles, width: 20, 18, showLabel:true, showRatingCount:false) { Rating = p.Rating.Value, TotalRatings = p.RatingDistribution?.Sum(r => r.Value) },
-                                new ProductRatingDistributionView(this.Styles, width: 16, height: 16){RatingDistribution = p.RatingDistribution},
+                                new ProductRatingSummaryView(this.Styles, 20, 18, isRatingNumberVisible: true) { Rating = p.Rating.Value, TotalRatings = p.RatingDistribution?.Sum(r => r.Value) },
+                                new ProductRatingDistributionView(this.Styles, starSize: 16, fontSize: 16){RatingDistribution = p.RatingDistribution},
                                 new CachedImage { Source = Images.RatingsTrustMark, HeightRequest=40, WidthRequest=106, Aspect = Aspect.AspectFit }.Start(),
                                 new BoxView { BackgroundColor = Color.FromHex("D7DAD7") }.Height(1).FillHorizontal().Margins(0, 0, 0, -15),
 

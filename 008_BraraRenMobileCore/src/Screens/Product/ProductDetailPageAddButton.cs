@@ -82,7 +82,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
                 BorderColor = Styles.Instance.AppColours.GreyWeb;
                 BackgroundColor = Styles.Instance.AppColours.GreyWeb;
             }
-            else if (state.Status == ItemInOrderStatus.InStore || qty == 0)
+            else if (state.Status == ItemInOrderStatus.NotInOrder || qty == 0)
             {
                 if (ViewModel.Product.InStoreOnly)
                 {

@@ -5,8 +5,6 @@ using CommunityToolkit.Mvvm.Input;
 using CustomerApi.Shared.DTO;
 using BraraRen.DTO.Prescription;
 using BraraRen.DTO.User;
-using BraraRen.Mobile.Core.Authentication;
-using BraraRen.Mobile.Core.Navigation;
 using BraraRen.Mobile.Core.Resources.Images;
 using BraraRen.Mobile.Core.Services.Ndss;
 using BraraRen.Mobile.Core.Services.Order;
@@ -20,20 +18,16 @@ using ReactiveUI;
 using System.Reactive.Linq;
 using ShoppingApi.Shared.DTO.Product;
 using BraraRen.Mobile.Core.Helpers.Ads;
-using BraraRen.Mobile.Core.Services.Qualify.DTO;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Extensions;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using BraraRen.DTO.Product;
-using StringExtensions = BraraRen.Mobile.Core.Extensions.StringExtensions;
 using System.Reactive;
 using System.Threading;
 using DynamicData;
-using BraraRen.Mobile.Core.Services.Ndss.Dtos;
 using Sentry;
 using Serilog;
-using ObjectExtensions = BraraRen.Mobile.Core.Extensions.ObjectExtensions;
 using BraraRen.DTO.Ndss;
 using BraraRen.DTO.Shared;
 using BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Ndss;
@@ -286,7 +280,7 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
       // again is blocked and the shopper is sent to the cart or NDSS items screen.
       NdssItemOrderRestriction = alreadyHasInOrder && FixedCustomer == null
         ? NdssOrderRestriction.Restricted
-        : NdssOrderRestriction.NotRestricted;
+        : NdssOrderRestriction.Unrestricted;
 
       // Order state for an NDSS item is tracked per customer; a null FixedCustomer leaves the
       // customer unset until one is chosen on add.
@@ -327,7 +321,7 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
 
     // Only an item not yet in the order is added, at quantity 1; once tracked, quantity changes go
     // through the increment and decrement commands.
-    if (product.OrderState.Status == OrderItemStateStatus.Untracked)
+    if (product.OrderState.Status == ItemInOrderStatus.NotInOrder)
     {
       await OrderService.SetEcomItemQuantity(product,
         new SponsorTags(product.Product.Extensions?.SponsorAdId, product.Product.Extensions?.SponsorPageLocation,
@@ -380,8 +374,8 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
             StringComparer.OrdinalIgnoreCase)
           .ToList(),
         x => $"{x.GivenName} {x.Surname}",
-        subCaptionSelect: x => x.NdssNumber != null ? $"NDSS {x.NdssNumber}" : "",
-        continueText: "Continue", image: Images.Ndss);
+        subtitleSelector: x => x.NdssNumber != null ? $"NDSS {x.NdssNumber}" : "",
+        continueText: "Continue", iconImage: Images.Ndss);
     }
 
     if (customer == null)
@@ -391,7 +385,7 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
     // add is abandoned and FixedCustomer stays unchanged.
     if (string.IsNullOrWhiteSpace(customer?.NdssNumber)
         && await this.ShowNdssNumberDialogAsync(customer!, x =>
-          x.SetResult = NdssSetResult.AfterPrompt) != NdssDialogOutcome.Success)
+          x.SetResult = NdssSetResult.AfterPrompt) != NdssDialogOutcome.Continue)
       return false;
 
     // The count is refreshed because the dialog may have just saved a number, which can turn on
@@ -420,7 +414,7 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
     // The cached prescription list is preferred; the network fetch runs only when the cache or its
     // NDSS product list is null.
     var thisProductInListByCustomer = (await ScriptListService.GetCachedCustomerPrescriptions())?.NdssProducts
-                                      ?? (await ScriptListService.FetchCustomerPrescriptions(new())).NdssProducts;
+                                      ?? (await ScriptListService.FetchCustomerPrescriptions(new(), ct)).NdssProducts;
 
     // Entries are grouped by customer and the first is kept, so a duplicate entry for one customer
     // does not throw in ToDictionary.
@@ -444,11 +438,11 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
         Message = message,
         SuccessMessage = successMessage,
         Action = isAdd
-          ? async () =>
+          ? (Func<Task>)(async () =>
           {
             await NdssService.AddNdssProductToList(c.CustomerId, Product.Product.Sku,
               Product.Product.Name, ct);
-          }
+          })
           : async () =>
           {
             await NdssService.RemoveNdssProductFromList(c.CustomerId, Product.Product.Sku, ct);
@@ -457,7 +451,7 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
     }).ToList();
 
     var result = await DialogService.Choose("What do you want to do?", options,
-      x => x.Message, image: Images.Ndss);
+      x => x.Message, iconImage: Images.Ndss);
 
     if (result == null)
     {

@@ -8,12 +8,10 @@ using BraraRen.Mobile.Core.Screens.Product.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.Product;
-using BraraRen.Mobile.Core.Services.ShoppingList;
 using NodaTime;
 using ReactiveUI;
 using Serilog;
 using ShoppingApi.Shared.DTO.Product;
-using ShoppingApi.Shared.DTO.ShoppingList;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -566,7 +564,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
 
       // The first tap adds one unit with sponsor tags. Later taps offer the choice to remove the
       // item or change its quantity.
-      if (suggestion.OrderState.Status == OrderItemStateState.Empty)
+      if (suggestion.OrderState.Status == ItemInOrderStatus.NotInOrder)
       {
         await OrderService.SetEcomItemQuantity(suggestion, new SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId), 1);
         return default;

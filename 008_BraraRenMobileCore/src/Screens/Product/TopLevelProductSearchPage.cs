@@ -4,15 +4,11 @@ using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Controls;
-using BraraRen.Mobile.Core.Screens.Product.Model;
 using BraraRen.Mobile.Core.Screens.Product.Views;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Dashboard;
 using BraraRen.Mobile.Core.Screens.Order.Views;
 using BraraRen.Mobile.Core.Services;
-using BraraRen.Mobile.Core.Services.ApiClients;
-using BraraRen.Mobile.Core.Services.Device;
-using BraraRen.Mobile.Core.Services.Shopping;
 using BraraRen.Mobile.Core.Style;
 using Prism.Navigation;
 using ReactiveUI;
@@ -44,7 +40,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
         protected override bool ExpectedPresentationIsTabbedHint => true;
 
        protected override bool PreventStatusBarColourOnFirstOnAppearing => true;
-        public TopLevelProductSearchPage(ProductSearchViewModel viewModel, IStyles styles, Func<ProductSearchResultViewWithSponsoredRow> resultViewFactory) : base(viewModel, styles, migratedFromFlyoutPage: true)
+        public TopLevelProductSearchPage(ProductSearchViewModel viewModel, IStyles styles, Func<ProductSearchResultViewWithSponsoredRow> resultViewFactory) : base(viewModel, styles)
         {
             _lastHandledScrollEvent = DateTimeOffset.Now;
             ShouldRemoveBottomPadding = true;

@@ -1,8 +1,6 @@
 using BraraRen.DTO.Rewards;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Shopping.Items.Baskets.View;
 using BraraRen.Mobile.Core.Services.Rewards;
-using BraraRen.Mobile.ShoppingApi.Client;
 
 using Prism.Navigation;
 

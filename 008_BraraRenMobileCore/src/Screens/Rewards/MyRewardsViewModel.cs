@@ -327,14 +327,14 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
         }
 
         // Wrapper to get intellisense
-        public Task ChangeRewardsOfferMode(RewardsScreenOffersMode newMode, CancellationToken cancel)
+        public Task ChangeRewardsOfferMode(RewardsScreenOffersMode newMode, CancellationToken cancel = default)
         {
             // Setting the mode through the property raises the dependent offer notifications.
             OffersMode = newMode;
             return Task.CompletedTask;
         }
 
-        public Task ShowOfferDetails(RewardsOfferViewModel vm, CancellationToken cancel)
+        public Task ShowOfferDetails(RewardsOfferViewModel vm, CancellationToken cancel = default)
         {
             return MobileDialogService.DisplayCustom<RewardsOfferDialogView>(vm);
         }
@@ -562,7 +562,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
 
             try
             {
-                await RewardsService.ConfirmLoyaltyAccount(new ConfirmLoyaltyAccountRequestDTO()
+                await RewardsService.ConfirmLoyaltyAccount(new BraraRen.DTO.Rewards.ConfirmLoyaltyAccountRequestDTO()
                 {
                     Token = VerificationCode
                 }, ct);

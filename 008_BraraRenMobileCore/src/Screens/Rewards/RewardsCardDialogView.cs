@@ -3,7 +3,6 @@ using FFImageLoading.Forms;
 using Humanizer;
 using BraraRen.Mobile.Core.Resources.Images;
 using BraraRen.Mobile.Core.Style;
-using BraraRen.Mobile.Core.Xaml.Helpers;
 using Prism.Services.Dialogs;
 using Serilog;
 using System;

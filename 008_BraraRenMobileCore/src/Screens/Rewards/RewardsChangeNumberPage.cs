@@ -62,7 +62,7 @@ public class RewardsChangeNumberPage : SelrefenDetailPage<RewardsChangeNumberVie
                             x.SetState(new SelrefenButtonState(
                                 ViewModel.CanLinkRewardsNumber
                                     ? SelrefenButtonStyle.Primary
-                                    : SelrefenButtonStyle.Invalid, "Change Rewards Number")
+                                    : SelrefenButtonStyle.Disabled, "Change Rewards Number")
                             );
                         }).Assign(out LinkRewardsNumberButton).AsyncWrapped(),
                     DialogLabel("Having issues with Rewards?", true),
@@ -101,7 +101,7 @@ public class RewardsChangeNumberPage : SelrefenDetailPage<RewardsChangeNumberVie
                     // Keeps the button's existing text and only switches between the Primary and
                     // Invalid styles.
                     LinkRewardsNumberButton.SetState(
-                        new SelrefenButtonState(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Invalid,
+                        new SelrefenButtonState(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled,
                             LinkRewardsNumberButton.Text)).FireAndForgetSafeAsync();
                 }
             });

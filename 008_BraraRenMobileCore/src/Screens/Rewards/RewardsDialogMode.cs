@@ -6,6 +6,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
     public enum RewardsDialogMode
     {
         ChangeNumber=0,
+        Default = ChangeNumber,
         SetNumberForMultipleMatch,
         EnterVerificationCode
     }

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using BraraRen.DTO.Rewards;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers.Validation;
-using BraraRen.Mobile.Core.Screens.Abstractions.Base;
 using BraraRen.Mobile.Core.Screens.Abstractions.Dialog;
 using BraraRen.Mobile.Core.Screens.Abstractions.Dialog.SystemDialogs;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
@@ -15,7 +14,6 @@ using BraraRen.Mobile.Core.Services.Rewards;
 using Prism.Services.Dialogs;
 using ReactiveUI;
 using Serilog;
-using static BraraRen.Mobile.Core.Helpers.ExceptionHelper;
 
 namespace BraraRen.Mobile.Core.Screens.Rewards
 {

@@ -5,26 +5,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using DynamicData;
 using BraraRen.Mobile.Core;
-using BraraRen.Mobile.Core.Drawable.View;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Extensions.Controls.Grid;
 using BraraRen.Mobile.Core.Helpers.Validation;
 using BraraRen.Mobile.Core.Playground.Controls.Input;
-using BraraRen.Mobile.Core.Playground.Views;
-using BraraRen.Mobile.Core.Playground.XamarinCommunityToolkitMarkup.Setup;
 using BraraRen.Mobile.Core.Resources;
 using BraraRen.Mobile.Core.Resources.Images;
-using BraraRen.Mobile.Core.Screens.Account.Views;
-using BraraRen.Mobile.Core.Screens.Abstractions.Alert;
 using BraraRen.Mobile.Core.Screens.Abstractions.ContentView;
 using BraraRen.Mobile.Core.Screens.Abstractions.Dialog;
-using BraraRen.Mobile.Core.Screens.Dashboard.DataBindings.HealthOrder;
-using BraraRen.Mobile.Core.Screens.Dashboard.Views.HealthOrder;
-using BraraRen.Mobile.Core.Screens.OrderHistory.Views;
-using BraraRen.Mobile.Core.Screens.Profile.Views;
 using BraraRen.Mobile.Core.Screens.Rewards.Views;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
-using BraraRen.Mobile.Core.Screens.Scene.Views;
 using BraraRen.Mobile.Core.Style;
 using OneOf;
 using Prism.Services.Dialogs.Xaml;
@@ -247,7 +237,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
         FormEntry DialogEntry(Keyboard keyboardType)
         {
             // Entries start hidden, and the Mode subscription decides which one to show.
-            return new FormEntry(false) {IsVisible = false}.This(entry =>
+            return new FormEntry(false) {IsVisible = false}.Invoke(entry =>
             {
                 entry.Entry.BackgroundColor = Styles.AppColours.GreyBlue.MultiplyAlpha(0.05);
                 entry.Entry.HorizontalTextAlignment = TextAlignment.Center;

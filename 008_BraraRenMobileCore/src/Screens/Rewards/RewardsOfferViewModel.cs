@@ -1,10 +1,7 @@
 using CustomerApi.Shared.DTO;
 using BraraRen.DTO.Offers;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Screens.QRCodeScanner;
-using BraraRen.Mobile.Core.Screens.QRCodeScanner.Models;
 using BraraRen.Mobile.Core.Services.Offers;
-using BraraRen.Mobile.ShoppingApi.Client;
 
 using Prism.Navigation;
 
@@ -19,6 +16,7 @@ using System.Reactive;
 using System.Threading.Tasks;
 
 using Xamarin.Essentials;
+using Xamarin.Essentials.Interfaces;
 
 namespace BraraRen.Mobile.Core.Screens.Rewards
 {
@@ -32,6 +30,8 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
         public INavigationService NavigationService { get; }
 
         public IOfferService OfferService { get; }
+
+        public IBrowser Browser => Prism.PrismApplicationBase.Current.Container.Resolve<IBrowser>();
 
         public CustomerOfferDTO Offer
         {

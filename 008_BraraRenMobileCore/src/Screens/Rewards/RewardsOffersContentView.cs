@@ -11,7 +11,6 @@ using BraraRen.Mobile.Core.Screens.Homepage.HomepageContent.RewardsSection;
 using BraraRen.Mobile.Core.Screens.Rewards;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;
-using BraraRen.Mobile.Core.Style.Helpers;
 using Xamarin.Forms;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.CommunityToolkit.Markup.LeftToRight;

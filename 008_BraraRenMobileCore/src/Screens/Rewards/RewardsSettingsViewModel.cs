@@ -1,4 +1,3 @@
-using BraraRen.Mobile.Core.Resources.Strings;
 using BraraRen.Mobile.Core.Screens.More.MenuSupport;
 using BraraRen.Mobile.Core.Services.Rewards;
 using BraraRen.Mobile.Core.Style;

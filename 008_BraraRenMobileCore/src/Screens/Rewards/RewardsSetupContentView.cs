@@ -2,13 +2,11 @@ using System.Reactive;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.Mobile.Core.Contracts.ViewModels;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers.Validation;
 using BraraRen.Mobile.Core.Screens.Abstractions.ContentView;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using Xamarin.CommunityToolkit.Markup;
-using BraraRen.Mobile.Core.Screens.Scene.Views.ContentViews;
 using BraraRen.Mobile.Core.Style;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
@@ -96,7 +94,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                                     .Assign(out RewardsNumberEntry)),
                             ViewModel.SetupMode switch
                             {
-                                RewardScreenSetupMode.EnterRewardsNumber => new Button
+                                RewardScreenSetupMode.SetNumberForMultipleMatch => new Button
                                 {
                                     Command = ViewModel.LinkRewardsNumberCommand
                                 }

@@ -29,7 +29,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
             BackgroundColor = styles.AppColours.Accent;
             Content = new ScrollView
             {
-                Padding = 20 * Styles.SpacingMultiplier,
+                Padding = 20 * BraraRen.Mobile.Core.Style.Styles.SpacingMultiplier,
                 Content = new StackLayout
                 {
                     Spacing = 10,
@@ -56,7 +56,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
             => new Frame {
                 CornerRadius = 10,
                 BackgroundColor = Color.White,
-                Padding = 20 * Styles.SpacingMultiplier,
+                Padding = 20 * BraraRen.Mobile.Core.Style.Styles.SpacingMultiplier,
                 Content = new StackLayout
                 {
                     Children =
@@ -76,7 +76,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                                     HorizontalOptions = LayoutOptions.Center
                                 },
                                 new Label {
-                                        FontFamily = BraraRen.Mobile.Core.Style.FontFamily.Semibold,
+                                        FontFamily = Fonts.Semibold,
                                         HorizontalTextAlignment = TextAlignment.Center,
                                         FontSize = 24,
                                         HorizontalOptions = LayoutOptions.Center
@@ -88,7 +88,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                         },
                      new Label {
                          Text = "Rewards Balance",
-                         FontFamily = BraraRen.Mobile.Core.Style.FontFamily.Semibold,
+                         FontFamily = Fonts.Semibold,
                          HorizontalTextAlignment = TextAlignment.Center,
                          FontSize = 14
                      },
@@ -105,7 +105,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
             {
                 CornerRadius = 10,
                 BackgroundColor = Color.White,
-                Padding = 20 * Styles.SpacingMultiplier,
+                Padding = 20 * BraraRen.Mobile.Core.Style.Styles.SpacingMultiplier,
                 Content = new StackLayout
                 {
                     Children =
@@ -120,7 +120,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                                         // There is no icon here, unlike the points row, but the
                                         // same horizontal row is kept so both balance frames line
                                         // up the same way.
-                                        FontFamily = BraraRen.Mobile.Core.Style.FontFamily.Semibold,
+                                        FontFamily = Fonts.Semibold,
                                         HorizontalTextAlignment = TextAlignment.Center,
                                         FontSize = 24,
                                         HorizontalOptions = LayoutOptions.Center
@@ -134,7 +134,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                         },
                      new Label {
                          Text = "Dollar Amount Redeemable In-Store",
-                         FontFamily = BraraRen.Mobile.Core.Style.FontFamily.Semibold,
+                         FontFamily = Fonts.Semibold,
                          HorizontalTextAlignment = TextAlignment.Center,
                          FontSize = 14
                      },
@@ -160,7 +160,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                         LoyaltyCard().Margin(10 * Styles.SpacingMultiplier, 0),
                         new Label
                         {
-                            FontFamily = BraraRen.Mobile.Core.Style.FontFamily.LibreBarcode39,
+                            FontFamily = Fonts.Barcode,
                             FontSize = 60
                         }
                         .Center()

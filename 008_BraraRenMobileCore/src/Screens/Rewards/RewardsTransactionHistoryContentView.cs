@@ -8,6 +8,7 @@ using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 using Xamarin.CommunityToolkit.Markup.LeftToRight;
+using Transaction = BraraRen.DTO.Rewards.LoyaltyOneApiTransactionDTO;
 
 namespace BraraRen.Mobile.Core.Screens.Rewards
 {
@@ -49,7 +50,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                 ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepScrollOffset,
                 GroupHeaderTemplate = new DataTemplate(() => new Label()
                         {
-                            TextColor = Styles.Instance.AppColours.GreyWeb,
+                            TextColor = Styles.AppColours.GreyWeb,
                             FontSize = 16,
                             FontFamily = "Semibold"
                         }

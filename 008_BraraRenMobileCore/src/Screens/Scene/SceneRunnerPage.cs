@@ -13,7 +13,6 @@ using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Scene.Items.Abstractions;
 using BraraRen.Mobile.Core.Screens.Scene.Items.Freetext;
-using BraraRen.Mobile.Core.Screens.Scene.Items.Freetext.Abstractions;
 using BraraRen.Mobile.Core.Screens.Scene.Items.RunActivity;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Services.Core.DebugContent;
@@ -82,7 +81,7 @@ public class SceneRunnerPage : BasePage<SceneRunnerViewModel>, IExternalProceedB
             {
                 this.LoadingIndicator?
                     .FadeTo(x ? 1 : 0, 
-                        x ? 50 : 50);
+                        x ? 50u : 50u);
             })
             .DisposeWith(ViewModel!.Disposables);
 

@@ -21,7 +21,6 @@ using ReactiveUI;
 using Sentry;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
-using Setters = BraraRen.Mobile.Core.Helpers.Setters;
 
 namespace BraraRen.Mobile.Core.Screens.Scripts
 {

@@ -219,7 +219,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts
                 .Transform(g => new ObservableGroupedCollection<CustomerStubDTO, NdssProductViewModel, string>(g))
                 .Sort(SortExpressionComparer<ObservableGroupedCollection<CustomerStubDTO, NdssProductViewModel, string
                         >>.Descending(
-                            a => a.Key.RelationshipKind == CustomerRelationshipKind.User)
+                            a => a.Key.RelationshipKind == CustomerRelationshipKind.Self)
                         .ThenByAscending(a => a.Key.GivenName))
                 .Bind(out _groupedNdssProducts)
                 .DisposeMany()
@@ -425,7 +425,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts
 
 
             EmptyDependants =
-                scriptsCustomers.Where(c => c.RelationshipKind == CustomerRelationshipKind.Dependent)
+                scriptsCustomers.Where(c => c.RelationshipKind == CustomerRelationshipKind.Dependant)
                     .Select(c => new PrescriptionSubject(c.CustomerId, GetCustomerPatientDisplayName(c)))
                     .Where(d => !patientIds.Contains(d.Id) || emptyPatientIds.Contains(d.Id))
                     .ToImmutableList();

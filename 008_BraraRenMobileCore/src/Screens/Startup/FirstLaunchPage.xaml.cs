@@ -114,7 +114,7 @@ namespace BraraRen.Mobile.Core.Screens.Startup
                                 FontFamily = "Bold",
                             }.TextCenter().Center().Assign(out welcomeMessageLabel)
                         },
-                        Padding = new Thickness(30, 20, 30, 40).Multiply(Style.Styles.FontSizeMultiplier)
+                        Padding = new Thickness(30, 20, 30, 40).Multiply(BraraRen.Mobile.Core.Style.Styles.FontSizeMultiplier)
                     }.Center().Row(0).Assign(out StackLayout sl)
                 }
             }.FillExpand();

@@ -3,11 +3,6 @@ using System.Collections.Generic;
 using System.Reactive;
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.Mobile.Core.Lib;
-using BraraRen.Mobile.Core.Models.Core.Startup;
-using BraraRen.Mobile.Core.Models.Navigation;
-using BraraRen.Mobile.Core.PnmLite;
-using BraraRen.Mobile.Core.Screens.Abstractions.Interfaces;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Services.Core.Authentication;
 using BraraRen.Mobile.Core.Services.Core.Authentication.Models;
@@ -15,7 +10,6 @@ using BraraRen.Mobile.Core.Services.Core.Cache;
 using BraraRen.Mobile.Core.Services.Core.DeepLink;
 using BraraRen.Mobile.Core.Services.Core.DeepLink.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.Core.LaunchInformation;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting.Models;
 using BraraRen.DTO.AppVersion;
@@ -134,7 +128,7 @@ public class FirstLaunchViewModel : ViewModelBase, IHandleDeepLinks, IRequireGoC
                             TryShowToast("Mandatory update is required");
                         }
                         
-                        await LaunchDestination.ForAbsoluteRoute(nameof(MandatoryUpdatePage), parameters: new Dictionary<string, object> { ["Alert"] = mandatoryAlert }).Navigate(NavigationService);
+                        await LaunchDestination.ForAbsoluteRoute(nameof(MandatoryUpdatePage), ps: new Dictionary<string, object> { ["Alert"] = mandatoryAlert }).Navigate(NavigationService);
                         return;
                     }
                 }
@@ -149,7 +143,7 @@ public class FirstLaunchViewModel : ViewModelBase, IHandleDeepLinks, IRequireGoC
             {
                 // The session is cleared without confirmation before every login attempt, so each
                 // pass starts from a signed-out state.
-                await AuthenticationService.Logout(new LogoutRequest(showConfirmation: false), ct);
+                await AuthenticationService.Logout(new LogoutRequest(), ct);
             }
             catch (Exception e)
             {

@@ -14,4 +14,9 @@ public enum SelectStoreContext
     /// Store lookup and selection when changing the primary store.
     /// </summary>
     PrimaryStore,
+
+    /// <summary>
+    /// The page's name for OrderStore: opened modally from the cart.
+    /// </summary>
+    CartStoreSelector = OrderStore,
 }

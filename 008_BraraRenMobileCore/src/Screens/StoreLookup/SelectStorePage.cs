@@ -4,7 +4,6 @@ using BraraRen.Mobile.Core.Screens.Onboarding;
 using BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Screens.StoreLookup.Views;
-using BraraRen.Mobile.Core.Services.Shopping.Cart;
 using BraraRen.Mobile.Core.Services.TokenLookup;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;

@@ -1,16 +1,11 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using BraraRen.DTO.ShoppingCart;
 using BraraRen.DTO.StoreLookup;
 using BraraRen.Mobile.Core.Screens.Abstractions.Dialog;
-using BraraRen.Mobile.Core.Screens.Abstractions.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Screens.Onboarding;
 using BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.Core.Navigation;
-using BraraRen.Mobile.Core.Services.Shopping.Cart;
-using BraraRen.Mobile.Core.Services.Storelookup;
 using Prism.Common;
 using Prism.Navigation;
 using ReactiveUI;

@@ -12,7 +12,6 @@ using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Extensions.Controls.Grid;
 using BraraRen.Mobile.Core.Resources.Images;
 using BraraRen.Mobile.Core.Screens.Abstractions.ContentView;
-using BraraRen.Mobile.Core.Screens.Messages;
 using BraraRen.Mobile.Core.Screens.StoreLookup.Models;
 using BraraRen.Mobile.Core.Screens.StoreLookup.Views;
 using BraraRen.Mobile.Core.Style;
@@ -194,7 +193,7 @@ namespace BraraRen.Mobile.Core.Screens.StoreLookup
                                 convert: static (StoreStubDTO x) =>
                                     x?.ToFormattedAddressStringWithoutStoreName(14) ?? (FormattedString)""),
                         
-                        new Label { FontFamily = "fa6-regular", TextColor = Style.Styles.Instance.AppColours.Accent, Text = "\uF5EB" }
+                        new Label { FontFamily = "fa6-regular", TextColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Accent, Text = "\uF5EB" }
                             .Left()
                             .Top()
                             .Column(0)

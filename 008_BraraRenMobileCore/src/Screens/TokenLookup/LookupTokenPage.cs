@@ -3,6 +3,10 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup;
 
 using System.Reactive;
 using System.Reactive.Linq;
+using BraraRen.Mobile.Core.Screens.Abstractions.Page;
+using BraraRen.Mobile.Core.Screens.Scene.Models;
+using BraraRen.Mobile.Core.Services.Reload;
+using BraraRen.Mobile.Core.Playground.Controls.Input;
 using Xamarin.CommunityToolkit.Markup.LeftToRight;
 using Run = BraraRen.DTO.StructuredText.Span;
 
@@ -95,7 +99,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 									.Margin(new Thickness(20,20,20,0).Multiply(Styles.SpacingMultiplier))
 									.CenterHorizontal()
 									.Row(LookupTokenPageRows.TokenImage)
-									.BindTapGesture(nameof(QRView.OpenInBrowserCommand))
+									.BindTapGesture(nameof(LookupTokenViewModel.OpenInBrowserCommand))
 									.Assign(out QRView),
 
 									new StackLayout
@@ -451,7 +455,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 			return Unit.Default;
 		}
 
-		var isError							= response.Outcome != PerformTokenLookupOutcome.Success;
+		var isError							= response.Outcome != PerformTokenLookupOutcome.Found;
 		var isSuccess						= !isError;
 		// Despite the name, this is true only for deep-link ingestion, and it drives the
 		// multiple-scripts hint.
@@ -460,7 +464,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 		var isManualIngestionOnDevice		= ViewModel.IngestionMethod == TokenIngestionMethod.DeepLink && !IsAndroid;
 		var isTokenReadFromPaperPrescript	= ViewModel.IngestionMethod == TokenIngestionMethod.QrCodeReader;
 		// Share is offered only after a successful lookup of a scanned QR code.
-		var isLookupResponsePrinted			= response.Outcome == PerformTokenLookupOutcome.Success && ViewModel.IngestionMethod == TokenIngestionMethod.ScanQrCode;
+		var isLookupResponsePrinted			= response.Outcome == PerformTokenLookupOutcome.Found && ViewModel.IngestionMethod == TokenIngestionMethod.ScanQrCode;
 
 		if (isError)
 		{

@@ -12,8 +12,6 @@ using BraraRen.DTO.TokenLookup;
 using BraraRen.DTO.User;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel.Injection;
-using BraraRen.Mobile.Core.Screens.QRScanner;
 using BraraRen.Mobile.Core.Services.Core.DebugContent;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.QRRender;
@@ -67,6 +65,8 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
 
         private readonly Lazy<IShare> _shareFactory;
         protected IShare Share => _shareFactory.Value;
+        private readonly Lazy<ISms> _smsFactory;
+        protected ISms Sms => _smsFactory.Value;
 
         private readonly Lazy<IUserService> _userService;
         public IUserService UserService => _userService.Value;
@@ -123,7 +123,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
         public ReactiveCommand<Unit, Unit> ShowDisableDeeplinkingInstructionsCommand { get; set; }
 
         #endregion
-        public LookupTokenViewModel(Lazy<ILogger> loggerFactory, Lazy<IConfiguration> configurationFactory, Lazy<INavigationService> navigationServiceFactory, Lazy<ITokenLookupService> tokenLookupServiceFactory, Lazy<IQRRenderService> qrRenderServiceFactory, Lazy<Services.TestToken.ITestTokenService> testTokenServiceFactory, Lazy<IPageDialogService> mobileDialogServiceFactory, Lazy<IBrowser> browserFactory, Lazy<ILaunchRoutingService> launchRoutingServiceFactory, Lazy<IShare> shareFactory, Lazy<IUserService> userService, Lazy<IOrderService> orderService) : base(loggerFactory, navigationServiceFactory)
+        public LookupTokenViewModel(Lazy<ILogger> loggerFactory, Lazy<IConfiguration> configurationFactory, Lazy<INavigationService> navigationServiceFactory, Lazy<ITokenLookupService> tokenLookupServiceFactory, Lazy<IQRRenderService> qrRenderServiceFactory, Lazy<Services.TestToken.ITestTokenService> testTokenServiceFactory, Lazy<IPageDialogService> mobileDialogServiceFactory, Lazy<IBrowser> browserFactory, Lazy<ILaunchRoutingService> launchRoutingServiceFactory, Lazy<IShare> shareFactory, Lazy<IUserService> userService, Lazy<IOrderService> orderService, Lazy<ISms> smsFactory) : base(loggerFactory, navigationServiceFactory)
         {
             using var _ = this.ProfileMethodStepWithClassName();
             _tokenLookupServiceFactory = tokenLookupServiceFactory;
@@ -133,6 +133,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
             _browserFactory = browserFactory;
             _launchRoutingServiceFactory = launchRoutingServiceFactory;
             _shareFactory = shareFactory;
+            _smsFactory = smsFactory;
             _userService = userService;
             _orderService = orderService;
 
@@ -200,7 +201,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
                 return;
             
             var message = $"{patient.GivenName[0]}{patient.FamilyName[0]}'s " + $"script for {brand}: {url}";
-            await Xamarin.Essentials.Sms.ComposeAsync(new SmsMessage() { Body = message });
+            await Sms.ComposeAsync(new SmsMessage() { Body = message });
         }
 
         #region commands
@@ -231,7 +232,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
                 if (IngestionMethod != TokenIngestionMethod.DeepLink || PresentingModallyFromDeepLink)
                     await NavigationService.GoBackAsync(new NavigationParameters { { "refresh", true } }, useModalNavigation: true, animated: true);
                 else
-                    await LaunchRoutingService.DetermineLaunchDestination().Navigate(NavigationService, animateNavigation: true);
+                    await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService, animated: true);
             }
             catch (Exception e)
             {
@@ -306,12 +307,12 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
             // Order matters: a modal deep-link presentation pops, even though its ingestion method
             // is DeepLink. Only a non-modal deep link falls through to the launch-destination
             // routing.
-            if (PresentingModallyFromDeepLink || IngestionMethod == TokenIngestionMethod.Manual)
+            if (PresentingModallyFromDeepLink || IngestionMethod == TokenIngestionMethod.ManualEntry)
                 await PopImpl();
             else if (IngestionMethod != TokenIngestionMethod.DeepLink)
                 await GoBackImpl();
             else
-                await LaunchRoutingService.DetermineLaunchDestination().Navigate(NavigationService, animateNavigation: true);
+                await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService, animated: true);
         }
 
         private async Task OpenInBrowserImpl(CancellationToken canceller)
@@ -344,7 +345,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
             // ignoring case. If the dialog returns null, the previous WhoFor is kept, so callers
             // check WhoFor again after calling this. UserProfile must already be loaded, since its
             // Customers list is read directly.
-            WhoFor = await MobileDialogService.Choose("Who is this eScript for?", UserProfile.Customers.OrderByDescending(x => x.RelationshipKind == CustomerRelationshipKind.Self).ThenBy(x => x.GivenName, StringComparer.OrdinalIgnoreCase).ToList(), x => (x.GivenName + " " + x.Surname).ToUpper(), buttonText: "Continue") ?? WhoFor;
+            WhoFor = await MobileDialogService.Choose("Who is this eScript for?", UserProfile.Customers.OrderByDescending(x => x.RelationshipKind == CustomerRelationshipKind.Self).ThenBy(x => x.GivenName, StringComparer.OrdinalIgnoreCase).ToList(), x => (x.GivenName + " " + x.Surname).ToUpper(), continueText: "Continue") ?? WhoFor;
         }
 
         private async Task ShowDisableDeeplinkingInstructionsImpl(CancellationToken arg)
@@ -403,10 +404,10 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
 
         public async Task SetQRImage(string t, Color colour)
         {
-            // The QR is rendered in black on white with option value 16 and gravatar off. The
+            // The QR is rendered in black on white with option value 16 and no quiet zone. The
             // property setter raises PropertyChanged again after setting, so the image refreshes
             // even if the same stream is assigned.
-            this.QRImage = (await this.QRRenderService.RenderQR<Stream>(new RenderQRRequest<Stream>(t, new RenderQROptions(16, useGravatar: false, false, new QRRenderService.ColourPreferences(colour, Color.White))))).Output;
+            this.QRImage = (await this.QRRenderService.RenderQR<Stream>(new RenderQRRequest<Stream>(t, new RenderQROptions(16, IncludeQuietZone: false, false, new QRRenderService.ColourPreferences(colour, Color.White))))).Output;
         }
 
         private async Task DoTokenLookup()
@@ -422,7 +423,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
                 this.TokenLookupResponse = new PerformTokenLookupResponseDTO
                 {
                     Token = Token,
-                    Outcome = PerformTokenLookupOutcome.Failure,
+                    Outcome = PerformTokenLookupOutcome.Error,
                     ErrorInfo = new ElectronicPrescriptionErrorInfoDTO()
                     {
                         Message = "An error occurred when attempting to look up your electronic prescription. Please try again later",
@@ -444,7 +445,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
             {
                 this.TokenLookupResponse = new PerformTokenLookupResponseDTO
                 {
-                    Outcome = PerformTokenLookupOutcome.Failure,
+                    Outcome = PerformTokenLookupOutcome.Error,
                     Token = Token,
                     Uri = Uri,
                     ErrorInfo = new ElectronicPrescriptionErrorInfoDTO()

@@ -115,7 +115,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
 			// the state change is marshalled back to the UI context captured here, so this must
 			// run on the UI thread during construction.
 			ViewModel.WhenAnyValue(x => x.CanDoLookup)
-				.Select(x => new SelrefenButtonState(x ? SelrefenButtonStyle.Enabled : SelrefenButtonStyle.Disabled, LookupButton.Text))
+				.Select(x => new SelrefenButtonState(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled, LookupButton.Text))
 				.ObserveOn(SynchronizationContext.Current)
 				.SelectMany(async x => await LookupButton.SetState(x))
 				.Subscribe();
@@ -244,7 +244,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
 		/// A 1-unit rule with "OR" centred on it; the label's page-coloured background hides the
 		/// line behind the text.
 		/// </summary>
-		private Grid OrSpacerView() => new()
+		private Grid OrSpacerView() => new Grid()
 		{
 			Padding = Thiccness.Multiply(new Thickness(0, 12), Styles.SpacingMultiplier),
 			Children =

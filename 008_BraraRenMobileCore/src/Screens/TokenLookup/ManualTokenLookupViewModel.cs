@@ -125,7 +125,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
 
 			// Navigation always passes the typed Token, tagged as manual ingestion, even when the
 			// user confirmed a token that failed the format check.
-			await NavigationService.NavigateAsync("LookupTokenPage", ("token", Token), ("token-ingestion-method", DTO.TokenLookup.TokenIngestionMethod.Manual));
+			await NavigationService.NavigateAsync("LookupTokenPage", ("token", Token), ("token-ingestion-method", DTO.TokenLookup.TokenIngestionMethod.ManualEntry));
 		}
 
 

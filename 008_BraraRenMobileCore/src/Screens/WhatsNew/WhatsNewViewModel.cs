@@ -6,7 +6,6 @@ using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using FFImageLoading;
-using BraraRen.ApiClient.Extensions;
 using BraraRen.DTO.NewFeatures;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.ScreenState;

@@ -39,9 +39,14 @@ namespace BraraRen.Mobile.Core.Services.Account
         }
 
         public Task<DeactivateAccountResponseDTO> DeactivateAccount(CancellationToken canceller = default)
+            => DeactivateAccount(softDelete: false, canceller);
+
+        /// <summary>
+        /// A soft delete asks the server to deactivate only.
+        /// </summary>
+        public Task<DeactivateAccountResponseDTO> DeactivateAccount(bool softDelete, CancellationToken canceller = default)
         {
-            // Takes no input. An empty request is sent each time.
-            return AccountApi.DeactivateAccount(new DeactivateAccountRequestDTO(), canceller);
+            return AccountApi.DeactivateAccount(new DeactivateAccountRequestDTO { DeactivateOnly = softDelete }, canceller);
         }
     }
 }

@@ -3,7 +3,6 @@ namespace BraraRen.Mobile.Core.Services.Account;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.ApiClient;
-using BraraRen.ApiClient.Models;
 using BraraRen.DTO.Account;
 
 /// <summary>
@@ -27,5 +26,12 @@ public interface IAccountService
     /// <param name="canceller">A token used to cancel.</param>
     /// <returns>The API's response.</returns>
     Task<DeactivateAccountResponseDTO> DeactivateAccount(
+        CancellationToken canceller = default);
+
+    /// <summary>
+    /// Deactivates an account; a soft delete only deactivates it, so it can be reactivated.
+    /// </summary>
+    Task<DeactivateAccountResponseDTO> DeactivateAccount(
+        bool softDelete,
         CancellationToken canceller = default);
 }

@@ -67,7 +67,7 @@ namespace BraraRen.Mobile.Core.Services.ActiveScriptList
         public Task<GetAslsSummaryResponseDTO> GetCachedAslsSummary()
         {
             // Null when no summary has been stored yet.
-            return Cache.GetOrDefault<GetAslsSummaryResponseDTO>(CacheKey.ForAslsSummary, defaultValue: null);
+            return Cache.GetOrDefault<GetAslsSummaryResponseDTO>(CacheKey.ForAslsSummary, def: null);
         }
 
         public Task<ActivateAslResponseDTO> ActivateAsl(ActivateAslRequestDTO request, CancellationToken canceller)
@@ -89,7 +89,7 @@ namespace BraraRen.Mobile.Core.Services.ActiveScriptList
         public Task<GetAslResponseDTO> GetCachedAsl(string aslId)
         {
             // Null when that list has not been fetched under this id.
-            return Cache.GetOrDefault<GetAslResponseDTO>(CacheKey.ForAsl(aslId), defaultValue: null);
+            return Cache.GetOrDefault<GetAslResponseDTO>(CacheKey.ForAsl(aslId), def: null);
         }
 
         public Task<RequestAslActivationResponseDTO> RequestAslActivation(RequestAslActivationRequestDTO request, CancellationToken canceller) 

@@ -3,7 +3,6 @@ namespace BraraRen.Mobile.Core.Services.ActiveScriptList;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.ApiClient;
-using BraraRen.ApiClient.Models;
 using BraraRen.DTO.ActiveScriptList;
 
 /// <summary>
@@ -19,7 +18,7 @@ public interface IActiveScriptListService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token for cancelling.</param>
     /// <returns>The response.</returns>
-    Task<GetAslsSummaryResponseDTO> FetchAslsSummary(GetAslsSummaryRequestDTO request, CancellationToken canceller);
+    Task<GetAslsSummaryResponseDTO> FetchAslsSummary(GetAslsSummaryRequestDTO request, CancellationToken canceller = default);
 
     /// <summary>
     /// Gets a cached asl summary.
@@ -33,7 +32,7 @@ public interface IActiveScriptListService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token for cancelling.</param>
     /// <returns>The response.</returns>
-    Task<ActivateAslResponseDTO> ActivateAsl(ActivateAslRequestDTO request, CancellationToken canceller);
+    Task<ActivateAslResponseDTO> ActivateAsl(ActivateAslRequestDTO request, CancellationToken canceller = default);
 
     /// <summary>
     /// Gets an asl.
@@ -41,7 +40,7 @@ public interface IActiveScriptListService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token for cancelling.</param>
     /// <returns>The response.</returns>
-    Task<GetAslResponseDTO> GetAsl(GetAslRequestDTO request, CancellationToken canceller);
+    Task<GetAslResponseDTO> GetAsl(GetAslRequestDTO request, CancellationToken canceller = default);
 
     /// <summary>
     /// Requests asl activation.
@@ -49,7 +48,7 @@ public interface IActiveScriptListService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token for cancelling.</param>
     /// <returns>The response.</returns>
-    Task<RequestAslActivationResponseDTO> RequestAslActivation(RequestAslActivationRequestDTO request, CancellationToken canceller);
+    Task<RequestAslActivationResponseDTO> RequestAslActivation(RequestAslActivationRequestDTO request, CancellationToken canceller = default);
 
     /// <summary>
     /// Sets in-store consent status for an asl.
@@ -73,7 +72,7 @@ public interface IActiveScriptListService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token for cancelling.</param>
     /// <returns>The response.</returns>
-    Task<CancelAslActivationRequestResponseDTO> CancelAslActivationRequest(CancelAslActivationRequestRequestDTO request, CancellationToken canceller);
+    Task<CancelAslActivationRequestResponseDTO> CancelAslActivationRequest(CancelAslActivationRequestRequestDTO request, CancellationToken canceller = default);
 
     /// <summary>
     /// Deactivates an asl.
@@ -81,7 +80,7 @@ public interface IActiveScriptListService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token for cancelling.</param>
     /// <returns>The response.</returns>
-    Task<DeactivateAslResponseDTO> DeactivateAsl(DeactivateAslRequestDTO request, CancellationToken canceller);
+    Task<DeactivateAslResponseDTO> DeactivateAsl(DeactivateAslRequestDTO request, CancellationToken canceller = default);
     #endregion
 
     #region Cache

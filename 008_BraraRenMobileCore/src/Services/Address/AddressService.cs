@@ -1,4 +1,5 @@
 using BraraRen.ApiClient;
+using BraraRen.DTO.Address;
 using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Services.Core.Cache;
 using Serilog;

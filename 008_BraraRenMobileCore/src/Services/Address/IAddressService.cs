@@ -3,7 +3,6 @@ namespace BraraRen.Mobile.Core.Services.Address;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.ApiClient;
-using BraraRen.ApiClient.Models;
 using BraraRen.DTO.Address;
 
 /// <summary>
@@ -17,7 +16,7 @@ public interface IAddressService
     /// <param name="request">The request.</param>
     /// <param name="canceller">A token used to cancel.</param>
     /// <returns>The API response with reply type.</returns>
-    Task<GetAddressSuggestionResponseDTO> GetAddressSuggestion(GetAddressSuggestionRequestDTO request, CancellationToken canceller);
+    Task<GetAddressSuggestionResponseDTO> GetAddressSuggestion(GetAddressSuggestionRequestDTO request, CancellationToken canceller = default);
 
     /// <summary>
     /// Retrieves detailed information about a place from the API.
@@ -25,5 +24,5 @@ public interface IAddressService
     /// <param name="request">The request with the address reference string.</param>
     /// <param name="canceller">A token used to cancel.</param>
     /// <returns>The API response with the address and reply type.</returns>
-    Task<GetPlaceDetailsResponseDTO> GetPlaceDetails(GetPlaceDetailsRequestDTO request, CancellationToken canceller);
+    Task<GetPlaceDetailsResponseDTO> GetPlaceDetails(GetPlaceDetailsRequestDTO request, CancellationToken canceller = default);
 }

@@ -57,7 +57,7 @@ namespace BraraRen.Mobile.Core.Services.Bookings
         {
             return Cache.GetOrDefault<GetBookingsResponseDTO>(
                 key: CacheKey.ForBookings,
-                defaultValue: null
+                def: null
             );
         }
     }

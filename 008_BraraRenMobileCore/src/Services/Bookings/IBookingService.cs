@@ -3,9 +3,7 @@ namespace BraraRen.Mobile.Core.Services.Bookings;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.ApiClient;
-using BraraRen.ApiClient.Models;
 using BraraRen.DTO.Bookings;
-using BraraRen.Mobile.Core.Screens.Bookings.Models;
 
 /// <summary>
 /// Describes a mobile-side service which handles booking operations.

@@ -42,7 +42,7 @@ namespace BraraRen.Mobile.Core.Services.Debug
 
             var accessTokenMaxExpiry = DateTimeOffset.Now.AddHours(1);
 
-            var authToken = new AuthTokenManager.AuthToken
+            var authToken = new Core.Authentication.AuthTokenManager.AuthToken
             {
                 AccessToken = accessToken,
                 ExpiresAt = accessTokenMaxExpiry

@@ -41,7 +41,7 @@ namespace BraraRen.Mobile.Core.Services.DebugActions
         /// tolerate that. The context set holds the input and every ancestor element, for use by
         /// follow-ups.
         /// </summary>
-        protected override async Task<(HashSet<(object contextObject, string contextName)> contexts, List<LocalDebugActionDTO> actions)> CollectLocalActions(object input)
+        protected override async Task<(HashSet<(object Object, string Identifier)> Contexts, List<LocalDebugActionDTO> Actions)> CollectLocalActions(object input)
         {
             var contexts = new HashSet<(object contextObject, string contextName)>();
 
@@ -117,7 +117,7 @@ namespace BraraRen.Mobile.Core.Services.DebugActions
         /// Unknown identifiers are only logged, and a failing follow-up is logged without stopping
         /// later ones.
         /// </summary>
-        protected override async Task HandleContinueWiths(DebugActionOutcomeDTO outcome, HashSet<(object contextObject, string contextName)> contexts)
+        protected override async Task HandleContinueWiths(DebugActionOutcomeDTO outcome, HashSet<(object, string)> contexts)
         {
             foreach (var continueWith in outcome.ContinueWith)
             {

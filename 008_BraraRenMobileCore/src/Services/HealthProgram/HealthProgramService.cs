@@ -237,7 +237,7 @@ namespace BraraRen.Mobile.Core.Services.HealthProgram
                         initialValue:
                         (currentTimeTravelOffset + 1) + "",
                         keyboardType: KeyboardType.Numeric,
-                        okText: "OK");
+                        accept: "OK");
 
                     // A null result means the prompt was dismissed, so nothing is sent.
                     if (result == null) return;

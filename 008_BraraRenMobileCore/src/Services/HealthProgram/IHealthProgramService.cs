@@ -1,3 +1,4 @@
+using BraraRen.DTO.HealthProgram.HealthProgram;
 using BraraRen.DTO.HealthProgram.Measurement;
 
 namespace BraraRen.Mobile.Core.Services.HealthProgram

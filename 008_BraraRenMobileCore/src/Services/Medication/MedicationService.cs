@@ -42,8 +42,7 @@ namespace BraraRen.Mobile.Core.Services.Medication
             // callers that only want the stored copy must use GetCachedMedicationList.
             return Cache
                    .FetchAndCache(CacheKey.ForMedicationList,
-                                  () => MedicationApi.GetMedicationList(request, canceller),
-                                  forceFetchFromExternal: true);
+                                  () => MedicationApi.GetMedicationList(request, canceller));
         }
 
         public Task<GetMedicationListResponseDTO> GetCachedMedicationList()
@@ -68,6 +67,31 @@ namespace BraraRen.Mobile.Core.Services.Medication
             var result = await MedicationApi.SetMedicationNote(request, canceller);
             await UpdateCachedMedication(result.Medication);
             return result;
+        }
+
+        public async Task<SetMedicationGenericPreferenceResponseDTO> SetMedicationGenericPreference(SetMedicationGenericPreferenceRequestDTO request,
+                                                                                                    CancellationToken canceller = default)
+        {
+            var result = await MedicationApi.SetMedicationGenericPreference(request, canceller);
+            await UpdateCachedMedication(result.Medication);
+            return result;
+        }
+
+        public async Task<SetMedicationReminderPreferencesResponseDTO> SetMedicationReminderPreferences(SetMedicationReminderPreferencesRequestDTO request,
+                                                                                                        CancellationToken canceller = default)
+        {
+            var result = await MedicationApi.SetMedicationReminderPreferences(request, canceller);
+            await UpdateCachedMedication(result.Medication);
+            return result;
+        }
+
+        /// <summary>
+        /// The medication leaves the list, so the next fetch (not a cache patch) brings the list up to date.
+        /// </summary>
+        public Task<FinishTakingMedicationResponseDTO> FinishTakingMedication(FinishTakingMedicationRequestDTO request,
+                                                                              CancellationToken canceller = default)
+        {
+            return MedicationApi.FinishTakingMedication(request, canceller);
         }
 
         /// <summary>

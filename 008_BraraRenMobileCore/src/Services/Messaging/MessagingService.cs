@@ -55,7 +55,7 @@ namespace BraraRen.Mobile.Core.Services.Messaging
             CancellationToken canceller = default
         ) => this.Cache.FetchAndCache(
             key: CacheKey.ForCustomerMessageList,
-            fetcher: () => this.MessagingApi.GetCustomerMessageList(
+            getter: () => this.MessagingApi.GetCustomerMessageList(
                 request: request,
                 canceller: canceller
             ),

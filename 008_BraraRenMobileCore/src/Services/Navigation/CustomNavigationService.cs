@@ -81,8 +81,8 @@ namespace BraraRen.Mobile.Core.Services.Navigation
             // The analytics call is not awaited, so logging never delays navigation and its errors
             // do not reach the caller.
             AnalyticsService.Instance.LogEvent(
-                eventName: "navigation",
-                parameters: new Dictionary<string, object>()
+                name: "navigation",
+                data: new Dictionary<string, object>()
                 {
                     ["view"] = name,
                 }.ToImmutableDictionary()

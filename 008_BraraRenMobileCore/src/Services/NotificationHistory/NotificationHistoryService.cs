@@ -54,13 +54,13 @@ namespace BraraRen.Mobile.Core.Services.NotificationHistory
             CancellationToken canceller = default
         ) => this.Cache.FetchAndCache(
             key: CacheKey.ForNotificationHistory,
-            fetcher: async () => await this.UserApi.GetNotificationHistory(
+            getter: async () => await this.UserApi.GetNotificationHistory(
                 request: new GetNotificationHistoryRequestDTO()
                 {
                 },
                 canceller: canceller
             ),
-            fallback: async () => await this.GetCachedNotificationHistory(),
+            onError: async () => await this.GetCachedNotificationHistory(),
             canceller: canceller
         );
     }

@@ -12,10 +12,10 @@ namespace BraraRen.Mobile.Core.Services.Offers
 		/// Every call here goes through the request object; the interface has no cached variant for
 		/// offers.
 		/// </summary>
-		Task<GetOffersResponseDTO> GetOffers(GetOffersRequestDTO request, CancellationToken canceller);
-		Task<ActivateOfferResponseDTO> ActivateOffer(ActivateOfferRequestDTO request, CancellationToken canceller);
-		Task<FinaliseOfferResponseDTO> FinaliseOffer(FinaliseOfferRequestDTO request, CancellationToken canceller);
-		Task<RemoveOfferResponseDTO> RemoveOffer(RemoveOfferRequestDTO request, CancellationToken canceller);
+		Task<GetOffersResponseDTO> GetOffers(GetOffersRequestDTO request, CancellationToken canceller = default);
+		Task<ActivateOfferResponseDTO> ActivateOffer(ActivateOfferRequestDTO request, CancellationToken canceller = default);
+		Task<FinaliseOfferResponseDTO> FinaliseOffer(FinaliseOfferRequestDTO request, CancellationToken canceller = default);
+		Task<RemoveOfferResponseDTO> RemoveOffer(RemoveOfferRequestDTO request, CancellationToken canceller = default);
 
 		#endregion
 	}

@@ -57,11 +57,11 @@ namespace BraraRen.Mobile.Core.Services.Onboarding
             // value.
             await Cache.Insert(
                 key: CacheKey.ForOnboardingState,
-                value: state
+                obj: state
             );
             // This writes only the Complete flag, derived from the checklist, so the checklist
             // must be final before this call.
-            await SecureStorage.Set(key: CacheKey.ForOnboardingCompleteStatus, value: state.Complete);
+            await SecureStorage.Set(key: CacheKey.ForOnboardingCompleteStatus, obj: state.Complete);
         }
         /// <summary>
         /// Returns null when no state has been cached yet, so callers must handle a missing state.

@@ -1,4 +1,9 @@
 using static ShoppingApi.Shared.DTO.Order.PerformOrderActionResponse;
+using BraraRen.DTO.Markers;
+using BraraRen.DTO.Order;
+using BraraRen.Mobile.Core.Helpers.Ads;
+using ShoppingApi.Shared.DTO.DeliveryOptions;
+using ShoppingApi.Shared.DTO.Product;
 
 namespace BraraRen.Mobile.Core.Services.Order
 {
@@ -177,13 +182,14 @@ namespace BraraRen.Mobile.Core.Services.Order
 
 
 		/// <summary>
-		/// Pass notify as true to raise change updates; the default saves without notifying.
+		/// Publishes the current order to its subscribers; persist (the default) also stores it on
+		/// the device, false keeps the change in memory only.
 		/// </summary>
-		Task SaveOrder(bool notify = false);
+		Task SaveOrder(bool persist = true);
 		/// <summary>
-		/// The update action mutates the order in place; notify behaves as in SaveOrder.
+		/// The update action mutates the order in place; persist behaves as in SaveOrder.
 		/// </summary>
-		Task UpdateOrder(Action<MobileOrder> update, bool notify = false);
+		Task UpdateOrder(Action<MobileOrder> update, bool persist = true);
 		/// <summary>
 		/// The alert string comes back next to the order, so read it even when the order is
 		/// returned.
@@ -204,10 +210,11 @@ namespace BraraRen.Mobile.Core.Services.Order
 		Task<GetOrderHistoryResponseDTO> GetOrderHistory(CancellationToken canceller = default);
 
 		/// <summary>
-		/// Deletes the existing order, and creates a new one.
+		/// Deletes the existing order, and creates a new one (at toStore when given) unless
+		/// createNewOrder is false; showMessageToUser tells the user the order was cleared.
 		/// </summary>
 		/// <returns>The new order.</returns>
-		Task ClearOrder(bool ensureNew = true, IStoreStub toStore = null);
+		Task ClearOrder(bool createNewOrder = true, IStoreStub toStore = null, bool showMessageToUser = false);
 
 		/// <returns>The delivery options.</returns>
 		Task<GetDeliveryOptionsResponseDTO> GetDeliveryOptions(OrderConsignment shipTo, string zone, CancellationToken canceller);

@@ -363,12 +363,12 @@ namespace BraraRen.Mobile.Core.Services.Order
     public OrderTotalsInfo GetOrderTotalsInfo()
     {
       MobileOrder o = this;
-      IEnumerable<OrderItem> medications = o.OrderItems.Where<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Medication || x.GetOrderItemKind() == OrderItemKind.NdssItem));
+      IEnumerable<OrderItem> medications = o.OrderItems.Where<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Medication || x.GetOrderItemKind() == OrderItemKind.Ndss));
       bool flag1 = medications.Any<OrderItem>();
       List<OrderItem> list = medications.Where<OrderItem>((System.Func<OrderItem, bool>) (x =>
       {
         OrderItemKind orderItemKind = x.GetOrderItemKind();
-        return orderItemKind == OrderItemKind.MedicationRefillable || orderItemKind == OrderItemKind.MedicationScript || orderItemKind == OrderItemKind.PhotoScript;
+        return orderItemKind == OrderItemKind.ElectronicScript || orderItemKind == OrderItemKind.PaperScript || orderItemKind == OrderItemKind.PhotoScript;
       })).ToList<OrderItem>();
       bool flag2 = list.Any<OrderItem>();
       // A price is known only if every script has one. The Sum below skips nulls, so a partial sum
@@ -379,7 +379,7 @@ namespace BraraRen.Mobile.Core.Services.Order
         return includingTax.HasValue;
       }));
       decimal num1 = !flag2 ? 0M : list.Sum<OrderItem>((Func<OrderItem, decimal?>) (x => x.PriceIncludingTax)).GetValueOrDefault();
-      List<OrderItem> orderList = medications.Where<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetOrderItemKind() == OrderItemKind.NdssItem)).ToList<OrderItem>();
+      List<OrderItem> orderList = medications.Where<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetOrderItemKind() == OrderItemKind.Ndss)).ToList<OrderItem>();
       bool flag4 = orderList.Any<OrderItem>();
       bool flag5 = flag4 && orderList.All<OrderItem>((System.Func<OrderItem, bool>) (m =>
       {
@@ -396,7 +396,7 @@ namespace BraraRen.Mobile.Core.Services.Order
       // medications add nothing to num3. A null order total makes this null.
       decimal? otherItemsTotal = o.OrderItemsTotalIncludingTax - num3;
       bool flag8 = o.OrderItems.Any<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Ecom));
-      bool flag9 = o.OrderItems.Any<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Ecom && x.GetOrderItemKind() != OrderItemKind.NdssItem));
+      bool flag9 = o.OrderItems.Any<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Ecom && x.GetOrderItemKind() != OrderItemKind.Ndss));
       int num5 = o.OrderItems.Sum<OrderItem>((Func<OrderItem, int>) (x => x.Quantity));
       string scriptLabel = "Scripts";
       string ndssLabel = "NDSS";

@@ -1,4 +1,3 @@
-using BraraRen.Mobile.Core.Screens.Account;
 using BraraRen.Mobile.Core.Screens.Ndss;
 using BraraRen.Mobile.Core.Services.ScriptGroups;
 using ShoppingApi.Shared.DTO.Order;

@@ -1,17 +1,13 @@
 using CommunityToolkit.Mvvm.Input;
 using BraraRen.DTO.Account;
-using BraraRen.DTO.Mappers;
 using BraraRen.DTO.User;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Finders;
 using BraraRen.Mobile.Core.Screens;
 using BraraRen.Mobile.Core.Screens.Order;
 using BraraRen.Mobile.Core.Screens.Order.Models;
-using BraraRen.Mobile.Core.Screens.Pages;
 using BraraRen.Mobile.Core.Services.Core.Cache;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.ScriptGroups;
-using BraraRen.Mobile.Core.Services.Store;
 using BraraRen.Mobile.Core.Services.User;
 using Serilog;
 using ShoppingApi.Shared.DTO.Order;

@@ -11,7 +11,7 @@ namespace BraraRen.Mobile.Core.Services.Product
 		/// or that they could see if they logged in, but those that cannot be seen
 		/// by the user are not included.
 		/// </summary>
-		Task<GetProductListResponseDTO> GetProductList(GetProductListRequestDTO request, CancellationToken canceller);
+		Task<GetProductListResponseDTO> GetProductList(GetProductListRequestDTO request, CancellationToken canceller = default);
 
 		/// <summary>
 		/// Given a product ID, get it's detailed information including store nodes,

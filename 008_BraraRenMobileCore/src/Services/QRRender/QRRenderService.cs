@@ -14,7 +14,7 @@ namespace BraraRen.Mobile.Core.Services.QRRender
         public QRRenderService(Lazy<ILogger> loggerFactory) : base(loggerFactory) { }
 
         /// <summary>
-        /// Supported T are byte[], Stream and Bitmap, matched by exact type. Any other T, including
+        /// Supported T are byte[] and Stream, matched by exact type. Any other T, including
         /// a Stream subclass, gets a default result.
         /// </summary>
         public async Task<RenderQRResponse<T>> RenderQR<T>(RenderQRRequest<T> request)
@@ -44,8 +44,6 @@ namespace BraraRen.Mobile.Core.Services.QRRender
                 return new RenderQRResponse<T>(request, (T)(object)ms.ToArray());
             if (typeof(T) == typeof(Stream))
                 return new RenderQRResponse<T>(request, (T)(object)ms);
-            if (typeof(T) == typeof(Bitmap))
-                return new RenderQRResponse<T>(request, (T)(object)new Bitmap(ms));
 
             return new RenderQRResponse<T>(request, default);
         }

@@ -6,7 +6,7 @@ namespace BraraRen.Mobile.Core.Services.Rewards
 	/// </summary>
 	public interface IRewardsService
 	{
-		Task<GetRewardsSummaryResponseDTO> FetchRewardsSummary(GetRewardsSummaryRequestDTO request, CancellationToken canceller);
+		Task<GetRewardsSummaryResponseDTO> FetchRewardsSummary(GetRewardsSummaryRequestDTO request, CancellationToken canceller = default);
 
 		Task<GetRewardsSummaryResponseDTO> GetCachedRewardsSummary();
 

@@ -5,7 +5,6 @@ using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Services.Core.Cache;
 using BraraRen.ApiClient;
 using BraraRen.DTO.Rewards;
-using BraraRen.Mobile.Core.Interfaces;
 using Serilog;
 
 namespace BraraRen.Mobile.Core.Services.Rewards
@@ -40,8 +39,7 @@ namespace BraraRen.Mobile.Core.Services.Rewards
         public Task<GetRewardsSummaryResponseDTO> FetchRewardsSummary(GetRewardsSummaryRequestDTO request, CancellationToken canceller)
             => Cache.FetchAndCache(CacheKey.ForRewardsSummary,
                                    () => RewardsApi.GetRewardsSummary(request, canceller),
-                                   ShouldCache: true,
-                                   Canceller: default);
+                                   canceller: default);
 
         /// <summary>
         /// Cache-only read that gives null until a summary has been fetched.
@@ -55,8 +53,7 @@ namespace BraraRen.Mobile.Core.Services.Rewards
         public Task<GetRewardsTransactionHistoryResponseDTO> FetchRewardsTransactionHistory(GetRewardsTransactionHistoryRequestDTO request, CancellationToken canceller)
             => Cache.FetchAndCache(CacheKey.ForRewardsTransactionHistory,
                                    () => RewardsApi.GetRewardsTransactionHistory(request, canceller),
-                                   ShouldCache: true,
-                                   Canceller: canceller);
+                                   canceller: canceller);
 
         public Task<GetRewardsTransactionHistoryResponseDTO> GetCachedRewardsTransactionHistory()
             => Cache.GetOrDefault(CacheKey.ForRewardsTransactionHistory, default(GetRewardsTransactionHistoryResponseDTO));

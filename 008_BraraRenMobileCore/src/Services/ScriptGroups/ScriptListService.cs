@@ -49,8 +49,7 @@ namespace BraraRen.Mobile.Core.Services.ScriptGroups
         public Task<GetCustomerPrescriptionsResponseDTO> FetchCustomerPrescriptions(GetCustomerPrescriptionsRequestDTO request, CancellationToken canceller)
             => Cache.FetchAndCache(CacheKey.ForScriptList,
                                    () => PrescriptionApi.GetCustomerPrescriptions(request, canceller),
-                                   ShouldCache: true,
-                                   Canceller: canceller);
+                                   canceller: canceller);
 
         /// <summary>
         /// Leaves the cached list untouched, so early reorder checks keep using the older cached

@@ -1,5 +1,11 @@
 using CustomerApi.Shared.DTO;
-using static System.Runtime.CompilerServices.Address;
+using BraraRen.DTO.Address;
+using BraraRen.DTO.Dashboard;
+using BraraRen.DTO.NewFeatures;
+using BraraRen.DTO.Payment;
+using BraraRen.DTO.Shared;
+using RemoveDependantRequestDTO = BraraRen.DTO.User.RemoveDependantRequestDTO;
+using RedeemTokenRequestDTO = BraraRen.DTO.User.RedeemTokenRequestDTO;
 using BraraRen.Mobile.Core.Services.User.Operations;
 
 namespace BraraRen.Mobile.Core.Services.User
@@ -43,7 +49,7 @@ namespace BraraRen.Mobile.Core.Services.User
 		/// Gets the payment methods.
 		/// </summary>
 		/// <returns>The payment methods.</returns>
-		Task<GetPaymentMethodsResponseDTO> FetchPaymentMethods(GetPaymentMethodsRequestDTO request, CancellationToken canceller);
+		Task<GetPaymentMethodsResponseDTO> FetchPaymentMethods(GetPaymentMethodsRequestDTO request, CancellationToken canceller = default);
 
 		/// <summary>
 		/// Update any number of customer billing records. Strategies:
@@ -111,17 +117,17 @@ namespace BraraRen.Mobile.Core.Services.User
 		/// Gets the feedback request.
 		/// </summary>
 		/// <returns>The feedback request.</returns>
-		Task<GetFeedbackRequestResponseDTO> GetFeedbackRequest(GetFeedbackRequestRequestDTO request, CancellationToken canceller);
+		Task<GetFeedbackRequestResponseDTO> GetFeedbackRequest(GetFeedbackRequestRequestDTO request, CancellationToken canceller = default);
 		/// <summary>
 		/// Sends the user's answer to the request obtained from GetFeedbackRequest.
 		/// </summary>
-		Task<SetFeedbackResponseDTO> SetFeedback(SetFeedbackRequestDTO request, CancellationToken canceller);
+		Task<SetFeedbackResponseDTO> SetFeedback(SetFeedbackRequestDTO request, CancellationToken canceller = default);
 
 		/// <summary>
 		/// Updates the generic preference.
 		/// </summary>
 		/// <returns>The generic preference.</returns>
-		Task<UpdateGenericsPreferenceResponseDTO> UpdateGenericPreference(UpdateGenericsPreferenceRequestDTO request, CancellationToken canceller);
+		Task<UpdateGenericsPreferenceResponseDTO> UpdateGenericPreference(UpdateGenericsPreferenceRequestDTO request, CancellationToken canceller = default);
 
 		/// <summary>
 		/// The bool reports whether the change request went through.
@@ -154,7 +160,7 @@ namespace BraraRen.Mobile.Core.Services.User
 		/// SetSeenFeatureSet returns the updated feature sets, so the caller does not need to fetch
 		/// them again.
 		/// </summary>
-		Task<GetNewFeatureSetsResponseDTO> FetchNewFeatureSets(CancellationToken canceller);
+		Task<GetNewFeatureSetsResponseDTO> FetchNewFeatureSets(CancellationToken canceller = default);
 		Task<GetNewFeatureSetsResponseDTO> GetCachedNewFeatureSets();
 		Task<GetNewFeatureSetsResponseDTO> SetSeenFeatureSet(SetSeenFeatureSetRequestDTO request, CancellationToken canceller);
 	}

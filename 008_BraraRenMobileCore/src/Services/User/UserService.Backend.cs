@@ -21,19 +21,20 @@ using static BraraRen.Mobile.Core.Services.User.UserService.CacheKey;
 using BraraRen.Mobile.Core.Api.Interfaces;
 using BraraRen.DTO.NewFeatures;
 using System.Reactive;
-using BraraRen.DTO.App;
 using System.Text.Json.Serialization;
 using FFImageLoading;
 using FFImageLoading.Cache;
 using Serilog;
 using System.Threading;
-using ApiClient.Supporting;
 using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Services.Core.Authentication;
 using BraraRen.Mobile.Core.Services.Core.Authentication.AuthTokenManager;
 using BraraRen.Mobile.Core.Services.Core.Cache;
 using BraraRen.Mobile.Core.Services.Core.DeviceDetails;
 using BraraRen.Mobile.Core.Services.User.Operations;
+using BraraRen.DTO.Address;
+using RemoveDependantRequestDTO = BraraRen.DTO.User.RemoveDependantRequestDTO;
+using RedeemTokenRequestDTO = BraraRen.DTO.User.RedeemTokenRequestDTO;
 
 namespace BraraRen.Mobile.Core.Services.User
 {
@@ -112,11 +113,10 @@ namespace BraraRen.Mobile.Core.Services.User
                 async () =>
                     (await UserApi.GetUserProfile(
                         new GetUserProfileRequestDTO(), canceller)).Profile,
-                defaultValueFactory: async () =>
+                onError: async () =>
                     userInitiated
                         ? null
                         : await GetCachedUserProfile(),
-                performBackgroundOutdatedRefresh: true,
                 canceller: canceller);
 
         public Task<SetPrimaryStoreResponseDTO> SetPrimaryStore(
@@ -142,7 +142,6 @@ namespace BraraRen.Mobile.Core.Services.User
             CancellationToken canceller) =>
             Cache.FetchAndCache<GetPaymentMethodsResponseDTO?>(ForPaymentMethods,
                 () => UserApi.GetPaymentMethods(request, canceller),
-                performBackgroundOutdatedRefresh: true,
                 canceller: canceller);
 
         public Task<UpdatePaymentMethodResponseDTO> UpdatePaymentMethod(
@@ -164,7 +163,6 @@ namespace BraraRen.Mobile.Core.Services.User
             CancellationToken canceller) =>
             Cache.FetchAndCache<GetAppDashboardResponse>(ForDashboard,
                     () => UserApi.GetDashboard(request, canceller),
-                    performBackgroundOutdatedRefresh: true,
                     canceller: canceller);
 
         public Task<GetAppDashboardResponse?> GetCachedDashboard() =>
@@ -229,7 +227,7 @@ namespace BraraRen.Mobile.Core.Services.User
             CancellationToken canceller = default) {
             // Checking the login state first keeps anonymous users from making an authenticated
             // call. That case returns NotSubmitted instead of throwing.
-            if (!await AuthenticationService.IsLoggedIn(userInitiated: true)) {
+            if (!await AuthenticationService.IsLoggedIn(allowExpired: true)) {
                 Logger.Information(
                     "Will not submit device details because user is not logged in");
                 return new(SubmitDeviceDetailOutcomeKind.NotSubmitted);
@@ -253,7 +251,7 @@ namespace BraraRen.Mobile.Core.Services.User
         /// device-details read goes to the server.
         /// </summary>
         public async Task<UnregisterDeviceDetailsDetailsResponse> UnregisterDeviceDetails(UnregisterDeviceDetailsDetailsRequest request, CancellationToken canceller) {
-            if (!await AuthenticationService.IsLoggedIn(userInitiated: true)) {
+            if (!await AuthenticationService.IsLoggedIn(allowExpired: true)) {
                 Logger.Information(
                     "Will not unregister device details because user is not logged in");
                 return new();
@@ -280,7 +278,6 @@ namespace BraraRen.Mobile.Core.Services.User
         public Task<GetNewFeatureSetsResponseDTO> FetchNewFeatureSets(CancellationToken canceller) =>
             Cache.FetchAndCache<GetNewFeatureSetsResponseDTO>(ForNewFeatureSets,
                 () => NewFeaturesApi.GetNewFeatureSets(new GetNewFeatureSetsRequestDTO(), canceller),
-                performBackgroundOutdatedRefresh: true,
                 canceller: canceller);
 
         public Task<GetNewFeatureSetsResponseDTO?> GetCachedNewFeatureSets() =>
@@ -294,7 +291,6 @@ namespace BraraRen.Mobile.Core.Services.User
             CancellationToken canceller) =>
             Cache.FetchAndCache<GetNewFeatureSetsResponseDTO?>(ForNewFeatureSets,
                 () => NewFeaturesApi.SetSeenFeatureSet(request, canceller),
-                performBackgroundOutdatedRefresh: true,
                 canceller: canceller);
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Reactive;
 using BraraRen.Mobile.Core.Screens.Abstractions.Markers;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Services.Core.LazyView;

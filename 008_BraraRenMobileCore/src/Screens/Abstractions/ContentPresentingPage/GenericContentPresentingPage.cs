@@ -1,5 +1,4 @@
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Reactive;
 using BraraRen.Mobile.Core.Screens.Abstractions.ContentView;
 using BraraRen.Mobile.Core.Screens.Abstractions.Markers;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;

@@ -15,7 +15,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.ContentView;
 /// Content view bound to a typed view model, exposed to ReactiveUI through IViewFor.
 /// </summary>
 public abstract class BaseContentView<TViewModel> : BaseContentView, IViewFor<TViewModel>
-    where TViewModel : class, IViewModel
+    where TViewModel : class
 {
 
     public TViewModel ViewModel

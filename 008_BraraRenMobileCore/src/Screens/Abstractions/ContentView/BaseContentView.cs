@@ -1,6 +1,5 @@
 using BraraRen.Mobile.Core.Container.Markers;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Logging;
 using BraraRen.Mobile.Core.Style;
 using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.CommunityToolkit.Markup;

@@ -4,7 +4,6 @@ using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Networking.BaseObjects;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using MvvmHelpers.Commands;

@@ -168,7 +168,7 @@ public abstract partial class BasePage : ContentPage, INavigationAware, INavigat
         if (ExpectedPresentationIsTabbedHint) return true;
         if (Parent == null) return false;
         for (var element = Parent; element != null; element = element.Parent)
-            if (element is TabbedPage)
+            if (element is Xamarin.Forms.TabbedPage)
                 return true;
 
         return false;
@@ -208,7 +208,7 @@ public abstract class BasePage<TViewModel> : BasePage,
 
         // The navigation bar is hidden and iOS safe area padding is off, so the page's own Padding
         // decides its insets.
-        NavigationPage.SetHasNavigationBar(this, false);
+        Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
 
         On<iOS>().SetUseSafeArea(false);
 

@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using DynamicData;
 using FFImageLoading.Forms;
 using BraraRen.Mobile.Core.Controls;
-using BraraRen.Mobile.Core.Screens.Abstractions.Template;
 using BraraRen.Mobile.Core.Services.Core.StatusBar;
 using BraraRen.Mobile.Core.Style;
 using Prism.Ioc;
@@ -17,6 +16,7 @@ using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 
 namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
 {
+    using ContentView = Xamarin.Forms.ContentView;
     /// <summary>
     /// Detail page with a coloured header and an inner content area; the view model can switch the
     /// header style through HeaderRequest.

@@ -12,6 +12,7 @@ using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 
 namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
 {
+    using ContentView = Xamarin.Forms.ContentView;
     /// <summary>
     /// Wraps a derived page's content in a layout grid with a white header row on top and a bottom
     /// row sized to the last known bottom safe-area inset.

@@ -13,6 +13,7 @@ using FFImageLoading.Forms;
 
 namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
 {
+    using ContentView = Xamarin.Forms.ContentView;
     /// <summary>
     /// Tab-level page with a white branded header showing an icon and a fixed "Medications" name
     /// label.

@@ -14,6 +14,7 @@ using FFImageLoading.Forms;
 
 namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
 {
+    using ContentView = Xamarin.Forms.ContentView;
     /// <summary>
     /// Same layout as the primary page but without the icon, and with a fixed "Shop" label.
     /// </summary>

@@ -135,7 +135,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.ViewModel
             {
                 // NOTE: giving this some time to catch up with the navigated from/to
                 await Task.Delay(TimeSpan.FromSeconds(0.1));
-                await NavigationService.NavigateAsync(navRequest.Route, navRequest.NavigationParameters.ToNavigationParameters(), navRequest.NavigationMethod == NavigationMethod.Absolute, true);
+                await NavigationService.NavigateAsync(navRequest.Route, navRequest.NavigationParameters.ToNavigationParameters(), navRequest.NavigationMethod == NavigationMethod.Modal, true);
             }
         }
 

@@ -134,7 +134,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.ViewModel {
 					await Task.Delay(TimeSpan.FromSeconds(0.1));
 					
 					
-					await NavigationService.NavigateAsync(navRequest.Route,navRequest.NavigationParameters.ToNavigationParameters(),navRequest.NavigationMethod == NavigationMethod.Animated,true);
+					await NavigationService.NavigateAsync(navRequest.Route,navRequest.NavigationParameters.ToNavigationParameters(),navRequest.NavigationMethod == NavigationMethod.Modal,true);
 				}	
 			}
 		}

@@ -4,7 +4,6 @@ using System.Reactive.Disposables;
 using System.Reactive.Subjects;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Services.Core.App;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Services.User;
 using BraraRen.DTO.User;

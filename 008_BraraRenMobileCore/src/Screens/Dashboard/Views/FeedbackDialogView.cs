@@ -168,7 +168,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard.Views
                         }.Margin(28,0)
                         .Row(2),
 
-                        new Label { Text = "\uF00D", FontFamily = Fonts.Fa6Regular, TextColor = Styles.Instance.AppColours.GreyWeb, HorizontalTextAlignment = TextAlignment.Center, }
+                        new Label { Text = "\uF00D", FontFamily = Fonts.FontAwesome, TextColor = Styles.Instance.AppColours.GreyWeb, HorizontalTextAlignment = TextAlignment.Center, }
                         .Margins(0, 12, 14, 0)
                         .Height(16)
                         .Width(60)
@@ -304,7 +304,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard.Views
                         }.Margin(28, 0)
                         .Row(3),
 
-                        new Label { Text = "\uF00D", FontFamily = Fonts.Fa6Regular, TextColor = Styles.Instance.AppColours.GreyWeb, HorizontalTextAlignment = TextAlignment.Center, }
+                        new Label { Text = "\uF00D", FontFamily = Fonts.FontAwesome, TextColor = Styles.Instance.AppColours.GreyWeb, HorizontalTextAlignment = TextAlignment.Center, }
                         .Margins(0, 12, 14, 0)
                         .Height(16)
                         .Width(60)

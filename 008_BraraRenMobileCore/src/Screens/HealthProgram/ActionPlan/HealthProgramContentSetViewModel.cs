@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BraraRen.DTO.HealthProgram;
 using ReactiveUI;
-using static BraraRen.DTO.HealthProgram.HealthProgram;
+using BraraRen.DTO.HealthProgram.HealthProgram;
 
 namespace BraraRen.Mobile.Core.Screens.HealthProgram.ActionPlan
 {

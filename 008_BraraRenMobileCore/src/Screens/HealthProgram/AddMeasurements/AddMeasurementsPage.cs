@@ -90,7 +90,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.AddMeasurements
                 .ObserveOn(SynchronizationContext.Current)
                 .Subscribe(x =>
                 {
-                    SubmitButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.PrimaryDisabled);
+                    SubmitButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled);
                 });
             
             // An empty list is filtered out, so header and button keep their last wording; one

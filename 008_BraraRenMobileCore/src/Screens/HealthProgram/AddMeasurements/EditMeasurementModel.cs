@@ -5,7 +5,6 @@ using System.Reactive.Linq;
 using BraraRen.Mobile.Core.Helpers.Validation;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using ReactiveUI;
-using StackExchange.Profiling.Internal;
 
 namespace BraraRen.Mobile.Core.Screens.HealthProgram.AddMeasurements
 {

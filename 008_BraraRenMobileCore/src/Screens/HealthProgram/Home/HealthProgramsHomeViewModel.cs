@@ -9,7 +9,6 @@ using BraraRen.DTO.HealthProgram;
 using BraraRen.DTO.HealthProgram.HealthProgram;
 using BraraRen.Mobile.Core.Controls.ModeSelector;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Rx;
 using BraraRen.Mobile.Core.Screens.Abstractions.Markers;
 using BraraRen.Mobile.Core.Screens.Abstractions.ScreenState;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;

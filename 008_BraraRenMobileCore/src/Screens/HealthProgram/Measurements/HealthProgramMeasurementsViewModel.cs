@@ -22,12 +22,8 @@ using Xamarin.Essentials;
 using System.Runtime.CompilerServices;
 using BraraRen.DTO.HealthProgram.Measurement;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.DTO.HealthProgram.Measurement.Request;
 using BraraRen.DTO.HealthProgram.HealthProgram;
-using BraraRen.Mobile.Core.Screens.HealthProgram.MessageList.Dialogs.FirstMessage;
-using BraraRen.Mobile.Core.Screens.HealthProgram.MessageList;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.Chatbot;
 using BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Dialogs;
 using BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Dialogs.WaistMeasurement;
 

@@ -7,7 +7,6 @@ using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using BraraRen.Mobile.Core.Style;
-using BraraRen.DTO.Supplementaries;
 using BraraRen.Mobile.Core.Extensions;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 using static BraraRen.Mobile.Core.Style.Styles;

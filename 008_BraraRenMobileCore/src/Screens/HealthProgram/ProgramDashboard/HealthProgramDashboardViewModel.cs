@@ -145,7 +145,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.ProgramDashboard
                          $" Please note, your current program will end and you will restart with the new program.\n\n" +
                          $"What about my measurements?\n" +
                          $"Don't worry! Any measurements you have recorded will be transferred to the new program.",
-                acceptText: "Update program");
+                cancelButton: "Update program");
 
             Loading.Instance.Show("Updating program...", false);
             
@@ -195,7 +195,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.ProgramDashboard
                 await this.MobileDialogService.DisplayNativeAlertAsync(
                     title: "Error updating program",
                     message: "An error occurred while updating your program. Please try again later.",
-                    acceptText: "OK");
+                    cancelButton: "OK");
 
                 // On failure leave the screen, since this dashboard still shows the program that
                 // should have been migrated.
@@ -302,7 +302,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.ProgramDashboard
                 .DisplayNativeAlertAsync(
                     title: "Program left",
                     message: $"You have left the program. You can rejoin if you change your mind later or continue to use this medication. \n\n" + (hasLeavingSurvey ? $"{Environment.NewLine}{Environment.NewLine}Please take a moment to let us know why you left the program." : ""),
-                    acceptText: "OK")
+                    cancelButton: "OK")
                 .FireAndForgetSafeAsync();
 
             if (hasLeavingSurvey)

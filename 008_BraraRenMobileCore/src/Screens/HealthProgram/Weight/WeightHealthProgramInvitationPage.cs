@@ -77,7 +77,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight
     }
 
     /// <summary>
-    /// Adds nothing to the base; exists so the page can be bound to its own view model type.
+    /// Joining a weight program goes through the weight onboarding flow.
     /// </summary>
     public class WeightHealthProgramInvitationViewModel : HealthProgramInvitationBaseViewModel
     {
@@ -92,6 +92,8 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight
                    mobileDialogServiceFactory)
         {
         }
+
+        protected override string? OnboardingFlowPage => "WeightOnboardingFlowPage";
     }
 
 }

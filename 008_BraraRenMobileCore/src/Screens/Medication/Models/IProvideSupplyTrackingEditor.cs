@@ -16,6 +16,6 @@ namespace BraraRen.Mobile.Core.Screens.Medication.Models
     public interface IProvideSupplyTrackingEditor
     {
         Task<OperationOutcome<MedicationDTO>> DoSupplyTrackingUpdate(MedicationViewModel medication,
-            CancellationToken canceller);
+            CancellationToken canceller = default);
     }
 }

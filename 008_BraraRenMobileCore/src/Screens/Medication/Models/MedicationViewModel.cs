@@ -6,7 +6,6 @@ using System.Collections.Immutable;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
-using BraraRen.ApiClient.Interface.Medications;
 using BraraRen.DTO.Markers;
 using BraraRen.DTO.Medication;
 using BraraRen.Mobile.Core.Extensions;
@@ -270,8 +269,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication.Models
                         <= 5 and > 3 => MedicationBadgeStyle.Warning,
                         <= 3 => MedicationBadgeStyle.Negative,
                         _ => MedicationBadgeStyle.Positive
-                    }),
-                _ => null
+                    })
             };
         }
 
@@ -302,6 +300,11 @@ namespace BraraRen.Mobile.Core.Screens.Medication.Models
         };
 
         string IProcurable.SourceIdentifier => Medication.ProcurementCode;
+
+        /// <summary>
+        /// "Source.SourceIdentifier", the form order items are matched by.
+        /// </summary>
+        public string QualifiedIdentifier => $"{((IProcurable)this).Source}.{((IProcurable)this).SourceIdentifier}";
 
         OrderItemKind IProcurable.Kind => Medication switch
         {

@@ -1,9 +1,7 @@
 using System;
 using System.Reactive.Linq;
 using System.Threading;
-using BraraRen.Mobile.Core.Playground.Controls.Core;
 using BraraRen.Mobile.Core.Playground.Controls.Input;
-using BraraRen.Mobile.Core.Playground.Controls.Layout;
 using BraraRen.Mobile.Core.Screens.Medication.Models;
 using BraraRen.Mobile.Core.Style;
 using BraraRen.DTO.Markers;
@@ -17,7 +15,6 @@ using ReactiveUI;
 using ReactiveUI.XamForms;
 using Button = Xamarin.Forms.Button;
 using Label = Xamarin.Forms.Label;
-using BraraRen.Mobile.Core.Reports;
 using BraraRen.Mobile.Core.Services.Order;
 using Sharpnado.Shadows;
 using Frame = Sharpnado.MaterialFrame.MaterialFrame;

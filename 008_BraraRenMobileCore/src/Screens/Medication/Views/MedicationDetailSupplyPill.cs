@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using BraraRen.DTO.Medication;
 using BraraRen.Mobile.Core.Helpers;
 using BraraRen.Mobile.Core.Helpers.ViewDiff;
+using Operation = BraraRen.Mobile.Core.Helpers.Operation;
 using BraraRen.Mobile.Core.Screens.Medication.Models;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;
@@ -34,7 +35,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication.Views
         public Label SupplyRemainingLabel;
         public Label SupplyRunsOutOnLabel;
 
-        protected IAppColourSet AppColours => Style.Styles.Instance.AppColours;
+        protected IAppColourSet AppColours => global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours;
         bool first = true;
 
         public MedicationDetailSupplyPill(

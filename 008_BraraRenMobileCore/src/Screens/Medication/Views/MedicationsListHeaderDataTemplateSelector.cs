@@ -15,7 +15,7 @@ namespace BraraRen.Mobile.Core.Screens.Medication.Views
             // Groups for people the user cares for and empty groups get a zero-height box, which
             // hides the header while keeping a template for the item.
             if (item is ObservableGroupedCollection<CustomerStubDTO, MedicationViewModel, string> group)
-                if (group.Key is { RelationshipKind: CustomerRelationshipKind.ImACarerFor }
+                if (group.Key is { RelationshipKind: CustomerRelationshipKind.Dependant }
                     || group.Count == 0)
                     return new DataTemplate(() => new BoxView() { BackgroundColor = Color.Red } .Height(0));
 

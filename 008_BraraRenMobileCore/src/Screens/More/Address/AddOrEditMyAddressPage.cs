@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reactive.Subjects;
-using System.Runtime.CompilerServices.Address;
+using BraraRen.DTO.Address;
 using System.Threading;
 using BraraRen.Mobile.Core.Controls.Card;
 using BraraRen.Mobile.Core.Extensions;
@@ -177,7 +177,7 @@ public class AddOrEditMyAddressPage
 					// Only the style follows CanSave. The caption is chosen from Mode at the
 					// moment CanSave changes.
 					SaveButton.SetState(
-						new SelrefenButtonState( x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Flat,
+						new SelrefenButtonState( x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled,
 							ViewModel.Mode == AddOrEdit.Add ? "Add address" : "Update address" ) );
 				} );
 

@@ -57,7 +57,7 @@ namespace BraraRen.Mobile.Core.Screens.More.Communications
                 new Label { Text = "", FontSize = 14, FontFamily = "Regular" }.Row(1).Column(1).Assign(out SubtitleLabel),
                 new ContentView(){Content =rightContentView}.Row(0, 2).Column(2).Assign(out RightContentView),
 
-            }.ForEach(x => Content.Children.Add(x));
+            }.ToList().ForEach(x => Content.Children.Add(x));
         }
 
     

@@ -26,8 +26,8 @@ namespace BraraRen.Mobile.Core.Screens.More.DeactivateAccount
         {
             StatusBarColor = Color.White;
             HeaderBackgroundView.BackgroundColor = Color.White;
-            HeaderTitleLabel.TextColor = Styles.AppColours.SELREFENRed;
-            HeaderTitleLabel.Text = "Deactivate Account";
+            TopHeaderLabel.TextColor = Styles.AppColours.SELREFENRed;
+            TopHeaderLabel.Text = "Deactivate Account";
             TopHeaderBackButtonView.SetTextColour(Styles.AppColours.Primary);
             SetContent();
             SetBindings();
@@ -146,7 +146,7 @@ namespace BraraRen.Mobile.Core.Screens.More.DeactivateAccount
                                 Text = "Confirm",
                                 Command = ViewModel.DeleteAccountCommand
                             }.Assign(out ProceedButton)
-                            .AsyncWrapped(commandFollowsIsExecuting: false)
+                            .AsyncWrapped()
                             .Margins(20, 10, 20, 10)
                         }
                         .Row(3)

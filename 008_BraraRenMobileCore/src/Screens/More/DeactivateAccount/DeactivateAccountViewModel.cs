@@ -12,7 +12,6 @@ using BraraRen.Mobile.Core.Services.Account;
 using BraraRen.Mobile.Core.Services.Core.Authentication;
 using BraraRen.Mobile.Core.Services.Core.Authentication.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.Core.Http;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting.Models;
 using BraraRen.Mobile.Core.Services.User;
@@ -143,7 +142,7 @@ namespace BraraRen.Mobile.Core.Screens.More.DeactivateAccount
             }), CancellationToken.None);
             
             // Runs after logout so the launch decision sees the signed-out state.
-            await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService, useNativeNavigation: true);
+            await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService);
         }
     }
 }

@@ -25,8 +25,8 @@ namespace BraraRen.Mobile.Core.Screens.More.DeleteAccount
             this.StatusBarColor = Color.White;
             this.HeaderBackgroundView.BackgroundColor = Color.White;
 
-            this.TitleLabel.TextColor = this.Styles.AppColours.SELREFENRed;
-            this.TitleLabel.Text = "Cancel Account";
+            this.TopHeaderLabel.TextColor = this.Styles.AppColours.SELREFENRed;
+            this.TopHeaderLabel.Text = "Cancel Account";
             this.TopHeaderBackButtonView.SetTextColour(this.Styles.AppColours.Primary);
 
             this.SetContent();
@@ -46,7 +46,7 @@ namespace BraraRen.Mobile.Core.Screens.More.DeleteAccount
             // The button stays visible but is styled as disabled until the view model allows
             // proceeding.
             this.WhenAnyValue(x => x.ViewModel.CanProceed)
-                .Subscribe(x => this.ProceedButton.SetState(new SelrefenButtonState(x ? SelrefenButtonStyle.None : SelrefenButtonStyle.Disabled, "Confirm"))).DisposeWith(this.Disposables);
+                .Subscribe(x => this.ProceedButton.SetState(new SelrefenButtonState(x ? SelrefenButtonStyle.Destructive : SelrefenButtonStyle.Disabled, "Confirm"))).DisposeWith(this.Disposables);
             
             // Until the last name is known, the heading keeps the placeholder "your last name".
             this.WhenAnyValue(x => x.ViewModel.UserLastName)

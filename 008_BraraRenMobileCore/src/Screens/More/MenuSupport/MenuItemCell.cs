@@ -150,13 +150,21 @@ public class MenuItemCell : ReactiveContentView<MenuItemModel>
         {
             // Nothing here resets the chevron or switch when the context changes to a non-toggle
             // item, so a reused cell keeps the switch.
-            DisclosureLabel.IsVisible = false;
-            Switch.IsVisible = true;
-            // The binding is one-way and its source is the binding context of the first ancestor
-            // of the item's ancestor type, so the switch only reflects the value at the item's
-            // BindTo path on that ancestor. Changing it must go through the row command.
-            Switch.Bind(Switch.IsToggledProperty, toggleMenuItemViewModel.BindTo, BindingMode.OneWay,
-                source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, toggleMenuItemViewModel.AncestorType, 1));
+            SetToggleBinding(toggleMenuItemViewModel.BindTo, toggleMenuItemViewModel.AncestorType);
         }
+    }
+
+    /// <summary>
+    /// Shows the switch in place of the chevron. The binding is one-way and its source is the
+    /// binding context of the first ancestor of ancestorType, so the switch only reflects the value
+    /// at bindTo on that ancestor. Changing it must go through the row command.
+    /// </summary>
+    public MenuItemCell SetToggleBinding(string bindTo, Type ancestorType)
+    {
+        DisclosureLabel.IsVisible = false;
+        Switch.IsVisible = true;
+        Switch.Bind(Switch.IsToggledProperty, bindTo, BindingMode.OneWay,
+            source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, ancestorType, 1));
+        return this;
     }
 }

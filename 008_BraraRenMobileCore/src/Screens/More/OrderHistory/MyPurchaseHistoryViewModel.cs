@@ -8,7 +8,6 @@ using Xamarin.Forms;
 using BraraRen.DTO.Order;
 using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Navigation;
 using BraraRen.Mobile.Core.Screens.Abstractions.ScreenState;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Screens.More.OrderHistory.Models;
@@ -29,9 +28,13 @@ namespace BraraRen.Mobile.Core.Screens.More.OrderHistory
     {
         private readonly Lazy<IOrderService> _orderService;
         private readonly Lazy<IBrowser> _browser;
+        private readonly Lazy<ILauncher> _launcher;
+        private readonly Lazy<IFileSystem> _fileSystem;
         private readonly Func<MobileHttpClient> _httpClientFactory;
         public IOrderService OrderService => _orderService.Value;
         public IBrowser Browser => _browser.Value;
+        public ILauncher Launcher => _launcher.Value;
+        public IFileSystem FileSystem => _fileSystem.Value;
 
         #region Observables
 
@@ -61,10 +64,14 @@ namespace BraraRen.Mobile.Core.Screens.More.OrderHistory
             Lazy<INavigationService> navigationServiceFactory,
             Lazy<IOrderService> orderService,
             Lazy<IBrowser> browser,
+            Lazy<ILauncher> launcher,
+            Lazy<IFileSystem> fileSystem,
             Func<MobileHttpClient> httpClientFactory) : base(loggerFactory, navigationServiceFactory)
         {
             _orderService = orderService;
             _browser = browser;
+            _launcher = launcher;
+            _fileSystem = fileSystem;
             _httpClientFactory = httpClientFactory;
             FetchCommand = CreateCommand(Fetch);
             PurchaseSelectedCommand = CreateCommand<CustomerPurchaseSummaryModel>((vm, ct) => PurchaseSelected(ct, vm));
@@ -173,7 +180,7 @@ namespace BraraRen.Mobile.Core.Screens.More.OrderHistory
                 Flags = BrowserLaunchFlags.PresentAsPageSheet,
                 LaunchMode = BrowserLaunchMode.SystemPreferred,
                 TitleMode = BrowserTitleMode.Hide,
-                PreferredToolbarColor = Style.Styles.Instance.AppColours.Accent,
+                PreferredToolbarColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Accent,
                 PreferredControlColor = Color.White,
             };
 

@@ -29,6 +29,11 @@ public partial class MySupportViewModel : ObservableViewModelBase
         get { return _appInfo.Value; }
     }
 
+    public IBrowser Browser
+    {
+        get { return _browser.Value; }
+    }
+
     public ReactiveUI.ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> ViewPrivacyPolicyCommand { get; set; }
     public ReactiveUI.ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> ViewTermsOfUseCommand { get; set; }
     public ReactiveUI.ReactiveCommand<System.Reactive.Unit, System.Reactive.Unit> ViewCollectionStatementCommand { get; set; }
@@ -38,19 +43,22 @@ public partial class MySupportViewModel : ObservableViewModelBase
     readonly Lazy<IPhoneDialer> _phoneDialer;
     readonly Lazy<IEmail> _email;
     readonly Lazy<IAppInfo> _appInfo;
+    readonly Lazy<IBrowser> _browser;
 
     public MySupportViewModel(
         Lazy<Serilog.ILogger> loggerFactory,
         Lazy<Prism.Navigation.INavigationService> navigationServiceFactory,
         Lazy<IPhoneDialer> phoneDialer,
         Lazy<IEmail> email,
-        Lazy<IAppInfo> appInfo
+        Lazy<IAppInfo> appInfo,
+        Lazy<IBrowser> browser
         )
         : base(loggerFactory, navigationServiceFactory)
     {
         _phoneDialer = phoneDialer;
         _email = email;
         _appInfo = appInfo; 
+        _browser = browser;
 
         ViewTermsOfUseCommand = CreateCommand(ct => LaunchUrl("https://pharmacy.example/legal/terms", ct));
         ViewPrivacyPolicyCommand = CreateCommand(ct => LaunchUrl("https://pharmacy.example/legal/privacy", ct));
@@ -131,8 +139,8 @@ public partial class MySupportViewModel : ObservableViewModelBase
                 LaunchMode = BrowserLaunchMode.SystemPreferred,
                 Flags = BrowserLaunchFlags.PresentAsPageSheet,
                 TitleMode = BrowserTitleMode.Show,
-                PreferredToolbarColor = Style.Styles.Instance.AppColours.Accent,
-                PreferredControlColor = Style.Styles.Instance.AppColours.TextOnPrimaryColour,
+                PreferredToolbarColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Accent,
+                PreferredControlColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.TextOnPrimaryColour,
             }
         );
     }

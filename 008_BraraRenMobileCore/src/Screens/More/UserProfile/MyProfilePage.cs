@@ -87,7 +87,7 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
 
         private void SetBindings()
         {
-            TopHeaderBackButtonView.BindCommand(nameof(TopHeaderBackButtonView.BackCommand));
+            TopHeaderBackButtonView.BindCommand(nameof(ViewModel.BackCommand));
 
             this.WhenAnyValue(x => x.ViewModel.Gender).Subscribe(x =>
             {

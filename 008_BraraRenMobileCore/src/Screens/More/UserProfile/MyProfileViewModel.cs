@@ -397,9 +397,9 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
             PrefersGenerics = UserProfile.Preferences.GenericMedicationPreference == GenericMedicationsPreference.Yes;
             ConsentsToRewardsPlusMarketing = UserProfile.Preferences.ConsentsToRewardsPlusMarketing;
 
-            // A missing or NotAvailable gender leaves Gender at its previous value rather than
+            // A missing or Unset gender leaves Gender at its previous value rather than
             // clearing it, so the picker stays unselected on first load.
-            if (_metadata.Gender != null && _metadata.Gender != BraraRen.DTO.User.Gender.NotAvailable)
+            if (_metadata.Gender != null && _metadata.Gender != BraraRen.DTO.User.Gender.Unset)
             {
                 Gender = _metadata.Gender;
             }

@@ -99,11 +99,11 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
                                         TextColor = Color.White,
                                         VerticalTextAlignment = TextAlignment.Center
                                     }
-                                    .Bind<Label, AddMedicationsGroup, string>(nameof(AddMedicationsGroup.Key), convert: g => g.Customer.GivenName + "'s Medications")
-                                    .Bind<Label, AddMedicationsGroup, bool>(Label.IsVisibleProperty, nameof(AddMedicationsGroup.Key), convert: g => g != null && ViewModel.ShowCustomerHeaderforMedicationStatus(g.Customer.CustomerId, g.Status))
+                                    .Bind<Label, AddMedicationsGroup, string>("Key", convert: g => g.Customer.GivenName + "'s Medications")
+                                    .Bind<Label, AddMedicationsGroup, bool>(Label.IsVisibleProperty, "Key", convert: g => g != null && ViewModel.ShowCustomerHeaderforMedicationStatus(g.Customer.CustomerId, g.Status))
                                     .Padding(24,8),
                                     new Label { TextColor = Styles.AppColours.GreyBlue, FontFamily = "Semibold" }
-                                        .Bind<Label, AddMedicationsGroup, string>(nameof(AddMedicationsGroup.Key), convert: (x) => x.Status == MedicationStatus.Due ? "Medications due" : "Medications available to order")
+                                        .Bind<Label, AddMedicationsGroup, string>("Key", convert: (x) => x.Status == AddMedsToOrderMedicationStatus.Due ? "Medications due" : "Medications available to order")
                                         .FontSize(16)
                                         .Paddings(20,10, 20, 0)
                                 }

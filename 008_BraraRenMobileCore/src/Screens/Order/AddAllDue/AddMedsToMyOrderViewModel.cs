@@ -147,9 +147,9 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
 
             ShowInfoCommand = CreateCommand(ShowInfo);
             
-            // Due mode shows only enabled medications and History mode only disabled ones. The
+            // Active mode shows only enabled medications and History mode only disabled ones. The
             // filter is rebuilt whenever ListMode changes.
-            bool StatusFilter(MedicationViewModel medication, MedicationListMode mode) => (!medication.Disabled && mode == MedicationListMode.Due) || (medication.Disabled && mode == MedicationListMode.History);            
+            bool StatusFilter(MedicationViewModel medication, MedicationListMode mode) => (!medication.Disabled && mode == MedicationListMode.Active) || (medication.Disabled && mode == MedicationListMode.History);            
 
             var statusFilter = this
                 .WhenAnyValue(x => x.ListMode)
@@ -164,7 +164,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
                 .Group(g => new AddMedicationsGroup(g.Customer, g.Medication.DueForOrder ? AddMedsToOrderMedicationStatus.Due : AddMedsToOrderMedicationStatus.AvailableToOrder))
                 .Transform(g => new ObservableGroupedCollection<AddMedicationsGroup, AddMedsToMyOrderMedicationViewModel, string>(g, statusFilter, Observable.Return(
                     SortExpressionComparer<AddMedsToMyOrderMedicationViewModel>.Ascending(a => a.Medication.BrandName))))
-                .Sort(SortExpressionComparer<ObservableGroupedCollection<AddMedicationsGroup, AddMedsToMyOrderMedicationViewModel, string>>.Descending(x => x.Key.Customer.RelationshipKind == CustomerRelationshipKind.Primary).ThenByAscending(x => x.Key.Customer.GivenName).ThenByAscending(x => x.Key.Customer.CustomerId)
+                .Sort(SortExpressionComparer<ObservableGroupedCollection<AddMedicationsGroup, AddMedsToMyOrderMedicationViewModel, string>>.Descending(x => x.Key.Customer.RelationshipKind == CustomerRelationshipKind.Self).ThenByAscending(x => x.Key.Customer.GivenName).ThenByAscending(x => x.Key.Customer.CustomerId)
                             .ThenByDescending(x => x.Key.Status == AddMedsToOrderMedicationStatus.Due))
                 .Bind(out _groupedMeds)
                 .DisposeMany()
@@ -282,7 +282,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
 
             return itemState;
         }
-        public async Task ToggleMedicationInOrder(IProcurable medication, bool? forceState = null)
+        public async Task ToggleMedicationInOrder(IProcurable medication, bool? forceState = null, string customerMedicationId = null)
         {
             var item = await GetStateOfProcurable(medication);
             // Only true forces an add. Null or false toggles: not-in-order items are added and

@@ -17,7 +17,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Cart;
 /// </summary>
 public class AddItemsCallToActionView : Grid
 {
-    public AddItemsCallToActionView(string icon, string message, string buttonTitle)
+    public AddItemsCallToActionView(string imageURI, string body, string buttonText)
     {
         BackgroundColor = Color.FromHex("#DEF5EA");
 
@@ -30,7 +30,7 @@ public class AddItemsCallToActionView : Grid
             new Label
             {
                 // Expected to be a glyph drawn with the fa6-solid font, not plain text.
-                Text = icon,
+                Text = imageURI,
                 FontFamily = "fa6-solid"
             }
             .TextColor(Styles.Instance.AppColours.Accent)
@@ -41,16 +41,16 @@ public class AddItemsCallToActionView : Grid
 
             new Label
             {
-                Text = message,
+                Text = body,
                 TranslationY = -2
             }
             .FontSize(15)
             .Top()
             .Column(1),
 
-            new Button
+            new Xamarin.Forms.Button
             {
-                Text = buttonTitle,
+                Text = buttonText,
                 FontSize = 14
             }
             .SetStyle(SelrefenButtonStyle.Secondary)

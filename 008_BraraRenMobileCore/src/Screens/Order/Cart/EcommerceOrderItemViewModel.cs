@@ -6,7 +6,6 @@ using BraraRen.Mobile.Core.Container.Markers;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers;
 using BraraRen.Mobile.Core.Services.Order;
-using BraraRen.Mobile.Core.Screens.ProductDetail;
 using Prism.Navigation;
 using ReactiveUI;
 using ShoppingApi.Shared.DTO.Product;
@@ -71,7 +70,7 @@ public class EcommerceOrderItemViewModel : OrderItemViewModel, IRegisterAsSelf
         // nothing.
         if (Item.Data != null)
         {
-            await _navigationService.NavigateAsync(nameof(ProductDetailPage),
+            await _navigationService.NavigateAsync(nameof(Screens.Product.ProductDetailPage),
                     ("ProductId", Item.Data.ProductId),
                     ("StoreId", Item.Data.StoreId)
                 );

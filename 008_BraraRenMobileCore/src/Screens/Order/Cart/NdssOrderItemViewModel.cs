@@ -6,7 +6,6 @@ using BraraRen.DTO.Shared;
 using BraraRen.Mobile.Core.Container.Markers;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers;
-using BraraRen.Mobile.Core.Screens.ProductDetail;
 using BraraRen.Mobile.Core.Services.Order;
 using Prism.Navigation;
 using ReactiveUI;
@@ -75,7 +74,7 @@ public class NdssOrderItemViewModel : OrderItemViewModel, IRegisterAsSelf, IHave
             // Navigates by SKU rather than product id, using the current store, and fixes the
             // customer so the detail page acts for that customer only; the current store must be
             // set.
-            await _navigationService.NavigateAsync(nameof(ProductDetailPage),
+            await _navigationService.NavigateAsync(nameof(Screens.Product.ProductDetailPage),
                 ("ProductSku", Item.SourceIdentifier),
                 ("StoreId", OrderService.CurrentStore!.StoreId),
                 ("FixedCustomer", new CustomerStubDTO() { CustomerId = Item.Data.CustomerId, GivenName = Item.Data.CustomerName })

@@ -4,7 +4,6 @@ using System.Reactive;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.DTO.Extensions;
 using BraraRen.DTO.Markers;
 using BraraRen.Mobile.Core.Container.Markers;
 using BraraRen.Mobile.Core.Extensions;
@@ -56,8 +55,8 @@ namespace BraraRen.Mobile.Core.Screens.Order.Cart
             RemoveItemCommand = ReactiveCommand.CreateFromTask(RemoveItem).WithGlobalExceptionHandler();
             // Increment and decrement read Item when they run, so Item must be set before either
             // command executes.
-            IncrementCommand = ReactiveCommand.CreateFromTask(async () => await SetQuantity(Item.Quantity + 1)).WithGlobalExceptionHandler();
-            DecrementCommand = ReactiveCommand.CreateFromTask(async () => await SetQuantity(Item.Quantity - 1)).WithGlobalExceptionHandler();
+            IncrementCommand = ReactiveCommand.CreateFromTask(async () => { await SetQuantity(Item.Quantity + 1); }).WithGlobalExceptionHandler();
+            DecrementCommand = ReactiveCommand.CreateFromTask(async () => { await SetQuantity(Item.Quantity - 1); }).WithGlobalExceptionHandler();
         }
 
         public virtual string Name => Item.Name;

@@ -8,7 +8,6 @@ using DynamicData;
 using ShoppingApi.Shared.Enum;
 using ShoppingApi.Shared.DTO.Order;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Screens.Scene.Checkout;
 using BraraRen.Mobile.Core.Style;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 

@@ -8,7 +8,6 @@ using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Extensions.Controls.Grid;
 using BraraRen.Mobile.Core.Helpers.Selectable;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.Cart.Views;
 using BraraRen.Mobile.Core.Screens.Order.Models;
 using BraraRen.Mobile.Core.Screens.Order.Views;
 using ReactiveUI;

@@ -21,7 +21,6 @@ using Serilog;
 using Sentry;
 using ShoppingApi.Shared.DTO.Order;
 using ShoppingApi.Shared.Enum;
-using Unit = System.Reactive.Unit;
 
 namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 {
@@ -468,7 +467,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             await OrderService.UpdateOrder(o =>
             {
                 o.ShipTo = null;
-            }, save: false); // Already saving from earlier
+            }, persist: false); // Already saving from earlier
 
             var retryResponse = await MobileDialogService.DisplayNativeAlertAsync(
                 "Failed to retrieve delivery options",

@@ -66,7 +66,7 @@ public class CheckoutConfirmationOptionsView : BaseContentView<CheckoutConfirmat
                                                 }
                                                     .Margins(0, 10, 0, 0)
                                                     .Row(0).Column(0).ColumnSpan(2)
-                                                    .Bind(nameof(CheckoutConfirmationViewModel.UserFirstName), convert: x => $"Hi {x}")
+                                                    .Bind(nameof(CheckoutConfirmationViewModel.UserFirstName), convert: (string x) => $"Hi {x}")
                                                 ,
 
                                                 new Label

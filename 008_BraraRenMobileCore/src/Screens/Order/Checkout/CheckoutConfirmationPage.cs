@@ -92,7 +92,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             this
                 .WhenAnyValue(x => x.ViewModel.CanContinue)
                 .ObserveOn(SynchronizationContext.Current)
-                .Subscribe(x => SummaryView.ActionButton.SetStyle(x ? Scene.Models.SelrefenButtonStyle.Primary : Scene.Models.SelrefenButtonStyle.DisabledPrimary))
+                .Subscribe(x => SummaryView.ActionButton.SetStyle(x ? Scene.Models.SelrefenButtonStyle.Primary : Scene.Models.SelrefenButtonStyle.Disabled))
                 .DisposeWith(Disposables);
         }
 

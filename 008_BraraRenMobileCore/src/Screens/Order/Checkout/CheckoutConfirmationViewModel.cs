@@ -17,7 +17,6 @@ using BraraRen.Mobile.Core.Helpers;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Screens.Order.Cart;
 using BraraRen.Mobile.Core.Screens.Order.Models;
-using BraraRen.Mobile.Core.Screens.Prescriptions.Prescriptions;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.ScriptGroups;
@@ -147,7 +146,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 			// counts as none.
 			this.WhenAnyValue(x => x.Order)
 				.WhereNotNull()
-				.Select(x => x.OrderItems?.Any(i => i.GetOrderItemKind() == OrderItemKind.ConsignmentScript) == true)
+				.Select(x => x.OrderItems?.Any(i => i.GetOrderItemKind() == OrderItemKind.PhotoScript) == true)
 				.Subscribe(x => ShouldShowPhotoScriptCollectionReminder = x)
 				.DisposeWith(Disposables);
 

@@ -11,7 +11,6 @@ using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Extensions.Controls.Grid;
 using BraraRen.Mobile.Core.Helpers.Selectable;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.Controls;
 using BraraRen.Mobile.Core.Screens.More.Payment;
 using BraraRen.Mobile.Core.Screens.Order.Views;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
@@ -187,7 +186,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
                 .Subscribe(x =>
                 {
                     // Primary when the order can continue, PrimaryDisabled otherwise.
-                    ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.PrimaryDisabled);
+                    ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled);
                 })
                 .DisposeWith(ViewModel.Disposables);
         }

@@ -7,32 +7,22 @@ using System.Reactive.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.ApiClient.Address;
-using BraraRen.ApiClient.API.Address;
-using BraraRen.ApiClient.Boilerplate;
-using BraraRen.ApiClient.Customer;
 using BraraRen.DTO;
 using BraraRen.DTO.Payment;
 using BraraRen.DTO.Rewards;
 using BraraRen.DTO.User;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers.Selectable;
-using BraraRen.Mobile.Core.Messages;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Services.Core.Data;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.EvinceApi;
-using BraraRen.Mobile.Core.Services.Nav;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.Rewards;
-using BraraRen.Mobile.Core.Services.Stores;
 using BraraRen.Mobile.Core.Services.User;
 using BraraRen.Mobile.Core.Style;
 using Prism.AppModel;
 using Prism.Common;
 using Prism.Navigation;
 using ReactiveUI;
-using ShoppingApi.Shared.DTO.Coupon;
 using ShoppingApi.Shared.DTO.Order;
 using ShoppingApi.Shared.DTO.Store;
 using ShoppingApi.Shared.Enum;
@@ -213,7 +203,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         {
             // Null OrderItems compares as false, so an order with no item list is never
             // offline-compatible.
-            return order.OrderItems?.Any(x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Medication || x.GetOrderItemKind() == OrderItemKind.Pharmacy) == true;
+            return order.OrderItems?.Any(x => x.GetCanonicalOrderItemKind() == CanonicalOrderItemKind.Medication || x.GetOrderItemKind() == OrderItemKind.Ndss) == true;
         }
 
         private static bool PaymentMethodIsProvidedIfNecessary(string paymentMethod, CreateOrderPaymentDTO paymentDetails)
@@ -413,7 +403,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         private async Task SetRewardsNumber(CancellationToken arg)
         {
             var newRewardsNumber = await MobileDialogService.DisplayNativePromptAsync("Rewards Number", "Enter the rewards number to use for this order",
-                    RewardsNumber ?? "", keyboard: KeyboardType.Numeric);
+                    RewardsNumber ?? "", keyboardType: KeyboardType.Numeric);
 
             // Null means the prompt was cancelled, so the order is left unchanged.
             if (newRewardsNumber is null)
@@ -438,7 +428,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         private async Task SetCoupon(CancellationToken arg)
         {
             var newCoupon = await MobileDialogService.DisplayNativePromptAsync("Coupon", "Enter the coupon to use for this order",
-                Coupon ?? "", keyboard: KeyboardType.Numeric);
+                Coupon ?? "", keyboardType: KeyboardType.Numeric);
 
             // An empty string is still saved, which clears the coupon; only cancelling leaves it
             // as it was.

@@ -18,7 +18,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         public CheckoutSectionHeading()
         {
             // Colour comes from the shared styles singleton, not the instance passed to pages.
-            TextColor = Style.Styles.Instance.AppColours.Primary;
+            TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Primary;
             FontFamily = "Semibold";
             FontSize = 16;
             this.Margins(0, 0, 0, 8);

@@ -6,12 +6,14 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 {
     public partial class CheckoutSequenceBreadCrumb : Xamarin.Forms.Label
     {
+        private static readonly Color Colour;
+
         /// <summary>
         /// Runs once per type, so every breadcrumb shares one accent colour read at first use.
         /// </summary>
         static CheckoutSequenceBreadCrumb()
         {
-            Colour = Style.Styles.Instance.AppColours.Accent;
+            Colour = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Accent;
         }
 
         public CheckoutSequenceBreadCrumb(string text)
@@ -43,7 +45,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             // These label-level settings apply only where a span does not set its own size or
             // colour.
             FontSize = 12;
-            TextColor = Style.Styles.Instance.AppColours.Primary;
+            TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Primary;
             this.CenterVertical();
             this.TextCenterVertical();
         }

@@ -11,7 +11,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
     {
         public CheckoutSequenceBreadcrumbView()
         {
-            BackgroundColor = Style.Styles.Instance.AppColours.BackgroundColour;
+            BackgroundColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.BackgroundColour;
             Padding = new Thickness(0, 4);
             // The 0.5 star outer columns and full star gaps keep the three crumbs evenly spread,
             // with half-width gaps at the edges.

@@ -1,4 +1,3 @@
-using BraraRen.Dto;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Style;

@@ -17,7 +17,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         public CheckoutTextLabel()
         {
             // Same colour source as the section heading so body text and headings match.
-            TextColor = Style.Styles.Instance.AppColours.Primary;
+            TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Primary;
             FontFamily = "Regular";
             FontSize = 14;
             this.Margins(0, 0, 0, 4);

@@ -10,6 +10,7 @@ using BraraRen.Mobile.Core.Playground.Controls.Input;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Order.Views;
 using BraraRen.Mobile.Core.Screens.Product.Views;
+using BraraRen.Mobile.Core.Screens.Product.SearchCarousel.Suggestions;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;
 using Xamarin.CommunityToolkit.Markup;
@@ -35,7 +36,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             _resultViewFactory = resultViewFactory;
             SetHeaderStyle(SelrefenDetailPageHeaderStyle.Compact, "Is there anything else you'd like to add to your order?");
             // The long question is shrunk to 80% of the compact header size.
-            TopHeaderContent.FontSize *= 0.8;
+            ((Label)TopHeaderContent).FontSize *= 0.8;
             TopHeaderBackButtonView.Command = ViewModel.PopCommand;
             SetContent();
             SetBindings();
@@ -103,7 +104,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         {
             var fadeOuts = new HashSet<View>();
             var fadeIns = new HashSet<View>();
-            if (state == CheckoutUpsellState.Fetching || state == CheckoutUpsellState.None)
+            if (state == CheckoutUpsellState.Fetching || state == CheckoutUpsellState.Init)
             {
                 fadeIns.Add(ActivityIndicator);
             }

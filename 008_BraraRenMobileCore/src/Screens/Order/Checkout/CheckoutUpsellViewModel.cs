@@ -7,9 +7,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Order.Confirmation;
-using BraraRen.Mobile.Core.Screens.Product.Cart;
 using BraraRen.Mobile.Core.Screens.Product.Models;
+using BraraRen.Mobile.Core.Screens.Product.SearchCarousel.Suggestions;
 using BraraRen.Mobile.Core.Services.Order;
 using Prism.AppModel;
 using Prism.Navigation;
@@ -128,16 +127,16 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         async Task ShowProductDetail(StoreProductSummaryViewModel product, CancellationToken arg = default)
         {
             // ProductId and StoreId are passed as navigation parameters under those names.
-            await NavigationService.NavigateAsync(nameof(Screens.Product.Details.ProductDetailPageOutsideOfTabbedPage), (nameof(product.Product.ProductId), product.Product.ProductId), ("StoreId", product.Product.StoreId));
+            await NavigationService.NavigateAsync(nameof(Screens.Product.ProductDetailPageOutsideOfTabbedPage), (nameof(product.Product.ProductId), product.Product.ProductId), ("StoreId", product.Product.StoreId));
         }
 
         async Task SuggestionTapped(StoreProductSummaryViewModel suggestion, CancellationToken arg = default)
         {
             // An item not yet on the order is added directly, carrying its sponsor tags. An item
             // already on it opens a remove-or-update choice instead.
-            if (suggestion.OrderState.Status == LineItemStatus.NotPurchased)
+            if (suggestion.OrderState.Status == ItemInOrderStatus.NotInOrder)
             {
-                await OrderService.SetEcomItemQuantity(suggestion, new BraraRen.Mobile.Core.Helpers.Ads.SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId));
+                await OrderService.SetEcomItemQuantity(suggestion, new BraraRen.Mobile.Core.Helpers.Ads.SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId), 1);
             }
             else
             {

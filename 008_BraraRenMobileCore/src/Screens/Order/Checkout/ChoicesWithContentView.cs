@@ -86,7 +86,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
                     .Column(1)
                     .Invoke(x => x.Text = c.Title)
                     .Invoke(x => x.Clicked += (a, b) => _onSelectionMade?.Invoke(c.ChoiceKey))
-                    .SetStyle(c == selected ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Outline)
+                    .SetStyle(c == selected ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Secondary)
                     .Column(index++);
 
                 // Without a Valid stream the button stays enabled and never gets an entry in
@@ -104,7 +104,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 
                          // Disabled buttons get Link. Enabled ones get Primary or Outline by
                          // comparing against the initial default, not the current selection.
-                         button.SetStyle(x ? c == selected ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Outline : SelrefenButtonStyle.Link);
+                         button.SetStyle(x ? c == selected ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Secondary : SelrefenButtonStyle.Disabled);
 
                          // OptionSelected reads this to keep disabled buttons styled as Link when
                          // the selection changes.
@@ -153,8 +153,8 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
                     currentlyDisplayedButton == button 
                         ? SelrefenButtonStyle.Primary 
                         : _disabled.TryGetValue(currentlyDisplayedButton, out var d) && d 
-                            ? SelrefenButtonStyle.Link 
-                            : SelrefenButtonStyle.Outline
+                            ? SelrefenButtonStyle.Disabled 
+                            : SelrefenButtonStyle.Secondary
                 );
             }
             // The factory runs on every selection, so each selection shows a freshly built view.

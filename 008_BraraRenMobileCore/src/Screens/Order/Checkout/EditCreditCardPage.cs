@@ -68,7 +68,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         {
             //Card details valid changes
             this.WhenAnyValue(x => x.ViewModel.DetailsValid)
-                .Subscribe(x => SaveButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Link));
+                .Subscribe(x => SaveButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled));
         }
     
         protected override void OnAppearing()

@@ -1,5 +1,4 @@
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Extensions.Controls.Images;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using System;
 using System.Reactive.Disposables;
@@ -14,12 +13,10 @@ using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 using static Xamarin.CommunityToolkit.Markup.XamlHelpers;
-using ShoppingApi.Shared.DTO.Stock;
 using static System.GC;
 using System.Reactive.Subjects;
 using System.Reactive;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
-using static BraraRen.Mobile.Core.Screens.Order.Checkout.CollectionDetailsPage;
 using BraraRen.Mobile.Core.Playground.Controls.Input;
 
 namespace BraraRen.Mobile.Core.Screens.Order.Checkout {
@@ -88,7 +85,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout {
             // The style follows DetailsValid and shows the disabled look while the details are
             // invalid.
             this.WhenAnyValue(x => x.ViewModel.DetailsValid)
-                .Subscribe(x => this.SaveButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.PrimaryDisabled));
+                .Subscribe(x => this.SaveButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled));
 
             // Skip(1) drops the value emitted when subscribing, so a field only shows its message
             // after its state changes. The message appears only for Failed and is cleared for any

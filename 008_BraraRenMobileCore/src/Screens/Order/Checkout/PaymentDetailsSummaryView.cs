@@ -5,7 +5,6 @@ using Xamarin.Forms.Shapes;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 using BraraRen.Mobile.Core.Screens.Product.Views;
 using Forms = Xamarin.Forms;
-using BraraRen.Mobile.Core.Screens.User.Models;
 using BraraRen.Mobile.Core.Style;
 
 namespace BraraRen.Mobile.Core.Screens.Order.Checkout

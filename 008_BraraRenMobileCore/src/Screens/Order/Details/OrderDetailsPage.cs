@@ -127,7 +127,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Details
                         TBCExplanationHeadingLabel.IsVisible = totalsInfo.ShowTBCExplanation;
                         // The reminder appears if at least one item is an uploaded paper script.
                         // It stays hidden for an empty item list.
-                        BringPhysicalScriptReminderView.IsVisible = x.OrderItems.Any(i => i.GetOrderItemKind() == OrderItemKind.UploadPaperScript);
+                        BringPhysicalScriptReminderView.IsVisible = x.OrderItems.Any(i => i.GetOrderItemKind() == OrderItemKind.PhotoScript);
                     }
                     else
                     {

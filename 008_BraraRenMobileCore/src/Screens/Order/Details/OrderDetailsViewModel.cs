@@ -17,7 +17,6 @@ using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Screens.Order.Cart;
 using BraraRen.Mobile.Core.Screens.Order.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
-using BraraRen.Mobile.Core.Services.Core.ResourceManager;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Services.ScriptGroups;
 using BraraRen.Mobile.Core.Services.StoreLookup;
@@ -29,7 +28,6 @@ using ShoppingApi.Shared.DTO.DeliveryOptions;
 using ShoppingApi.Shared.DTO.Order;
 using ShoppingApi.Shared.DTO.Store;
 using ShoppingApi.Shared.Enum;
-using ShoppingApi.Shared.Extensions;
 
 namespace BraraRen.Mobile.Core.Screens.Order.Details
 {
@@ -114,7 +112,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Details
             Order = parameters.GetValue<MobileOrder>(nameof(Order));
             IsSubmission = parameters.GetValue<bool>(nameof(IsSubmission));
 
-            var storeId = parameters.GetValue<string>(nameof(StoreId));
+            var storeId = parameters.GetValue<string>("StoreId");
             
             var orderNumber = parameters.GetValue<string>("PurchaseId")
                               // Fallback from old deeplinks

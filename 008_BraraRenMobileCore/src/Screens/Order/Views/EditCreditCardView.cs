@@ -1,12 +1,8 @@
 using System;
 using System.Reactive.Linq;
-using FormsApp.Services.Order;
-using BraraRen.Mobile.Core.Altairis;
-using BraraRen.Mobile.Core.Altairis.Controls;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers.Validation;
 using BraraRen.Mobile.Core.Screens.Order.Checkout;
-using BraraRen.Mobile.Core.Services.Health;
 using BraraRen.Mobile.Core.Style;
 using BraraRen.Mobile.Core.Playground.Controls.Input;
 using ReactiveUI;

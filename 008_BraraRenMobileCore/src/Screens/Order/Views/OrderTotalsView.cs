@@ -178,7 +178,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
             {
                 ActionButton.SetStyle(orderTotalsInfo.AnyEcomItems || orderTotalsInfo.AnyMeds
                     ? SelrefenButtonStyle.Primary
-                    : SelrefenButtonStyle.Blue);
+                    : SelrefenButtonStyle.Secondary);
             }
             
             TbcExplanationLabel.IsVisible = orderTotalsInfo.ShowTBCExplanation;
@@ -259,7 +259,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
                             {
                                 CharacterSpacing = 0,
                                 FontSize = 12,
-                                TextColor = Style.Styles.Instance.AppColours.GreyBlue,
+                                TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue,
                             }
                             .Height(35)
                             .Margins(bottom: topMargin)
@@ -269,7 +269,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
                             {
                                 CharacterSpacing = 0,
                                 FontSize = 12,
-                                TextColor = Style.Styles.Instance.AppColours.GreyBlue,
+                                TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue,
                             }
                             .Height(50)
                             .Margins(bottom: 2)
@@ -279,7 +279,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
                         {
                             CharacterSpacing = 0,
                             FontSize = 12,
-                            TextColor = Style.Styles.Instance.AppColours.GreyBlue,
+                            TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue,
                         }
                         .Height(50)
                         .Margins(bottom: 2)
@@ -332,7 +332,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
                         {
                             // The divider separates the header from the content, which opens above
                             // it because the expander's direction is Up.
-                            BackgroundColor = Style.Styles.Instance.AppColours.BackgroundColour
+                            BackgroundColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.BackgroundColour
                         }
                         .Height(1)
                         .Top()
@@ -373,7 +373,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
                                     {
                                         Text = "",
                                         FontSize = 10,
-                                        TextColor = Style.Styles.Instance.AppColours.GreyBlue,
+                                        TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue,
                                     }
                                     .Assign(out ItemCountLabel),
                             }

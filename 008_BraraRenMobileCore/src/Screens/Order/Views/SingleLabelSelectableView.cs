@@ -22,7 +22,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
         /// </summary>
         public Frame Frame;
 
-        public SingleLabelSelectableView(string textBindingPath, bool showDisclosure, bool bindFrameToSelected = true)
+        public SingleLabelSelectableView(string textBindingPath, bool showDisclosure = true, bool bindFrameToSelected = true)
         {
             Padding = 0;
             ColumnDefinitions = Columns.Define(GridLength.Star, GridLength.Auto);

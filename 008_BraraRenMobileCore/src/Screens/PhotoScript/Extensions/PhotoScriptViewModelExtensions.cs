@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using BraraRen.Mobile.Core.APIs.Files;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.PhotoScript.Models;
 using BraraRen.Mobile.Core.Services.ImageResize;
@@ -61,7 +60,7 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript.Extensions
                                                });
                     }
 
-                    var stream = await result.OpenReadAsync();
+                    var stream = File.OpenRead(result.FullPath);
 
                     var (compressedStream, resizeCompressTiming) = await ResizeAndCompress(stream, result.FileName, vm.ImageResizeService, MaxDimension);
                     // The original stream length is read after resizing; it needs a seekable

@@ -1,5 +1,4 @@
 using System;
-using ImTools;
 using BraraRen.DTO.Shared;
 using BraraRen.Mobile.Core.Screens.Cart.Controls.Header;
 using Xamarin.CommunityToolkit.Markup;

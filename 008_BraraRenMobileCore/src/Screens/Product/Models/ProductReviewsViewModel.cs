@@ -119,7 +119,7 @@ namespace BraraRen.Mobile.Core.Screens.Product.Models
                     }
                 }, canceller);
                 // Results are applied on the main thread because bound properties are set here.
-                await MainThread.InvokeOnMainThreadAsync(() =>
+                await Xamarin.Forms.Device.InvokeOnMainThreadAsync(() =>
                 {
                     PageReviews = response.Results;
                     // Page 3 with size 3 and 2 results of 8 gives offset 6, "7 - 8 of 8 reviews",

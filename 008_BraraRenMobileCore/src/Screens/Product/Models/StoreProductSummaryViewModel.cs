@@ -4,7 +4,6 @@ using System.Reactive.Linq;
 using System.Reactive.Threading.Tasks;
 using ReactiveMarbles.Mvvm;
 using ReactiveUI;
-using ShoppingApi.Shared.DTO.Basket;
 using ShoppingApi.Shared.DTO.Product;
 using ShoppingApi.Shared.Enum;
 using BraraRen.DTO.Markers;

@@ -172,10 +172,8 @@ namespace BraraRen.Mobile.Core.Screens.Product.Views
                                             {
                                                 new ProductRatingSummaryView(
                                                     Styles,
-                                                    containerSize: 16,
-                                                    iconSize: 14,
-                                                    includeNumberOfReviews: false,
-                                                    dim: true)
+                                                    starSize: 16,
+                                                    fontSize: 14)
                                                     .Bind(
                                                         ProductRatingSummaryView.RatingProperty,
                                                         "ReviewRating"),
@@ -371,10 +369,8 @@ namespace BraraRen.Mobile.Core.Screens.Product.Views
                             {
                                 new ProductRatingSummaryView(
                                     Styles,
-                                    containerSize: 16,
-                                    iconSize: 14,
-                                    includeNumberOfReviews: false,
-                                    dim: true)
+                                    starSize: 16,
+                                    fontSize: 14)
                                     .Bind(
                                         ProductRatingSummaryView.RatingProperty,
                                         "ReviewRating"),

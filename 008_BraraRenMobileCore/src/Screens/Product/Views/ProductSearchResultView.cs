@@ -6,18 +6,8 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.Messaging;
 using DynamicData;
 using FFImageLoading.Forms;
-using BraraRen.Mobile.Core.Exceptions;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Models;
-using BraraRen.Mobile.Core.Models.Product;
-using BraraRen.Mobile.Core.Navigation;
-using BraraRen.Mobile.Core.Screens.Base;
 using BraraRen.Mobile.Core.Screens.Product.Models;
-using BraraRen.Mobile.Core.Screens.Product.ViewModels;
-using BraraRen.Mobile.Core.Screens.Store;
-using BraraRen.Mobile.Core.Screens.Store.Device;
-using BraraRen.Mobile.Core.Screens.Store.Device.ViewModels;
-using BraraRen.Mobile.Core.Services.Analytics;
 using BraraRen.Mobile.Core.Style;
 using OneOf;
 using Prism.Ioc;
@@ -26,13 +16,11 @@ using Sentry;
 using System.Reactive.Linq;
 using BraraRen.Mobile.Core.Container;
 using BraraRen.Mobile.Core.Container.Markers;
-using BraraRen.Mobile.Core.Services.Favourites;
 using BraraRen.Mobile.Core.Services.Order;
 using ReactiveUI;
 using ReactiveUI.Events.XamForms.Extensions;
 using Sharpnado.MaterialFrame;
 using ShoppingApi.Shared.DTO.Product;
-using ShoppingApi.Shared.DTO.Promotions;
 using Xamarin.CommunityToolkit.Converters;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.CommunityToolkit.UI.Views.Options;
@@ -311,7 +299,7 @@ namespace BraraRen.Mobile.Core.Screens.Product.Views
                                 OpacityProperty, "Product.IsOnSale", convert: (bool @is) => @is ? 1 : 0)
                             .Row(ProductSearchResultGridRow.SaveAmount),
 
-                        new ProductRatingSummaryView(Styles, starSize: 12, ratingTextFontSize: 14)
+                        new ProductRatingSummaryView(Styles, starSize: 12, fontSize: 14)
                             .CenterHorizontal()
                             .Bottom()
                             .Height(16)

@@ -2,9 +2,7 @@ using System.Collections.Immutable;
 using BraraRen.Mobile.Core;
 using BraraRen.Mobile.Core.Resources;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
-using BraraRen.Mobile.Core.Screens.Scene.Views;
 using BraraRen.Mobile.Core.Style;
-using BraraRen.Mobile.Core.Screens.Scene.Views.CurvedScreen;
 using ReactiveUI;
 using Xamarin.Forms;
 

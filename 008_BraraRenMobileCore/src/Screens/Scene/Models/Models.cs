@@ -1,10 +1,6 @@
 namespace BraraRen.Mobile.Core.Screens.Scene.Models;
 
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Cgo.ViewModels;
-using BraraRen.Mobile.Core.Screens.Scene.Models.Eligibility;
-using BraraRen.Mobile.Core.Screens.Scene.Models.Events;
-using BraraRen.DTO.Scene.Notifications;
 
 /// <summary>
 /// Describes a "mutation" of the user-facing "direction" input of a scene - skip or go back.
@@ -20,6 +16,8 @@ public enum SceneRunnerDirectionInput
     /// The user wishes to skip the current scene item (or item that would be shown).
     /// </summary>
     Skip,
+
+    Back = GoBack,
 }
 
 /// <summary>

@@ -35,13 +35,13 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.Ndss
                 {
                     View = new NdssProductCell()
                         .BindTapGesture(
-                            nameof(NdssViewModel.ShoNdssProductDetailsCommand),
+                            nameof(ScriptListViewModel.ShoNdssProductDetailsCommand),
                             viewModel,
                             "."
                         )
                         .WithButton(b =>
                             b.BindTapGesture(
-                                nameof(NdssViewModel.NdssProductAddButtonTappedCommand),
+                                nameof(ScriptListViewModel.NdssProductAddButtonTappedCommand),
                                 viewModel,
                                 "."
                             )

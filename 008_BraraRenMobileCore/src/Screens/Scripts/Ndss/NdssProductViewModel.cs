@@ -12,6 +12,7 @@ using Serilog;
 using ShoppingApi.Shared.Enum;
 using CustomerApi.Shared.DTO;
 using OrderItemKind = ShoppingApi.Shared.Enum.OrderItemKind;
+using ProcurableState = CustomerApi.Shared.DTO.ProcurableState;
 
 namespace BraraRen.Mobile.Core.Screens.Scripts.Ndss;
 
@@ -44,7 +45,7 @@ public class NdssProductViewModel : ReactiveUI.ReactiveObject,
     public OrderItemState OrderState { get => _orderState; set => this.RaiseAndSetIfChanged(ref _orderState, value); }
 
 
-    public ProcurableState ProcurableState { get; set; } = ProcurableState.IdleProductPage;
+    public ProcurableState ProcurableState { get; set; } = ProcurableState.Unset;
 
     public CompositeDisposable Disposables { get; } = new ();
 

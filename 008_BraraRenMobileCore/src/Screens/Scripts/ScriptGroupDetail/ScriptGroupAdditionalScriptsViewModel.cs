@@ -93,7 +93,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
             // searches every patient for the group by its PrescriptionGroupId. FirstOrDefault
             // returns null when no patient still has the group.
             var prescription = (await ScriptListService.FetchCustomerPrescriptions(
-                    new GetCustomerPrescriptionsRequestDTO()))
+                    new GetCustomerPrescriptionsRequestDTO(), CancellationToken.None))
                 .Patients.SelectMany(x =>
                 {
                     // An archived group is looked up only among archived prescriptions and a

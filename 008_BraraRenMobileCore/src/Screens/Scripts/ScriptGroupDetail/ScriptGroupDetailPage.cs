@@ -4,8 +4,6 @@ using System.Threading;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
-using BraraRen.Mobile.Core.Screens.Scene.Scenes;
-using BraraRen.Mobile.Core.Screens.Scene.Scenes.GenericConfirm;
 using BraraRen.Mobile.Core.Screens.Scripts.Models;
 using BraraRen.Mobile.Core.Screens.Scripts.Views;
 using BraraRen.Mobile.Core.Style;
@@ -259,7 +257,7 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                                         {
                                             FontSize = 14,
                                             FontFamily = "Semibold"
-                                        }.Left().Top().Row(0).Column(0).ColumnSpan(2).Bind(Label.TextProperty, nameof(PrescriptionWrapper.Description)),
+                                        }.Left().Top().Row(0).Column(0).ColumnSpan(2).Bind(Label.TextProperty, nameof(CustomerApi.Shared.DTO.Prescriptions.PrescriptionEvent.Description)),
                                         new Label
                                         {
                                             FontFamily = "fa6-regular",
@@ -273,7 +271,7 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                                             FontSize = 14,
                                             FontFamily = "Regular",
                                             TextColor = NewColours.Slate,
-                                        }.Row(1).Column(1).Bind(Label.TextProperty, nameof(PrescriptionWrapper.Date), BindingMode.OneWay, (LocalDate? x) => x?.ToString("dd MMM yyyy", null).Replace(".", "") ?? "")
+                                        }.Row(1).Column(1).Bind(Label.TextProperty, nameof(CustomerApi.Shared.DTO.Prescriptions.PrescriptionEvent.Date), BindingMode.OneWay, (LocalDate? x) => x?.ToString("dd MMM yyyy", null).Replace(".", "") ?? "")
                                     }
                                 }
                             }.Padding(15, 10)
@@ -472,16 +470,16 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                                             ScriptGroupUiHelpers.MedicationFactoid("Script type",
                                                 nameof(ScriptGroupViewModel.ScriptTypeDisplay)),
                                             ScriptGroupUiHelpers.MedicationFactoid("Order information",
-                                                nameof(ScriptGroupViewModel.OrderInformation)),
+                                                nameof(PrescriptionWrapper.OrderInformation)),
                                             MedicationFactoidWithCmiLink("Consumer Medicines Information (CMI)",
                                                     "View the CMI leaflet for this medication")
                                                 .WithNativeTouchEffect(ViewModel.OpenCmiSummaryCommand),
                                             ScriptGroupUiHelpers.MedicationFactoid("Dosage instructions",
-                                                nameof(ScriptGroupViewModel.DosageInstructions)),
+                                                nameof(PrescriptionWrapper.DosageInstructions)),
                                             ScriptGroupUiHelpers.MedicationFactoid("Prescribed for",
-                                                nameof(ScriptGroupViewModel.PrescribedFor)),
+                                                nameof(PrescriptionWrapper.PrescribedFor)),
                                             ScriptGroupUiHelpers.MedicationFactoid("Date prescribed",
-                                                nameof(ScriptGroupViewModel.PrescribedOn)),
+                                                nameof(PrescriptionWrapper.PrescribedOn)),
                                             ScriptGroupUiHelpers.MedicationFactoid("Expiry date",
                                                 nameof(ScriptGroupViewModel.ExpiringOnDisplay)),
                                             new HideScriptOnMySLView().Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupViewModel.IsAsl)),
@@ -492,17 +490,17 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                                                 {
                                                     ScriptGroupUiHelpers.EvolvedButton(NewColours.Red, "Archive script", "ArchiveScriptCommand")
                                                         .Column(0)
-                                                        .Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupViewModel.IsArchived), convert: (bool? b) => b != null && !b.Value),
+                                                        .Bind(VisualElement.IsVisibleProperty, nameof(PrescriptionWrapper.IsArchived), convert: (bool? b) => b != null && !b.Value),
 
                                                     ScriptGroupUiHelpers.EvolvedButton(NewColours.Red, "Delete script", "DeleteScriptCommand")
                                                         .Column(0)
-                                                        .Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupViewModel.IsArchived))
+                                                        .Bind(VisualElement.IsVisibleProperty, nameof(PrescriptionWrapper.IsArchived))
                                                         .Bind(VisualElement.OpacityProperty, nameof(ScriptGroupViewModel.IsAsl), convert: (bool? b) => b ?? false ? 0.5f : 1f), 
 
                                                     ScriptGroupUiHelpers.EvolvedButton(Styles.AppColours.Accent, "Restore script",
                                                             "RestoreMedicationCommand", "arrow-rotate-right")
                                                         .Column(1)
-                                                        .Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupViewModel.IsArchived)),
+                                                        .Bind(VisualElement.IsVisibleProperty, nameof(PrescriptionWrapper.IsArchived)),
                                                 }
                                             }.Margins(0, 10, 0, 0).Assign(out ActionButtons)
                                         }
@@ -512,7 +510,7 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                             
                             new ScriptGroupAdditionalPrescriptionsView()
                                 .Bind(BindableObject.BindingContextProperty, nameof(ScriptGroupDetailViewModel.Script))
-                                .Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupDetailViewModel.HasAdditionalPrescriptions))
+                                .Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupViewModel.HasAdditionalPrescriptions))
                                 .Margin(20, 0)
                                 .Row(6)
                                 .ColumnSpan(2)
@@ -642,7 +640,7 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                 },
                 ScriptGroupUiHelpers.Divider()
             }
-        }.Margins(0, 0, 0, 10).Bind(VisualElement.IsVisibleProperty, nameof(ScriptGroupViewModel.CmiKey), convert: (object x) => x != null);
+        }.Margins(0, 0, 0, 10).Bind(VisualElement.IsVisibleProperty, nameof(PrescriptionWrapper.CmiKey), convert: (object x) => x != null);
     }
 
     /// <summary>
@@ -712,8 +710,8 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                     .WithNativeTouchEffect(ViewModel.UpdateMedicationNoteCommand)
                     .Column(1)
                     .Row(0),
-                new Label { FontFamily = "Regular", FontSize = 16 }.Row(1).ColumnSpan(2).Bind(Label.TextProperty, nameof(ScriptGroupDetailViewModel.Note))
-                    .Bind(VisualElement.OpacityProperty, nameof(ScriptGroupDetailViewModel.MedicationNoteIsSet), convert: (bool? b) => b.HasValue && b.Value ? 1f : 0.5f)
+                new Label { FontFamily = "Regular", FontSize = 16 }.Row(1).ColumnSpan(2).Bind(Label.TextProperty, nameof(ScriptGroupViewModel.Note))
+                    .Bind(VisualElement.OpacityProperty, nameof(ScriptGroupViewModel.MedicationNoteIsSet), convert: (bool? b) => b.HasValue && b.Value ? 1f : 0.5f)
             }
         };
     }
@@ -760,8 +758,8 @@ public class ScriptGroupDetailPage : SelrefenDetailPage<ScriptGroupDetailViewMod
                     FontFamily = "Regular",
                     FontSize = 16,
                     Text = "There is no reminder set"
-                }.Row(1).ColumnSpan(2).Bind(Label.TextProperty, nameof(ScriptGroupDetailViewModel.ReminderDescription))
-                    .Bind(VisualElement.OpacityProperty, nameof(ScriptGroupDetailViewModel.ReminderIsSet), convert: (bool? b) => b.HasValue && b.Value ? 1f : 0.5f)
+                }.Row(1).ColumnSpan(2).Bind(Label.TextProperty, nameof(ScriptGroupViewModel.ReminderDescription))
+                    .Bind(VisualElement.OpacityProperty, nameof(ScriptGroupViewModel.ReminderIsSet), convert: (bool? b) => b.HasValue && b.Value ? 1f : 0.5f)
             }
         };
     }

@@ -13,24 +13,18 @@ using CommunityToolkit.Mvvm.Input;
 using CustomerApi.Shared.DTO.Prescriptions;
 using FFImageLoading;
 using MvvmHelpers;
-using BraraRen.DTO.Cart.Validation;
-using BraraRen.DTO.Envelope;
 using BraraRen.DTO.Markers;
 using BraraRen.DTO.Prescription;
 using BraraRen.DTO.StoreLookup;
 using BraraRen.DTO.TokenLookup;
 using BraraRen.Mobile.Core.Api.Support;
-using BraraRen.Mobile.Core.Constants;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Screens.Abstractions.Inputs;
 using BraraRen.Mobile.Core.Screens.Abstractions.Markers;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Screens.Scripts.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Choice;
 using BraraRen.Mobile.Core.Services.Order;
-using BraraRen.Mobile.Core.Services.Procurement;
-using BraraRen.Mobile.Core.Services.Procurement.Models;
 using BraraRen.Mobile.Core.Services.ScriptGroups;
 using Newtonsoft.Json;
 using NodaTime;
@@ -49,6 +43,7 @@ using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
 using File = System.IO.File;
 using Path = System.IO.Path;
+using SetCustomerPrescriptionGroupOptionsRequestDTO = BraraRen.DTO.Prescription.SetCustomerPrescriptionGroupOptionsRequestDTO;
 
 namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
 {
@@ -66,7 +61,9 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
             Lazy<Func<INavigationService, PrescriptionWrapper>> latestScriptFactory,
             Lazy<IBrowser> browserFactory,
             Lazy<IMobileDialogService> mobileDialogServiceFactory,
-            Lazy<MobileHttpClient> mobileHttpClientFactory
+            Lazy<MobileHttpClient> mobileHttpClientFactory,
+            Lazy<IFileSystem> fileSystemFactory,
+            Lazy<ILauncher> launcherFactory
         ) : base(loggerFactory, navigationServiceFactory)
         {
             _scriptGroupViewModelFactory = scriptGroupViewModelFactory;
@@ -77,6 +74,8 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
             _browserFactory = browserFactory;
             _mobileDialogServiceFactory = mobileDialogServiceFactory;
             _mobileHttpClientFactory = mobileHttpClientFactory;
+            _fileSystemFactory = fileSystemFactory;
+            _launcherFactory = launcherFactory;
 
             SetPrescriptionGroupOptionsCallCommand =
                 this.CreateCommand<SetCustomerPrescriptionGroupOptionsRequestDTO>(SetNewScriptOptions);
@@ -163,6 +162,10 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
 
         private readonly Lazy<IPageDialogService> _dialogServiceFactory;
         protected IPageDialogService DialogService => _dialogServiceFactory.Value;
+        private readonly Lazy<IFileSystem> _fileSystemFactory;
+        protected IFileSystem FileSystem => _fileSystemFactory.Value;
+        private readonly Lazy<ILauncher> _launcherFactory;
+        protected ILauncher Launcher => _launcherFactory.Value;
         public IOrderService OrderService => _orderService.Value;
         public IScriptListService ScriptListService => _scriptGroupServiceFactory.Value;
         public IMobileDialogService MobileDialogService => _mobileDialogServiceFactory.Value;
@@ -230,7 +233,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
 
                 // ConfigureAwait(false) may leave this code on a background thread, so the alert
                 // is marshalled to the main thread.
-                MainThread.BeginInvokeOnMainThread(() =>
+                Device.BeginInvokeOnMainThread(() =>
                 {
                     DialogService.DisplayAlertAsync("Error",
                         "An error occurred downloading the document, check your network connection and try again.",
@@ -239,7 +242,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
             }
         }
 
-        private static async Task OpenFileAsync(string filePath)
+        private async Task OpenFileAsync(string filePath)
         {
             await Launcher.OpenAsync(
                 new OpenFileRequest { File = new ReadOnlyFile(filePath) });
@@ -400,7 +403,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail
             NavigationService.NavigateAsync("LookupTokenPage", new NavigationParameters
                 {
                     { "token", Script.ElectronicPrescriptionToken },
-                    { "token-ingestion-method", TokenIngestionMethod.PrescriptionCard }
+                    { "token-ingestion-method", TokenIngestionMethod.FromMedicationList }
                 },
                 useModalNavigation: true
             );

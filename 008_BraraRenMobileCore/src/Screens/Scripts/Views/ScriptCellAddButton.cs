@@ -21,7 +21,7 @@ public class ScriptCellAddButton : Frame
     private StackLayout? NotInCartStackLayout;
     private Grid? MainGrid;
 
-    protected System.Drawing.Color Accent => Style.Styles.Instance.AppColours.Accent;
+    protected System.Drawing.Color Accent => global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Accent;
     
     /// <summary>
     /// Null until the first call, so the first state is always applied.
@@ -63,7 +63,7 @@ public class ScriptCellAddButton : Frame
                 .Where(x => x != ActivityIndicator)
                 .Select(async y => await y.FadeTo(0, 50)));
         }
-        else if (state.Status == ItemInOrderStatus.Unknown)
+        else if (state.Status == ItemInOrderStatus.NotInOrder)
         {
             InCartLabel?.FadeTo(1, 250);
 
@@ -134,7 +134,7 @@ public class ScriptCellAddButton : Frame
                                 Margin = new Thickness(0, 0),
                                 FontSize = 8,
                                 Text = FaIcons.Check.ToString(),
-                                FontFamily = Style.Fonts.FA6Light,
+                                FontFamily = global::BraraRen.Mobile.Core.Style.Fonts.FA6Light,
                                 TextColor = Color.White,
                             }.CenterVertical().CenterHorizontal().TextCenterHorizontal()
                     }

@@ -51,7 +51,7 @@ public class ScriptGroupAdditionalPrescriptionsHeaderView : ReactiveContentView<
                                     TranslationY = 2,
                                     LineHeight = 0,
                                     CharacterSpacing = 0,
-                                    TextColor = Style.Styles.Instance.AppColours.Primary,
+                                    TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Primary,
                                 }
                                 .Font("Bold", size: 18)
                                 .CenterHorizontal()
@@ -61,7 +61,7 @@ public class ScriptGroupAdditionalPrescriptionsHeaderView : ReactiveContentView<
                             new Label()
                                 {
                                     TranslationY = -4,
-                                    TextColor = Style.Styles.Instance.AppColours.Primary,
+                                    TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Primary,
                                 }
                                 .Font("Semibold", size: 10)
                                 .Center()

@@ -49,7 +49,7 @@ public class ScriptGroupAdditionalPrescriptionsView : ReactiveContentView<Script
                             Text = LocalisationHelper.Get(LocalisationResources.ViewAll),
                             BackgroundColor = Color.Transparent,
                             InputTransparent = true,
-                            TextColor = Style.Styles.Instance.AppColours.Accent,
+                            TextColor = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.Accent,
                         }
                         .Font("Bold", size: 14)
                         .Row(2)

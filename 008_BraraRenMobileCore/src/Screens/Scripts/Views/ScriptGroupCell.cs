@@ -27,7 +27,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.Views
         private View TapArea;
         private CompositeDisposable _disposables = new CompositeDisposable();
 
-        protected IAppColourSet AppColours => Styles.Instance.AppColours;
+        protected IAppColourSet AppColours => global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours;
 
         /// <summary>
         /// Lets a caller configure the order button after construction, and returns the cell so
@@ -169,7 +169,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.Views
                         {
                             Text = "",
                             FontFamily = "Semibold",
-                            Colour = Styles.Instance.AppColours.SELREFENRed,
+                            Colour = global::BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.SELREFENRed,
                             CornerRadius = 15,
                             FontSize = 13
                         }

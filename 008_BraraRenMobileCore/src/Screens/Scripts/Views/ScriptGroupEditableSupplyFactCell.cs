@@ -3,7 +3,6 @@ using System.Reactive.Linq;
 using Humanizer;
 using BraraRen.Mobile.Core.Screens.Scripts.Models;
 using BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupDetail;
-using BraraRen.Mobile.Core.Screens.Scripts.ScriptGroupRecord;
 using BraraRen.Mobile.Core.Style;
 using NodaTime;
 using NodaTime.Extensions;

@@ -1,5 +1,4 @@
 using System;
-using BraraRen.Mobile.Core.Screens.Base.Views;
 using BraraRen.Mobile.Core.Screens.StoreLookup.Models;
 using BraraRen.Mobile.Core.Style;
 using NodaTime;

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using AiForms.Dialogs.Abstractions;
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Screens.Scene.Abstractions;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;
 using Sharpnado.MaterialFrame;

@@ -9,7 +9,6 @@ using BraraRen.Mobile.Core.Screens;
 using BraraRen.Mobile.Core.Services.Core.Analytics.Providers;
 using BraraRen.Mobile.Core.Services.Core.Analytics.Providers.Internal;
 using BraraRen.Mobile.Core.Services.Core.ApplicationState;
-using BraraRen.Mobile.Core.Services.Core.ApplicationState.Models;
 using Serilog;
 using Serilog.Core;
 using Microsoft.Extensions.Configuration;

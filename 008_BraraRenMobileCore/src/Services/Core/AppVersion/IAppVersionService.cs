@@ -2,7 +2,6 @@ namespace BraraRen.Mobile.Core.Services.Core.AppVersion;
 
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.ApiClient.AppVersion;
 using BraraRen.DTO.AppVersion;
 
 /// <summary>

@@ -37,7 +37,7 @@ public interface IApplicationStateService
     /// </summary>
     ApplicationState GetApplicationState();
 
-    (Page, IViewModel) GetCurrentPageAndViewModel();
+    (Page page, IViewModel viewModel) GetCurrentPageAndViewModel();
 
     /// <summary>
     /// Gets a value indicating whether notifications are enabled.

@@ -1,7 +1,6 @@
 using System.Collections.Immutable;
 using System.Linq;
 using BraraRen.Mobile.Core.Controls.NavigationPage;
-using BraraRen.Mobile.Core.ConfigurationManager;
 using BraraRen.Mobile.Core.Screens;
 
 using Serilog;
@@ -29,7 +28,7 @@ namespace BraraRen.Mobile.Core.Services.Core.ApplicationState
         /// Walks navigation page, then tab page, then the tab's own navigation page, and finally
         /// any modal on top, to find the page the user actually sees.
         /// </summary>
-        public (Page? currentPage, IViewModel? currentViewModel) GetCurrentPageAndViewModel()
+        public (Page? page, IViewModel? viewModel) GetCurrentPageAndViewModel()
         {
             var currentPage = (Prism.PrismApplicationBase.Current as Application)?.MainPage;
             if (currentPage is BraraRenNavigationPage navPage)

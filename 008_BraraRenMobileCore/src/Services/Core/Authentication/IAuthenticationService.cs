@@ -14,7 +14,7 @@ public interface IAuthenticationService
     /// </summary>
     /// <param name="allowExpired">Whether to consider expired tokens.</param>
     /// <returns>Whether the client has a valid authentication token.</returns>
-    Task<bool> IsLoggedIn(bool allowExpired);
+    Task<bool> IsLoggedIn(bool allowExpired = false);
 
     /// <summary>
     /// Logs in.

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Services.Core.Background;
+using BraraRen.Mobile.Core.Services.Core.EncryptionProvider;
 using ReactiveMarbles.CacheDatabase.Core;
 using ReactiveMarbles.CacheDatabase.EncryptedSqlite3;
 using Serilog;
@@ -26,8 +27,19 @@ namespace BraraRen.Mobile.Core.Services.Core.Cache
         protected readonly IBackgroundSafeTaskRunner BackgroundSafeTaskRunner;
         protected readonly ILogger Logger;
         public static string CachePath => Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "cache-data.db");
+            Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments, Environment.SpecialFolderOption.Create), "cache-data.db");
         string ICache.CachePath => CachePath;
+
+        /// <summary>
+        /// Opens (or creates) the database at CachePath, encrypted with the app's key.
+        /// </summary>
+        public Cache(Lazy<ILogger> loggerFactory, IBackgroundSafeTaskRunner backgroundSafeTaskRunner, IMobileEncryptionProvider encryptionProvider)
+            : base(CachePath, encryptionProvider.KeyAsString)
+        {
+            Stopwatch = Stopwatch.StartNew();
+            BackgroundSafeTaskRunner = backgroundSafeTaskRunner;
+            Logger = loggerFactory.Value.ForContext<Cache>();
+        }
 
         /// <summary>
         /// Returns def both when the key has no entry and when the stored value cannot be read back

@@ -1,5 +1,4 @@
 using BraraRen.Mobile.Core.Extensions;
-using BraraRen.Mobile.Core.Services.Settings;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

@@ -13,14 +13,12 @@ using BraraRen.Mobile.Core.Controls.NavigationPage;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Orders.InlineOrders;
 using BraraRen.Mobile.Core.Screens.PIN;
 using BraraRen.Mobile.Core.Services.Core.Analytics;
 using BraraRen.Mobile.Core.Services.Core.DeepLink.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Services.Core.GoCodeService;
 using BraraRen.Mobile.Core.Services.Core.LaunchRouting;
-using BraraRen.Mobile.Core.Services.Lifecycle;
 using BraraRen.Mobile.Core.Services.User;
 using Prism.Navigation;
 using Serilog;
@@ -160,7 +158,7 @@ public class DeepLinkHandler : ServiceBase<DeepLinkHandler>,
                 return await HandleScriptDeepLink(currentVm, uri);
             }
 
-            if (IsProbablyGoCodeLink(uri, out GoCode? code))
+            if (IsProbablyGoCodeLink(uri, out GoCodeService.GoCode? code))
             {
                 // Copies the parsed code with the caller's origin attached. Redemption and the
                 // failure message both depend on Origin.
@@ -196,7 +194,7 @@ public class DeepLinkHandler : ServiceBase<DeepLinkHandler>,
         }
     }
 
-    private async Task<HandleDeeplinkResponse> HandleGoCodeDeepLink(ViewModelBase? currentVm, string uri, GoCode code)
+    private async Task<HandleDeeplinkResponse> HandleGoCodeDeepLink(ViewModelBase? currentVm, string uri, GoCodeService.GoCode code)
     {
         // If the current view asks for stashing, the code is queued and not redeemed now, and the
         // link still counts as Handled.
@@ -228,7 +226,7 @@ public class DeepLinkHandler : ServiceBase<DeepLinkHandler>,
         ToastInDev($"Redeeming go-code {code}");
         try
         {
-            var response = await UserService.RedeemToken(new() { Code = code.ToString(), Origin = code.Origin });
+            var response = await UserService.RedeemToken(new() { Code = code.ToString(), Origin = code.Origin }, default);
             Logger.Information("Redeemed go-code {Code}", code.ToString());
 
             if (code is not null && code.Kind == "C")
@@ -357,7 +355,7 @@ public class DeepLinkHandler : ServiceBase<DeepLinkHandler>,
         };
     }
 
-    private static bool IsProbablyGoCodeLink(string? uri, [NotNullWhen(true)] out GoCode? code)
+    private static bool IsProbablyGoCodeLink(string? uri, [NotNullWhen(true)] out GoCodeService.GoCode? code)
     {
         code = null;
         if (string.IsNullOrEmpty(uri))
@@ -380,7 +378,7 @@ public class DeepLinkHandler : ServiceBase<DeepLinkHandler>,
         var fragment = uri.Split('/').LastOrDefault();
         // The segment needs at least 3 characters with '-' second, for example "C-1". Only then is
         // GoCode.TryParse tried.
-        return fragment is { Length: > 2 } && fragment[1] == '-' && GoCode.TryParse(fragment, out code);
+        return fragment is { Length: > 2 } && fragment[1] == '-' && Core.GoCodeService.GoCode.TryParse(fragment, out code);
     }
 
     private static bool IsProbablyScriptLink(string? uri)

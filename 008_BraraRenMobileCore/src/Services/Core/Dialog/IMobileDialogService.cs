@@ -26,7 +26,7 @@ public interface IMobileDialogService
     /// <summary>
     /// Single-button alert that only waits for dismissal.
     /// </summary>
-    Task DisplayNativeAlertAsync(string title, string message, string cancelButton);
+    Task DisplayNativeAlertAsync(string title, string message, string cancelButton = "OK");
 
     /// <summary>
     /// The params array lets callers pass any number of buttons inline.

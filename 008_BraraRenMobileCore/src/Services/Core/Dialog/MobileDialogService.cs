@@ -62,7 +62,7 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog
         public Task DisplayNativeAlertAsync(
             string title,
             string message,
-            string cancelButton)
+            string cancelButton = "OK")
         {
             return _pageDialogService.DisplayAlertAsync(
                 title,

@@ -51,7 +51,7 @@ public class DynamicValueService : ServiceBase<DynamicValueService>, IDynamicVal
         // The in-memory copy is filled inside the fetch delegate, so it updates only when the
         // server call actually runs.
         return Cache.FetchAndCache(
-            cacheKey: CacheKey.ForDynamicValues,
+            key: CacheKey.ForDynamicValues,
             async () =>
             {
                 var response = await DynamicValueApi.GetDynamicValues(new GetDynamicValuesRequestDTO(), canceller);
@@ -64,15 +64,15 @@ public class DynamicValueService : ServiceBase<DynamicValueService>, IDynamicVal
 
                 return response;
             },
-            cancellationToken: canceller
+            canceller: canceller
         );
     }
 
     public async Task<GetDynamicValuesResponseDTO?> GetCachedDynamicValues()
     {
         var values = await Cache.GetOrDefault<GetDynamicValuesResponseDTO?>(
-            cacheKey: CacheKey.ForDynamicValues,
-            defaultValue: null
+            key: CacheKey.ForDynamicValues,
+            def: null
         );
 
         // Loading from the persisted cache also refreshes the in-memory copy, so after a restart

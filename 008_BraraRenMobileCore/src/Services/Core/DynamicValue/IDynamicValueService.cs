@@ -3,7 +3,6 @@ namespace BraraRen.Mobile.Core.Services.Core.DynamicValue;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.ApiClient;
-using BraraRen.ApiClient.Models;
 using BraraRen.DTO.DynamicValue;
 using BraraRen.Mobile.Core.Services.Core.Cache;
 

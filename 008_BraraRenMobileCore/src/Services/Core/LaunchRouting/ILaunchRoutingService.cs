@@ -21,7 +21,7 @@ public interface ILaunchRoutingService
     /// </summary>
     /// <param name="context">The launch context information.</param>
     /// <returns>The destination.</returns>
-    Task<LaunchDestination> DetermineLaunchDestination(LaunchContext context);
+    Task<LaunchDestination> DetermineLaunchDestination(LaunchContext context = null);
 
     /// <summary>
     /// This method provides a mechanism for the server to indicate where the user should go on launch or at some other time.

@@ -133,7 +133,7 @@ namespace BraraRen.Mobile.Core.Services.Core.LaunchRouting
         /// Determines the destination to launch the user to.
         /// </summary>
         /// <param name="context">Contextual information about the launch</param>
-        public async Task<LaunchDestination> DetermineLaunchDestination(LaunchContext context)
+        public async Task<LaunchDestination> DetermineLaunchDestination(LaunchContext context = null)
         {
             using var _ = MiniProfiler.Current.ProfileMethodStep();
 
@@ -185,7 +185,7 @@ namespace BraraRen.Mobile.Core.Services.Core.LaunchRouting
                 while (GoCodeService.Take() is { } goCode)
                 {
                     ToastInDev($"Redeeming go-code {goCode}");
-                    UserService.RedeemToken(new RedeemTokenRequestDTO { Code = goCode.ToString(), Origin = goCode.Origin }).FireAndForgetSafeAsync();
+                    UserService.RedeemToken(new RedeemTokenRequestDTO { Code = goCode.ToString(), Origin = goCode.Origin }, default).FireAndForgetSafeAsync();
                 }
             }
             catch (Exception e)

@@ -37,7 +37,7 @@ public interface IPinService
     /// <summary>
     /// Gets unlock info for the pin - extra settings the user has set that might be helpful to recall.
     /// </summary>
-    (string Pin, bool Exists) GetUnlockInfo();
+    (string? pin, bool useBiometric) GetUnlockInfo();
 
     /// <summary>
     /// Gets or sets the date and time of the last successful authentication attempt (by pin or biometric), in UTC, or null if there

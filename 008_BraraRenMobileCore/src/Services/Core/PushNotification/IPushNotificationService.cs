@@ -8,7 +8,7 @@ namespace BraraRen.Mobile.Core.Services.Core.PushNotification
     /// Contract for registering this device for push notifications, telling the backend about its
     /// token, and routing notifications that arrive while the app is open.
     /// </summary>
-    public interface IPushNotificationService : IService
+    public partial interface IPushNotificationService : IService
     {
         /// <summary>
         ///     Register with FCM. Can return `null` if registration fails.

@@ -41,7 +41,7 @@ namespace BraraRen.Mobile.Core.Services.Core.SessionId
         public string? GetSessionId()
         {
             // Synchronous read. Returns null when no id is stored.
-            return SecureStorage.GetOrDefaultSync<string?>(key: SessionIdKey, defaultValue: null);
+            return SecureStorage.GetOrDefaultSync<string?>(key: SessionIdKey);
         }
 
         public Task ClearSessionId()

@@ -10,4 +10,9 @@ public interface IStatusBarService
     /// </summary>
     /// <param name="isWhiteText">If the text should be white.</param>
     void SetStatusBarTextColor(bool isWhiteText);
+
+    /// <summary>
+    /// Sets the status bar background color.
+    /// </summary>
+    void SetStatusBarColor(Color color);
 }

@@ -16,7 +16,22 @@ namespace ShoppingApi.Shared.Enum
 	{
 		Unset,
 		BillTo,
-		ShipTo
+		ShipTo,
+
+		// The mobile app (008) uses this kind as an order's collection method too: collecting in
+		// store needs only the bill-to details, delivery needs the ship-to address. These are its
+		// names for the same three values.
+		Choice = Unset,
+		Billing = BillTo,
+		Click = BillTo,
+		ClickAndCollect = BillTo,
+		Collect = BillTo,
+		Collection = BillTo,
+		Pickup = BillTo,
+		Address = ShipTo,
+		Delivery = ShipTo,
+		HomeDelivery = ShipTo,
+		Ship = ShipTo
 	}
 
 	public enum OrderDeliveryKind
@@ -84,7 +99,20 @@ namespace ShoppingApi.Shared.Enum
 		PaperScript,
 		PhotoScript,
 		Medication,
-		MedicationToken
+		MedicationToken,
+		// Names the mobile app (008) gives its order items and procurables.
+		Ecommerce,
+		ElectronicScript,
+		Product,
+		Image,
+		ScriptPaper,
+		ScriptToken,
+		TokenScript,
+		MedicalProduct,
+		Token,
+		Script,
+		ShoppingBasket,
+		ValvibexBasket
 	}
 
 	public enum OrderItemSource

@@ -12,6 +12,7 @@ using Xamarin.Forms;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
 
 namespace BraraRen.Mobile.Core.Screens.Abstractions.Dialog.ActionSheet;
+using ContentView = Xamarin.Forms.ContentView;
 
 /// <summary>
 /// Bottom action sheet dialog; the view model supplies title, message and actions, and the sheet

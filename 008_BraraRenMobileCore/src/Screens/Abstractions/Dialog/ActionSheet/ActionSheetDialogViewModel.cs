@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using System.Threading;
 using System.Threading.Tasks;
 using ReactiveUI;
-using Unit = System.Reactive.Unit;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Container.Markers;
 using System.Reactive.Linq;

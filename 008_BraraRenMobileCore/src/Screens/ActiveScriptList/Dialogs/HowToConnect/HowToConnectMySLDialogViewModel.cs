@@ -1,5 +1,7 @@
-using BraraRen.Mobile.Core.Constants;
 using BraraRen.Mobile.Core.Screens.WhatsNew;
+using BraraRen.DTO.NewFeatures;
+using BraraRen.Mobile.Core.Services.Core.Dialog;
+using BraraRen.Mobile.Core.Services.User;
 
 namespace BraraRen.Mobile.Core.Screens.ActiveScriptList.Dialogs.HowToConnect;
 

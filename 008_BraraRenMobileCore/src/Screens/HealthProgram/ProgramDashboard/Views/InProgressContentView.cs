@@ -6,7 +6,6 @@ using BraraRen.Mobile.Core.Style;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
-using BraraRen.Mobile.Core.Screens.Scene.Extensions;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.DTO.HealthProgram.HealthProgram;
 
@@ -51,7 +50,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.ProgramDashboard.Views
             ProgramDashboardCurrentContentSummary currentContentSummary,
             ProgramContentSetWithCustomerStatus content) : base(16)
         {
-            this.Styles = Style.Styles.Instance;
+            this.Styles = BraraRen.Mobile.Core.Style.Styles.Instance;
 
             // Auto width keeps the thumbnail column at its 55 size and gives the rest to the text.
             Content.ColumnDefinitions = Columns.Define(

@@ -40,7 +40,7 @@ public class MeasurementView : ContentView
                     .TextCenter()
                     .Assign(out MeasurementLabel),
 
-                new Label { TextColor =  Style.Styles.Instance.AppColours.GreyBlue }
+                new Label { TextColor =  BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue }
                     .Font(family: "Regular", size: 11)
                     .Center()
                     .TextCenter()
@@ -111,9 +111,9 @@ public class MeasurementView : ContentView
 
             TrendKindLabel.TextColor = sentiment switch
             {
-                TrendSentiment.Positive => Style.Styles.Instance.AppColours.SELREFENRewardsGreen,
-                TrendSentiment.Negative => Style.Styles.Instance.AppColours.SELREFENRed,
-                _ => Style.Styles.Instance.AppColours.GreyWeb,
+                TrendSentiment.Positive => BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.SELREFENRewardsGreen,
+                TrendSentiment.Negative => BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.SELREFENRed,
+                _ => BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyWeb,
             };
         }
         else

@@ -68,9 +68,9 @@ public class MyMeasurementsCard : GridCardView
             .Diff(measurements, x => x.Measurement.MeasurementKind, x => x.MeasurementKind)
             .Apply(
                 Content.Children.OfType<MeasurementView>(),
-                onCreate: (_, m) => Content.Children.Add(new MeasurementView().Do(x => x.SetMeasurement(m))),
-                onDelete: (_, m) => Content.Children.Remove(m),
-                onUpdate: (_, v, m) => v.Do(x => allExisting.Remove(x)).SetMeasurement(m)
+                add: (_, m) => Content.Children.Add(new MeasurementView().Do(x => x.SetMeasurement(m))),
+                remove: (_, m) => Content.Children.Remove(m),
+                update: (_, v, m) => v.Do(x => allExisting.Remove(x)).SetMeasurement(m)
                 );
 
         var visible = Content.Children.OfType<MeasurementView>().ToList();

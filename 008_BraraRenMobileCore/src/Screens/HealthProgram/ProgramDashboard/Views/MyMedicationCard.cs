@@ -37,13 +37,13 @@ public class MyMedicationCard : GridCardView
                 .Column(0)
                 .Assign(out TreatmentLabel),
 
-            new Label { Text = "Get the latest information on your medicine with Consumer Medication Information from the Therapeutic Goods Administration (TGA) for essential guidance.", TextColor = Style.Styles.Instance.AppColours.GreyBlue }
+            new Label { Text = "Get the latest information on your medicine with Consumer Medication Information from the Therapeutic Goods Administration (TGA) for essential guidance.", TextColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue }
                 .Font("Regular", size: 12)
                 .Margins(0, 0, 0, 4)
                 .Row(2)
                 .Column(0),
 
-            new Button { Text = "Access medication information", TextColor = Style.Styles.Instance.AppColours.GreyBlue, InputTransparent = true }
+            new Button { Text = "Access medication information", TextColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyBlue, InputTransparent = true }
                 .SetStyle(SelrefenButtonStyle.Primary)
                 .Height(Device.RuntimePlatform == "Android" ? 40 : 32)
                 .Font(size: 14)

@@ -26,7 +26,7 @@ public class MyProgramPlanCard : GridCardView
                 .Left()
                 .Row(0),
 
-            new Label { Text = "New content available", TextColor = Style.Styles.Instance.AppColours.SELREFENOrange }
+            new Label { Text = "New content available", TextColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.SELREFENOrange }
                 .Font("Semibold", size: 12)
                 .Right()
                 .Row(0)
@@ -34,7 +34,7 @@ public class MyProgramPlanCard : GridCardView
 
             new Frame
             {
-                BorderColor = Style.Styles.Instance.AppColours.GreyWeb.MultiplyAlpha(0.2f),
+                BorderColor = BraraRen.Mobile.Core.Style.Styles.Instance.AppColours.GreyWeb.MultiplyAlpha(0.2f),
             }
                 .Margins(top: 4)
                 .Row(1)

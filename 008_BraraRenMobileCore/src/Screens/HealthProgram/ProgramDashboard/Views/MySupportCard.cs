@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using BraraRen.Mobile.Core.Chat.PartIcAssistant;
 using BraraRen.Mobile.Core.Controls.Card;
-using BraraRen.Mobile.Core.Data;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using CommunityToolkit.Mvvm.Messaging;
@@ -38,10 +36,13 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.ProgramDashboard.Views
                     .Left().Row(0),
                 new StackLayout()
                 {
-                    new Label{Text = "For all information regarding your medication or order, please contact your Greenway Health pharmacy."}
-                        .Font(size:14),
-                    new Label{Text = "If you are experiencing an emergency please call 000 immediately."}
-                        .Font(size:14),
+                    Children =
+                    {
+                        new Label{Text = "For all information regarding your medication or order, please contact your Greenway Health pharmacy."}
+                            .Font(size:14),
+                        new Label{Text = "If you are experiencing an emergency please call 000 immediately."}
+                            .Font(size:14),
+                    }
                 }.Left().Row(1),
                 new Button{Text = "FAQ"}
                     .Font(size:12, weight: "Bold")

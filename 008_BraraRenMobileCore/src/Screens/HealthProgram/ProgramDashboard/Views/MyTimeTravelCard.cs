@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BraraRen.Mobile.Core.Controls.Card;
-using BraraRen.Mobile.Core.Data;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;

@@ -9,7 +9,6 @@ using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Playground.Controls.Input;
 using BraraRen.Mobile.Core.Resources.Images;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.HealthProgram.HeartHealth.Dashboard;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;
@@ -45,7 +44,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Onboarding
             // before the step binding fades them.
             if (this is WeightOnboardingFlowDonePage)
             {
-                Header.Opacity = 0;
+                BaseGrid.Opacity = 0;
                 ContinueButton.Opacity = 0;
             }
         }
@@ -68,7 +67,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Onboarding
 
                     // Header and Next button fade out on the preparing and done screens, where
                     // there is nothing to confirm.
-                    Header.FadeTo(x == WeightOnboardingFlowViewModel.Page.PreparingProgram || x == WeightOnboardingFlowViewModel.Page.Done ? 0 : 1, 250);
+                    BaseGrid.FadeTo(x == WeightOnboardingFlowViewModel.Page.PreparingProgram || x == WeightOnboardingFlowViewModel.Page.Done ? 0 : 1, 250);
                     ContinueButton.FadeTo(x == WeightOnboardingFlowViewModel.Page.PreparingProgram || x == WeightOnboardingFlowViewModel.Page.Done ? 0 : 1, 250);
                 }).DisposeWith(ViewModel.Disposables);
 
@@ -174,13 +173,13 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Onboarding
             // steps keep the Next button in its normal style. Here only the style changes; the
             // button stays enabled.
             this.WhenAnyValue(x => x.ViewModel.Step).Where(x => x == WeightOnboardingFlowViewModel.Page.MeasureWeight).Take(1).Subscribe(a => {
-                this.WhenAnyValue(x => x.ViewModel.CurrentWeight).Select(w => w.HasValue && w.Value > 0).Subscribe(x => ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.PrimaryDisabled));
+                this.WhenAnyValue(x => x.ViewModel.CurrentWeight).Select(w => w.HasValue && w.Value > 0).Subscribe(x => ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled));
             });
             // The waist rule also sets IsEnabled, so from the waist step on, Next works only while
             // a positive waist value is held. Both subscriptions stay live after they start, so
             // the one fired last decides the style.
             this.WhenAnyValue(x => x.ViewModel.Step).Where(x => x == WeightOnboardingFlowViewModel.Page.MeasureWaist).Take(1).Subscribe(a => {
-                this.WhenAnyValue(x => x.ViewModel.CurrentWaist).Select(w => w.HasValue && w.Value > 0).Subscribe(x => { ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.PrimaryDisabled); ContinueButton.IsEnabled = x; });
+                this.WhenAnyValue(x => x.ViewModel.CurrentWaist).Select(w => w.HasValue && w.Value > 0).Subscribe(x => { ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled); ContinueButton.IsEnabled = x; });
             });
         }
 
@@ -296,7 +295,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Onboarding
         public async Task AnimateOut(bool fast)
         {
             // A duration of 0 hides the content at once when a fast exit is asked for.
-            await StepContentView.FadeTo(0, fast ? 0 : 500, Easing.SinIn);
+            await StepContentView.FadeTo(0, fast ? 0u : 500u, Easing.SinIn);
         }
 
         public async Task AnimateIn()

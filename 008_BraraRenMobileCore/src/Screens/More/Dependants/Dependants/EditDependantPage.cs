@@ -1,6 +1,5 @@
 using System;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
-using BraraRen.Mobile.Core.Screens.Customer.EditCustomer;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;
 using System.Reactive.Linq;
@@ -10,7 +9,6 @@ using Xamarin.Forms;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Controls;
 using Xamarin.CommunityToolkit.Markup;
-using BraraRen.Mobile.Core.Screens.Abstractions.Views;
 using BraraRen.Mobile.Core.Screens.Order.Checkout;
 using CommunityToolkit.Mvvm.Input;
 using ReactiveUI;
@@ -99,7 +97,7 @@ namespace BraraRen.Mobile.Core.Screens.More.Dependants.Dependants
                     // The button text stays "Update". Only the style changes, switching between
                     // the primary colour when CanSave is true and the disabled look when it is
                     // false.
-                    SaveButton.SetState(new SelrefenButtonState(x ? SelrefenButtonStyle.PrimaryColour : SelrefenButtonStyle.Disabled, "Update")).DisposeWith(Disposables);
+                    SaveButton.SetState(new SelrefenButtonState(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled, "Update")).DisposeWith(Disposables);
                 });
 
         }

@@ -172,7 +172,7 @@ namespace BraraRen.Mobile.Core.Screens.More.Dependants.Dependants
             // state.
             IsUpdating = true;
 
-            await UserService.RemoveDependant(new RemoveDependantRequestDTO
+            await UserService.RemoveDependant(new BraraRen.DTO.User.RemoveDependantRequestDTO
             {
                 DependantId = _dependant.CustomerId,
             }, arg);

@@ -74,15 +74,15 @@ namespace BraraRen.Mobile.Core.Screens.More.Dependants.Dependants
         {
             var user = await this.UserService.GetCachedUserProfile();
 
-            // Only Patient relationships count as dependants; other linked customers are left out.
-            return user.Customers.Where(x => x.RelationshipKind == CustomerRelationshipKind.Patient).ToList();
+            // Only Dependant relationships count as dependants; other linked customers are left out.
+            return user.Customers.Where(x => x.RelationshipKind == CustomerRelationshipKind.Dependant).ToList();
         }
 
         protected override async Task<List<CustomerStubDTO>> Fetch(CancellationToken arg)
         {
             var user = await this.UserService.FetchUserProfile(false, arg);
 
-            return user.Customers.Where(x => x.RelationshipKind == CustomerRelationshipKind.Patient).ToList();
+            return user.Customers.Where(x => x.RelationshipKind == CustomerRelationshipKind.Dependant).ToList();
         }
 
         public override void OnNavigatedTo(INavigationParameters parameters)

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.ContentView;
-using BraraRen.Mobile.Core.Screens.Abstractions.View;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Style;
 using ReactiveUI;

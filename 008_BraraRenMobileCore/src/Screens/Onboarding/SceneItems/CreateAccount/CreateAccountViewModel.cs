@@ -83,7 +83,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.CreateAccount
             };
             Outcome = await AccountService.CreateAccount(request, canceller);
             // The profile is fetched whatever the outcome, before the success check.
-            await UserService.FetchUserProfile(ignoreCache: false, canceller);
+            await UserService.FetchUserProfile(false, canceller);
             
             Logger.Information("Create account response {@Response}", Outcome);
             // Any non-success outcome stops here, leaving the error panel on screen and the step
@@ -120,18 +120,18 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.CreateAccount
             try
             {
                 await AuthenticationService
-                    .Logout(new LogoutRequest(notifyServer: false), canceller);
+                    .Logout(new LogoutRequest(FromLoggedInState: false), canceller);
             }
             catch (Exception e)
             {
                 Logger.Error(e, $"{nameof(CancelCreateAccount)}");
             }
 
-            // The launch destination is worked out again after logout, and shown modally to
-            // replace the onboarding flow.
+            // The launch destination is worked out again after logout; its absolute route replaces
+            // the onboarding flow.
             await LaunchService
                 .DetermineLaunchDestination()
-                .Navigate(NavigationService, useModal: true);
+                .Navigate(NavigationService);
         }
     }
 }

@@ -7,7 +7,6 @@ using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Services.Core.Dialog;
 using BraraRen.Mobile.Core.Services.Core.Pin;
 using BraraRen.Mobile.Core.Services.Core.PushNotification;
-using BraraRen.Mobile.Core.Services.Onboarding.Commands;
 using BraraRen.Mobile.Core.Services.Onboarding.Models;
 using Prism.Navigation;
 using Serilog;

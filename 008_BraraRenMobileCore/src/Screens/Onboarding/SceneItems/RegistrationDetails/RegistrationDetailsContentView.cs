@@ -600,12 +600,12 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.RegistrationDetails
             public Gender Gender { get; set; }
 
             /// <summary>
-            /// Unspecified is shown as the prompt "Select...". Every other value uses its enum name
+            /// Unset is shown as the prompt "Select...". Every other value uses its enum name
             /// made readable by ToHumanString.
             /// </summary>
             public string Display => Gender switch
             {
-                Gender.Unspecified => "Select...",
+                Gender.Unset => "Select...",
                 _ => Gender.ToString().ToHumanString()
             };
         }

@@ -5,7 +5,6 @@ using System.Reactive.Threading.Tasks;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.ApiClient.Client.Account;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers.Validation;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;

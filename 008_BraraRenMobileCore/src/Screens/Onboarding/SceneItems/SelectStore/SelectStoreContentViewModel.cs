@@ -7,13 +7,11 @@ using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using BraraRen.DTO.Mobile;
 using BraraRen.DTO.StoreLookup;
 using BraraRen.DTO.User;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Helpers.Selectable;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
-using BraraRen.Mobile.Core.Screens.Navigation;
 using BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore.Models;
 using BraraRen.Mobile.Core.Screens.Scene.Items.Abstractions;
 using BraraRen.Mobile.Core.Screens.Scene.Models;
@@ -27,6 +25,7 @@ using Prism.Navigation;
 using ReactiveUI;
 using Serilog;
 using Xamarin.Essentials;
+using Xamarin.Essentials.Interfaces;
 using Xamarin.Forms;
 
 namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore
@@ -101,6 +100,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore
         private readonly Lazy<IMobileDialogService> _dialogServiceFactory;
         private readonly Lazy<IUserService> _userServiceFactory;
         private readonly Lazy<IGoCodeService> _goCodeServiceFactory;
+        private readonly Lazy<IGeolocation> _geolocationFactory;
 
         protected IStoreLookupService StoreLookupService => _storeLookupServiceFactory.Value;
 
@@ -109,6 +109,8 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore
         protected IUserService UserService => _userServiceFactory.Value;
 
         protected IGoCodeService GoCodeService => _goCodeServiceFactory.Value;
+
+        protected IGeolocation Geolocation => _geolocationFactory.Value;
 
         public ReactiveCommand<Unit, Unit> UseLocationCommand { get; set; }
         public ReactiveCommand<string, List<SuburbDTO>> SearchSuburbsCommand { get; set; }
@@ -125,6 +127,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore
             Lazy<IMobileDialogService> dialogServiceFactory,
             Lazy<IUserService> userServiceFactory,
             Lazy<IGoCodeService> goCodeServiceFactory,
+            Lazy<IGeolocation> geolocationFactory,
             OnboardingState onboardingState = null,
             Action<string> onSelectionMade = null
             ) : base(loggerFactory, navigationServiceFactory)
@@ -135,6 +138,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore
             _userServiceFactory = userServiceFactory;
             _onboardingState = onboardingState;
             _goCodeServiceFactory = goCodeServiceFactory;
+            _geolocationFactory = geolocationFactory;
 
             UseLocationCommand = CreateCommand(UseLocation);
             SearchSuburbsCommand = CreateCommand<string, List<SuburbDTO>>(DoSuburbSearch);

@@ -129,7 +129,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPasskey
             try
             {
                 var pt = UserService.GetCachedUserProfile();
-                var rt = AuthApi.GetPasskeys(new GetPasskeysRequestDTO());
+                var rt = AuthApi.GetPasskeys(new GetPasskeysRequestDTO(), default);
 
                 var all = Task.WhenAll(pt, rt);
                 await Task.WhenAny(
@@ -164,11 +164,12 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPasskey
         }
 
         /// <summary>
-        /// Going back from this item logs the user out with the create-account flag set.
+        /// Going back from this item logs the user out; the account is not created yet, so the
+        /// logged-in PreLogout steps are skipped.
         /// </summary>
         protected override async Task GoBackImpl()
         {
-            await AuthenticationService.Logout(new LogoutRequest(IsInCreateAccountFlow: true));
+            await AuthenticationService.Logout(new LogoutRequest(FromLoggedInState: false));
         }
 
         /// <summary>
@@ -230,7 +231,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPasskey
             await AuthApi.VerfiyPasskey(new VerifyPasskeyRequestDTO
             {
                 Payload = outcome.Response
-            });
+            }, default);
 
             return ExternalProceedButtonInterceptOutcome.Continue;
         }

@@ -14,7 +14,6 @@ using Xamarin.CommunityToolkit.Helpers;
 using Microsoft.IdentityModel.Tokens;
 using BraraRen.Mobile.Core.Controls.Card;
 using FFImageLoading.Forms;
-using BraraRen.Mobile.Core.Components;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using static Xamarin.CommunityToolkit.Markup.GridRowsColumns;
@@ -59,7 +58,8 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPin
                             },
                         }
                     }.Margin(20, 5),
-                    new GridCardView(cornerRadius : 20) {
+                    new GridCardView {
+                        CornerRadius = 20,
                         IsVisible = !ViewModel.HideBiometricInfo,
                         Content = {
                             ColumnDefinitions = Columns.Define(

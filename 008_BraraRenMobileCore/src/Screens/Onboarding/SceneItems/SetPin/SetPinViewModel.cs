@@ -73,7 +73,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPin
                     );
                 })
                 .Where(isValid => isValid && AutomaticallySetPinWhenValid)
-                .SelectMany(async x => await PinService.SetPin(PIN, UseBio).ContinueWith(_ => Unit.unit))
+                .SelectMany(async x => await PinService.SetPin(PIN, UseBio).ContinueWith(_ => Unit.Default))
                 .Subscribe();
         }
 

@@ -2,9 +2,6 @@ namespace BraraRen.Mobile.Core.Screens.Scene.Items.Abstractions;
 
 using System;
 using System.Threading.Tasks;
-using BraraRen.Mobile.Core.Screens.Cgo.ViewModels;
-using BraraRen.Mobile.Core.Screens.Scene.Models.Eligibility;
-using BraraRen.DTO.Scene.Notifications;
 
 /// <summary>
 /// Describes a scene item that can provide the "response" from a completed Item out of a script run.

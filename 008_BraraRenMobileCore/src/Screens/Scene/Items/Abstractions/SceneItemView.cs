@@ -1,7 +1,4 @@
 using BraraRen.Mobile.Core.Container.Markers;
-using BraraRen.Mobile.Core.Screens.Scene.Services;
-using BraraRen.Mobile.Core.Screens.Scene.Validation.Models;
-using BraraRen.Mobile.Core.Screens.Scene.Validation.Services;
 using BraraRen.Mobile.Core.Style;
 
 using ReactiveUI;

@@ -10,7 +10,6 @@ using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Services.Core.Authentication.AuthTokenManager;
 using BraraRen.Mobile.Core.Services.Core.Authentication.Models;
 using BraraRen.Mobile.Core.Services.Core.KeyManager;
-using BraraRen.Mobile.Core.Support.Extensions;
 using Serilog;
 using Sentry;
 using Prism.Common;
@@ -83,7 +82,7 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthClient
                 // For example, a key in Base64 "ab+/cd==" is sent as "ab-_cd".
                 var loginUrl = $"{_configuration["Api:Url"]}/idp/login-with-key?public_key_id={kid}&public_key={publicKey.Replace('+', '-').Replace('/', '_').Replace("=", "")}";
 
-                var result = await _webAuthenticatorFactory.Value.AuthenticateAsync(new WebAuthenticatorOptions
+                var result = await _webAuthenticatorFactory.Value.AuthenticateAsync(new Xamarin.Essentials.WebAuthenticatorOptions
                 {
                     CallbackUrl = new Uri("brararen://sign-in-callback"), 
                     Url = new Uri(loginUrl),

@@ -3,7 +3,6 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthClient;
 using System.Threading;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Services.Core.Authentication.Models;
-using BraraRen.Mobile.Core.Services.Core.UserInterface;
 
 /// <summary>
 /// Defines an authentication client.

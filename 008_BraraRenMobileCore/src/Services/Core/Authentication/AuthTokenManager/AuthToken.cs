@@ -16,5 +16,10 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthTokenManager
         public string TokenType { get; set; }
 
         public DateTimeOffset ExpiresAt { get; set; }
+
+        /// <summary>
+        /// The customer the token was issued for.
+        /// </summary>
+        public string Subject { get; set; }
     }
 }

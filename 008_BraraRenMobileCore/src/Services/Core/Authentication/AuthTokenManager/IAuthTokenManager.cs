@@ -75,7 +75,7 @@ public interface IAuthTokenManager
     /// Determines whether authentication data exists.
     /// </summary>
     /// <returns>A task which can be awaited to check for auth data.</returns>
-    ValueTask<bool> HasAuthData(CancellationToken canceller);
+    ValueTask<bool> HasAuthData(CancellationToken canceller = default);
 
     /// <summary>
     /// Invalidates auth data.

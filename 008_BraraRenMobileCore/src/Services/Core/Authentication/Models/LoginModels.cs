@@ -19,5 +19,5 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.Models
     /// <summary>
     /// Data must not be null for Login to treat the outcome as successful.
     /// </summary>
-    public record LoginOutcome(bool Success, AuthData? Data, string? Error = null);
+    public record LoginOutcome(bool Success, AuthData? Data = null, string? Error = null);
 }

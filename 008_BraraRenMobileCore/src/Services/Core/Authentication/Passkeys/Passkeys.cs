@@ -52,6 +52,8 @@ public enum PublicKeyCredentialAction
     /// Creates a new public key credential.
     /// </summary>
     Create,
+
+    Store = Create,
 }
 
 /// <summary>
@@ -67,4 +69,9 @@ public enum GetCredentialOutcomeKind
     Aborted,
     Created,
     Ok,
+
+    // The platform's names for the same outcomes.
+    NegativeResult = Aborted,
+    RegisteredPublicCredential = Created,
+    AssertedCredential = Ok,
 }

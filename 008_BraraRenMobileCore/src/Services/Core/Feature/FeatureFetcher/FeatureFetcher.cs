@@ -34,9 +34,9 @@ public class FeatureFetcher : ServiceBase<FeatureFetcher> , IFeatureFetcher
         // silently leaves HasFeature returning false for every feature.
         return
             Cache.FetchAndCache<Dictionary<string, FeatureInfo>?>(
-                cacheKey: "user.features",
+                key: "user.features",
                 async () =>
-                    (await FeatureApi.GetFeatureFlags(new GetFeatureFlagsRequestDTO()))
+                    (await FeatureApi.GetFeatureFlags(new GetFeatureFlagsRequestDTO(), default))
                     .FeatureFlags
             );
     }

@@ -3,7 +3,6 @@ namespace BraraRen.Mobile.Core.Services.Core.Feature.FeatureFetcher;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using BraraRen.ApiClient;
-using BraraRen.ApiClient.Models;
 using BraraRen.DTO.Feature;
 
 /// <summary>

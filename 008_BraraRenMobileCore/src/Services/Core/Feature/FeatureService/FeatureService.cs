@@ -46,8 +46,8 @@ public class FeatureService : ServiceBase<FeatureService>, IFeatureService
         // dictionary, never null, and nothing from it is written back.
         return await Cache
                 .GetOrDefault<Dictionary<string, FeatureInfo>?>(
-                    cacheKey: "user.features",
-                    defaultValue: null
+                    key: "user.features",
+                    def: null
                 ) 
                       ?? new Dictionary<string, FeatureInfo>();
     }

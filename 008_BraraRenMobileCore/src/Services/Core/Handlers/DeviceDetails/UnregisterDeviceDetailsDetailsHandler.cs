@@ -1,5 +1,4 @@
 using BraraRen.ApiClient;
-using BraraRen.Mobile.Core.Api.Abstractions.Extensions;
 using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Handlers.Abstractions;
 using BraraRen.Mobile.Core.Services.Core.Authentication;

@@ -7,8 +7,6 @@ using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Container.Markers;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Services;
-using BraraRen.Mobile.Core.Services.Routing;
-using BraraRen.Mobile.Core.Utils;
 using NodaTime;
 using ReactiveMarbles.Core;
 using ReactiveUI;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reactive.Linq;
 using BraraRen.Mobile.Core.Style;
-using BraraRen.Mobile.Core.Views;
 using Xamarin.CommunityToolkit.Markup;
 using Xamarin.Forms;
 
@@ -9,7 +8,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SelectStore.Views
 {
     public class StoreLookupStoreOptionView : Grid
     {
-        public IAppColourSet Colours => Style.Styles.Instance.AppColours;
+        public IAppColourSet Colours => BraraRen.Mobile.Core.Style.Styles.Instance.AppColours;
         public bool Selected { get; set; }
         public StoreLookupStoreOptionView()
         {

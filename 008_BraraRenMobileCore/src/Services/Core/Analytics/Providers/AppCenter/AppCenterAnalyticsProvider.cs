@@ -16,6 +16,12 @@ namespace BraraRen.Mobile.Core.Services.Core.Analytics.Providers.AppCenter
             Microsoft.AppCenter.Analytics.Analytics.TrackEvent(eventKey, eventData.ToDictionary(x => x.Key, x => x.Value.ToString()));
         }
 
+        public System.Threading.Tasks.ValueTask LogEvent(string name, ImmutableDictionary<string, object> data, System.Threading.CancellationToken canceller = default)
+        {
+            LogEvent(name, data ?? ImmutableDictionary<string, object>.Empty);
+            return default;
+        }
+
         public void LogNavigation(string screenKey, ImmutableDictionary<string, object> eventData)
         {
             // Navigation is logged as a "navigate-to" event; Add throws if the data already has a

@@ -1,5 +1,4 @@
 using BraraRen.Mobile.Core.Api.Support;
-using BraraRen.Mobile.Core.ConfigurationManager;
 using Serilog;
 using System;
 using System.Collections.Immutable;

@@ -56,6 +56,12 @@ namespace BraraRen.Mobile.Core.Services.Core.Analytics.Providers.Segment
             });
         }
 
+        public System.Threading.Tasks.ValueTask LogEvent(string name, ImmutableDictionary<string, object> data, System.Threading.CancellationToken canceller = default)
+        {
+            LogEvent(name, data ?? ImmutableDictionary<string, object>.Empty);
+            return default;
+        }
+
         public void LogNavigation(string screenKey, ImmutableDictionary<string, object> eventData)
         {
             IfActive(() =>

@@ -8,6 +8,16 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Choice
     {
         public string? Title { get; set; }
         public string? Subtitle { get; set; }
+        public string? Message { get; set; }
+        public string? CancelText { get; set; }
+        /// <summary>
+        /// Options shown with a warning tint.
+        /// </summary>
+        public HashSet<TOption> DestructiveOptions { get; set; } = new();
+        /// <summary>
+        /// When set, the colour of each option's text (or button).
+        /// </summary>
+        public Func<TOption, Color>? ColorForOption { get; set; }
         public bool AllowCancel { get; set; } = true;
         public string ContinueText { get; set; } = "Continue";
         public string? Icon { get; set; }

@@ -22,12 +22,12 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Choice
         {
             // Children start 0.033s apart; with three children the last one starts about 0.066s
             // after the first.
-            await (Content as StackLayout).Children.Stagger(0.033, animateChild: (x, i) =>
+            await (Content as StackLayout).Children.Stagger(0.033, action: (x, i) =>
             {
                 x.FadeTo(1, 250, null);
                 x.TranslateTo(0, 0, 250, Easing.CubicOut);
                 return Task.CompletedTask;
-            }, prepareForAnimation: (x,i) => {
+            }, before: (x,i) => {
                 x.Opacity = 0;
                 // Each child starts lower the further down it sits: the first at 150, the third at
                 // 450.
@@ -40,7 +40,7 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Choice
             var children = (Content as StackLayout).Children;
             var targetY = children.Count;
             // The reverse order makes the bottom child leave first.
-            await ((Content as StackLayout).Children.Reverse().Stagger(0.033, animateChild: (x, i)  => 
+            await ((Content as StackLayout).Children.Reverse().Stagger(0.033, action: (x, i)  => 
             {
                 x.FadeTo(0, 100, null);
                 // The drop distance rises with i: with 4 children the first to leave moves 750 and

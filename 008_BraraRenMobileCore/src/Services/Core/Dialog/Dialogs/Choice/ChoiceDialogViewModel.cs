@@ -77,6 +77,11 @@ public class ChoiceDialogViewModel<TOption> : RxObject
         _resultCompletionSource.TrySetResult(ret);
     }
 
+    /// <summary>
+    /// The choice made (default when cancelled).
+    /// </summary>
+    public void Done(TOption? option) => SetResult(option!);
+
     public void SetCancelled()
     {
         // A cancel produces default(TOption), which callers cannot tell apart from picking a

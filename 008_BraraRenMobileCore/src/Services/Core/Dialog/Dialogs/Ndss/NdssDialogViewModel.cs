@@ -168,7 +168,7 @@ public class NdssDialogViewModel : ReactiveMarbles.Core.RxObject,
 
         // With AfterPull, the caller resumes as soon as the profile refresh finishes, before the
         // popup closes and before the confirmation alert.
-        if (Configuration.SetResult == NdssSetResult.AfterPull)
+        if (Configuration.SetResult == NdssSetResult.BeforePrompt)
         {
             SetResult(NdssDialogOutcome.Continue);
         }

@@ -67,7 +67,7 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Ndss
                 ViewModel
                     .WhenAnyValue(x => x.CanContinue)
                     .ObserveOn(SynchronizationContext.Current)
-                    .Subscribe(x => { ContinueButton.SetStyle(x ? SelrefenButtonStyle.Filled : SelrefenButtonStyle.Disabled); })
+                    .Subscribe(x => { ContinueButton.SetStyle(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled); })
                     .DisposeWith(ViewModel.Disposables);
 
                 // Any non-blank validation message turns the entry's focused border red; an empty

@@ -1,0 +1,9 @@
+namespace BraraRen.Mobile.Core.Services
+{
+    /// <summary>
+    /// Marks the contract of an app service.
+    /// </summary>
+    public interface IService
+    {
+    }
+}
