@@ -178,9 +178,6 @@ namespace BraraRen.Mobile.Core.Screens.More
 
         private async Task Logout(CancellationToken ct)
         {
-            if (!await MobileDialogService.DisplayNativeAlertAsync("Log out", "Are you sure you want to log out?", "Log out", "Cancel"))
-                return;
-
             // The page fades out while the session is torn down.
             LoggingOut = true;
 

@@ -84,19 +84,16 @@ public class MoreViewModelTests
         Assert.Null(Item(vm, "My Script List (MySL)"));
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public async Task Log_out_needs_confirmation_then_signs_out_and_routes_to_the_launch_page(bool confirmed)
+    [Fact]
+    public async Task Log_out_signs_out_and_routes_to_the_launch_page()
     {
-        _dialogs.On(nameof(IMobileDialogService.DisplayNativeAlertAsync), _ => confirmed);
         var vm = Create();
 
         await vm.LogoutCommand.Execute().ToTask();
 
-        Assert.Equal(confirmed ? 1 : 0, _auth.CallsTo(nameof(IAuthenticationService.Logout)).Count());
-        Assert.Equal(confirmed, vm.LoggingOut);
+        Assert.Single(_auth.CallsTo(nameof(IAuthenticationService.Logout)));
+        Assert.True(vm.LoggingOut);
         var routes = _navigation.Calls.SelectMany(c => c.Args).OfType<string>();
-        Assert.Equal(confirmed, routes.Contains("brararen:///BaseNavigationPage/FirstLaunchPage"));
+        Assert.Contains("brararen:///BaseNavigationPage/FirstLaunchPage", routes);
     }
 }
