@@ -17,10 +17,6 @@ using BraraRen.Mobile.Core.Configuration;
 using BraraRen.Mobile.Core.Container;
 using BraraRen.Mobile.Core.Services.Core.PushNotification;
 using BraraRen.Mobile.Core.Services.Core.StatusBar;
-using BraraRen.Mobile.Core.Services.Core.UnauthorizedAccess;
-using BraraRen.Mobile.Core.Services.Core.WorkManifest;
-using BraraRen.Mobile.Core.Services.Housekeeping;
-using BraraRen.Mobile.Core.Services.WidgetHost;
 
 using Plugin.PushNotification;
 

@@ -7,13 +7,10 @@ using BraraRen.Mobile.Core.Services.Core.ApplicationState;
 using BraraRen.Mobile.Android.Services.ApplicationState;
 using Microsoft.Extensions.Configuration;
 using IEnvironment = BraraRen.Mobile.Core.Container.IEnvironment;
-using BraraRen.Mobile.Core.Services.Api.Settings;
 using System.Net.Http;
 using BraraRen.Mobile.Core.Services.Core.PushNotification;
 using BraraRen.Mobile.Android.Services.PushNotifications;
 using Plugin.PushNotification;
-using BraraRen.Mobile.Core.Services.LogoutHandler;
-using BraraRen.Mobile.Core.Services.APIClientFactory;
 using Sentry.Http;
 
 namespace BraraRen.Mobile.Android.Configuration

@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Android.Graphics;
 using Android.Media;
+using BraraRen.Mobile.Core.Services.ImageResize;
 
 namespace BraraRen.Mobile.Android.Services.ImageResize
 {
