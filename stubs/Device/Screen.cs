@@ -315,7 +315,7 @@ namespace BraraRen.Device
                     WalkContent(itemsView, (itemsView as StructuredItemsView)?.Header, (itemsView as StructuredItemsView)?.HeaderTemplate);
                     var grouped = itemsView is GroupableItemsView { IsGrouped: true };
                     var any = WalkItems(itemsView, itemsView.ItemsSource, grouped, itemsView.ItemTemplate, (itemsView as GroupableItemsView)?.GroupHeaderTemplate,
-                        (item, group, index, view) => Select(itemsView, item));
+                        (item, group, index, view) => { if (view is View root && TapOf(root) is { } tap) tap(); else Select(itemsView, item); });
                     if (!any) WalkContent(itemsView, itemsView.EmptyView, itemsView.EmptyViewTemplate);
                     WalkContent(itemsView, (itemsView as StructuredItemsView)?.Footer, (itemsView as StructuredItemsView)?.FooterTemplate);
                     return;

@@ -27,9 +27,10 @@ namespace BraraRen.Mobile.Core.Helpers.Selectable
         public static Selectable<T> FromItem<T>(T item) => new Selectable<T>(item);
 
         /// <summary>
-        /// Wraps each item, none selected; a null sequence gives an empty list.
+        /// Wraps each item, none selected; a null sequence stays null (the store search shows nothing
+        /// before a place is chosen).
         /// </summary>
         public static List<Selectable<T>> FromItems<T>(IEnumerable<T> items) =>
-            items?.Select(FromItem).ToList() ?? new List<Selectable<T>>();
+            items?.Select(FromItem).ToList();
     }
 }
