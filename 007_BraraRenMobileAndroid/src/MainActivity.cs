@@ -6,6 +6,7 @@ using Android.OS;
 using BranchXamarinSDK;
 
 using BraraRen.Mobile.Core;
+using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 
 using Plugin.PushNotification;
 
@@ -36,6 +37,8 @@ public class MainActivity : FormsAppCompatActivity
 		{
 		base.OnCreate(savedInstanceState);
 
+		// The pages that observe on the main thread use this context (Android's main looper).
+		BasePage.MainThread = System.Threading.SynchronizationContext.Current;
 		global::Xamarin.Essentials.Platform.Init(this, savedInstanceState);
 		global::Xamarin.Forms.Forms.Init(this, savedInstanceState);
 		LoadApplication(new App(MobileApplication.Container));

@@ -1,10 +1,12 @@
 // Stand-in for the pharmacy app's server: an ASP.NET Core minimal API on a loopback port that
 // serves the routes of the app's Refit interfaces (005, 011, 002 and 008's identity/ping) and the
 // app's plain HTTP calls (browser sign-in, logout, analytics, photo upload, receipts, the bookings
-// pages), with the app's own DTOs. State lives in memory, starting from seed.json.
+// pages), with the app's own DTOs. State lives in memory, starting from seed.json (and the state file).
 //
 // Start: dotnet run --project stubs/Backend [-- --urls http://127.0.0.1:PORT] [--Backend:Seed path]
-//        [--Backend:Log true]   (default http://127.0.0.1:5127; ASPNETCORE_URLS also works)
+//        [--Backend:Log true] [--Backend:State file] [--Backend:Parent pid]
+//        (default http://127.0.0.1:5127; ASPNETCORE_URLS also works; State: the file that keeps the state across
+//        restarts, read at start if present, written after each change; Parent: exit when that process ends)
 using System;
 using System.IO;
 using System.Linq;
@@ -28,6 +30,7 @@ if (builder.Configuration["Backend:Log"] == "true")
     builder.Logging.AddConsole(o => o.LogToStandardErrorThreshold = LogLevel.Trace);
 
 var state = State.Load(builder.Configuration["Backend:Seed"] ?? Path.Combine(AppContext.BaseDirectory, "seed.json"));
+if (builder.Configuration["Backend:State"] is { Length: > 0 } stateFile) state.KeepIn(stateFile);
 var app = builder.Build();
 
 // The app joins some paths to a base address that ends in "/": "//upload-order-item-image".
@@ -196,6 +199,18 @@ if (args.Contains("--routes"))
     Console.Error.WriteLine(string.Join(Environment.NewLine, Wire.Served.Prepend("Served:")));
     Console.Error.WriteLine(string.Join(Environment.NewLine, Wire.Unserved.Prepend("Not served:")));
 }
+// Started by a device: it ends with its device, however that ends.
+if (int.TryParse(builder.Configuration["Backend:Parent"], out var parentId))
+    _ = Task.Run(async () =>
+    {
+        while (true)
+        {
+            try { using var parent = System.Diagnostics.Process.GetProcessById(parentId); if (parent.HasExited) break; }
+            catch (ArgumentException) { break; }
+            await Task.Delay(500);
+        }
+        Environment.Exit(0);
+    });
 app.Run();
 
 static class Pages

@@ -271,8 +271,51 @@ public sealed class State
     public readonly Dictionary<string, List<(string Name, long Bytes)>> OrderImages = new();
     public readonly List<string> Analytics = new();
     private int _counter = 1000;
+    private string _file, _saved;
 
     public string NewId(string prefix) => $"{prefix}-{++_counter}";
+
+    /// <summary>
+    /// What the state file keeps, so that a restarted server knows its customers: all but the rest of
+    /// the seed and the analytics. A part the file leaves out keeps its seeded value (e.g. a file of
+    /// only appVersions makes the server demand an update).
+    /// </summary>
+    private sealed class Saved
+    {
+        public int Counter { get; set; }
+        public Dictionary<string, AppPlatformVersionState> AppVersions { get; set; }
+        public List<Customer> Customers { get; set; }
+        public Dictionary<string, Order> Orders { get; set; }
+        public Dictionary<string, List<(string Name, long Bytes)>> OrderImages { get; set; }
+        public List<Auth.SavedSession> Sessions { get; set; }
+    }
+
+    private static readonly JsonSerializerOptions SavedJson = new(Wire.Json) { IncludeFields = true };
+
+    /// <summary>Keeps the state in the file from now on, first taking what it holds if it exists.</summary>
+    public void KeepIn(string file)
+    {
+        _file = file;
+        if (!File.Exists(file)) return;
+        var saved = JsonSerializer.Deserialize<Saved>(_saved = File.ReadAllText(file), SavedJson);
+        _counter = Math.Max(_counter, saved.Counter);
+        Seed.AppVersions = saved.AppVersions ?? Seed.AppVersions;
+        if (saved.Customers != null) { Customers.Clear(); Customers.AddRange(saved.Customers); }
+        foreach (var (id, order) in saved.Orders ?? new()) Orders[id] = order;
+        foreach (var (id, images) in saved.OrderImages ?? new()) OrderImages[id] = images;
+        Auth.Restore(saved.Sessions ?? new());
+    }
+
+    /// <summary>Writes the state file if the state changed (called under the state's lock after each handler).</summary>
+    public void Save()
+    {
+        if (_file == null) return;
+        var text = JsonSerializer.Serialize(new Saved { Counter = _counter, AppVersions = Seed.AppVersions, Customers = Customers, Orders = Orders, OrderImages = OrderImages, Sessions = Auth.Save() }, SavedJson);
+        if (text == _saved) return;
+        File.WriteAllText(_file + ".new", text);
+        File.Move(_file + ".new", _file, true);
+        _saved = text;
+    }
 
     public static State Load(string path)
     {

@@ -110,7 +110,8 @@ public static class Wire
             lock (state)
             {
                 var caller = state.Auth.Identify(ctx.Request, state);
-                result = run(bind(caller));
+                try { result = run(bind(caller)); }
+                finally { state.Save(); }
             }
         }
         catch (Exception e)
@@ -174,6 +175,21 @@ public sealed class Auth
         catch (Exception e) when (e is CryptographicException or FormatException) { throw new ApiError(400, "public_key is not an EC public key"); }
         _keys[keyId] = (key, session);
         session.KeyIds.Add(keyId);
+    }
+
+    /// <summary>A session as the state file keeps it: each key id with its public key.</summary>
+    public sealed record SavedSession(string CustomerId, string Token, Dictionary<string, string> Keys);
+
+    public List<SavedSession> Save() => _tokens.Values.Select(s => new SavedSession(s.CustomerId, s.Token,
+        s.KeyIds.Where(_keys.ContainsKey).ToDictionary(k => k, k => Convert.ToBase64String(_keys[k].Key.ExportSubjectPublicKeyInfo())))).ToList();
+
+    public void Restore(IEnumerable<SavedSession> sessions)
+    {
+        foreach (var saved in sessions)
+        {
+            var session = _tokens[saved.Token] = new Session { CustomerId = saved.CustomerId, Token = saved.Token };
+            foreach (var (kid, key) in saved.Keys) AddKey(session, kid, key);
+        }
     }
 
     public void End(Session session)

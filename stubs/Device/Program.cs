@@ -5,7 +5,7 @@
 // each waits for the app to settle and prints the screen as text (Screen.cs). What the app asks the phone
 // to open (browser, mail, phone, map...), its toasts and the notifications it posts are printed too.
 //
-//   screen | tap TEXT | type FIELD TEXT | back | answer TEXT | link URL | push JSON | wait SECONDS | quit
+//   screen | tap TEXT | type FIELD TEXT | back | answer TEXT | link URL | push JSON | photo [FILE] | wait SECONDS | quit
 //   options: --data DIR (the phone's data folder; default a fresh one; reuse it to start again as
 //            an installed app), --no-server (use a server already running at the app's address)
 using System;
@@ -63,7 +63,7 @@ namespace BraraRen.Device
             };
             try
             {
-                if (useServer) server = Server.Start(InstalledApp.ServerAddress(), Path.Combine(data, "server.log"));
+                if (useServer) server = Server.Start(InstalledApp.ServerAddress(), Path.Combine(data, "server.log"), Path.Combine(data, "server-state.json"));
                 Console.Error.WriteLine($"device: data folder {data}");
                 AppEnvironment(data);
 
@@ -161,13 +161,18 @@ namespace BraraRen.Device
                 case "push":
                     Push(phone, Required(arg, "push JSON"));
                     return;
+                case "photo":
+                    // The picture the camera takes or the gallery picks when the app next asks; none: the user cancels.
+                    if (arg.Length > 0 && !File.Exists(arg)) throw new CommandException($"no picture at {arg}");
+                    DeviceHost.MediaPickerFile = arg.Length == 0 ? null : Path.GetFullPath(arg);
+                    return;
                 case "wait":
                     if (!double.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var seconds) || seconds < 0)
                         throw new CommandException("wait SECONDS");
                     Thread.Sleep(TimeSpan.FromSeconds(seconds));
                     return;
                 default:
-                    throw new CommandException($"unknown command \"{command}\" (screen, tap, type, back, answer, link, push, wait, quit)");
+                    throw new CommandException($"unknown command \"{command}\" (screen, tap, type, back, answer, link, push, photo, wait, quit)");
             }
         }
 

@@ -185,15 +185,16 @@ namespace BraraRen.Device
             foreach (var popup in platform.Popups)
             {
                 _layer++;
-                var head = popup.Kind switch { PopupKind.Alert => "Alert", PopupKind.ActionSheet => "Action sheet", _ => "Prompt" };
+                var head = popup.Kind switch { PopupKind.Alert => "Alert", PopupKind.ActionSheet => "Action sheet", PopupKind.Date => "Date picker", _ => "Prompt" };
                 _cover = $"the {head.ToLowerInvariant()} is open: answer it";
                 _lines.Add($"-- {head}{(string.IsNullOrEmpty(popup.Title) ? "" : ": " + popup.Title)} --");
                 if (!string.IsNullOrEmpty(popup.Message)) _lines.Add(popup.Message);
-                if (popup.Kind == PopupKind.Prompt)
+                if (popup.Kind is PopupKind.Prompt or PopupKind.Date)
                 {
                     _lines.Add($"Entry{Named(popup.Placeholder)}: {popup.Text}");
                     var names = string.IsNullOrEmpty(popup.Placeholder) ? new List<string>() : new List<string> { popup.Placeholder };
-                    _fields.Add((names, _layer, t => popup.Text = t));
+                    _fields.Add((names, _layer, t => popup.Text = popup.Kind == PopupKind.Date && !DateTime.TryParse(t, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out _)
+                        ? throw new CommandException($"\"{t}\" is not a date (yyyy-MM-dd)") : t));
                 }
                 _lines.Add(string.Join(" ", popup.Buttons.Select(b => $"[{b}]")));
             }
@@ -226,6 +227,13 @@ namespace BraraRen.Device
 
                 case Button button:
                     Line($"[{button.Text}]" + (button.IsEnabled ? "" : " (disabled)"));
+                    // An input-transparent button (or one in an input-transparent layout) passes the touch to what is around it (a card's tap).
+                    if (PassesTouches(button))
+                    {
+                        if (TapOf(button) is { } passed) AddTap(button.Text, passed);
+                        _lastLabel = null;
+                        return;
+                    }
                     AddTap(button.Text, () =>
                     {
                         if (!button.IsEnabled) throw new CommandException($"\"{button.Text}\" is disabled");
@@ -238,7 +246,7 @@ namespace BraraRen.Device
                     return;
 
                 case ImageButton imageButton:
-                    var imageName = AutomationProperties.GetName(imageButton) ?? (imageButton.Source as FileImageSource)?.File;
+                    var imageName = AutomationProperties.GetName(imageButton) ?? (imageButton.Source as FileImageSource)?.File ?? (imageButton.Source as FontImageSource)?.Glyph;
                     if (string.IsNullOrEmpty(imageName)) return;
                     Line($"[{imageName}]");
                     AddTap(imageName, () =>
@@ -250,11 +258,22 @@ namespace BraraRen.Device
                     });
                     return;
 
+                // A picture that takes a tap where nothing around it shows text (a banner): its file name.
+                case Image image when TapOf(image) is { } imageTap && PictureName(image.Source) is { } picture && !TextAroundTap(image):
+                    Line($"[image {picture}]");
+                    AddTap("image " + picture, imageTap);
+                    return;
+
+                case InputView input when (input is Entry or Editor or SearchBar) && input.InputTransparent:
+                    // It takes no touch (a box drawn under another field): no field, its label names the next one.
+                    if (!string.IsNullOrWhiteSpace(input.Text)) Line(input.Text.Trim());
+                    return;
+
                 case InputView input when input is Entry or Editor or SearchBar:
                     var kind = input is Editor ? "Editor" : input is SearchBar ? "Search" : "Entry";
                     var value = input.Text;
                     if (input is Entry { IsPassword: true } && !string.IsNullOrEmpty(value)) value = new string('•', value.Length);
-                    Line($"{kind}{Named(input.Placeholder ?? _lastLabel)}: {value}" + (input.IsEnabled && !input.IsReadOnly ? "" : " (read-only)"));
+                    Line($"{kind}{Named(string.IsNullOrEmpty(input.Placeholder) ? _lastLabel : input.Placeholder)}: {value}" + (input.IsEnabled && !input.IsReadOnly ? "" : " (read-only)"));
                     AddField(new[] { input.Placeholder, _lastLabel }, t => TypeInto(input, t));
                     _lastLabel = null;
                     return;
@@ -282,7 +301,10 @@ namespace BraraRen.Device
                 case Switch toggle:
                     var switchName = RowLabel(toggle) ?? _lastLabel;
                     Line($"Switch{Named(switchName)}: {(toggle.IsToggled ? "on" : "off")}");
-                    AddTap(switchName, () => toggle.IsToggled = !toggle.IsToggled);
+                    // A view over the switch, or around an input-transparent one, takes the touch.
+                    if ((toggle.InputTransparent ? TapOf(toggle) : Covering(toggle, above: true) is { } cover ? TapOf(cover) : null) is { } switchTap)
+                        AddTap(switchName, switchTap);
+                    else if (!toggle.InputTransparent) AddTap(switchName, () => toggle.IsToggled = !toggle.IsToggled);
                     _lastLabel = null;
                     return;
 
@@ -315,7 +337,8 @@ namespace BraraRen.Device
                     WalkContent(itemsView, (itemsView as StructuredItemsView)?.Header, (itemsView as StructuredItemsView)?.HeaderTemplate);
                     var grouped = itemsView is GroupableItemsView { IsGrouped: true };
                     var any = WalkItems(itemsView, itemsView.ItemsSource, grouped, itemsView.ItemTemplate, (itemsView as GroupableItemsView)?.GroupHeaderTemplate,
-                        (item, group, index, view) => { if (view is View root && TapOf(root) is { } tap) tap(); else Select(itemsView, item); });
+                        (item, group, index, view) => { if (view is View root && TapOf(root) is { } tap) tap(); else Select(itemsView, item); },
+                        (itemsView as GroupableItemsView)?.GroupFooterTemplate);
                     if (!any) WalkContent(itemsView, itemsView.EmptyView, itemsView.EmptyViewTemplate);
                     WalkContent(itemsView, (itemsView as StructuredItemsView)?.Footer, (itemsView as StructuredItemsView)?.FooterTemplate);
                     return;
@@ -344,6 +367,25 @@ namespace BraraRen.Device
             return null;
         }
 
+        /// <summary>The file name of a picture: the last part of its address (of an embedded resource, "name.png").</summary>
+        private static string PictureName(ImageSource source)
+        {
+            if (source is FileImageSource file) return string.IsNullOrEmpty(file.File) ? null : System.IO.Path.GetFileName(file.File);
+            var uri = (source as UriImageSource)?.Uri ?? source?.GetType().GetProperty("Uri")?.GetValue(source) as Uri;
+            if (uri == null) return null;
+            var last = uri.OriginalString.TrimEnd('/').Split('/').Last();
+            return uri.Scheme == "resource" ? string.Join('.', last.Split('.').TakeLast(2)) : last;
+        }
+
+        /// <summary>Whether the nearest view with a tap gesture around the element shows any text.</summary>
+        private static bool TextAroundTap(Element element)
+        {
+            for (var e = element; e != null && e is not Page; e = e.Parent)
+                if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    return !string.IsNullOrWhiteSpace(FirstText(view));
+            return false;
+        }
+
         private static string FirstText(Element element) => element switch
         {
             Label label when label.IsVisible => label.FormattedText?.ToString() ?? label.Text,
@@ -362,8 +404,13 @@ namespace BraraRen.Device
         {
             if (!input.IsEnabled || input.IsReadOnly) throw new CommandException("the field is read-only");
             var controller = (IElementController)input;
+            // A field that gives its focus away when focused (e.g. to a date picker) takes no typing.
+            var kept = true;
+            void Lost(object sender, VisualElement.FocusRequestArgs e) => kept &= e.Focus;
+            input.FocusChangeRequested += Lost;
             controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
-            input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text[..input.MaxLength] : text;
+            input.FocusChangeRequested -= Lost;
+            if (kept) input.Text = input.MaxLength >= 0 && text.Length > input.MaxLength ? text[..input.MaxLength] : text;
             controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
         }
 
@@ -375,16 +422,51 @@ namespace BraraRen.Device
             return probe.Text;
         }
 
-        /// <summary>The tap handler of the element or the nearest element around it (within its layer).</summary>
+        /// <summary>
+        /// The tap handler of the element or the nearest element around it (within its layer), found as
+        /// Android passes a touch: a visible view with a tap gesture above the element in its grid, covering
+        /// its cell, takes it first; then the element; a view that doesn't take it passes it to such a view
+        /// beneath it, then to its parent.
+        /// </summary>
         private static Action TapOf(Element element)
         {
             for (var e = element; e != null && e is not Page; e = e.Parent)
             {
-                if (e is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
-                    return () => tap.SendTapped(view);
+                if (e is View over && Covering(over, above: true) is { } cover)
+                    return () => SendTaps(cover);
+                if (e is View view && !view.InputTransparent && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any())
+                    return () => SendTaps(view);
+                if (e is View above && Covering(above, above: false) is { } under)
+                    return () => SendTaps(under);
                 if (e is AiForms.Dialogs.Abstractions.DialogView || e is ItemsView || e is ListView) return null;
             }
             return null;
+        }
+
+        private static bool PassesTouches(VisualElement element)
+        {
+            if (element.InputTransparent) return true;
+            for (var e = element.Parent as VisualElement; e != null && e is not Page; e = e.Parent as VisualElement)
+                if (e.InputTransparent && (e is not Layout layout || layout.CascadeInputTransparent)) return true;
+            return false;
+        }
+
+        /// <summary>A tap reaches every tap gesture of the view (a touch effect's and the app's own).</summary>
+        private static void SendTaps(View view)
+        {
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList()) tap.SendTapped(view);
+        }
+
+        /// <summary>The topmost visible view with a tap gesture above (or beneath) the view in its grid that covers (fills) its cell.</summary>
+        private static View Covering(View view, bool above)
+        {
+            if (view.Parent is not Grid grid) return null;
+            static bool Covers(int start, int span, int innerStart, int innerSpan) => start <= innerStart && innerStart + innerSpan <= start + span;
+            var others = above ? grid.Children.SkipWhile(c => c != view).Skip(1) : grid.Children.TakeWhile(c => c != view);
+            return others.LastOrDefault(c => c.IsVisible && !c.InputTransparent && c.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                && c.HorizontalOptions.Alignment == LayoutAlignment.Fill && c.VerticalOptions.Alignment == LayoutAlignment.Fill
+                && Covers(Grid.GetRow(c), Grid.GetRowSpan(c), Grid.GetRow(view), Grid.GetRowSpan(view))
+                && Covers(Grid.GetColumn(c), Grid.GetColumnSpan(c), Grid.GetColumn(view), Grid.GetColumnSpan(view)));
         }
 
         private static void Select(ItemsView itemsView, object item)
@@ -420,7 +502,7 @@ namespace BraraRen.Device
         /// runs the tap handler inside it, else selects it (onTap).
         /// </summary>
         private bool WalkItems(Element owner, IEnumerable source, bool grouped, DataTemplate template, DataTemplate groupTemplate,
-            Action<object, int, int, object> onTap)
+            Action<object, int, int, object> onTap, DataTemplate groupFooterTemplate = null)
         {
             if (source == null) return false;
             var any = false;
@@ -441,6 +523,8 @@ namespace BraraRen.Device
                     var item = items[i];
                     ShowItem(owner, item, template, view => onTap(item, group, index, view));
                 }
+                // A group's footer shows what it says (if anything) after the group's items.
+                if (grouped && groupFooterTemplate != null && ViewFor(owner, groups[g], groupFooterTemplate, (groups[g], groupFooterTemplate)) is View footer) Walk(footer);
             }
             return any;
         }
@@ -486,10 +570,10 @@ namespace BraraRen.Device
         }
 
         /// <summary>The template's content for the item, made once and kept for that item.</summary>
-        private static Element ViewFor(Element owner, object item, DataTemplate template)
+        private static Element ViewFor(Element owner, object item, DataTemplate template, object key = null)
         {
             var views = ItemViews.GetOrCreateValue(owner);
-            var key = item ?? owner;
+            key ??= item ?? owner;
             if (views.TryGetValue(key, out var kept)) return kept;
 
             var chosen = template is DataTemplateSelector selector ? selector.SelectTemplate(item, owner) : template;

@@ -18,7 +18,8 @@ namespace BraraRen.Device
 
         private Server(Process process) => _process = process;
 
-        public static Server Start(Uri address, string logFile)
+        /// <summary>Starts the server, which keeps its state in the phone's data folder (so an installed app finds its account again) and ends with the device.</summary>
+        public static Server Start(Uri address, string logFile, string stateFile)
         {
             if (Listening(address))
                 throw new InvalidOperationException($"something already listens at {address} (another device or server?); --no-server uses it");
@@ -34,6 +35,7 @@ namespace BraraRen.Device
             var info = dll != null && File.Exists(dll)
                 ? new ProcessStartInfo("dotnet") { ArgumentList = { dll, "--urls", address.GetLeftPart(UriPartial.Authority) } }
                 : new ProcessStartInfo("dotnet") { ArgumentList = { "run", "--project", project, "--no-build", "-c", Meta("Configuration"), "--", "--urls", address.GetLeftPart(UriPartial.Authority) } };
+            foreach (var arg in new[] { "--Backend:State", stateFile, "--Backend:Parent", Environment.ProcessId.ToString() }) info.ArgumentList.Add(arg);
             info.RedirectStandardOutput = info.RedirectStandardError = true;
             info.RedirectStandardInput = true;
             info.WorkingDirectory = projectDir;

@@ -47,9 +47,10 @@ namespace BraraRen.Mobile.Android.Configuration
             RegisterHttpHandler(container);
             container.Register<IApplicationStateService, ApplicationStateService>();
             container.Register<IPushNotificationHandler, NotificationHandler>();
-            // Replace overrides any push service registered earlier. The other registrations use
-            // the container's default rule.
-            container.Register<IPushNotificationService, AndroidPushNotificationService>(ifAlreadyRegistered: IfAlreadyRegistered.Replace);
+            // Replace overrides any push service registered earlier; one instance, as every service
+            // (it keeps a tap parked on the PIN screen). The other registrations use the container's
+            // default rule.
+            container.Register<IPushNotificationService, AndroidPushNotificationService>(Reuse.Singleton, ifAlreadyRegistered: IfAlreadyRegistered.Replace);
         }
 
         private static void RegisterHttpHandler(IContainer container)

@@ -4,8 +4,9 @@
 // an address) goes to Application.SendOnAppLinkRequestReceived; the back key goes to the top modal
 // page or the main page. When the main thread goes idle the platform lays the shown pages out to the
 // screen, marks their elements platform-enabled and sends Appearing/Disappearing as the page on screen
-// changes (what the renderers do on a phone). Page.DisplayAlert/DisplayActionSheet/DisplayPromptAsync arrive through MessagingCenter and
-// stay open (Popups) until answered. The elements are not drawn: the device prints them.
+// changes, and a scroll view scrolls where it is asked to (what the renderers do on a phone). Page.DisplayAlert/DisplayActionSheet/DisplayPromptAsync arrive through MessagingCenter and
+// stay open (Popups) until answered, as does the date dialog a focused DatePicker opens. The elements are
+// not drawn: the device prints them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,6 +74,8 @@ namespace Xamarin.Forms.Platform.Android
         Alert,
         ActionSheet,
         Prompt,
+        /// <summary>The date dialog a focused DatePicker opens: its Text is the date (yyyy-MM-dd).</summary>
+        Date,
     }
 
     /// <summary>An alert, action sheet or prompt on screen, until one of its buttons is pressed.</summary>
@@ -239,7 +242,11 @@ namespace Xamarin.Forms.Platform.Android
             foreach (var root in Enumerable.Prepend(ModalStack, Page).Where(r => r != null))
             {
                 foreach (var element in Enumerable.Prepend(((IElementController)root).Descendants(), root).OfType<VisualElement>())
+                {
                     if (!element.IsPlatformEnabled) element.IsPlatformEnabled = true;
+                    if (element is ScrollView scroll && scroll.GetValue(ScrollsProperty) == null) Scrolls(scroll);
+                    if (element is DatePicker picker && picker.GetValue(DateDialogProperty) == null) DateDialog(picker);
+                }
                 if (root.Bounds.Size != size) root.Layout(new Rectangle(Point.Zero, size));
             }
 
@@ -247,6 +254,52 @@ namespace Xamarin.Forms.Platform.Android
             foreach (var gone in _shown.Except(shown).Reverse()) gone.SendDisappearing();
             foreach (var come in shown.Except(_shown)) come.SendAppearing();
             _shown = shown;
+        }
+
+        private static readonly BindableProperty ScrollsProperty = BindableProperty.CreateAttached("Scrolls", typeof(object), typeof(Platform), null);
+
+        /// <summary>As the scroll view's renderer: a requested scroll moves to its position at once and reports it finished.</summary>
+        private static void Scrolls(ScrollView scroll)
+        {
+            scroll.SetValue(ScrollsProperty, scroll);
+            var controller = (IScrollViewController)scroll;
+            controller.ScrollToRequested += (_, e) =>
+            {
+                var target = e.Mode == ScrollToMode.Element && e.Element is VisualElement element
+                    ? controller.GetScrollPositionForElement(element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+                controller.SetScrolledPosition(Math.Max(0, target.X), Math.Max(0, target.Y));
+                controller.SendScrollFinished();
+            };
+        }
+
+        private static readonly BindableProperty DateDialogProperty = BindableProperty.CreateAttached("DateDialog", typeof(object), typeof(Platform), null);
+
+        /// <summary>
+        /// As the date picker's renderer: focusing the picker opens the phone's date dialog; OK sets the
+        /// picker's date, and either button closes it and leaves the picker unfocused.
+        /// </summary>
+        private void DateDialog(DatePicker picker)
+        {
+            picker.SetValue(DateDialogProperty, picker);
+            var controller = (IElementController)picker;
+            picker.FocusChangeRequested += (_, e) =>
+            {
+                e.Result = true;
+                if (!e.Focus || picker.IsFocused) return;
+                controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                Popup popup = null;
+                popup = new Popup(PopupKind.Date, null, null, new[] { "OK", "Cancel" }, "Cancel", b =>
+                {
+                    if (b == "OK" && DateTime.TryParse(popup.Text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var date))
+                        picker.Date = date.Date < picker.MinimumDate ? picker.MinimumDate : date.Date > picker.MaximumDate ? picker.MaximumDate : date.Date;
+                    controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                })
+                {
+                    Placeholder = "Date",
+                    Text = picker.Date.ToString("yyyy-MM-dd"),
+                };
+                Open(popup);
+            };
         }
 
         private sealed class IdleHandler : MessageQueue.IIdleHandler

@@ -70,7 +70,8 @@ public sealed class AuthApi(State state)
     {
         Challenge = Convert.ToBase64String(System.Security.Cryptography.RandomNumberGenerator.GetBytes(32)),
         Credentials = c.Passkeys.Select(id => new PublicKeyCredentialDescriptorDTO { Id = id }).ToList(),
-        Origin = State.Self(ctx, "{self}"), Required = false, UserId = c.Id,
+        // Required while the customer has no passkey and signed in with neither a password nor Apple (e.g. an emailed code).
+        Origin = State.Self(ctx, "{self}"), Required = c.Passkeys.Count == 0 && c.Amr is not ("pwd" or "siwa"), UserId = c.Id,
     };
 
     public VerifyPasskeysResponseDTO VerfiyPasskey(VerifyPasskeyRequestDTO request, Customer c)
@@ -90,8 +91,8 @@ public sealed class LoginApi(State state)
         if (request.DeviceDetails?.DeviceIdentifier is { } device) c.Devices[device] = request.DeviceDetails;
         return new ContinueExternalAuthenticationResponseDTO
         {
-            OutcomeKind = c.Deactivated ? ContinueExternalAuthenticationOutcomeKind.AccountDeactivated
-                : c.AccountCreated ? ContinueExternalAuthenticationOutcomeKind.AccountExists : ContinueExternalAuthenticationOutcomeKind.AccountDoesNotExist,
+            // A deactivated account still exists: the app reads the Deactivated flag after preparing its onboarding state.
+            OutcomeKind = c.AccountCreated ? ContinueExternalAuthenticationOutcomeKind.AccountExists : ContinueExternalAuthenticationOutcomeKind.AccountDoesNotExist,
             MobileUserStatus = c.AccountCreated ? MobileUserStatus.Existing : MobileUserStatus.New,
             UserProfile = Profiles.Of(c, state), AMR = c.Amr, Deactivated = c.Deactivated,
             DynamicValues = state.Seed.DynamicValues.ToDictionary(x => x.Key, x => State.Self(ctx, x.Value)),
@@ -118,16 +119,22 @@ public sealed class AccountApi(State state)
         c.Generics = request.Preferences?.GenericsPreference ?? c.Generics;
         if (!string.IsNullOrWhiteSpace(d.LoyaltyMemberNumber)) RewardsApi.Link(c, d.LoyaltyMemberNumber.Trim());
         if (state.Store(d.PrimaryStoreIdentifier) != null) Profiles.SetPrimaryStore(c, d.PrimaryStoreIdentifier);
+        // A store's go-code the customer came by ("C-CODE?origin=..."): its store, when none was chosen.
+        else if (d.EnrolmentToken?.Split('?')[0].Trim().ToUpperInvariant() is { } code && state.Seed.GoCodes.TryGetValue(code, out var enrolled) && state.Store(enrolled) != null)
+            Profiles.SetPrimaryStore(c, enrolled);
         if (request.DeviceDetails?.DeviceIdentifier is { } device) c.Devices[device] = request.DeviceDetails;
         c.AccountCreated = true;
         return new CreateAccountResponseDTO { Outcome = CreateAccountOutcome.Created, UserProfile = Profiles.Of(c, state) };
     }
 
-    /// <summary>Deactivating keeps the account (sign-in then says so); deleting drops the app account, the pharmacy's records stay.</summary>
+    /// <summary>
+    /// Deactivating keeps the account (sign-in then says so); deleting drops the app account, the
+    /// pharmacy's records stay. Deleted says it was done (both screens read it as their success).
+    /// </summary>
     public DeactivateAccountResponseDTO DeactivateAccount(DeactivateAccountRequestDTO request, Customer c)
     {
         state.Auth.EndAll(c.Id);
-        if (request.DeactivateOnly) { c.Deactivated = true; return new DeactivateAccountResponseDTO { Deleted = false }; }
+        if (request.DeactivateOnly) { c.Deactivated = true; return new DeactivateAccountResponseDTO { Deleted = true }; }
         c.AccountCreated = false;
         c.StoreIds.Clear();
         c.PrimaryStoreId = null;
@@ -230,9 +237,10 @@ public sealed class UserApi(State state, Dashboards dashboards)
 
     public UpdatePaymentMethodResponseDTO UpdatePaymentMethod(UpdatePaymentMethodRequestDTO request, Customer c)
     {
-        var method = c.PaymentMethods.FirstOrDefault(p => p.CustomerPaymentMethodId == request.CustomerPaymentMethodId) ?? throw new ApiError(404, "No such payment method");
-        if (request.Deleted) method.DisabledAt = DateTimeOffset.UtcNow;
+        var method = c.PaymentMethods.FirstOrDefault(p => p.CustomerPaymentMethodId == request.CustomerPaymentMethodId && p.DisabledAt == null) ?? throw new ApiError(404, "No such payment method");
+        if (request.Deleted) (method.DisabledAt, method.Primary) = (DateTimeOffset.UtcNow, false);
         else if (request.Primary) c.PaymentMethods.ForEach(p => p.Primary = p == method);
+        else method.Primary = false;
         return new UpdatePaymentMethodResponseDTO();
     }
 

@@ -34,17 +34,9 @@ public sealed class Dashboards(State state, AppVersionApi versions, HealthProgra
     public GetAppDashboardResponse For(Customer c, string currentStoreId, HttpContext ctx)
     {
         var sections = new List<DashboardSection>();
-        var orderable = c.Scripts.Where(Scripts.Orderable).GroupBy(s => s.StoreId ?? currentStoreId ?? c.PrimaryStoreId).ToList();
-        sections.Add(new DashboardSection
-        {
-            SectionKind = KnownSectionKind.MedicationActionSummary, SectionIdentifier = "medications",
-            Content = orderable.Select(g => (DashboardElement)new MedicationActionSummaryElement
-            {
-                ElementIdentifier = $"medications-{g.Key}", ElementTitle = g.Count() == 1 ? "1 script ready to order" : $"{g.Count()} scripts ready to order",
-                ElementSubtitle = string.Join(", ", g.Select(s => s.Description)), ActionKind = "order", ActionSentiment = "positive",
-                StoreId = g.Key, StoreName = state.Store(g.Key)?.StoreName,
-            }).ToList(),
-        });
+        // The app reads medication cards as plain elements and shows none in this section (only its
+        // paper-script and eScript buttons), so the section comes without cards.
+        sections.Add(new DashboardSection { SectionKind = KnownSectionKind.MedicationActionSummary, SectionIdentifier = "medications" });
         var orders = state.Orders.Values.Where(o => o.CustomerId == c.Id && o.Status is Orders.Submitted or Orders.Ready).OrderByDescending(o => o.CreatedAt).ToList();
         if (orders.Count > 0)
             sections.Add(new DashboardSection
@@ -54,7 +46,7 @@ public sealed class Dashboards(State state, AppVersionApi versions, HealthProgra
                 {
                     ElementIdentifier = o.OrderId, ElementTitle = $"Order #{o.OrderNumber}", OrderId = o.OrderId, OrderStatus = o.Status,
                     OrderStatusLabel = o.Status == Orders.Ready ? (o.DeliveryProvider is "none" or "click" ? "Ready to collect" : "On its way") : "Order received",
-                    ElementSubtitle = $"{o.OrderItems.Sum(i => i.Quantity)} items · {Orders.Total(o):C}", StoreId = o.StoreId, StoreName = state.Store(o.StoreId)?.StoreName,
+                    ElementSubtitle = $"{o.OrderItems.Sum(i => i.Quantity)} item{(o.OrderItems.Sum(i => i.Quantity) == 1 ? "" : "s")} · ${Orders.Total(o):0.00}", StoreId = o.StoreId, StoreName = state.Store(o.StoreId)?.StoreName,
                 }).ToList(),
             });
         var bookings = c.Bookings.Where(b => b.BookingAppointmentAt > DateTimeOffset.UtcNow && b.Status == "scheduled").ToList();
@@ -94,7 +86,11 @@ public sealed class Dashboards(State state, AppVersionApi versions, HealthProgra
                     }).ToList(),
                 });
         if (c.PrimaryStoreId != null)
-            sections.Add(new DashboardSection { SectionKind = KnownSectionKind.ProductSuggestion, SectionIdentifier = "suggestions", Content = { new ProductSuggestionElement { ElementIdentifier = "dashboard", SuggestionKind = "dashboard" } } });
+            sections.Add(new DashboardSection
+            {
+                SectionKind = KnownSectionKind.ProductSuggestion, SectionIdentifier = "suggestions",
+                SectionData = new() { ["suggestions"] = new Catalogue(state).Suggestions(null, currentStoreId ?? c.PrimaryStoreId, "dashboard") },
+            });
         sections.AddRange(state.Seed.Dashboard.Select(section => section with
         {
             Content = section.Content.Select(e => e is MarketingContentImageOnlyElement m ? m with { ActionParameter = State.Self(ctx, m.ActionParameter) }
@@ -189,7 +185,7 @@ public sealed class RewardsApi
 
     public static void Link(Customer c, string number)
     {
-        c.LinkedRewards = number;
+        c.LinkedRewards = number.ToUpperInvariant();
         c.LoyaltyVerified = false;
         c.LoyaltyVerifiedAt = null;
         c.PendingRewardsCode = c.Loyalty.VerificationCode ?? Random.Shared.Next(100000, 999999).ToString();
@@ -202,8 +198,8 @@ public sealed class RewardsApi
 
     public LinkLoyaltyAccountResponseDTO LinkLoyaltyAccount(LinkLoyaltyAccountRequestDTO r, Customer c)
     {
-        var number = new string((r.RewardsNumber ?? "").Where(char.IsDigit).ToArray());
-        if (number.Length is < 8 or > 16) throw new ApiError(400, "A rewards number has 8 to 16 digits");
+        var number = (r.RewardsNumber ?? "").Trim().ToUpperInvariant();
+        if (!System.Text.RegularExpressions.Regex.IsMatch(number, "^[A-Z][0-9]{8}$")) throw new ApiError(400, "A rewards number is a letter and 8 digits");
         Link(c, number);
         return new LinkLoyaltyAccountResponseDTO { RewardsNumber = number, Summary = Summary(c) };
     }
@@ -285,12 +281,14 @@ public sealed class HealthProgramApi(State state)
             Kind = i == null ? (inv.Status == KnownHealthProgramInvitationStatus.Active ? KnownHealthProgramSummaryItemKind.ActiveInvitation : KnownHealthProgramSummaryItemKind.HistoricInvitation)
                 : i.Status == KnownHealthProgramInstanceStatus.Active ? KnownHealthProgramSummaryItemKind.ActiveInstance : KnownHealthProgramSummaryItemKind.HistoricInstance,
             Title = m.Title, Subtitle = m.Subtitle, ImageUri = m.ThumbnailUri,
-            Headline = new HealthProgramSummaryItemHeadline { Title = i == null ? "You're invited" : i.Status == KnownHealthProgramInstanceStatus.Active ? $"Day {day + 1} of {m.DurationInDays}" : i.Status.Substring(0, 1).ToUpper() + i.Status[1..] },
+            Headline = new HealthProgramSummaryItemHeadline { Title = i == null ? (inv.Status == KnownHealthProgramInvitationStatus.Active ? "You're invited" : Capital(inv.Status)) : i.Status == KnownHealthProgramInstanceStatus.Active ? $"Day {day + 1} of {m.DurationInDays}" : Capital(i.Status) },
             CTA = new HealthProgramSummaryItemCTA { Title = i == null ? "View invitation" : "View program", ActionKind = i == null ? "view_invitation" : "view_instance" },
             Progress = i == null ? null : new HealthProgramProgressSummary { Progress = (double)day / Math.Max(1, m.DurationInDays), ProgressText = $"{day} of {m.DurationInDays} days" },
             InvitedAt = inv?.InvitedAt ?? i.AcceptedAt, ExpiresAt = inv?.ExpiresAt, AcceptedAt = i?.AcceptedAt ?? inv?.AcceptedAt, StateUpdatedAt = i?.UpdatedAt ?? inv.UpdatedAt,
         };
     }
+
+    private static string Capital(string status) => status.Substring(0, 1).ToUpper() + status[1..];
 
     public GetCustomerHealthProgramSummaryResponse Summary(Customer c)
     {
@@ -317,8 +315,9 @@ public sealed class HealthProgramApi(State state)
 
     public SetCustomerInvitationResponseResponse SetCustomerInvitationResponse(SetCustomerInvitationResponseRequest r, Customer c)
     {
+        // A declined invitation can still be taken up (the app offers it again from the history).
         var inv = c.Invitations.FirstOrDefault(x => x.Id == r.InvitationId);
-        if (inv == null || inv.Status != KnownHealthProgramInvitationStatus.Active)
+        if (inv == null || inv.Status is not (KnownHealthProgramInvitationStatus.Active or KnownHealthProgramInvitationStatus.Declined) || inv.ExpiresAt < DateTimeOffset.UtcNow)
             return new SetCustomerInvitationResponseResponse { Success = false, InvitationId = r.InvitationId, Message = "This invitation is no longer open" };
         inv.UpdatedAt = DateTimeOffset.UtcNow;
         if (r.Response is "declined" or "decline") { inv.Status = KnownHealthProgramInvitationStatus.Declined; return new SetCustomerInvitationResponseResponse { Success = true, InvitationId = inv.Id }; }

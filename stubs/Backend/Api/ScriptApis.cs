@@ -174,7 +174,7 @@ public sealed class TokenLookupApi(State state)
             {
                 Patient = new TokenPatientStubDTO { GivenName = t.GivenName, FamilyName = t.FamilyName, DateOfBirth = t.DateOfBirth },
                 BrandName = t.BrandName, GenericName = t.GenericName, DatePrescribed = t.Prescribed, NumberOfRepeats = t.Repeats,
-                SuppliesRemaining = t.Status == "active" ? t.Repeats : 0, Status = t.Status, Intent = "order", MedicationForm = t.Form,
+                SuppliesRemaining = t.Status == "active" ? t.Repeats : 0, Status = char.ToUpperInvariant(t.Status[0]) + t.Status[1..], Intent = "order", MedicationForm = t.Form,
                 MedicationStrength = t.Strength, Quantity = t.Quantity, DoseInstruction = t.Dose, SubstitutionAllowed = true,
             };
         }
@@ -241,6 +241,15 @@ public sealed class MedicationApi(State state)
             ProcurableState = Scripts.Orderable(s) ? ProcurableState.Available : ProcurableState.NoAvailableScript,
             ProcurableStateDescription = Scripts.Orderable(s) ? "Available to order" : "No repeats left", ProcurementCode = s.Id, Note = s.Note,
             Supply = supply,
+            Scripts = new List<CustomerMedicationScriptDTO>
+            {
+                new()
+                {
+                    Id = s.Id, CustomerMedicationId = s.Id, DosageInstruction = s.Instruction, ExpiredOn = s.ValidUntil?.ToDateTimeUnspecified(), Kind = s.Kind, Name = s.Description,
+                    PrescribedOn = s.Prescribed.ToDateTimeUnspecified(), PrescribedTo = c.NameOf(s.For), RepeatsRemaining = s.Repeats, State = s.State, StoreId = s.StoreId,
+                    SuppliedOn = s.Supplied?.ToDateTimeUnspecified(),
+                },
+            },
             AvailableToOrderAt = store == null ? new List<StoreDTO>() : new List<StoreDTO> { new() { StoreId = store.StoreId, Name = store.StoreName, Email = store.Email, Phone = store.Phone, Enabled = true } },
         };
     }
@@ -323,9 +332,10 @@ public sealed class ActiveScriptListApi(State state)
             },
             Patient = new ActiveScriptListPatientDTO { GivenName = x.Person.GivenName, Surname = x.Person.Surname },
             ActivatedAt = x.Asl?.ActivatedAt,
-            LinkedStores = x.Asl?.RequestStoreId is { } sid && state.Store(sid) is { } store
-                ? new List<StoreCustomerDTO> { new() { StoreId = sid, StoreName = store.StoreName, CustomerId = x.Person.CustomerId, Enabled = true, Primary = sid == c.PrimaryStoreId } }
-                : new List<StoreCustomerDTO>(),
+            // The customer's pharmacies (a code can be asked of the primary one), and the one asked if another.
+            LinkedStores = c.StoreIds.Append(x.Asl?.RequestStoreId).Where(id => id != null).Distinct().Select(state.Store).Where(s => s != null)
+                .Select(s => new StoreCustomerDTO { StoreId = s.StoreId, StoreName = s.StoreName, CustomerId = x.Person.CustomerId, Enabled = true, Primary = s.StoreId == c.PrimaryStoreId })
+                .ToList(),
         }).ToList(),
     };
 

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using BraraRen.DTO.Order;
+using BraraRen.DTO.Payment;
 using BraraRen.DTO.Product;
 using BraraRen.DTO.StoreLookup;
 using CustomerApi.Shared.DTO.Prescriptions;
@@ -107,10 +108,11 @@ public sealed class Catalogue(State state)
     public (List<StoreProductSummaryDTO> Page, int Total) List(GetProductListRequestParameters q, string storeId)
     {
         q ??= new GetProductListRequestParameters();
-        var wanted = q.Categories?.SelectMany(slug => AllCategories().Where(c => c.Slug == slug).SelectMany(c => c.Children.Prepend(c)).Select(c => c.Slug)).ToHashSet();
+        // Each category asked for (the app sends the one open and its parent) must hold the product, itself or in a subcategory.
+        var wanted = q.Categories?.Select(slug => AllCategories().Where(c => c.Slug == slug).SelectMany(c => c.Children.Prepend(c)).Select(c => c.Slug).ToHashSet()).ToList();
         var products = state.Seed.Products.Where(p =>
             (string.IsNullOrWhiteSpace(q.Query) || p.Name.Contains(q.Query.Trim(), StringComparison.OrdinalIgnoreCase) || p.Brand?.Contains(q.Query.Trim(), StringComparison.OrdinalIgnoreCase) == true)
-            && (wanted == null || wanted.Count == 0 || p.Categories.Any(wanted.Contains))
+            && (wanted == null || wanted.All(w => p.Categories.Any(w.Contains)))
             && (q.Brands == null || q.Brands.Count == 0 || q.Brands.Contains(Slug(p.Brand)))
             && (q.Sku == null || p.Sku == q.Sku)
             && (q.OnSale != true || p.SalePrice < p.Price)
@@ -186,7 +188,8 @@ public sealed class ProductApi(Catalogue catalogue)
 /// </summary>
 public sealed class Orders(State state, Catalogue catalogue)
 {
-    public const string Draft = "draft", Submitted = "submitted", Ready = "ready", Completed = "completed";
+    // Statuses as the app names them (its purchase history maps "new", "ready_to_release", "completed").
+    public const string Draft = "draft", Submitted = "new", Ready = "ready_to_release", Completed = "completed";
 
     public Order Get(string orderId, string storeId, Caller caller)
     {
@@ -297,13 +300,14 @@ public sealed class Orders(State state, Catalogue catalogue)
         order.ShipTo = r.ShipTo ?? order.ShipTo;
         order.BillTo = r.BillTo ?? order.BillTo;
         if (r.DeliveryProvider != null) SetDelivery(order, new SetOrderDeliveryProviderRequest { DeliveryProvider = r.DeliveryProvider, DeliveryProviderData = r.DeliveryProviderData });
-        if (order.DeliveryProvider is not (null or "none" or "click") && order.ShipTo?.Line1 == null) throw new ApiError(400, "A delivery address is required");
+        if (order.DeliveryProvider is not (null or "none") && order.ShipTo?.Line1 == null) throw new ApiError(400, "A delivery address is required");
         order.PaymentMethod = r.PaymentMethod ?? order.PaymentMethod ?? "offline";
         if (order.PaymentMethod == "credit_card" && r.PaymentMethodData == null) throw new ApiError(400, "Card details are required");
         order.Status = Submitted;
         order.OrderNumber = (100000 + state.Orders.Values.Count(o => o.OrderNumber != null) + 1).ToString();
         var customer = state.Customers.FirstOrDefault(x => x.Id == order.CustomerId);
         if (customer == null) return;
+        if (order.PaymentMethod == "credit_card") SaveCard(customer, order, r.PaymentMethodData.Value);
         foreach (var item in order.OrderItems.Where(i => i.Source is "paper_script" or "token_script"))
             if (customer.Scripts.FirstOrDefault(s => s.Id == item.SourceIdentifier) is { } script && script.Repeats > 0)
             {
@@ -322,6 +326,24 @@ public sealed class Orders(State state, Catalogue catalogue)
         }
     }
 
+    /// <summary>A new card the customer asked to keep (Persistent, no gateway token yet) becomes a saved card of the order's store.</summary>
+    private void SaveCard(Customer customer, Order order, JsonElement card)
+    {
+        string Text(string name) => card.TryGetProperty(name, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : null;
+        if (!(card.TryGetProperty("Persistent", out var keep) && keep.ValueKind == JsonValueKind.True) || Text("Token") != null) return;
+        var digits = new string((Text("CardNumber") ?? "").Where(char.IsDigit).ToArray());
+        if (digits.Length < 10) return;
+        customer.PaymentMethods.Add(new CustomerPaymentMethodDTO
+        {
+            CustomerPaymentMethodId = state.NewId("pm"), PaymentGateway = state.Store(order.StoreId)?.PaymentGateway?.Kind ?? "stripe",
+            PaymentGatewayIdentifier = $"pm_standin_{digits[^4..]}_{state.NewId("tok")}", Primary = customer.PaymentMethods.All(p => p.DisabledAt != null),
+            // Kept as the saved cards are: the number masked but for its first six and last four digits, the expiry as MMYY.
+            Data = new CustomerPaymentMethodDataDTO { CardExpiry = new string((Text("CardExpiry") ?? "").Where(char.IsDigit).ToArray()), CardHolder = Text("NameOnCard"),
+                CardNumber = digits[..6] + new string('*', digits.Length - 10) + digits[^4..],
+                StoreId = order.StoreId, StoreName = state.Store(order.StoreId)?.StoreName },
+        });
+    }
+
     public static decimal Total(Order o) => (o.OrderItemsTotalIncludingTax ?? 0) + (o.DeliveryFee ?? 0);
 
     public DeliveryFeesDTO Fees() => new()
@@ -330,7 +352,7 @@ public sealed class Orders(State state, Catalogue catalogue)
         StandardDeliveryByZone = new Dictionary<string, decimal?> { ["1"] = state.Seed.Delivery.StandardFee, ["2"] = state.Seed.Delivery.StandardFee + 5 },
     };
 
-    /// <summary>Collection where the store offers it; standard delivery; express within range of the store (the suburb locates the address).</summary>
+    /// <summary>Ways to deliver to the address (collection is no delivery option: the order says "none"): standard; express within range of the store (the suburb locates the address).</summary>
     public GetDeliveryOptionsResponseDTO Options(Order order, string suburb, string postcode)
     {
         var store = state.StoreOrThrow(order.StoreId);
@@ -341,8 +363,6 @@ public sealed class Orders(State state, Catalogue catalogue)
         var hasScripts = order.OrderItems.Any(i => i.Source.EndsWith("_script"));
         var options = new List<DeliveryOptionDTO>
         {
-            new() { Identifier = "click", Kind = "collect", Title = "Click & Collect", Subtitle = $"Collect from {store.StoreName}", Price = 0, Available = store.Traits?.EcommerceViaCollect == true,
-                UnavailableReason = store.Traits?.EcommerceViaCollect == true ? null : "This store doesn't offer collection" },
             new() { Identifier = "standard", Kind = "deliver", Title = "Standard delivery", Subtitle = "2-4 business days", FreeDeliveryThreshold = d.FreeThreshold,
                 Price = items >= d.FreeThreshold ? 0 : d.StandardFee, Available = store.Traits?.EcommerceViaDeliver == true && place != null,
                 UnavailableReason = store.Traits?.EcommerceViaDeliver != true ? "This store doesn't deliver" : place == null ? "We can't deliver to that address" : null },
@@ -356,7 +376,9 @@ public sealed class Orders(State state, Catalogue catalogue)
     public CustomerPurchaseSummaryDTO Purchase(Order o) => new()
     {
         PurchaseId = o.OrderId, OrderNumber = o.OrderNumber, PurchaseKind = KnownPurchaseKind.Online, PurchaseStatus = o.Status, PurchasedAt = o.CreatedAt,
-        StoreId = o.StoreId, StoreName = state.Store(o.StoreId)?.StoreName, Total = Total(o), DeliveryProvider = o.DeliveryProvider, OrderSourceIdentifier = o.OrderId,
+        StoreId = o.StoreId, StoreName = state.Store(o.StoreId)?.StoreName, Total = Total(o), OrderSourceIdentifier = o.OrderId,
+        // The history names a collected order "Pickup"; a delivery by its provider.
+        DeliveryProvider = o.DeliveryProvider is null or "none" ? "Pickup" : o.DeliveryProvider,
     };
 }
 

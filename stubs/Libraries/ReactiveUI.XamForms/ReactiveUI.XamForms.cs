@@ -3,8 +3,10 @@
 // IViewFor<T> whose ViewModel is a bindable property kept in step with BindingContext both ways, and
 // an activation fetcher, registered in Splat's Locator when this assembly loads, makes
 // `this.WhenActivated(...)` blocks run while the view's page is showing (Appearing) and disposes
-// them when it stops (Disappearing) or the view leaves the page.
+// them when it stops (Disappearing) or the view leaves the page. It also makes RxApp.MainThreadScheduler
+// Xamarin.Forms' main thread, as on a phone (netstandard ReactiveUI leaves it on the thread pool).
 using System;
+using System.Reactive.Concurrency;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Reflection;
@@ -155,7 +157,33 @@ namespace ReactiveUI.XamForms
     {
         /// <summary>Runs when this assembly loads, before any of its views exists.</summary>
         [ModuleInitializer]
-        internal static void RegisterActivation() =>
+        internal static void RegisterActivation()
+        {
             Locator.CurrentMutable.Register(() => new ActivationForViewFetcher(), typeof(IActivationForViewFetcher));
+            RxApp.MainThreadScheduler = new MainThreadScheduler();
+        }
+    }
+
+    /// <summary>
+    /// Runs work on Xamarin.Forms' main thread: at once when called there with no delay, else posted
+    /// (or after a timer). Before Xamarin.Forms has a platform, the default scheduler runs it.
+    /// </summary>
+    internal sealed class MainThreadScheduler : LocalScheduler
+    {
+        public override IDisposable Schedule<TState>(TState state, TimeSpan dueTime, Func<IScheduler, TState, IDisposable> action)
+        {
+            if (Device.PlatformServices == null) return DefaultScheduler.Instance.Schedule(state, dueTime, action);
+            var due = Scheduler.Normalize(dueTime);
+            if (due == TimeSpan.Zero && !Device.IsInvokeRequired) return action(this, state);
+
+            var work = new SingleAssignmentDisposable();
+            void Run()
+            {
+                if (!work.IsDisposed) work.Disposable = action(this, state);
+            }
+            if (due == TimeSpan.Zero) Device.BeginInvokeOnMainThread(Run);
+            else Device.StartTimer(due, () => { Run(); return false; });
+            return work;
+        }
     }
 }

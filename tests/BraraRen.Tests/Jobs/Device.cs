@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
 
 namespace BraraRen.Tests.Jobs;
 
@@ -16,21 +19,34 @@ public class DeviceCollection
 /// </summary>
 public static class Device
 {
-    /// <summary>A new customer signs in and completes onboarding, ending on the tab host.</summary>
+    /// <summary>A new customer signs in and completes onboarding, ending on the tab host (after the dashboard's What's New, closed on its last feature).</summary>
     public const string SignUp =
         "tap Get Started\ntap Continue\ntype Mobile Number 0412345678\n" +
         "tap I consent to the collection and use of my transactions (including medicines purchased and other health information) as detailed in the Privacy Policy.\n" +
         "tap Continue\ntap Yes, I prefer generic brands\ntap Continue\ntype Postcode / Suburb Newtown\ntap Newtown NSW 2042\n" +
         "tap Pharmacy Newtown · < 0 km · Click & Collect and Delivery Available\ntap Continue\nwait 3\ntap Continue\n" +
-        "type Please select a PIN to secure your app 1357\ntap Set PIN\ntap Continue\n";
+        "type Please select a PIN to secure your app 1357\ntap Set PIN\ntap Continue\ntap arrow-right\n";
 
-    /// <summary>Runs the commands (a quit is added) on a fresh data folder, or on the one given.</summary>
-    public static string Run(string commands, string data = null)
+    /// <summary>The device copy the tests run.</summary>
+    private static string Dir()
     {
         var bin = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
         var root = bin;
         while (!File.Exists(Path.Combine(root.FullName, "BraraRen.sln"))) root = root.Parent;
-        var dir = Environment.GetEnvironmentVariable("BRARAREN_DEVICE_DIR") ?? Path.Combine(root.FullName, "stubs", "Device", "bin", bin.Parent.Name, bin.Name);
+        return Environment.GetEnvironmentVariable("BRARAREN_DEVICE_DIR") ?? Path.Combine(root.FullName, "stubs", "Device", "bin", bin.Parent.Name, bin.Name);
+    }
+
+    /// <summary>The address of the server the device starts (the app's Api:Url), e.g. to play the pharmacy's side.</summary>
+    public static string ServerUrl =>
+        JsonDocument.Parse(File.ReadAllText(Path.Combine(Dir(), "Assets", "appsettings.json"))).RootElement.GetProperty("Api").GetProperty("Url").GetString();
+
+    /// <summary>
+    /// Runs the commands (a quit is added) on a fresh data folder, or on the one given; onLine sees each
+    /// printed line as it comes (the device echoes a command as "> command" before it runs it).
+    /// </summary>
+    public static string Run(string commands, string data = null, Action<string> onLine = null)
+    {
+        var dir = Dir();
         var fresh = data == null;
         data ??= Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
         try
@@ -38,7 +54,16 @@ public static class Device
             var info = new ProcessStartInfo("dotnet") { ArgumentList = { Path.Combine(dir, "BraraRen.Device.dll"), "--data", data }, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             using var process = Process.Start(info)!;
             var errors = process.StandardError.ReadToEndAsync();
-            var output = process.StandardOutput.ReadToEndAsync();
+            var output = Task.Run(() =>
+            {
+                var all = new StringBuilder();
+                for (string line; (line = process.StandardOutput.ReadLine()) != null;)
+                {
+                    all.Append(line).Append('\n');
+                    onLine?.Invoke(line);
+                }
+                return all.ToString();
+            });
             process.StandardInput.Write(commands + "quit\n");
             process.StandardInput.Close();
             Assert.True(process.WaitForExit(TimeSpan.FromMinutes(3)), "the device did not finish");

@@ -1,17 +1,24 @@
 using System;
 using System.Net.Http;
+using BraraRen.DTO.Http;
 using Microsoft.Extensions.Configuration;
+using Xamarin.Essentials.Interfaces;
 
 namespace BraraRen.Mobile.Core.Api.Support
 {
     /// <summary>
-    /// The HTTP client of the app's API: its base address is Api:Url.
+    /// The HTTP client of the app's API: its base address is Api:Url; every call names the app and
+    /// its version (the DTO's HttpHeaders), which e.g. the app-version status is computed from.
     /// </summary>
     public class MobileHttpClient : HttpClient
     {
-        public MobileHttpClient(MobileHttpClientHandler handler, IConfiguration configuration) : base(handler, disposeHandler: false)
+        public MobileHttpClient(MobileHttpClientHandler handler, IConfiguration configuration, IAppInfo appInfo, IDeviceInfo deviceInfo) : base(handler, disposeHandler: false)
         {
             BaseAddress = new Uri(configuration["Api:Url"]);
+            DefaultRequestHeaders.Add(HttpHeaders.AppVersion, appInfo.VersionString);
+            DefaultRequestHeaders.Add(HttpHeaders.AppBuild, appInfo.BuildString);
+            DefaultRequestHeaders.Add(HttpHeaders.AppIdentifier, appInfo.PackageName);
+            DefaultRequestHeaders.Add(HttpHeaders.DevicePlatform, $"{deviceInfo.Platform}");
         }
     }
 

@@ -25,7 +25,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
         public DashboardAppUpdateHeaderView AppUpdateHeaderView;
         private readonly Func<DashboardStackContext, ProductSuggestionContentHandler> _productSuggestionHandlerFactory;
         public List<DashboardSectionHandler> SectionHandlers { get; set; } = new List<DashboardSectionHandler>();
-        public DashboardStackContext Context;
+        public DashboardStackContext Context = new DashboardStackContext();
 
         public DashboardContentStack(INavigationService navigationService,
             Func<DashboardStackContext, ProductSuggestionContentHandler> productSuggestionHandlerFactory,

@@ -676,14 +676,16 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
         /// <summary>
         /// Asks for a review at most once per view-model lifetime. The flag is set only when the
         /// dialog is actually shown, so a failed or declined check is tried again on a later fetch.
+        /// A check still waiting for its answer makes a later one (from an overlapping fetch) return.
         /// </summary>
         public async Task CheckForReviewPrompt()
         {
-            if (_feedbackRequested)
+            if (_feedbackRequested || _feedbackChecking)
             {
                 return;
             }
 
+            _feedbackChecking = true;
             try
             {
                 var feedbackRequestResponse = await UserService.GetFeedbackRequest(new GetFeedbackRequestRequestDTO());
@@ -698,6 +700,10 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
             catch (Exception e)
             {
                 Logger.Error(e, "Request for feedback failed");
+            }
+            finally
+            {
+                _feedbackChecking = false;
             }
         }
 
@@ -728,6 +734,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
         }
 
         private bool _feedbackRequested = false;
+        private bool _feedbackChecking;
         private bool _newFeaturesChecked = false;
         private bool _retry;
 

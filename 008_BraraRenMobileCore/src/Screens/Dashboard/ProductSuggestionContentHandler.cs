@@ -90,8 +90,8 @@ public class ProductSuggestionContentHandler : DashboardSectionHandler<StackLayo
             var cell = _resultViewFactory().Width(cellWidth)
                 .WithDisplayWarningsIndicatorOnProductName()
                 .WithButton(b => 
-                        b.BindTapGesture( "SuggestionTappedCommand", BindingContext))
-                    .BindTapGesture("ShowProductDetailCommand", BindingContext);
+                        b.BindTapGesture( "SuggestionTappedCommand", BindingContext, "."))
+                    .BindTapGesture("ShowProductDetailCommand", BindingContext, ".");
             
             // The card binds to its product view model only after the tap bindings are set up with
             // the handler's context.

@@ -51,9 +51,9 @@ namespace BraraRen.Mobile.Core.Screens.Medication
                             IsGrouped = true,
                             ItemSizingStrategy = ItemSizingStrategy.MeasureAllItems,
                             ItemTemplate = new DataTemplate( () => new MedicationCell()
-                                                                    .BindTapGesture( nameof( MedicationsListViewModel.ShowMedicationDetailsCommand ), commandSource: ViewModel )
+                                                                    .BindTapGesture( nameof( MedicationsListViewModel.ShowMedicationDetailsCommand ), commandSource: ViewModel, parameterPath: "." )
                                                                     .WithButton(b => b
-                                                                    .BindTapGesture( nameof( MedicationsListViewModel.AddButtonTappedCommand ), commandSource: BindingContext))
+                                                                    .BindTapGesture( nameof( MedicationsListViewModel.AddButtonTappedCommand ), commandSource: BindingContext, parameterPath: "." ))
                             ),
                             ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepScrollOffset,
                             EmptyView = new Label { Text = "You currently don’t have any active medications.", FontSize = 14 }

@@ -117,7 +117,7 @@ namespace BraraRen.Mobile.Core.Screens.Order
                                 })
                                     ;
                             }),
-                            ItemTemplate = new CartOrderItemDataTemplateSelector(readOnly: false),
+                            ItemTemplate = new CartOrderItemDataTemplateSelector(readOnly: false, wrapInViewCell: true),
                             Footer = new BoxView().Height(100),
                         }
                         .Invoke(x =>

@@ -114,7 +114,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts
                         {
                             // The add button's gesture binds by name against the page's
                             // BindingContext, not against the row item.
-                            var cell = new ScriptGroupCell(true).WithButton(b => b.BindTapGesture(nameof(ScriptListViewModel.ScriptGroupAddButtonTappedCommand), BindingContext));
+                            var cell = new ScriptGroupCell(true).WithButton(b => b.BindTapGesture(nameof(ScriptListViewModel.ScriptGroupAddButtonTappedCommand), BindingContext, "."));
                             // On Android the tap goes through a touch effect bound to the view
                             // model command. Elsewhere a tap gesture is bound to the command by
                             // name on the view model.

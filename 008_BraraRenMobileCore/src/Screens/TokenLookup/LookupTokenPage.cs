@@ -385,7 +385,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 								BorderWidth		= 1,
 								BorderColor		= Styles.AppColours.Accent
 							}
-							.BindCommand(nameof(ViewModel.AddToMedsListCommand))
+							.BindCommand(nameof(ViewModel.AddToMedsListCommand), parameterPath: null)
 							.Assign(out AddToMedsButton),
 
 							new Button
@@ -397,7 +397,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 								BorderWidth		= 1,
 								BorderColor		= Styles.AppColours.Accent
 							}
-							.BindCommand(nameof(ViewModel.ShareCommand))
+							.BindCommand(nameof(ViewModel.ShareCommand), parameterPath: null)
 							.Assign(out ShareButton),
 
 							new Button
@@ -405,7 +405,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 								Text		= "Order now",
 								IsVisible	= false,
 							}
-							.BindCommand(nameof(ViewModel.OrderNowCommand))
+							.BindCommand(nameof(ViewModel.OrderNowCommand), parameterPath: null)
 							.Assign(out OrderNowButton),
 
 							new Button
@@ -413,7 +413,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 								Text		= "Try again",
 								IsVisible	= false,
 							}
-							.BindCommand(nameof(ViewModel.TryAgainCommand))
+							.BindCommand(nameof(ViewModel.TryAgainCommand), parameterPath: null)
 							.Assign(out TryAgainButton),
 
 							new Button
@@ -425,7 +425,7 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 								BorderWidth		= 1,
 								BorderColor		= Styles.AppColours.Accent
 							}
-							.BindCommand(nameof(ViewModel.BackCommand))
+							.BindCommand(nameof(ViewModel.BackCommand), parameterPath: null)
 							.Assign(out GoBackButton)
 						}
 					},

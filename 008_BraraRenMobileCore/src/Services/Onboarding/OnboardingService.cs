@@ -98,7 +98,7 @@ namespace BraraRen.Mobile.Core.Services.Onboarding
                 case ContinueExternalAuthenticationOutcomeKind.CreateAccount:
                     // PersonalDetails and GenericsPreference use the same test, so they always end
                     // up with the same state. Each is Completed only when the preference is
-                    // present and equals NotSelected.
+                    // present and was chosen (not NotSelected).
                     return new OnboardingState()
                     {
                         AccountStatus = outcome.OutcomeKind,
@@ -113,14 +113,14 @@ namespace BraraRen.Mobile.Core.Services.Onboarding
                             [OnboardingItem.PersonalDetails] = (
                                 outcome.UserProfile.Preferences == null
                                     || !outcome.UserProfile.Preferences.GenericMedicationPreference.HasValue
-                                    || outcome.UserProfile.Preferences.GenericMedicationPreference.Value != GenericMedicationsPreference.NotSelected
+                                    || outcome.UserProfile.Preferences.GenericMedicationPreference.Value == GenericMedicationsPreference.NotSelected
                                     ? OnboardingItemState.Incomplete
                                     : OnboardingItemState.Completed
                             ),
                             [OnboardingItem.GenericsPreference] = (
                                 outcome.UserProfile.Preferences == null
                                     || !outcome.UserProfile.Preferences.GenericMedicationPreference.HasValue
-                                    || outcome.UserProfile.Preferences.GenericMedicationPreference.Value != GenericMedicationsPreference.NotSelected
+                                    || outcome.UserProfile.Preferences.GenericMedicationPreference.Value == GenericMedicationsPreference.NotSelected
                                     ? OnboardingItemState.Incomplete
                                     : OnboardingItemState.Completed
                             ),

@@ -379,6 +379,8 @@ namespace BraraRen.Mobile.Core.Services.Order
 
             CurrentOrder = null;
             CurrentStore = newStore;
+            // The old draft is forgotten on the device too, or the fetch would restore it.
+            await Cache.Invalidate(CacheKey.ForCurrentOrder);
             await PerformOrderAction(new GetOrderRequestDTO());
 
             var removed = new List<string>();

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.CommunityToolkit.Effects.TouchEffect: the attached Command runs when the view is
-// tapped (through a TapGestureRecognizer added to it); NativeAnimation is kept (no press animation here).
+// tapped (through a TapGestureRecognizer added to it; a button on its click); NativeAnimation is kept (no
+// press animation here).
 using System.Windows.Input;
 using Xamarin.Forms;
 
@@ -28,17 +29,26 @@ namespace Xamarin.CommunityToolkit.Effects
         {
             if (bindable is not View view || view.GetValue(TapGestureProperty) != null)
                 return;
+            // A button takes the touch itself: the command runs on its click (the unused gesture marks it hooked).
+            if (view is Button button)
+            {
+                view.SetValue(TapGestureProperty, new TapGestureRecognizer());
+                button.Clicked += (_, _) => Run(view);
+                return;
+            }
             var tap = new TapGestureRecognizer
             {
-                Command = new Command(() =>
-                {
-                    var command = GetCommand(view);
-                    if (command?.CanExecute(null) == true)
-                        command.Execute(null);
-                })
+                Command = new Command(() => Run(view))
             };
             view.SetValue(TapGestureProperty, tap);
             view.GestureRecognizers.Add(tap);
+        }
+
+        static void Run(View view)
+        {
+            var command = GetCommand(view);
+            if (command?.CanExecute(null) == true)
+                command.Execute(null);
         }
     }
 }

@@ -61,6 +61,22 @@ public class OnboardingStateTests
         Assert.Single(storage.CallsTo(nameof(ISecureStorage.SetAsync)));
     }
 
+    [Theory]
+    [InlineData(GenericMedicationsPreference.DoPreferGenerics, OnboardingItemState.Completed)]
+    [InlineData(GenericMedicationsPreference.DontPreferGenerics, OnboardingItemState.Completed)]
+    [InlineData(GenericMedicationsPreference.Undecided, OnboardingItemState.Incomplete)]
+    public async Task Returning_customer_confirms_details_and_generics_only_when_no_preference_was_chosen(GenericMedicationsPreference preference, OnboardingItemState expected)
+    {
+        var (service, _, _) = Create();
+        var outcome = Outcome(ContinueExternalAuthenticationOutcomeKind.AccountExists, amr: "pwd");
+        outcome.UserProfile.Preferences.GenericMedicationPreference = preference;
+
+        var state = await service.PrepareOnboardingStateForAuthenticationResponse(outcome);
+
+        Assert.Equal(expected, state.Checklist[OnboardingItem.PersonalDetails]);
+        Assert.Equal(expected, state.Checklist[OnboardingItem.GenericsPreference]);
+    }
+
     [Fact]
     public async Task New_customer_goes_through_every_step_including_account_creation()
     {

@@ -29,6 +29,11 @@ namespace BraraRen.Mobile.Core.Playground.Controls.Input
         public FormEntry(string label, string placeholder = null, bool hasRightLabelContent = false)
         {
             TitleLabel = new Label { Text = label, FontSize = 14, IsVisible = !string.IsNullOrEmpty(label) };
+            // Callers may set TitleLabel.Text directly: the title shows whenever it has text.
+            TitleLabel.PropertyChanged += (_, e) =>
+            {
+                if (e.PropertyName == Label.TextProperty.PropertyName) TitleLabel.IsVisible = !string.IsNullOrEmpty(TitleLabel.Text);
+            };
             _titleIconLabel = new Label { FontFamily = BraraRen.Mobile.Core.Style.Fonts.FontAwesomeSolid, FontSize = 14, IsVisible = false, VerticalOptions = LayoutOptions.Center };
             RightLabelContentView = new ContentView { IsVisible = hasRightLabelContent, HorizontalOptions = LayoutOptions.EndAndExpand };
             Entry = new StandardEntry { Placeholder = placeholder, HorizontalOptions = LayoutOptions.FillAndExpand };

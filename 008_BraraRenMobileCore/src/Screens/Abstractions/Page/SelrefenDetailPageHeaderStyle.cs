@@ -4,7 +4,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
     /// The header looks of SelrefenDetailPage.SetHeaderStyle: Default (accent bar, large white
     /// title), More/MoreWithoutMy (white bar, accent title, with or without the "my" artwork),
     /// Destructive (white bar, red title), the Compact ones (title beside the back button, optionally
-    /// with right content and a busy indicator). Warning has no look of its own.
+    /// with right content and a busy indicator). Warning is the compact look with the busy indicator.
     /// </summary>
     public enum SelrefenDetailPageHeaderStyle
     {
@@ -12,9 +12,9 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
         More,
         MoreWithoutMy,
         Destructive,
-        Warning,
         Compact,
         CompactWithRightContent,
-        CompactWithRightContentAndBusyIndicator
+        CompactWithRightContentAndBusyIndicator,
+        Warning = CompactWithRightContentAndBusyIndicator
     }
 }

@@ -261,7 +261,7 @@ public class AddOrEditMyAddressPage
 													}
 													.BackgroundColor( Color.White )
 													.Bind<Label, AddressSuggestionComponent, string>( "MainText", convert: x => x.Text )
-													.BindTapGesture( nameof( ViewModel.AddressSelectedCommand ), ViewModel ) ),
+													.BindTapGesture( nameof( ViewModel.AddressSelectedCommand ), ViewModel, "." ) ),
 
 											ItemsLayout = new LinearItemsLayout( ItemsLayoutOrientation.Vertical ) { ItemSpacing = 1 }
 										}

@@ -29,7 +29,7 @@ namespace BraraRen.Mobile.Core.Screens.More.Address
         private string _customerAddressId;
 
         [ObservableProperty]
-        private AddOrEdit _mode;
+        private AddOrEdit? _mode;
 
         [ObservableProperty]
         private AddOrEditAddressContext _context;

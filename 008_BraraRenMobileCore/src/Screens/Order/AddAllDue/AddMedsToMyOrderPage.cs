@@ -116,7 +116,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
                             // the cell's binding context, the medication item, becomes the command
                             // parameter rather than the command target.
                             return new MedicationCell()
-                                .BindTapGesture(nameof(ViewModel.ToggleMedicationInOrderCommand), commandSource: ViewModel);
+                                .BindTapGesture(nameof(ViewModel.ToggleMedicationInOrderCommand), commandSource: ViewModel, parameterPath: ".");
                         }),
                         ItemsUpdatingScrollMode = ItemsUpdatingScrollMode.KeepScrollOffset,
                         EmptyView = new Grid

@@ -89,13 +89,13 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 
         private void SetBindings()
         {
-            // Re-runs the whole refresh every time Order changes to a non-null value. ObserveOn
-            // uses the context captured in the constructor, so the label and visibility writes
-            // below run on that context. The null-forgiving operator assumes the page is built
+            // Re-runs the whole refresh every time Order (or its payment method) changes to a
+            // non-null value. ObserveOn uses the context captured in the constructor, so the label
+            // and visibility writes below run on that context. The null-forgiving operator assumes the page is built
             // where a SynchronizationContext exists. The subscription ends when
             // ViewModel.Disposables is disposed, not when the page goes away.
             ViewModel
-                .WhenAnyValue(x => x.Order)
+                .WhenAnyValue(x => x.Order, x => x.Order.PaymentMethod, (order, _) => order)
                 .WhereNotNull()
                 .ObserveOn(SynchronizationContext.Current!)
                 .Subscribe(async x =>
@@ -160,10 +160,11 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
                     DeliveryPriceExplanationLabel.Text = totalsInfo.DeliveryFeeExplanation;
                     DeliveryPriceExplanationLabel.IsVisible = totalsInfo.ShowDeliveryFeeExplanation;
 
-                    // Orders that cannot be paid offline get the card view forced in. Nothing here
-                    // switches back, so a later compatible order keeps whatever content is
-                    // showing.
-                    if (!CheckoutPaymentViewModel.OrderIsCompatibleWithOfflinePayment(x))
+                    // Orders that cannot be paid offline get the card view forced in, once the
+                    // "Pay Online" choice has built it (the payment method update re-runs this).
+                    // Nothing here switches back, so a later compatible order keeps whatever
+                    // content is showing.
+                    if (!CheckoutPaymentViewModel.OrderIsCompatibleWithOfflinePayment(x) && CreditCardsView != null)
                     {
                         PaymentChoicesView.Content = CreditCardsView;
                     }

@@ -386,7 +386,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Views
                             Text = "Checkout",
                         }
                         .Margins(20, 20, 20, 8)
-                        .BindCommand("ContinueCommand")
+                        .BindCommand("ContinueCommand", parameterPath: null)
                         .Assign(out ActionButton)
                         .Column(2)
                         .Row(1)

@@ -116,13 +116,13 @@ public class ProductSearchWithCategoriesView : BaseContentView<ProductSearchView
                         // result view instance. The row tap binds ShowProductDetailCommand from
                         // ViewModel.
                         return resultViewFactory()
-                            .BindTapGesture(nameof(ViewModel.ShowProductDetailCommand), ViewModel)
+                            .BindTapGesture(nameof(ViewModel.ShowProductDetailCommand), ViewModel, ".")
                             .WithButton(b =>
                             {
                                 // The add button binds its command against this view's
                                 // BindingContext at template creation time, not the item's
                                 // context.
-                                b.BindTapGesture(nameof(ViewModel.AddButtonTappedCommand), BindingContext);
+                                b.BindTapGesture(nameof(ViewModel.AddButtonTappedCommand), BindingContext, ".");
                             });
                     }),
                     

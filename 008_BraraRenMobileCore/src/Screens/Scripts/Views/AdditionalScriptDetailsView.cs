@@ -177,7 +177,7 @@ public class AdditionalScriptDetailsView : ReactiveContentView<PrescriptionWrapp
                             .Height(35)
                             .Row(1)
                             .Column(0)
-                            .BindCommand(nameof(PrescriptionWrapper.AddToOrderCommand)),
+                            .BindCommand(nameof(PrescriptionWrapper.AddToOrderCommand), parameterPath: null),
                         new Frame
                             {
                                 Padding = new Thickness(12, 0),

@@ -74,7 +74,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.Views
                     BackgroundColor = Color.White,
                     BorderColor = color
                 }.Height(32)
-                .BindCommand(commandPath)
+                .BindCommand(commandPath, parameterPath: null)
                 .Font(family: "Bold", size: 12);
         }
 

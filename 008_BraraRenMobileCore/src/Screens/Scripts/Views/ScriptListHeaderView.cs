@@ -42,7 +42,7 @@ public class ScriptListHeaderView : ContentView
             Children =
                 {
                     HeaderBar(Styles.Instance.AppColours.Primary, config.DefaultTitleTemplate, config.Action)
-                        .BindTapGesture(nameof(ViewModel.SectionHeaderTappedCommand), source: viewModel)
+                        .BindTapGesture(nameof(ViewModel.SectionHeaderTappedCommand), commandSource: viewModel, parameterPath: ".")
                 }
         };
     }

@@ -110,10 +110,12 @@ namespace BraraRen.Mobile.Core.Screens.StoreLookup.Extensions
         public static string? GetTodayTradingHoursDisplay(this StoreStubDTO store)
         {
             var store_th = store.GetMergedTradingHours();
+            if (store_th.IsT1)
+                return store_th.AsT1;
             var today = store_th.AsT0.FirstOrDefault(x => x.DayOfWeek == LocalDate.FromDateTime(DateTime.Today).DayOfWeek);
 
             // A day with no entry in the merged list also lands here as closed.
-            if (today.Open == null)
+            if (today?.Open == null)
             {
                 return "CLOSED TODAY";
             }

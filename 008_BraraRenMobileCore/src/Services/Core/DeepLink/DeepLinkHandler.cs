@@ -40,6 +40,8 @@ public class DeepLinkHandler : ServiceBase<DeepLinkHandler>,
             "pharmacy-online.example/go",
             "app-links.example/go",
             "pharmacy-shop.example/go",
+            // Where BranchService points the go-codes a Branch link carries.
+            "short.example/go",
         };
 
     private static readonly HashSet<string> WellKnownScriptPrefixes =

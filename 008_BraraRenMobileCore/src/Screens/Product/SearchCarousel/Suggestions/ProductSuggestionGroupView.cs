@@ -68,11 +68,11 @@ namespace BraraRen.Mobile.Core.Screens.Product.SearchCarousel.Suggestions
                     // context and not on the product item.
                     var productList = _resultViewFactory().Width(_targetElementWidth)
                         .BindTapGesture("ShowProductDetailCommand",
-                            source: BindingContext)
+                            BindingContext, ".")
                         .WithDisplayWarningsIndicatorOnProductName(true).WithButton(b =>
                         {
                             b.BindTapGesture("SuggestionTappedCommand",
-                                source: BindingContext);
+                                BindingContext, ".");
                         });
 
                     return productList;
