@@ -154,7 +154,7 @@ Plain("GET", "/digital-receipts/{id}.pdf", (_, ctx) =>
     var id = ctx.Request.RouteValues["id"]?.ToString();
     var (customer, purchase) = state.Customers.SelectMany(c => c.Purchases.Select(p => (c, p))).FirstOrDefault(x => x.p.PurchaseId == id);
     if (purchase == null) throw new ApiError(404, "No such receipt");
-    return Results.File(Pdf.Of($"{purchase.StoreName} - receipt {purchase.OrderNumber ?? purchase.PurchaseId}", $"{purchase.PurchasedAt:dd/MM/yyyy HH:mm}  {customer.Name}", $"Total {purchase.Total:C}"), "application/pdf");
+    return Results.File(Pdf.Of($"{purchase.StoreName} - receipt {purchase.OrderNumber ?? purchase.PurchaseId}", $"{purchase.PurchasedAt:dd/MM/yyyy HH:mm}  {customer.Name}", string.Format(new System.Globalization.CultureInfo("en-AU"), "Total {0:C}", purchase.Total)), "application/pdf");
 });
 
 // The bookings site of BookingsLandingUrl: pick an appointment; done pages match BookingsCompletedRegex.

@@ -30,6 +30,10 @@ namespace BraraRen.Device
 
         public static int Main(string[] args)
         {
+            // The phone is set up where the app's customers are: Australian English, Sydney time.
+            Environment.SetEnvironmentVariable("TZ", "Australia/Sydney");
+            System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture =
+                System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-AU");
             string data = null;
             var useServer = true;
             for (var i = 0; i < args.Length; i++)

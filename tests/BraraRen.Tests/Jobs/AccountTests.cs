@@ -52,7 +52,7 @@ public class AccountTests
     [Fact]
     public void J21_an_invalid_mobile_or_name_keeps_the_profile_from_saving()
     {
-        var output = More("tap Profile\ntype Mobile Number 12\ntype Given Name A\nwait 1\ntap Update\nback\ntap Profile\n");
+        var output = More("tap Profile\ntype Mobile Number 12\ntype Given Name A\nwait 1\ntap Update\ntap chevron-left\ntap Profile\n");
 
         var refused = After(output, "tap Update");
         Assert.Contains("== MyProfilePage", refused);

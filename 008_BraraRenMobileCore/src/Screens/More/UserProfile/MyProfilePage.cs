@@ -87,7 +87,7 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
 
         private void SetBindings()
         {
-            TopHeaderBackButtonView.BindCommand(nameof(ViewModel.BackCommand));
+            TopHeaderBackButtonView.BindCommand(nameof(ViewModel.BackCommand), parameterPath: null);
 
             this.WhenAnyValue(x => x.ViewModel.Gender).Subscribe(x =>
             {

@@ -105,10 +105,11 @@ namespace BraraRen.Mobile.Core.Screens.Product.Views
         private void SetBindings()
         {
             // Rebuilds the add button whenever the order state, the product or the in-store-only
-            // flag changes. The values arrive as Item1, Item2 and Item3 in that order.
+            // flag changes, once the order state has arrived. The values arrive as Item1, Item2 and
+            // Item3 in that order.
             this.WhenAnyValue(x => x.ViewModel!.OrderState,
                 x => x.ViewModel!.Product,
-                x => x.ViewModel!.InStoreOnly).WhereNotNull()
+                x => x.ViewModel!.InStoreOnly).Where(x => x.Item1 != null)
                 .Subscribe((x) =>
                 {
                     // The product counts as unavailable if either its action or its availability
