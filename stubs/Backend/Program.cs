@@ -50,7 +50,7 @@ var medication = new MedicationApi(state);
 foreach (var (api, handlers) in new (Type, object)[]
 {
     (typeof(IAppVersionApi), versions), (typeof(IAuthApi), new AuthApi(state)), (typeof(ILoginApi), new LoginApi(state)),
-    (typeof(IAccountApi), new AccountApi(state)), (typeof(IUserApi), new UserApi(state, new Dashboards(state, versions, health))),
+    (typeof(IAccountApi), new AccountApi(state)), (typeof(IUserApi), new UserApi(state, new Dashboards(state, catalogue, versions, health))),
     (typeof(IDynamicValueApi), new DynamicValueApi(state)), (typeof(IFeatureApi), new FeatureApi(state)), (typeof(INewFeaturesApi), new NewFeaturesApi(state)),
     (typeof(IAddressApi), new AddressApi(state)), (typeof(ICustomerConsentSettingsApi), new ConsentSettingsApi()), (typeof(ICustomerPreferenceApi), new PreferenceApi()),
     (typeof(IPrescriptionApi), new PrescriptionApi()), (typeof(ITokenLookupApi), new TokenLookupApi(state)),
@@ -76,6 +76,8 @@ void Plain(string method, string path, Func<Caller, HttpContext, object> handler
     });
 
 Customer Required(Caller caller) => caller?.Customer ?? throw new ApiError(401, "Sign in first");
+
+CustomerApi.Shared.DTO.CustomerBookingDTO Booking(HttpContext ctx) => state.Customers.SelectMany(c => c.Bookings).FirstOrDefault(x => x.BookingId == ctx.Request.RouteValues["id"]?.ToString()) ?? throw new ApiError(404, "No such booking");
 
 string Form(HttpContext ctx, string name) => ctx.Request.HasFormContentType ? ctx.Request.Form[name].ToString() : null;
 
@@ -115,13 +117,12 @@ Plain("POST", "/submit-analytics", (_, ctx) =>
 // Photo scripts: multipart with a "data" part ({OrderId, StoreId}) and "image" parts.
 Plain("POST", "/upload-order-item-image", (caller, ctx) =>
 {
-    var customer = Required(caller);
+    Required(caller);
     if (!ctx.Request.HasFormContentType) throw new ApiError(400, "Expected multipart form data");
     var form = ctx.Request.Form;
     var data = form.Files.GetFile("data") is { } file ? JsonDocument.Parse(file.OpenReadStream()).RootElement : JsonDocument.Parse(form["data"].FirstOrDefault() ?? "{}").RootElement;
     var orderId = data.EnumerateObject().FirstOrDefault(p => p.Name.Equals("OrderId", StringComparison.OrdinalIgnoreCase)).Value.ToString();
     var order = orders.Get(string.IsNullOrEmpty(orderId) ? throw new ApiError(400, "OrderId is required") : orderId, null, caller);
-    if (order.CustomerId != null && order.CustomerId != customer.Id) throw new ApiError(403, "Not your order");
     var images = form.Files.Where(f => f.Name == "image").ToList();
     if (images.Count == 0) throw new ApiError(400, "No image");
     if (!state.OrderImages.TryGetValue(order.OrderId, out var list)) state.OrderImages[order.OrderId] = list = new();
@@ -181,13 +182,13 @@ Plain("POST", "/bookings", (caller, ctx) =>
 Plain("GET", "/bookings/done", (_, ctx) => Html("Booked", $"<p>Your booking {WebUtility.HtmlEncode(ctx.Request.Query["booking"])} is confirmed.</p>"));
 Plain("GET", "/bookings/{id}", (_, ctx) =>
 {
-    var b = state.Customers.SelectMany(c => c.Bookings).FirstOrDefault(x => x.BookingId == ctx.Request.RouteValues["id"]?.ToString()) ?? throw new ApiError(404, "No such booking");
+    var b = Booking(ctx);
     return Html(b.BookingAppointmentName, $"<p>{b.BookingAppointmentAt:dd/MM/yyyy HH:mm} at {WebUtility.HtmlEncode(b.StoreName)} for {WebUtility.HtmlEncode(b.BookingFor)}: {b.Status}</p>" +
         (b.Status == "cancelled" ? "" : $"<form method='post' action='/bookings/{b.BookingId}/cancel'><button>Cancel booking</button></form>"));
 });
 Plain("POST", "/bookings/{id}/cancel", (_, ctx) =>
 {
-    var b = state.Customers.SelectMany(c => c.Bookings).FirstOrDefault(x => x.BookingId == ctx.Request.RouteValues["id"]?.ToString()) ?? throw new ApiError(404, "No such booking");
+    var b = Booking(ctx);
     b.Status = "cancelled";
     return Results.Redirect($"/bookings/{b.BookingId}");
 });

@@ -172,7 +172,7 @@ public sealed class CustomerSeed
 /// <summary>A prescription of the customer or a dependant: one group of one prescription.</summary>
 public sealed class Script
 {
-    public string Id, For, ForName, Description, Instruction, Kind, Token, StoreId, CmiKey, AslId;
+    public string Id, For, Description, Instruction, Kind, Token, StoreId, CmiKey, AslId;
     public string State = "active";
     public int Repeats;
     public LocalDate Prescribed;
@@ -212,7 +212,7 @@ public sealed class HealthInstance
 
 public sealed class HealthInvitation
 {
-    public string Id, For, Status = KnownHealthProgramInvitationStatus.Active;
+    public string Id, Status = KnownHealthProgramInvitationStatus.Active;
     public DateTimeOffset InvitedAt, UpdatedAt;
     public DateTimeOffset? ExpiresAt, AcceptedAt;
 }
@@ -334,7 +334,7 @@ public sealed class State
         if (seed.HealthProgram?.InvitationFor == c.Id)
             c.Invitations.Add(new HealthInvitation
             {
-                Id = state.NewId("inv"), For = c.Id, InvitedAt = DateTimeOffset.UtcNow.AddDays(-2), UpdatedAt = DateTimeOffset.UtcNow.AddDays(-2),
+                Id = state.NewId("inv"), InvitedAt = DateTimeOffset.UtcNow.AddDays(-2), UpdatedAt = DateTimeOffset.UtcNow.AddDays(-2),
                 ExpiresAt = DateTimeOffset.UtcNow.AddDays(28),
             });
         state.Customers.Add(c);

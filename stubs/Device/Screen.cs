@@ -57,7 +57,8 @@ namespace BraraRen.Device
         /// <summary>"FIELD TEXT": the field is named by its placeholder or its label (the longest name that fits).</summary>
         public Action Type(string fieldAndText)
         {
-            if (_cover != null && !_fields.Any(f => f.Layer == _layer)) throw new CommandException(_cover);
+            var candidates = _fields.Where(f => f.Layer == _layer).ToList();
+            if (_cover != null && candidates.Count == 0) throw new CommandException(_cover);
             var arg = fieldAndText.Trim();
             string field = null, text = null;
             if (arg.StartsWith('"') && arg.IndexOf('"', 1) is var close and > 0)
@@ -66,7 +67,6 @@ namespace BraraRen.Device
                 text = arg[(close + 1)..].TrimStart();
             }
 
-            var candidates = _fields.Where(f => f.Layer == _layer).ToList();
             if (field == null)
             {
                 var best = candidates
@@ -119,19 +119,7 @@ namespace BraraRen.Device
         private void ReadPages(Platform platform)
         {
             _layer = 1;
-            var pages = new List<Page>();
-            for (var page = platform.TopPage; page != null && !pages.Contains(page);)
-            {
-                pages.Add(page);
-                page = page switch
-                {
-                    NavigationPage n => n.CurrentPage,
-                    TabbedPage t => t.CurrentPage,
-                    CarouselPage c => c.CurrentPage,
-                    FlyoutPage f => f.IsPresented ? f.Flyout : f.Detail,
-                    _ => null,
-                };
-            }
+            var pages = platform.ShownPages();
             var shown = pages.Last();
             var modal = platform.ModalStack.Count > 0 ? " (modal)" : "";
             _lines.Add($"== {shown.GetType().Name}{(string.IsNullOrWhiteSpace(shown.Title) ? "" : ": " + shown.Title)}{modal} ==");
@@ -237,10 +225,7 @@ namespace BraraRen.Device
                     AddTap(button.Text, () =>
                     {
                         if (!button.IsEnabled) throw new CommandException($"\"{button.Text}\" is disabled");
-                        var controller = (IButtonController)button;
-                        controller.SendPressed();
-                        controller.SendReleased();
-                        controller.SendClicked();
+                        Press(button);
                     });
                     _lastLabel = null;
                     return;
@@ -249,13 +234,7 @@ namespace BraraRen.Device
                     var imageName = AutomationProperties.GetName(imageButton) ?? (imageButton.Source as FileImageSource)?.File ?? (imageButton.Source as FontImageSource)?.Glyph;
                     if (string.IsNullOrEmpty(imageName)) return;
                     Line($"[{imageName}]");
-                    AddTap(imageName, () =>
-                    {
-                        var controller = (IButtonController)imageButton;
-                        controller.SendPressed();
-                        controller.SendReleased();
-                        controller.SendClicked();
-                    });
+                    AddTap(imageName, () => Press(imageButton));
                     return;
 
                 // A picture that takes a tap where nothing around it shows text (a banner): its file name.
@@ -279,7 +258,7 @@ namespace BraraRen.Device
                     return;
 
                 case Picker picker:
-                    var items = picker.ItemsSource?.Cast<object>().Select(i => picker.ItemDisplayBinding == null ? i?.ToString() : DisplayOf(picker, i)).ToList()
+                    var items = picker.ItemsSource?.Cast<object>().Select(i => DisplayOf(picker, i)).ToList()
                                 ?? picker.Items.ToList();
                     var pickerName = picker.Title ?? _lastLabel;
                     Line($"Picker{Named(pickerName)}: {(picker.SelectedIndex >= 0 && picker.SelectedIndex < items.Count ? items[picker.SelectedIndex] : "")} ({string.Join(", ", items)})");
@@ -451,6 +430,14 @@ namespace BraraRen.Device
             return false;
         }
 
+        /// <summary>A button's tap: pressed, released, then clicked.</summary>
+        private static void Press(IButtonController c)
+        {
+            c.SendPressed();
+            c.SendReleased();
+            c.SendClicked();
+        }
+
         /// <summary>A tap reaches every tap gesture of the view (a touch effect's and the app's own).</summary>
         private static void SendTaps(View view)
         {
@@ -558,12 +545,12 @@ namespace BraraRen.Device
 
             // The item prints as one line: its texts after the bullet.
             var texts = _lines.Skip(first + 1).Select(l => l.Trim()).Where(l => l.Length > 0).ToList();
+            var whole = string.Join(" · ", texts);
             _lines.RemoveRange(first, _lines.Count - first);
-            Line("* " + string.Join(" · ", texts));
+            Line("* " + whole);
             if (onTap == null) return;
 
             // Its whole text taps it, unless a handler inside took that text.
-            var whole = string.Join(" · ", texts);
             var inner = _taps.Skip(tapsBefore).Select(t => t.Name).ToHashSet();
             foreach (var text in texts.Where(t => !inner.Contains(t)).Append(whole).Distinct())
                 AddTap(text, () => onTap(made));

@@ -42,8 +42,9 @@ namespace BraraRen.Device
 
             var log = new StreamWriter(logFile) { AutoFlush = true };
             var process = Process.Start(info) ?? throw new InvalidOperationException("the server did not start");
-            process.OutputDataReceived += (_, e) => { if (e.Data != null) lock (log) log.WriteLine(e.Data); };
-            process.ErrorDataReceived += (_, e) => { if (e.Data != null) lock (log) log.WriteLine(e.Data); };
+            DataReceivedEventHandler write = (_, e) => { if (e.Data != null) lock (log) log.WriteLine(e.Data); };
+            process.OutputDataReceived += write;
+            process.ErrorDataReceived += write;
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
 

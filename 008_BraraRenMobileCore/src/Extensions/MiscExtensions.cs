@@ -79,9 +79,5 @@ public static class MiscExtensions
     /// <summary>
     /// Runs the action on the value and returns the value, for use inside initialisers.
     /// </summary>
-    public static T Apply<T>(this T self, Action<T> action)
-    {
-        action(self);
-        return self;
-    }
+    public static T Apply<T>(this T self, Action<T> action) => self.Do(action);
 }

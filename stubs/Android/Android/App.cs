@@ -55,8 +55,6 @@ namespace Android.App
 
         public bool IsFinishing { get; private set; }
 
-        public bool IsDestroyed => State == ActivityState.Destroyed;
-
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }
@@ -102,12 +100,6 @@ namespace Android.App
             if (IsFinishing) return;
             IsFinishing = true;
             ActivityThread.Post(() => ActivityThread.Remove(this));
-        }
-
-        public void RunOnUiThread(Action action)
-        {
-            if (Looper.MainLooper.IsCurrentThread) action();
-            else ActivityThread.Post(action);
         }
 
         internal void PerformCreate(Bundle state)
@@ -177,8 +169,6 @@ namespace Android.App
 
         /// <summary>The activity on top (the one the user sees), or null when none is open.</summary>
         public static Activity CurrentActivity => Stack.LastOrDefault(a => !a.IsFinishing);
-
-        public static IReadOnlyList<Activity> Activities => Stack.ToArray();
 
         /// <summary>Whether an activity of the app is in the foreground (resumed).</summary>
         public static bool IsForeground => Stack.Any(a => a.State == ActivityState.Resumed);
@@ -308,7 +298,6 @@ namespace Android.App
         public string[] DataSchemes { get; set; }
         public string DataHost { get; set; }
         public string[] DataHosts { get; set; }
-        public string DataPathPrefix { get; set; }
         public bool AutoVerify { get; set; }
 
         /// <summary>
@@ -326,8 +315,7 @@ namespace Android.App
             if (!schemes.Contains(intent.Data.Scheme, StringComparer.OrdinalIgnoreCase)) return false;
 
             var hosts = (DataHosts ?? Array.Empty<string>()).Append(DataHost).Where(h => h != null).ToArray();
-            if (hosts.Length > 0 && !hosts.Contains(intent.Data.Host, StringComparer.OrdinalIgnoreCase)) return false;
-            return DataPathPrefix == null || (intent.Data.Path ?? "").StartsWith(DataPathPrefix, StringComparison.Ordinal);
+            return hosts.Length == 0 || hosts.Contains(intent.Data.Host, StringComparer.OrdinalIgnoreCase);
         }
     }
 

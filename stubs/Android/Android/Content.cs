@@ -113,18 +113,6 @@ namespace Android.Content
         /// <summary>The extras, or null when none were put.</summary>
         public Bundle Extras { get; private set; }
 
-        public Intent SetAction(string action)
-        {
-            Action = action;
-            return this;
-        }
-
-        public Intent SetData(Android.Net.Uri data)
-        {
-            Data = data;
-            return this;
-        }
-
         public Intent AddCategory(string category)
         {
             if (!_categories.Contains(category)) _categories.Add(category);
@@ -146,12 +134,6 @@ namespace Android.Content
         public Intent PutExtras(Bundle extras)
         {
             (Extras ??= new Bundle()).PutAll(extras);
-            return this;
-        }
-
-        public Intent PutExtra(string name, string value)
-        {
-            (Extras ??= new Bundle()).PutString(name, value);
             return this;
         }
 

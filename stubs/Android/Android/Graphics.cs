@@ -41,18 +41,6 @@ namespace Android.Graphics
             Value = Value.PreConcat(SKMatrix.CreateRotationDegrees(degrees));
             return true;
         }
-
-        public bool PostRotate(float degrees)
-        {
-            Value = Value.PostConcat(SKMatrix.CreateRotationDegrees(degrees));
-            return true;
-        }
-
-        public bool PreScale(float sx, float sy)
-        {
-            Value = Value.PreConcat(SKMatrix.CreateScale(sx, sy));
-            return true;
-        }
     }
 
     public sealed class Bitmap : Java.Lang.Object

@@ -110,11 +110,6 @@ namespace Android.App
         {
             lock (_posted) _posted.RemoveAll(n => n.Tag == tag && n.Id == id);
         }
-
-        public void CancelAll()
-        {
-            lock (_posted) _posted.Clear();
-        }
     }
 }
 

@@ -46,21 +46,12 @@ namespace Android.OS
         {
         }
 
-        public Bundle(Bundle other)
-        {
-            if (other != null) foreach (var pair in other._values) _values[pair.Key] = pair.Value;
-        }
-
         /// <summary>A shared empty bundle; it is never written to.</summary>
         public static Bundle Empty { get; } = new();
-
-        public int Size() => _values.Count;
 
         public bool IsEmpty => _values.Count == 0;
 
         public ICollection<string> KeySet() => _values.Keys;
-
-        public bool ContainsKey(string key) => _values.ContainsKey(key);
 
         public object Get(string key) => _values.TryGetValue(key, out var value) ? value : null;
 
@@ -84,12 +75,7 @@ namespace Android.OS
     {
         private readonly CancellationTokenSource _source = new();
 
-        public bool IsCanceled => _source.IsCancellationRequested;
-
         public void Cancel() => _source.Cancel();
-
-        /// <summary>The token the platform's operation watches.</summary>
-        internal CancellationToken Token => _source.Token;
     }
 
     public sealed class Looper
@@ -109,8 +95,6 @@ namespace Android.OS
         public MessageQueue Queue { get; }
 
         public bool IsCurrentThread => Thread == Thread.CurrentThread;
-
-        public static Looper MyLooper() => _mine;
 
         public static void Prepare()
         {

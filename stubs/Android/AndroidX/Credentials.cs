@@ -17,7 +17,7 @@ namespace AndroidX.Core.Content
 
         private sealed class MainExecutor : Java.Lang.Object, IExecutor
         {
-            public void Execute(Java.Lang.IRunnable command) => new Handler(Looper.MainLooper).Post(command.Run);
+            public void Execute(Java.Lang.IRunnable command) => Android.App.ActivityThread.Post(command.Run);
         }
     }
 }

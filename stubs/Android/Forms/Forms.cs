@@ -27,12 +27,9 @@ namespace Xamarin.Forms
     {
         public static bool IsInitialized { get; private set; }
 
-        public static global::Android.Content.Context Context { get; private set; }
-
         /// <summary>Sets up Xamarin.Forms for the activity; call it on the main thread before LoadApplication.</summary>
         public static void Init(global::Android.Content.Context activity, Bundle bundle)
         {
-            Context = activity;
             if (IsInitialized) return;
             var looper = Looper.MainLooper;
             if (looper == null || !looper.IsCurrentThread)

@@ -17,7 +17,6 @@ namespace Xamarin.Forms.Platform.Android
 {
     public class FormsAppCompatActivity : global::Android.App.Activity
     {
-        private Application _application;
         private bool _started;
 
         /// <summary>The platform of the loaded application (null before LoadApplication).</summary>
@@ -26,7 +25,7 @@ namespace Xamarin.Forms.Platform.Android
         protected void LoadApplication(Application application)
         {
             if (!Forms.IsInitialized) throw new InvalidOperationException("Call Forms.Init() before LoadApplication");
-            _application = application ?? throw new ArgumentNullException(nameof(application));
+            if (application == null) throw new ArgumentNullException(nameof(application));
             Application.SetCurrentApplication(application);
             Platform?.Dispose();
             Platform = new Platform(application);
@@ -36,15 +35,15 @@ namespace Xamarin.Forms.Platform.Android
         protected override void OnStart()
         {
             base.OnStart();
-            if (_started) _application?.SendResume();
-            else _application?.SendStart();
+            if (_started) Platform?.Application.SendResume();
+            else Platform?.Application.SendStart();
             _started = true;
         }
 
         protected override void OnStop()
         {
             base.OnStop();
-            _application?.SendSleep();
+            Platform?.Application.SendSleep();
         }
 
         protected override void OnDestroy()
@@ -65,7 +64,7 @@ namespace Xamarin.Forms.Platform.Android
         private void CheckForAppLink(global::Android.Content.Intent intent)
         {
             if (intent?.Action != global::Android.Content.Intent.ActionView || string.IsNullOrWhiteSpace(intent.DataString)) return;
-            _application?.SendOnAppLinkRequestReceived(new Uri(intent.DataString));
+            Platform?.Application.SendOnAppLinkRequestReceived(new Uri(intent.DataString));
         }
     }
 
@@ -217,7 +216,7 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         /// <summary>The pages on screen, from the top root page down through the containers to the page shown.</summary>
-        private List<Page> ShownPages()
+        public List<Page> ShownPages()
         {
             var pages = new List<Page>();
             for (var page = TopPage; page != null && !pages.Contains(page);)

@@ -59,11 +59,10 @@ public sealed class AppVersionApi(State state)
 public sealed class AuthApi(State state)
 {
     /// <summary>First call (no key): names the subject. Second call: adds the new key to the caller's session.</summary>
-    public RotateKeyResponseDTO RotateKey(RotateKeyRequestDTO request, Caller caller)
+    public RotateKeyResponseDTO RotateKey(RotateKeyRequestDTO request, Customer c, Caller caller)
     {
-        if (caller == null || caller.Customer.Deactivated) throw new ApiError(401, "Sign in first");
         if (!string.IsNullOrEmpty(request.PublicKey)) state.Auth.AddKey(caller.Session, request.PublicKeyId, request.PublicKey);
-        return new RotateKeyResponseDTO { Sub = caller.Customer.Id };
+        return new RotateKeyResponseDTO { Sub = c.Id };
     }
 
     public GetPasskeysResponseDTO GetPasskeys(GetPasskeysRequestDTO request, Customer c, HttpContext ctx) => new()

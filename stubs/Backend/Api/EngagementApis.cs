@@ -29,7 +29,7 @@ using ConfirmLoyaltyAccountRequestDTO = BraraRen.DTO.Rewards.ConfirmLoyaltyAccou
 
 namespace BraraRen.Backend.Api;
 
-public sealed class Dashboards(State state, AppVersionApi versions, HealthProgramApi health)
+public sealed class Dashboards(State state, Catalogue catalogue, AppVersionApi versions, HealthProgramApi health)
 {
     public GetAppDashboardResponse For(Customer c, string currentStoreId, HttpContext ctx)
     {
@@ -89,7 +89,7 @@ public sealed class Dashboards(State state, AppVersionApi versions, HealthProgra
             sections.Add(new DashboardSection
             {
                 SectionKind = KnownSectionKind.ProductSuggestion, SectionIdentifier = "suggestions",
-                SectionData = new() { ["suggestions"] = new Catalogue(state).Suggestions(null, currentStoreId ?? c.PrimaryStoreId, "dashboard") },
+                SectionData = new() { ["suggestions"] = catalogue.Suggestions(null, currentStoreId ?? c.PrimaryStoreId, "dashboard") },
             });
         sections.AddRange(state.Seed.Dashboard.Select(section => section with
         {
@@ -241,9 +241,11 @@ public sealed class HealthProgramApi(State state)
 
     private static int Day(HealthInstance i) => Period.Between(i.Start, Scripts.Today, PeriodUnits.Days).Days + i.TimeTravelDays;
 
-    private HealthInstance Instance(Customer c, string id)
+    private HealthInstance Instance(Customer c, string id) => Refreshed(c.Instances.FirstOrDefault(x => x.Id == id) ?? throw new ApiError(404, $"No program {id}"));
+
+    /// <summary>Marks an active instance completed once past the program's duration.</summary>
+    private HealthInstance Refreshed(HealthInstance i)
     {
-        var i = c.Instances.FirstOrDefault(x => x.Id == id) ?? throw new ApiError(404, $"No program {id}");
         if (i.Status == KnownHealthProgramInstanceStatus.Active && Day(i) >= Program.Definition.Metadata.DurationInDays)
             (i.Status, i.UpdatedAt) = (KnownHealthProgramInstanceStatus.Completed, DateTimeOffset.UtcNow);
         return i;
@@ -293,7 +295,7 @@ public sealed class HealthProgramApi(State state)
     public GetCustomerHealthProgramSummaryResponse Summary(Customer c)
     {
         foreach (var inv in c.Invitations.Where(x => x.Status == KnownHealthProgramInvitationStatus.Active && x.ExpiresAt < DateTimeOffset.UtcNow)) inv.Status = KnownHealthProgramInvitationStatus.Expired;
-        var instances = c.Instances.Select(i => Instance(c, i.Id)).ToList();
+        var instances = c.Instances.Select(Refreshed).ToList();
         HealthInvitation InvitationOf(HealthInstance i) => c.Invitations.FirstOrDefault(x => x.Id == i.InvitationId);
         return new GetCustomerHealthProgramSummaryResponse
         {

@@ -91,7 +91,7 @@ public sealed class PrescriptionApi
     public GetCustomerPrescriptionsResponseDTO GetCustomerPrescriptions(GetCustomerPrescriptionsRequestDTO request, Customer c)
     {
         var sources = request.PrescriptionSources is { Count: > 0 } s ? s : null;
-        var scripts = c.Scripts.Where(x => sources == null || sources.Contains(Scripts.Group(x, c).Current.Source.Name)).ToList();
+        var groups = c.Scripts.Select(x => (Script: x, Group: Scripts.Group(x, c))).Where(g => sources == null || sources.Contains(g.Group.Current.Source.Name)).ToList();
         return new GetCustomerPrescriptionsResponseDTO
         {
             Customers = c.Everyone().ToList(),
@@ -99,8 +99,8 @@ public sealed class PrescriptionApi
             Patients = c.Everyone().Select(p => new PatientScriptsDTO
             {
                 Patient = Scripts.Patient(c, p.CustomerId),
-                Prescriptions = scripts.Where(x => x.For == p.CustomerId && !x.Archived).Select(x => Scripts.Group(x, c)).ToList(),
-                ArchivedPrescriptions = scripts.Where(x => x.For == p.CustomerId && x.Archived).Select(x => Scripts.Group(x, c)).ToList(),
+                Prescriptions = groups.Where(g => g.Script.For == p.CustomerId && !g.Script.Archived).Select(g => g.Group).ToList(),
+                ArchivedPrescriptions = groups.Where(g => g.Script.For == p.CustomerId && g.Script.Archived).Select(g => g.Group).ToList(),
             }).ToList(),
         };
     }

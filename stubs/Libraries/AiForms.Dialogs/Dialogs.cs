@@ -2,7 +2,7 @@
 // them. Dialog.Instance.ShowAsync(view, viewModel) binds the view to the view model, shows it over the
 // current (top-most) page until the view's DialogNotifier completes (true) or cancels (false), and
 // returns that. Loading.Instance.Show/Hide mark the overlay shown while work runs. What is open is
-// kept where the device can print it: Dialog.Instance.OpenViews/CurrentView and
+// kept where the device can print it: Dialog.Instance.OpenViews and
 // Loading.Instance.IsShowing/Message. Toast, ToastView and LoadingView are not used by the app and
 // are left out; Dialog.Instance and Loading.Instance are typed as their classes (the app never
 // names the library's IDialog, and the app has an IDialog of its own).
@@ -24,12 +24,6 @@ namespace AiForms.Dialogs
         public IReadOnlyList<DialogView> OpenViews
         {
             get { lock (_open) return _open.ToArray(); }
-        }
-
-        /// <summary>The dialog on top, or null when none is open.</summary>
-        public DialogView CurrentView
-        {
-            get { lock (_open) return _open.LastOrDefault(); }
         }
 
         /// <summary>
@@ -90,15 +84,11 @@ namespace AiForms.Dialogs
         /// <summary>The text shown with the spinner while showing.</summary>
         public string Message { get; private set; }
 
-        /// <summary>Whether the overlay covers the current page only rather than the whole screen.</summary>
-        public bool IsCurrentScope { get; private set; }
-
         public void Show(string message = null, bool isCurrentScope = false)
         {
             lock (_gate)
             {
                 Message = message;
-                IsCurrentScope = isCurrentScope;
                 IsShowing = true;
             }
         }

@@ -68,8 +68,6 @@ namespace DryIoc
 
         public Rules Rules { get; }
 
-        public bool IsDisposed => _disposed;
-
         // ---------------------------------------------------------------- registration
 
         public void Register(Factory factory, Type serviceType, object serviceKey, IfAlreadyRegistered? ifAlreadyRegistered, bool isStaticallyChecked)
@@ -141,23 +139,6 @@ namespace DryIoc
                 throw new ContainerException($"{impl} does not implement the service type {serviceType}.");
         }
 
-        public bool IsRegistered(Type serviceType, object serviceKey, FactoryType factoryType, Func<Factory, bool> condition)
-        {
-            if (serviceType == null) throw new ArgumentNullException(nameof(serviceType));
-            if (factoryType == FactoryType.Wrapper)
-                return IsWrapperType(serviceType.IsGenericType ? serviceType.GetGenericTypeDefinition() : serviceType) || SelfTypes.Contains(serviceType);
-            if (factoryType != FactoryType.Service) return false;
-
-            lock (_lock)
-            {
-                bool Any(Type type) =>
-                    _registry.TryGetValue(type, out var list) &&
-                    list.Any(r => (serviceKey == null || Equals(r.Key, serviceKey)) && (condition == null || condition(r.Factory)));
-
-                return Any(serviceType) || (serviceType.IsConstructedGenericType && Any(serviceType.GetGenericTypeDefinition()));
-            }
-        }
-
         public IEnumerable<ServiceRegistrationInfo> GetServiceRegistrations()
         {
             lock (_lock)
@@ -177,26 +158,13 @@ namespace DryIoc
         public object Resolve(Type serviceType, IfUnresolved ifUnresolved) =>
             ResolveService(serviceType, null, ifUnresolved, null);
 
-        public object Resolve(Type serviceType, object serviceKey, IfUnresolved ifUnresolved, Type requiredServiceType, object[] args)
-        {
-            if (requiredServiceType == null)
-                return ResolveService(serviceType, serviceKey, ifUnresolved, Args.Of(args));
-
-            if (!serviceType.IsAssignableFrom(requiredServiceType))
-                throw new ContainerException($"The required service type {requiredServiceType} is not assignable to {serviceType}.");
-            return ResolveService(requiredServiceType, serviceKey, ifUnresolved, Args.Of(args));
-        }
-
-        public IEnumerable<object> ResolveMany(Type serviceType, object serviceKey, Type requiredServiceType, object[] args) =>
-            ResolveAll(requiredServiceType ?? serviceType, serviceKey, Args.Of(args));
+        public object Resolve(Type serviceType, object serviceKey, IfUnresolved ifUnresolved, object[] args) =>
+            ResolveService(serviceType, serviceKey, ifUnresolved, Args.Of(args));
 
         internal object ResolveService(Type serviceType, object serviceKey, IfUnresolved ifUnresolved, Args args)
         {
             if (serviceType == null) throw new ArgumentNullException(nameof(serviceType));
             ThrowIfDisposed();
-
-            if (ifUnresolved == IfUnresolved.ReturnDefault && !CanResolve(serviceType, serviceKey, Args.TypesOf(args), new HashSet<Factory>()))
-                return null;
 
             var factory = FindFactory(serviceType, serviceKey, throwIfMany: true);
             if (factory != null)
@@ -241,7 +209,7 @@ namespace DryIoc
             if (!throwIfMany) return null;
             throw new ContainerException($"Expecting a single default registration of {serviceType} but found {defaults.Count}: " +
                                          string.Join(", ", defaults.Select(r => r.Factory.ImplementationType?.Name ?? "delegate")) +
-                                         ". Resolve it with a key, or as IEnumerable/ResolveMany" + PathText());
+                                         ". Resolve it with a key, or as IEnumerable" + PathText());
         }
 
         /// <summary>The closed factory made from an open-generic one for a closed service type, one
@@ -509,9 +477,6 @@ namespace DryIoc
                 return p.DefaultValue;
             return p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null;
         }
-
-        internal static bool IsWrapperType(Type definition) =>
-            definition == typeof(Lazy<>) || definition == typeof(IEnumerable<>) || FuncTypes.Contains(definition);
 
         private static string Describe(Type serviceType, object serviceKey) =>
             serviceKey == null ? serviceType.ToString() : $"{serviceType} with the key {serviceKey}";

@@ -23,15 +23,9 @@ namespace DryIoc
     public enum IfUnresolved
     {
         Throw,
-        /// <summary>Returns null when the service or any of its dependencies can't be resolved.</summary>
-        ReturnDefault,
         /// <summary>Returns null only when nothing is registered for the service.</summary>
         ReturnDefaultIfNotRegistered,
     }
-
-    public enum FactoryType { Service, Decorator, Wrapper }
-
-    public enum ResolveManyBehavior { AsLazyEnumerable, AsFixedArray }
 
     /// <summary>Thrown for registration and resolution failures.</summary>
     public class ContainerException : InvalidOperationException
@@ -114,24 +108,22 @@ namespace DryIoc
 
     public sealed class Setup
     {
-        public static readonly Setup Default = new Setup(false, false);
+        public static readonly Setup Default = new Setup(false);
 
-        /// <summary>Accepted; a service is always resolved by its own call here.</summary>
-        public bool AsResolutionCall { get; }
         /// <summary>Allows a disposable transient even when the rules forbid registering one.</summary>
         public bool AllowDisposableTransient { get; }
 
-        private Setup(bool asResolutionCall, bool allowDisposableTransient)
-        {
-            AsResolutionCall = asResolutionCall;
-            AllowDisposableTransient = allowDisposableTransient;
-        }
+        private Setup(bool allowDisposableTransient) => AllowDisposableTransient = allowDisposableTransient;
 
+        /// <summary>asResolutionCall is accepted and ignored: a service is always resolved by its own call here.</summary>
         public static Setup With(bool asResolutionCall = false, bool allowDisposableTransient = false) =>
-            !asResolutionCall && !allowDisposableTransient ? Default : new Setup(asResolutionCall, allowDisposableTransient);
+            allowDisposableTransient ? new Setup(true) : Default;
     }
 
-    /// <summary>Container-wide rules; each With* returns a changed copy.</summary>
+    /// <summary>Container-wide rules; each With* returns a changed copy, except
+    /// WithoutFastExpressionCompiler and WithUseInterpretation, which are accepted and change
+    /// nothing: this container neither compiles nor interprets expressions, it calls constructors
+    /// through reflection either way.</summary>
     public sealed class Rules
     {
         public static readonly Rules Default = new Rules();
@@ -141,10 +133,6 @@ namespace DryIoc
         public IfAlreadyRegistered DefaultIfAlreadyRegistered { get; private set; } = IfAlreadyRegistered.AppendNotKeyed;
         public bool ThrowOnRegisteringDisposableTransient { get; private set; } = true;
         public bool CaptureContainerDisposeStackTrace { get; private set; }
-        /// <summary>Accepted: this container neither compiles nor interprets expressions, it calls
-        /// constructors through reflection either way.</summary>
-        public bool UseFastExpressionCompiler { get; private set; } = true;
-        public bool UseInterpretation { get; private set; }
 
         private Rules Copy(Action<Rules> change)
         {
@@ -158,29 +146,27 @@ namespace DryIoc
         public Rules WithDefaultIfAlreadyRegistered(IfAlreadyRegistered rule) => Copy(r => r.DefaultIfAlreadyRegistered = rule);
         public Rules WithoutThrowOnRegisteringDisposableTransient() => Copy(r => r.ThrowOnRegisteringDisposableTransient = false);
         public Rules WithCaptureContainerDisposeStackTrace() => Copy(r => r.CaptureContainerDisposeStackTrace = true);
-        public Rules WithoutFastExpressionCompiler() => Copy(r => r.UseFastExpressionCompiler = false);
-        public Rules WithUseInterpretation() => Copy(r => r.UseInterpretation = true);
+        public Rules WithoutFastExpressionCompiler() => this;
+        public Rules WithUseInterpretation() => this;
     }
 
     /// <summary>Makes a service: by constructor, by delegate, or a given instance.</summary>
     public abstract class Factory
     {
-        private static int _lastFactoryId;
+        private static int _lastRegistrationOrder;
 
         internal Factory(IReuse reuse, Setup setup)
         {
-            FactoryID = Interlocked.Increment(ref _lastFactoryId);
+            RegistrationOrder = Interlocked.Increment(ref _lastRegistrationOrder);
             Reuse = reuse ?? DryIoc.Reuse.Transient;
             Setup = setup ?? Setup.Default;
         }
 
-        public int FactoryID { get; }
         /// <summary>Later registrations have higher numbers.</summary>
-        public int RegistrationOrder => FactoryID;
+        public int RegistrationOrder { get; }
         public IReuse Reuse { get; }
         public Setup Setup { get; }
         public virtual Type ImplementationType => null;
-        public FactoryType FactoryType => FactoryType.Service;
 
         internal abstract object Create(Container container, Type serviceType, Container.Args args);
     }
@@ -206,16 +192,10 @@ namespace DryIoc
     public sealed class DelegateFactory : Factory
     {
         private readonly Func<IResolverContext, object> _factoryDelegate;
-        private readonly Type _knownImplementationType;
 
-        public DelegateFactory(Func<IResolverContext, object> factoryDelegate, IReuse reuse = null, Setup setup = null, Type knownImplementationType = null)
-            : base(reuse, setup)
-        {
+        public DelegateFactory(Func<IResolverContext, object> factoryDelegate, IReuse reuse = null, Setup setup = null)
+            : base(reuse, setup) =>
             _factoryDelegate = factoryDelegate ?? throw new ArgumentNullException(nameof(factoryDelegate));
-            _knownImplementationType = knownImplementationType;
-        }
-
-        public override Type ImplementationType => _knownImplementationType;
 
         internal override object Create(Container container, Type serviceType, Container.Args args) => _factoryDelegate(container);
     }
@@ -256,19 +236,16 @@ namespace DryIoc
     public interface IResolver : IServiceProvider
     {
         object Resolve(Type serviceType, IfUnresolved ifUnresolved);
-        object Resolve(Type serviceType, object serviceKey, IfUnresolved ifUnresolved, Type requiredServiceType, object[] args);
-        IEnumerable<object> ResolveMany(Type serviceType, object serviceKey, Type requiredServiceType, object[] args);
+        object Resolve(Type serviceType, object serviceKey, IfUnresolved ifUnresolved, object[] args);
     }
 
     public interface IResolverContext : IResolver, IDisposable
     {
-        bool IsDisposed { get; }
     }
 
     public interface IRegistrator
     {
         void Register(Factory factory, Type serviceType, object serviceKey, IfAlreadyRegistered? ifAlreadyRegistered, bool isStaticallyChecked);
-        bool IsRegistered(Type serviceType, object serviceKey, FactoryType factoryType, Func<Factory, bool> condition);
         IEnumerable<ServiceRegistrationInfo> GetServiceRegistrations();
     }
 

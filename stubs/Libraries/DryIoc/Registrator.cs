@@ -1,5 +1,5 @@
 // Stand-in for DryIoc (the IoC container, v4 API): the registration extension methods
-// (Register, RegisterMany, RegisterInstance, RegisterDelegate, IsRegistered, ImplementsServiceType).
+// (Register, RegisterMany, RegisterInstance, RegisterDelegate, ImplementsServiceType).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,15 +55,6 @@ namespace DryIoc
             }
         }
 
-        /// <summary>Registers one implementation type under the given service types.</summary>
-        public static void RegisterMany(this IRegistrator registrator, Type[] serviceTypes, Type implementationType,
-            IReuse reuse = null, Made made = null, Setup setup = null, IfAlreadyRegistered? ifAlreadyRegistered = null, object serviceKey = null)
-        {
-            var factory = new ReflectionFactory(implementationType, reuse, made, setup);
-            foreach (var serviceType in serviceTypes)
-                registrator.Register(factory, serviceType, serviceKey, ifAlreadyRegistered, false);
-        }
-
         public static void RegisterInstance<TService>(this IRegistrator registrator, TService instance,
             IfAlreadyRegistered? ifAlreadyRegistered = null, Setup setup = null, object serviceKey = null) =>
             registrator.RegisterInstance(typeof(TService), instance, ifAlreadyRegistered, setup, serviceKey);
@@ -72,32 +63,9 @@ namespace DryIoc
             IfAlreadyRegistered? ifAlreadyRegistered = null, Setup setup = null, object serviceKey = null) =>
             registrator.Register(new InstanceFactory(instance, setup), serviceType, serviceKey, ifAlreadyRegistered, false);
 
-        public static void RegisterDelegate<TService>(this IRegistrator registrator, Func<IResolverContext, TService> factoryDelegate,
-            IReuse reuse = null, Setup setup = null, IfAlreadyRegistered? ifAlreadyRegistered = null, object serviceKey = null) =>
-            registrator.Register(new DelegateFactory(r => factoryDelegate(r), reuse, setup), typeof(TService), serviceKey, ifAlreadyRegistered, false);
-
         public static void RegisterDelegate<TService>(this IRegistrator registrator, Func<TService> factoryDelegate,
             IReuse reuse = null, Setup setup = null, IfAlreadyRegistered? ifAlreadyRegistered = null, object serviceKey = null) =>
             registrator.Register(new DelegateFactory(_ => factoryDelegate(), reuse, setup), typeof(TService), serviceKey, ifAlreadyRegistered, false);
-
-        public static void RegisterDelegate(this IRegistrator registrator, Type serviceType, Func<IResolverContext, object> factoryDelegate,
-            IReuse reuse = null, Setup setup = null, IfAlreadyRegistered? ifAlreadyRegistered = null, object serviceKey = null) =>
-            registrator.Register(new DelegateFactory(r => Checked(serviceType, factoryDelegate(r)), reuse, setup), serviceType, serviceKey, ifAlreadyRegistered, false);
-
-        private static object Checked(Type serviceType, object made) =>
-            made == null || serviceType.IsInstanceOfType(made)
-                ? made
-                : throw new ContainerException($"The delegate registered for {serviceType} returned a {made.GetType()}.");
-
-        /// <summary>Whether a service (any key when serviceKey is null) or a wrapper (Lazy, Func,
-        /// IEnumerable) is registered for the type; a closed generic also finds its open registration.</summary>
-        public static bool IsRegistered(this IRegistrator registrator, Type serviceType, object serviceKey = null,
-            FactoryType factoryType = FactoryType.Service, Func<Factory, bool> condition = null) =>
-            registrator.IsRegistered(serviceType, serviceKey, factoryType, condition);
-
-        public static bool IsRegistered<TService>(this IRegistrator registrator, object serviceKey = null,
-            FactoryType factoryType = FactoryType.Service, Func<Factory, bool> condition = null) =>
-            registrator.IsRegistered(typeof(TService), serviceKey, factoryType, condition);
 
         /// <summary>Whether the type is, derives from or implements the service type; an open-generic
         /// service type matches any of its closed forms.</summary>

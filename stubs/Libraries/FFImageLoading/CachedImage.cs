@@ -59,7 +59,7 @@ namespace FFImageLoading.Forms
                     if (width <= 0 || height <= 0) return;
                     var information = new ImageInformation
                     {
-                        OriginalWidth = width, OriginalHeight = height, CurrentWidth = width, CurrentHeight = height,
+                        CurrentWidth = width, CurrentHeight = height,
                     };
                     Success?.Invoke(this, new CachedImageEvents.SuccessEventArgs(information));
                 }
@@ -252,10 +252,6 @@ namespace FFImageLoading.Work
 {
     public class ImageInformation
     {
-        public int OriginalWidth { get; set; }
-
-        public int OriginalHeight { get; set; }
-
         public int CurrentWidth { get; set; }
 
         public int CurrentHeight { get; set; }

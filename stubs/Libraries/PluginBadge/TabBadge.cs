@@ -1,5 +1,5 @@
 // Stand-in for Plugin.Badge: the TabBadge attached properties a tab page carries (badge text, i.e.
-// the count, its colours and position); the device reads BadgeText to show it on the tab.
+// the count, its colours and position), set by the app; nothing reads them back.
 using Xamarin.Forms;
 
 namespace Plugin.Badge.Abstractions
@@ -24,7 +24,6 @@ namespace Plugin.Badge.Abstractions
         public static readonly BindableProperty BadgePositionProperty =
             BindableProperty.CreateAttached("BadgePosition", typeof(BadgePosition), typeof(TabBadge), BadgePosition.PositionTopRight);
 
-        public static string GetBadgeText(BindableObject view) => (string)view.GetValue(BadgeTextProperty);
         public static void SetBadgeText(BindableObject view, string value) => view.SetValue(BadgeTextProperty, value);
 
         public static void SetBadgeColor(BindableObject view, Color value) => view.SetValue(BadgeColorProperty, value);

@@ -151,13 +151,12 @@ namespace Plugin.PushNotification
             OnNotificationReceived?.Invoke(this, new PushNotificationDataEventArgs(copy));
         }
 
-        /// <summary>The user taps a notification with this data (or one of its action buttons).</summary>
-        public void Open(IDictionary<string, object> data, string actionIdentifier = "")
+        /// <summary>The user taps a notification with this data.</summary>
+        public void Open(IDictionary<string, object> data)
         {
-            var response = new NotificationResponse(new Dictionary<string, object>(data), actionIdentifier);
-            if (string.IsNullOrEmpty(actionIdentifier)) NotificationHandler?.OnOpened(response);
-            else NotificationHandler?.OnAction(response);
-            OnNotificationOpened?.Invoke(this, new PushNotificationResponseEventArgs(response.Data, actionIdentifier));
+            var response = new NotificationResponse(new Dictionary<string, object>(data), "");
+            NotificationHandler?.OnOpened(response);
+            OnNotificationOpened?.Invoke(this, new PushNotificationResponseEventArgs(response.Data, ""));
         }
     }
 }

@@ -3,8 +3,6 @@
 // application provider): start-up order, sleep/resume callbacks, and the back button on modal
 // pages.
 using System;
-using System.Collections.Generic;
-using System.Threading.Tasks;
 using Prism.AppModel;
 using Prism.Common;
 using Prism.Ioc;
@@ -145,13 +143,6 @@ namespace Prism.AppModel
         void OnSleep();
     }
 
-    /// <summary>Called on a page and its view model when the page appears or disappears.</summary>
-    public interface IPageLifecycleAware
-    {
-        void OnAppearing();
-        void OnDisappearing();
-    }
-
     public enum KeyboardType
     {
         Default,
@@ -184,17 +175,12 @@ namespace Prism.AppModel
         };
     }
 
-    /// <summary>The application's persisted properties (Application.Properties).</summary>
+    /// <summary>Registered but never used.</summary>
     public interface IApplicationStore
     {
-        IDictionary<string, object> Properties { get; }
-        Task SavePropertiesAsync();
     }
 
     public class ApplicationStore : IApplicationStore
     {
-        public IDictionary<string, object> Properties => Application.Current.Properties;
-
-        public Task SavePropertiesAsync() => Application.Current.SavePropertiesAsync();
     }
 }

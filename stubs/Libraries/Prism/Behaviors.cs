@@ -1,8 +1,7 @@
 // Stand-in for Prism.Forms' page behaviours (Prism.Behaviors): what the navigation service
-// attaches to the pages it creates, so pages answer events that don't go through it (appearing,
-// the back button popping a NavigationPage).
+// attaches to the pages it creates, so pages answer events that don't go through it (the back
+// button popping a NavigationPage).
 using System.Linq;
-using Prism.AppModel;
 using Prism.Common;
 using Prism.Navigation;
 using Xamarin.Forms;
@@ -15,21 +14,18 @@ namespace Prism.Behaviors
     }
 
     /// <summary>
-    /// Every page gets IPageLifecycleAware calls on appearing and disappearing; a NavigationPage
-    /// answers the device popping a page; the pages a NavigationPage or TabbedPage already holds
-    /// get the same behaviours. A page is only given them once.
+    /// A NavigationPage answers the device popping a page; the pages a NavigationPage or
+    /// TabbedPage already holds get the same behaviours. A NavigationPage is only given its
+    /// behaviour once.
     /// </summary>
     public class PageBehaviorFactory : IPageBehaviorFactory
     {
         public void ApplyPageBehaviors(Page page)
         {
-            if (page == null || page.Behaviors.OfType<PageLifecycleAwareBehavior>().Any()) return;
-
-            page.Behaviors.Add(new PageLifecycleAwareBehavior());
-
             switch (page)
             {
                 case NavigationPage navigationPage:
+                    if (navigationPage.Behaviors.OfType<NavigationPageSystemGoBackBehavior>().Any()) return;
                     navigationPage.Behaviors.Add(new NavigationPageSystemGoBackBehavior());
                     foreach (var child in navigationPage.Navigation.NavigationStack.ToList()) ApplyPageBehaviors(child);
                     break;
@@ -38,29 +34,6 @@ namespace Prism.Behaviors
                     break;
             }
         }
-    }
-
-    sealed class PageLifecycleAwareBehavior : Behavior<Page>
-    {
-        protected override void OnAttachedTo(Page page)
-        {
-            base.OnAttachedTo(page);
-            page.Appearing += OnAppearing;
-            page.Disappearing += OnDisappearing;
-        }
-
-        protected override void OnDetachingFrom(Page page)
-        {
-            page.Appearing -= OnAppearing;
-            page.Disappearing -= OnDisappearing;
-            base.OnDetachingFrom(page);
-        }
-
-        static void OnAppearing(object sender, System.EventArgs e) =>
-            PageUtilities.InvokeViewAndViewModelAction<IPageLifecycleAware>(sender, aware => aware.OnAppearing());
-
-        static void OnDisappearing(object sender, System.EventArgs e) =>
-            PageUtilities.InvokeViewAndViewModelAction<IPageLifecycleAware>(sender, aware => aware.OnDisappearing());
     }
 
     /// <summary>

@@ -1,13 +1,10 @@
 // Stand-in for the rest of Prism.Core that the app uses: DelegateCommand (Prism.Commands),
-// BindableBase (Prism.Mvvm), the event aggregator (Prism.Events) and the module catalogue types
-// the app registers (Prism.Modularity).
+// BindableBase (Prism.Mvvm), and the event aggregator (Prism.Events) and module catalogue types
+// (Prism.Modularity) that the app only registers, so they are empty.
 using System;
-using System.Collections.Generic;
 using System.ComponentModel;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Input;
-using Prism.Ioc;
 
 namespace Prism.Commands
 {
@@ -86,119 +83,49 @@ namespace Prism.Commands
 
 namespace Prism.Mvvm
 {
+    /// <summary>PropertyChanged is there for bindings; nothing in the app raises it.</summary>
     public abstract class BindableBase : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
-
-        /// <summary>Sets the field and raises PropertyChanged when the value differs.</summary>
-        protected virtual bool SetProperty<T>(ref T storage, T value, [CallerMemberName] string propertyName = null)
-        {
-            if (EqualityComparer<T>.Default.Equals(storage, value)) return false;
-            storage = value;
-            RaisePropertyChanged(propertyName);
-            return true;
-        }
-
-        protected void RaisePropertyChanged([CallerMemberName] string propertyName = null) =>
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 }
 
 namespace Prism.Events
 {
+    /// <summary>Registered but never asked for an event.</summary>
     public interface IEventAggregator
     {
-        /// <summary>The one instance of the event type held by this aggregator.</summary>
-        TEventType GetEvent<TEventType>() where TEventType : new();
     }
 
     public class EventAggregator : IEventAggregator
     {
-        readonly Dictionary<Type, object> _events = new Dictionary<Type, object>();
-
-        public TEventType GetEvent<TEventType>() where TEventType : new()
-        {
-            lock (_events)
-            {
-                if (!_events.TryGetValue(typeof(TEventType), out var existing))
-                    _events[typeof(TEventType)] = existing = new TEventType();
-                return (TEventType)existing;
-            }
-        }
     }
 }
 
 namespace Prism.Modularity
 {
-    public interface IModule
-    {
-        void RegisterTypes(IContainerRegistry containerRegistry);
-        void OnInitialized(IContainerProvider containerProvider);
-    }
-
-    /// <summary>The module types to load; the app adds none.</summary>
+    /// <summary>The module catalogue types, registered but never used: the app has no modules.</summary>
     public interface IModuleCatalog
     {
-        IReadOnlyList<Type> Modules { get; }
-        IModuleCatalog AddModule(Type moduleType);
     }
 
     public class ModuleCatalog : IModuleCatalog
     {
-        readonly List<Type> _modules = new List<Type>();
-
-        public IReadOnlyList<Type> Modules => _modules;
-
-        public IModuleCatalog AddModule(Type moduleType)
-        {
-            _modules.Add(moduleType);
-            return this;
-        }
     }
 
     public interface IModuleInitializer
     {
-        void Initialize(Type moduleType);
     }
 
-    /// <summary>Creates a module and lets it register its types and initialise.</summary>
     public class ModuleInitializer : IModuleInitializer
     {
-        readonly IContainerExtension _container;
-
-        public ModuleInitializer(IContainerExtension container)
-        {
-            _container = container;
-        }
-
-        public void Initialize(Type moduleType)
-        {
-            var module = (IModule)Activator.CreateInstance(moduleType);
-            module.RegisterTypes(_container);
-            module.OnInitialized(_container);
-        }
     }
 
     public interface IModuleManager
     {
-        /// <summary>Initialises every module of the catalogue.</summary>
-        void Run();
     }
 
     public class ModuleManager : IModuleManager
     {
-        readonly IModuleInitializer _initializer;
-        readonly IModuleCatalog _catalog;
-
-        public ModuleManager(IModuleInitializer initializer, IModuleCatalog catalog)
-        {
-            _initializer = initializer;
-            _catalog = catalog;
-        }
-
-        public void Run()
-        {
-            foreach (var module in _catalog.Modules) _initializer.Initialize(module);
-        }
     }
 }

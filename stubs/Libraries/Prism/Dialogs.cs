@@ -53,10 +53,9 @@ namespace Prism.Services
         {
             buttons ??= Array.Empty<IActionSheetButton>();
             var cancel = buttons.FirstOrDefault(b => b.IsCancel);
-            var destroy = buttons.FirstOrDefault(b => b.IsDestroy);
-            var others = buttons.Where(b => !b.IsCancel && !b.IsDestroy).Select(b => b.Text).ToArray();
+            var others = buttons.Where(b => !b.IsCancel).Select(b => b.Text).ToArray();
 
-            var pressed = await Page.DisplayActionSheet(title, cancel?.Text, destroy?.Text, others);
+            var pressed = await Page.DisplayActionSheet(title, cancel?.Text, null, others);
 
             var button = pressed == null ? cancel : buttons.FirstOrDefault(b => b.Text == pressed) ?? cancel;
             button?.PressButton();
@@ -70,7 +69,6 @@ namespace Prism.Services
     {
         string Text { get; }
         bool IsCancel { get; }
-        bool IsDestroy { get; }
         void PressButton();
     }
 
@@ -78,28 +76,24 @@ namespace Prism.Services
     {
         readonly Action _action;
 
-        ActionSheetButton(string text, Action action, bool isCancel, bool isDestroy)
+        ActionSheetButton(string text, Action action, bool isCancel)
         {
             Text = text;
             _action = action;
             IsCancel = isCancel;
-            IsDestroy = isDestroy;
         }
 
         public string Text { get; }
         public bool IsCancel { get; }
-        public bool IsDestroy { get; }
 
         public void PressButton() => _action?.Invoke();
 
-        public static IActionSheetButton CreateButton(string text, Action action) => new ActionSheetButton(text, action, false, false);
+        public static IActionSheetButton CreateButton(string text, Action action) => new ActionSheetButton(text, action, false);
 
         public static IActionSheetButton CreateButton<T>(string text, Action<T> action, T parameter) =>
-            new ActionSheetButton(text, () => action?.Invoke(parameter), false, false);
+            new ActionSheetButton(text, () => action?.Invoke(parameter), false);
 
-        public static IActionSheetButton CreateCancelButton(string text, Action action) => new ActionSheetButton(text, action, true, false);
-
-        public static IActionSheetButton CreateDestroyButton(string text, Action action) => new ActionSheetButton(text, action, false, true);
+        public static IActionSheetButton CreateCancelButton(string text, Action action) => new ActionSheetButton(text, action, true);
     }
 
     public interface IDeviceService
@@ -124,13 +118,6 @@ namespace Prism.Services.Dialogs
 
     public class DialogParameters : ParametersBase, IDialogParameters
     {
-        public DialogParameters()
-        {
-        }
-
-        public DialogParameters(string query) : base(query)
-        {
-        }
     }
 
     public interface IDialogResult

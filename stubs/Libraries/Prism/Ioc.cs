@@ -57,8 +57,6 @@ namespace Prism.Ioc
             }
         }
 
-        public static IContainerProvider Container => Current;
-
         public static void SetContainerExtension(Func<IContainerExtension> factory) => _factory = factory;
 
         public static void ResetContainer()

@@ -36,8 +36,6 @@ namespace Prism.Navigation
 
     public class NavigationException : Exception
     {
-        public const string NotAllowed = "The page being navigated from did not allow the navigation (IConfirmNavigation)";
-
         public NavigationException(string message, Page page = null, Exception innerException = null)
             : base(message, innerException)
         {
@@ -58,24 +56,9 @@ namespace Prism.Navigation
     }
 
     /// <summary>Called on a new page and its view model before the page is shown.</summary>
-    public interface IInitialize
-    {
-        void Initialize(INavigationParameters parameters);
-    }
-
     public interface IInitializeAsync
     {
         Task InitializeAsync(INavigationParameters parameters);
-    }
-
-    public interface IConfirmNavigation
-    {
-        bool CanNavigate(INavigationParameters parameters);
-    }
-
-    public interface IConfirmNavigationAsync
-    {
-        Task<bool> CanNavigateAsync(INavigationParameters parameters);
     }
 
     /// <summary>Called on a page and its view model when the page leaves the app for good.</summary>
@@ -150,10 +133,10 @@ namespace Prism.Navigation
 
     /// <summary>
     /// Navigates relative to its page (IPageAware.Page when that page is still shown, otherwise
-    /// the page on screen). Per segment, in order: IConfirmNavigation(Async) on the page being
-    /// left, IInitialize/IInitializeAsync on the new page, the page is shown, OnNavigatedFrom on
-    /// the page left, OnNavigatedTo on the new page. Pages that leave get IDestructible.Destroy and
-    /// a null BindingContext. Failures come back in the result; nothing is thrown.
+    /// the page on screen). Per segment, in order: IInitializeAsync on the new page, the page is
+    /// shown, OnNavigatedFrom on the page left, OnNavigatedTo on the new page. Pages that leave
+    /// get IDestructible.Destroy and a null BindingContext. Failures come back in the result;
+    /// nothing is thrown.
     /// </summary>
     public class PageNavigationService : IPlatformNavigationService, IPageAware
     {
@@ -246,7 +229,6 @@ namespace Prism.Navigation
             try
             {
                 if (uri == null) throw new ArgumentNullException(nameof(uri));
-                parameters ??= new NavigationParameters();
 
                 var segments = UriParsingHelper.GetUriSegments(uri);
                 if (segments.Count == 0) throw new NavigationException($"'{uri.OriginalString}' names no page");
@@ -254,7 +236,7 @@ namespace Prism.Navigation
                 var current = GetCurrentPage();
                 if (uri.IsAbsoluteUri || current == null)
                 {
-                    await ReplaceMainPage(new SegmentReader(this, segments, parameters), parameters, useModalNavigation, animated);
+                    await ReplaceMainPage(new SegmentReader(this, segments, parameters), useModalNavigation, animated);
                 }
                 else
                 {
@@ -290,9 +272,6 @@ namespace Prism.Navigation
             {
                 var page = GetCurrentPage() ?? throw new NavigationException("No page is shown, so there is nothing to go back from");
                 var backParameters = UriParsingHelper.GetSegmentParameters(null, parameters).WithNavigationMode(NavigationMode.Back);
-
-                if (!await PageUtilities.CanNavigateAsync(page, backParameters))
-                    throw new NavigationException(NavigationException.NotAllowed, page);
 
                 PageUtilities.TryGetNavigationPage(page, out var navigationPage);
                 var modal = useModalNavigation
@@ -332,8 +311,6 @@ namespace Prism.Navigation
                     throw new NavigationException("The page is not in a NavigationPage", page);
 
                 var backParameters = UriParsingHelper.GetSegmentParameters(null, parameters).WithNavigationMode(NavigationMode.Back);
-                if (!await PageUtilities.CanNavigateAsync(page, backParameters))
-                    throw new NavigationException(NavigationException.NotAllowed, page);
 
                 var stack = navigationPage.Navigation.NavigationStack.ToList();
                 if (stack.Count > 1)
@@ -360,14 +337,11 @@ namespace Prism.Navigation
         /// main page; the old main page and any modal pages over it are destroyed. Later segments
         /// are shown from the new page.
         /// </summary>
-        async Task ReplaceMainPage(SegmentReader reader, INavigationParameters parameters, bool? useModalNavigation, bool animated)
+        async Task ReplaceMainPage(SegmentReader reader, bool? useModalNavigation, bool animated)
         {
             var oldMain = _applicationProvider.MainPage;
             var left = PageUtilities.GetCurrentPage(oldMain);
             var firstParameters = reader.PeekParameters();
-
-            if (left != null && !await PageUtilities.CanNavigateAsync(left, firstParameters))
-                throw new NavigationException(NavigationException.NotAllowed, left);
 
             var built = await Build(reader);
             var oldModals = ModalStack.ToList();
@@ -400,8 +374,6 @@ namespace Prism.Navigation
             while (reader.HasNext)
             {
                 var segmentParameters = reader.PeekParameters();
-                if (!await PageUtilities.CanNavigateAsync(current, segmentParameters))
-                    throw new NavigationException(NavigationException.NotAllowed, current);
 
                 var built = await Build(reader);
                 var inNavigationPage = PageUtilities.TryGetNavigationPage(current, out var navigationPage);
@@ -462,8 +434,6 @@ namespace Prism.Navigation
                 throw new NavigationException($"'../' goes back {hops} pages, but only {index} are below the current page", current);
 
             var backParameters = UriParsingHelper.GetSegmentParameters(null, parameters).WithNavigationMode(NavigationMode.Back);
-            if (!await PageUtilities.CanNavigateAsync(current, backParameters))
-                throw new NavigationException(NavigationException.NotAllowed, current);
 
             var leaving = stack.GetRange(index + 1 - hops, hops);
             var target = PageUtilities.GetDisplayedPage(stack[index - hops]);

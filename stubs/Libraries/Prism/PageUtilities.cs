@@ -33,18 +33,8 @@ namespace Prism.Common
             return stack.Count > 1 ? GetDisplayedPage(stack[stack.Count - 2]) : null;
         }
 
-        /// <summary>True unless the page or its view model refuses (IConfirmNavigationAsync, IConfirmNavigation).</summary>
-        public static async Task<bool> CanNavigateAsync(Page page, INavigationParameters parameters)
-        {
-            if (page == null) return true;
-
-            foreach (var target in ViewAndViewModel(page))
-            {
-                if (target is IConfirmNavigationAsync confirmAsync && !await confirmAsync.CanNavigateAsync(parameters)) return false;
-                if (target is IConfirmNavigation confirm && !confirm.CanNavigate(parameters)) return false;
-            }
-            return true;
-        }
+        /// <summary>Always true: no page or view model can refuse a navigation.</summary>
+        public static Task<bool> CanNavigateAsync(Page page, INavigationParameters parameters) => Task.FromResult(true);
 
         public static void OnNavigatedFrom(object page, INavigationParameters parameters) =>
             InvokeViewAndViewModelAction<INavigatedAware>(page, aware => aware.OnNavigatedFrom(parameters));
@@ -52,10 +42,9 @@ namespace Prism.Common
         public static void OnNavigatedTo(object page, INavigationParameters parameters) =>
             InvokeViewAndViewModelAction<INavigatedAware>(page, aware => aware.OnNavigatedTo(parameters));
 
-        /// <summary>IInitialize, then IInitializeAsync (awaited), on the page and then its view model.</summary>
+        /// <summary>IInitializeAsync (awaited) on the page and then its view model.</summary>
         public static async Task OnInitializedAsync(object page, INavigationParameters parameters)
         {
-            InvokeViewAndViewModelAction<IInitialize>(page, aware => aware.Initialize(parameters));
             foreach (var target in ViewAndViewModel(page))
             {
                 if (target is IInitializeAsync aware) await aware.InitializeAsync(parameters);

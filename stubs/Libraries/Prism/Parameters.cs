@@ -199,18 +199,8 @@ namespace Prism.Navigation
     {
     }
 
-    /// <summary>Values the navigation service keeps beside the caller's parameters (the navigation mode).</summary>
-    public interface INavigationParametersInternal
+    public class NavigationParameters : ParametersBase, INavigationParameters
     {
-        void Add(string key, object value);
-        bool ContainsKey(string key);
-        T GetValue<T>(string key);
-    }
-
-    public class NavigationParameters : ParametersBase, INavigationParameters, INavigationParametersInternal
-    {
-        readonly Dictionary<string, object> _internal = new Dictionary<string, object>(StringComparer.Ordinal);
-
         public NavigationParameters()
         {
         }
@@ -219,11 +209,8 @@ namespace Prism.Navigation
         {
         }
 
-        void INavigationParametersInternal.Add(string key, object value) => _internal[key] = value;
-
-        bool INavigationParametersInternal.ContainsKey(string key) => _internal.ContainsKey(key);
-
-        T INavigationParametersInternal.GetValue<T>(string key) => _internal.TryGetValue(key, out var value) ? (T)value : default;
+        /// <summary>The navigation mode the navigation service keeps beside the caller's parameters.</summary>
+        internal NavigationMode? Mode { get; set; }
     }
 
     public enum NavigationMode
@@ -236,20 +223,14 @@ namespace Prism.Navigation
 
     public static class NavigationParametersExtensions
     {
-        internal const string NavigationModeKey = "__NavigationMode";
-
         /// <summary>How the page receiving these parameters was reached: New (pushed or shown) or Back.</summary>
-        public static NavigationMode GetNavigationMode(this INavigationParameters parameters)
-        {
-            if (parameters is INavigationParametersInternal internals && internals.ContainsKey(NavigationModeKey))
-                return internals.GetValue<NavigationMode>(NavigationModeKey);
-
-            throw new ArgumentException("These parameters did not come from the navigation service, so they carry no navigation mode", nameof(parameters));
-        }
+        public static NavigationMode GetNavigationMode(this INavigationParameters parameters) =>
+            (parameters as NavigationParameters)?.Mode
+            ?? throw new ArgumentException("These parameters did not come from the navigation service, so they carry no navigation mode", nameof(parameters));
 
         internal static INavigationParameters WithNavigationMode(this INavigationParameters parameters, NavigationMode mode)
         {
-            (parameters as INavigationParametersInternal)?.Add(NavigationModeKey, mode);
+            if (parameters is NavigationParameters navigationParameters) navigationParameters.Mode = mode;
             return parameters;
         }
     }

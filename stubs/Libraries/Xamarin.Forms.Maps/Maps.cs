@@ -1,7 +1,7 @@
-// Stand-in for Xamarin.Forms.Maps (not served): Map, a View holding its pins and the region it
-// shows; Pin (label at a position); Position (latitude clamped to [-90, 90], longitude wrapped into
-// [-180, 180]); MapSpan (a centre and the degrees of latitude and longitude it spans). MoveToRegion
-// sets the visible region; a platform renderer would draw it.
+// Stand-in for Xamarin.Forms.Maps (not served): Map, a View holding its pins; Pin (label at a
+// position); Position (latitude clamped to [-90, 90], longitude wrapped into [-180, 180]); MapSpan (a
+// centre and the degrees of latitude and longitude it spans). MoveToRegion only checks its argument:
+// nothing here draws or keeps the region.
 using System;
 using System.Collections.ObjectModel;
 
@@ -20,13 +20,10 @@ namespace Xamarin.Forms.Maps
             set => SetValue(HasScrollEnabledProperty, value);
         }
 
-        /// <summary>The region last asked for with MoveToRegion.</summary>
-        public MapSpan VisibleRegion { get; private set; }
-
         public void MoveToRegion(MapSpan mapSpan)
         {
-            VisibleRegion = mapSpan ?? throw new ArgumentNullException(nameof(mapSpan));
-            OnPropertyChanged(nameof(VisibleRegion));
+            if (mapSpan == null)
+                throw new ArgumentNullException(nameof(mapSpan));
         }
     }
 

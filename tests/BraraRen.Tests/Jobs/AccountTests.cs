@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -10,16 +9,6 @@ namespace BraraRen.Tests.Jobs;
 public class AccountTests
 {
     private static string More(string commands) => Device.Run(Device.SignUp + "tap More\n" + commands);
-
-    /// <summary>The screen printed after the command (the nth time it was given).</summary>
-    private static string After(string output, string command, int nth = 1)
-    {
-        var start = -1;
-        for (var i = 0; i < nth; i++) start = output.IndexOf("> " + command + "\n", start + 1, StringComparison.Ordinal);
-        Assert.True(start >= 0, $"no \"{command}\" in:\n{output}");
-        var end = output.IndexOf("\n> ", start + 1, StringComparison.Ordinal);
-        return output[start..(end < 0 ? output.Length : end)];
-    }
 
     [Fact]
     public void More_menu_rows_open_their_pages_and_show_messages_and_My_Script_List()
@@ -34,8 +23,8 @@ public class AccountTests
         };
         var output = More(string.Concat(rows.Select(r => $"tap {r.Item1}\nback\n")));
 
-        Assert.Contains("* comments · Messages · 1 · chevron-right", After(output, "tap More"));
-        foreach (var (row, page) in rows) Assert.Contains("== " + page, After(output, "tap " + row));
+        Assert.Contains("* comments · Messages · 1 · chevron-right", Device.After(output, "tap More"));
+        foreach (var (row, page) in rows) Assert.Contains("== " + page, Device.After(output, "tap " + row));
         Assert.Contains("== MorePage", Device.LastScreen(output));
     }
 
@@ -44,7 +33,7 @@ public class AccountTests
     {
         var output = More("tap Profile\ntype Given Name Alexis\ntype Mobile Number 0400 111 222\nwait 1\ntap Update\ntap Profile\n");
 
-        Assert.Contains("== MorePage", After(output, "tap Update"));
+        Assert.Contains("== MorePage", Device.After(output, "tap Update"));
         Assert.Contains("Entry \"Given Name*\": Alexis", Device.LastScreen(output));
         Assert.Contains("Entry \"Mobile Number*\": 0400 111 222", Device.LastScreen(output));
     }
@@ -54,7 +43,7 @@ public class AccountTests
     {
         var output = More("tap Profile\ntype Mobile Number 12\ntype Given Name A\nwait 1\ntap Update\ntap chevron-left\ntap Profile\n");
 
-        var refused = After(output, "tap Update");
+        var refused = Device.After(output, "tap Update");
         Assert.Contains("== MyProfilePage", refused);
         Assert.Contains("Mobile should be an Australian mobile number", refused);
         Assert.Contains("Given name should contain at least two characters", refused);
@@ -68,7 +57,7 @@ public class AccountTests
     {
         var output = More($"tap Profile\ntap {link}\nanswer Ok\n");
 
-        Assert.Contains($"-- Alert: {title} --\nA message will be sent to alex.citizen@example.com", After(output, "tap " + link));
+        Assert.Contains($"-- Alert: {title} --\nA message will be sent to alex.citizen@example.com", Device.After(output, "tap " + link));
         Assert.Contains("-- Alert: Success! --\nCheck your email for instructions", Device.LastScreen(output));
     }
 
@@ -79,11 +68,11 @@ public class AccountTests
                           "type Unit/Apartment # 3\ntap Add address\ntap Work\ntap Set as Primary Address\ntap Update address\n" +
                           "tap Home\ntap Remove address\nanswer Yes\n");
 
-        Assert.Contains("* 8 Illawarra Road, Marrickville NSW 2204", After(output, "type Address Illawarra"));
-        Assert.Contains("* Work · 3 8 Illawarra Road", After(output, "tap Add address", 2));
-        Assert.Contains("[Remove address]", After(output, "tap Work"));
-        Assert.Contains("* Home · 12 Wilson Street", After(output, "tap Update address"));
-        Assert.Contains("* Work · PRIMARY · 3 8 Illawarra Road", After(output, "tap Update address"));
+        Assert.Contains("* 8 Illawarra Road, Marrickville NSW 2204", Device.After(output, "type Address Illawarra"));
+        Assert.Contains("* Work · 3 8 Illawarra Road", Device.After(output, "tap Add address", 2));
+        Assert.Contains("[Remove address]", Device.After(output, "tap Work"));
+        Assert.Contains("* Home · 12 Wilson Street", Device.After(output, "tap Update address"));
+        Assert.Contains("* Work · PRIMARY · 3 8 Illawarra Road", Device.After(output, "tap Update address"));
         Assert.DoesNotContain("Home", Device.LastScreen(output));
         Assert.Contains("* Work · PRIMARY", Device.LastScreen(output));
     }
@@ -93,7 +82,7 @@ public class AccountTests
     {
         var output = More("tap Family Mode\ntap Sam Citizen\ntype Given Name Samuel\nwait 1\ntap Update\ntap Samuel Citizen\ntap Remove\nanswer Remove\nback\ntap Family Mode\n");
 
-        Assert.Contains("* Samuel Citizen · chevron-right", After(output, "tap Update"));
+        Assert.Contains("* Samuel Citizen · chevron-right", Device.After(output, "tap Update"));
         Assert.Contains("== MyDependantsPage", Device.LastScreen(output));
         Assert.DoesNotContain("Citizen", Device.LastScreen(output));
     }
@@ -103,8 +92,8 @@ public class AccountTests
     {
         var output = More("tap Payments\ntap 4444\ntap Set this as your primary payment method\ntap 4242\ntap Remove this payment method\nback\ntap Payments\n");
 
-        Assert.Contains("* cc-visa · **** **** **** 4242 · PRIMARY · cog · 08/29", After(output, "tap Payments"));
-        Assert.Contains("* cc-mastercard · **** **** **** 4444 · PRIMARY · cog · 11/27", After(output, "tap Set this as your primary payment method"));
+        Assert.Contains("* cc-visa · **** **** **** 4242 · PRIMARY · cog · 08/29", Device.After(output, "tap Payments"));
+        Assert.Contains("* cc-mastercard · **** **** **** 4444 · PRIMARY · cog · 11/27", Device.After(output, "tap Set this as your primary payment method"));
         Assert.DoesNotContain("4242", Device.LastScreen(output));
         Assert.Contains("4444 · PRIMARY", Device.LastScreen(output));
     }
@@ -112,15 +101,15 @@ public class AccountTests
     [Fact]
     public void J26_push_notifications_turn_off_after_confirming_and_on_again_registering_the_token()
     {
-        var data = Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
+        var data = Device.NewDataFolder();
         try
         {
             var output = Device.Run(Device.SignUp + "tap More\ntap Communications\ntap Push Notifications\nanswer Yes\nback\ntap Communications\ntap Push Notifications\n", data);
 
-            Assert.Contains("Switch \"Push Notifications\": on", After(output, "tap Communications"));
-            Assert.Contains("-- Alert: Disable Push Notifications? --", After(output, "tap Push Notifications"));
-            Assert.Contains("Switch \"Push Notifications\": off", After(output, "answer Yes"));
-            Assert.Contains("Switch \"Push Notifications\": off", After(output, "tap Communications", 2));
+            Assert.Contains("Switch \"Push Notifications\": on", Device.After(output, "tap Communications"));
+            Assert.Contains("-- Alert: Disable Push Notifications? --", Device.After(output, "tap Push Notifications"));
+            Assert.Contains("Switch \"Push Notifications\": off", Device.After(output, "answer Yes"));
+            Assert.Contains("Switch \"Push Notifications\": off", Device.After(output, "tap Communications", 2));
             Assert.Contains("Switch \"Push Notifications\": on", Device.LastScreen(output));
             var state = JsonNode.Parse(File.ReadAllText(Path.Combine(data, "server-state.json")))!;
             Assert.Single(state["customers"]![0]!["pushTokens"]!.AsObject());
@@ -144,7 +133,7 @@ public class AccountTests
     {
         var output = More("tap Support\ntap Call Us\ntap Email\ntap FAQs\ntap Terms of Use\ntap Collection Statement\n");
 
-        Assert.Contains("\nbraraRen v", After(output, "tap Support"));
+        Assert.Contains("\nbraraRen v", Device.After(output, "tap Support"));
         Assert.Contains("[phone opened] phone: 1800000000", output);
         Assert.Contains("[phone opened] email: customersupport@pharmacy.example (subject: braraRen Mobile Support Request", output);
         Assert.Contains("[phone opened] browser: https://pharmacy.example/help#faqs", output);

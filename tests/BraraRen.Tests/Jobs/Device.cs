@@ -40,6 +40,9 @@ public static class Device
     public static string ServerUrl =>
         JsonDocument.Parse(File.ReadAllText(Path.Combine(Dir(), "Assets", "appsettings.json"))).RootElement.GetProperty("Api").GetProperty("Url").GetString();
 
+    /// <summary>A new data folder path (not yet created) under the temp folder, for a phone of its own.</summary>
+    public static string NewDataFolder() => Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
+
     /// <summary>
     /// Runs the commands (a quit is added) on a fresh data folder, or on the one given; onLine sees each
     /// printed line as it comes (the device echoes a command as "> command" before it runs it).
@@ -48,7 +51,7 @@ public static class Device
     {
         var dir = Dir();
         var fresh = data == null;
-        data ??= Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
+        data ??= NewDataFolder();
         try
         {
             var info = new ProcessStartInfo("dotnet") { ArgumentList = { Path.Combine(dir, "BraraRen.Device.dll"), "--data", data }, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -82,5 +85,15 @@ public static class Device
         var end = output.LastIndexOf("> quit", StringComparison.Ordinal);
         var start = output.LastIndexOf("\n> ", end - 1, StringComparison.Ordinal);
         return output[(start + 1)..end];
+    }
+
+    /// <summary>The screen printed after the command (the nth time it was given).</summary>
+    public static string After(string output, string command, int nth = 1)
+    {
+        var start = -1;
+        for (var i = 0; i < nth; i++) start = output.IndexOf("> " + command + "\n", start + 1, StringComparison.Ordinal);
+        Assert.True(start >= 0, $"no \"{command}\" in:\n{output}");
+        var end = output.IndexOf("\n> ", start + 1, StringComparison.Ordinal);
+        return output[start..(end < 0 ? output.Length : end)];
     }
 }

@@ -12,27 +12,18 @@ public class EngageTests
     private const string LinkRewards = "tap Link Rewards\ntype \"Please enter your card number\" R12345678\ntap Link my Rewards\n" +
                                        "type \"For your security\" 246810\ntap Verify Code\n";
 
-    /// <summary>What the device printed after the (first) command that starts with the given text.</summary>
-    private static string After(string output, string command)
-    {
-        var start = output.IndexOf("> " + command, StringComparison.Ordinal);
-        Assert.True(start >= 0, $"no command \"{command}\" in:\n{output}");
-        var end = output.IndexOf("\n> ", start + 2, StringComparison.Ordinal);
-        return end < 0 ? output[start..] : output[start..end];
-    }
-
     [Fact]
     public void J6_the_dashboard_shows_its_sections_and_runs_their_actions()
     {
         var output = Device.Run(Device.SignUp + "tap image flu-vaccination.png\ntap image healthy-weight.png\nback\ntap \uF4B6\nback\ntap Are 300 BONUS points\n");
 
-        var dashboard = After(output, "tap arrow-right");
+        var dashboard = Device.After(output, "tap arrow-right");
         foreach (var shown in new[] { "Hi Alex", "Link Rewards", "Are 300 BONUS points waiting for you?", "Order new scripts", "My upcoming bookings",
                      "Medication review", "My health programs", "Healthy weight program", "On sale now", "[image flu-vaccination.png]" })
             Assert.Contains(shown, dashboard);
-        Assert.Contains("[phone opened] browser: " + Device.ServerUrl + "/bookings", After(output, "tap image flu-vaccination.png"));
-        Assert.Contains("== HealthProgramsHomePage ==", After(output, "tap image healthy-weight.png"));
-        Assert.Contains("== MyMessagesPage (modal) ==", After(output, "tap \uF4B6"));
+        Assert.Contains("[phone opened] browser: " + Device.ServerUrl + "/bookings", Device.After(output, "tap image flu-vaccination.png"));
+        Assert.Contains("== HealthProgramsHomePage ==", Device.After(output, "tap image healthy-weight.png"));
+        Assert.Contains("== MyMessagesPage (modal) ==", Device.After(output, "tap \uF4B6"));
         // The unverified-rewards offer leads to the rewards page.
         Assert.Contains("== MyRewardsPage ==", Device.LastScreen(output));
     }
@@ -43,7 +34,7 @@ public class EngageTests
         var output = Device.Run(Device.SignUp + "tap Add to order\ntap myOrder\ntap Checkout\ntap Continue\ntap Continue\ntap Continue\ntap Place Order\n" +
                                 "answer Done\ntap Done\nwait 2\ntap Not Really\ntap Yes sure\ntype \"Tell us about your experience\" Collect was slow\ntap Submit\n");
 
-        var asked = After(output, "wait 2");
+        var asked = Device.After(output, "wait 2");
         Assert.Contains("Did we manage your last order well?", asked);
         Assert.Single(asked.Split("-- dialog --")[1..]);
         Assert.Contains("1 item · $4.99", asked);
@@ -80,11 +71,11 @@ public class EngageTests
     {
         var output = Device.Run(Device.SignUp + LinkRewards + "tap Double points on vitamins\ntap Activate\nback\nback\n");
 
-        Assert.Contains("Verify your Rewards account\nR12345678", After(output, "tap Link my Rewards"));
-        var verified = After(output, "tap Verify Code");
+        Assert.Contains("Verify your Rewards account\nR12345678", Device.After(output, "tap Link my Rewards"));
+        var verified = Device.After(output, "tap Verify Code");
         Assert.Contains("1,250.00 pts", verified);
         Assert.Contains("[Activated (0)]", verified);
-        Assert.Contains("[Activated (1)]", After(output, "tap Activate"));
+        Assert.Contains("[Activated (1)]", Device.After(output, "tap Activate"));
         // Back on the dashboard: the balance and the activated offer.
         var dashboard = Device.LastScreen(output);
         Assert.Contains("1,250 pts", dashboard);
@@ -97,8 +88,8 @@ public class EngageTests
         var output = Device.Run(Device.SignUp + LinkRewards + "tap image card.png\ntap Rewards Settings\nback\ntap image card.png\ntap Change Rewards Card\n" +
                                 "type \"Please enter your card number\" S87654321\ntap Change Rewards Number\n");
 
-        Assert.Contains("*R12345678*", After(output, "tap image card.png"));
-        Assert.Contains("Add to Stocard", After(output, "tap Rewards Settings"));
+        Assert.Contains("*R12345678*", Device.After(output, "tap image card.png"));
+        Assert.Contains("Add to Stocard", Device.After(output, "tap Rewards Settings"));
         var changed = Device.LastScreen(output);
         Assert.Contains("[toast] Your rewards number has been changed successfully!", changed);
         Assert.Contains("Verify your Rewards account\nS87654321", changed);
@@ -112,12 +103,12 @@ public class EngageTests
                                 "tap My measurements\ntap Waist\nback\ntap Continue\n");
 
         Assert.Contains("== WeightHealthProgramInvitationPage (modal) ==", output);
-        var program = After(output, "wait 5");
+        var program = Device.After(output, "wait 5");
         Assert.Contains("== FadingHealthProgramDashboardPage ==", program);
         Assert.Contains("92.5 kg", program);
         Assert.Contains("98 cm", program);
-        Assert.Contains("91 kg", After(output, "tap Log measurements"));
-        Assert.Contains("My Waist", After(output, "tap Waist"));
+        Assert.Contains("91 kg", Device.After(output, "tap Log measurements"));
+        Assert.Contains("My Waist", Device.After(output, "tap Waist"));
         Assert.Contains("How the program works", Device.LastScreen(output));
     }
 
@@ -126,19 +117,19 @@ public class EngageTests
     {
         var output = Device.Run(Device.SignUp + "tap More\ntap Bookings\ntap Make a new booking\n");
 
-        Assert.Contains("Medication review", After(output, "tap Bookings"));
+        Assert.Contains("Medication review", Device.After(output, "tap Bookings"));
         Assert.Contains("[phone opened] browser: " + Device.ServerUrl + "/bookings", Device.LastScreen(output));
     }
 
     [Fact]
     public void J30_whats_new_shows_once_after_onboarding()
     {
-        var data = Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
+        var data = Device.NewDataFolder();
         try
         {
             var first = Device.Run(Device.SignUp, data);
             Assert.Contains("== WhatsNewPage (modal) ==\n[close]\nWhat's New\nMy Script List\nSee all your eScripts in one place.", first);
-            Assert.Contains("== DashboardPage", After(first, "tap arrow-right"));
+            Assert.Contains("== DashboardPage", Device.After(first, "tap arrow-right"));
 
             var second = Device.Run("type Please authenticate to continue 1357\n", data);
             Assert.DoesNotContain("WhatsNewPage", second);

@@ -69,7 +69,7 @@ public class ScriptsTests
     [Fact]
     public void J8_a_link_opened_on_the_PIN_screen_shows_its_token_once_unlocked()
     {
-        var data = Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
+        var data = Device.NewDataFolder();
         try
         {
             Device.Run(Device.SignUp, data);

@@ -1,5 +1,3 @@
-using System;
-
 namespace BraraRen.Tests.Jobs;
 
 /// <summary>The shopping side (J11, J13-J16), each run from a new sign-up at Pharmacy Newtown.</summary>
@@ -12,27 +10,17 @@ public class ShopTests
 
     private static string Shop(string commands) => Device.Run(Device.SignUp + commands);
 
-    /// <summary>The screen printed after the command (the nth time it was given).</summary>
-    private static string After(string output, string command, int nth = 1)
-    {
-        var start = -1;
-        for (var i = 0; i < nth; i++) start = output.IndexOf("> " + command + "\n", start + 1, StringComparison.Ordinal);
-        Assert.True(start >= 0, $"no \"{command}\" in:\n{output}");
-        var end = output.IndexOf("\n> ", start + 1, StringComparison.Ordinal);
-        return output[start..(end < 0 ? output.Length : end)];
-    }
-
     [Fact]
     public void J11_categories_and_search_find_products_and_the_detail_page_adds_one_to_the_order()
     {
         var output = Shop("tap Shopping\ntap Pain relief\ntap Muscle pain\ntap chevron-left\ntap chevron-left\n" +
                           "type Search for products and brands para\ntap Paracetamol 500mg 20 tablets^\ntap Description\ntap Add to order\ntap +\ntap myOrder\n");
 
-        var muscle = After(output, "tap Muscle pain");
+        var muscle = Device.After(output, "tap Muscle pain");
         Assert.Contains("(2 items)", muscle);
         Assert.Contains("Heat rub 100g^", muscle);
         Assert.DoesNotContain("Paracetamol", muscle);
-        Assert.Contains("Fast relief of pain and fever.", After(output, "tap Description"));
+        Assert.Contains("Fast relief of pain and fever.", Device.After(output, "tap Description"));
         Assert.Contains("Paracetamol 500mg 20 tablets", Device.LastScreen(output));
         Assert.Contains("- · 2 · + · $9.98", Device.LastScreen(output));
     }
@@ -43,8 +31,8 @@ public class ShopTests
         var output = Shop("tap myOrder\ntap Add items\ntype Search for products and brands para\ntap Add to order\n" +
                           "type Search for products and brands throat\ntap Add to order\ntap close\ntap +\ntap +\ntap -\ntap -\n");
 
-        Assert.Contains("$15.98\n3 items", After(output, "tap +"));
-        Assert.Contains("You cannot order more than 2 of this item.", After(output, "tap +", 2));
+        Assert.Contains("$15.98\n3 items", Device.After(output, "tap +"));
+        Assert.Contains("You cannot order more than 2 of this item.", Device.After(output, "tap +", 2));
         var last = Device.LastScreen(output);
         Assert.DoesNotContain("Paracetamol", last);
         Assert.Contains("Throat lozenges 16 pack", last);
@@ -57,7 +45,7 @@ public class ShopTests
         var output = Shop(AddParacetamol + "tap myOrder\ntap Checkout\ntap Continue\ntap Add\ntype Note to pharmacist Please bag separately\ntap Add note\n" +
                           "tap Continue\ntap Delivery\ntap Standard delivery\ntap Continue\ntap Place Order\n");
 
-        Assert.Contains("Please bag separately", After(output, "tap Add note"));
+        Assert.Contains("Please bag separately", Device.After(output, "tap Add note"));
         var submitted = Device.LastScreen(output);
         Assert.Contains("== OrderDetailsPage", submitted);
         Assert.Contains("Your order number is 1000", submitted);
@@ -71,11 +59,11 @@ public class ShopTests
         var output = Shop(AddParacetamol + "tap myOrder\ntap Checkout\ntap Continue\ntap Continue\ntap Continue\ntap Place Order\nanswer Done\ntap Done\nwait 1\n" +
                           "tap Not Really\ntap Not right now\ntap More\ntap Purchase History\nwait 2\ntap Order #R-58213\ntap Click & Collect Order #100001\n");
 
-        var history = After(output, "wait 2");
+        var history = Device.After(output, "wait 2");
         Assert.Contains("* Click & Collect Order #100001 · ", history);
         Assert.Contains("$4.99 · Order Received", history);
         Assert.Contains("* Click & Collect Order #R-58213 · [receipt]", history);
-        Assert.Contains("[phone opened] file: ", After(output, "tap Order #R-58213"));
+        Assert.Contains("[phone opened] file: ", Device.After(output, "tap Order #R-58213"));
         var details = Device.LastScreen(output);
         Assert.Contains("== OrderDetailsPage", details);
         Assert.Contains("Paracetamol 500mg 20 tablets · Qty x 1 · $4.99", details);
@@ -87,7 +75,7 @@ public class ShopTests
         var output = Shop("tap Shopping\ntype Search for products and brands heat\ntap Add to order\ntype Search for products and brands para\ntap Add to order\n" +
                           "tap Change\n" + ToSurryHills + "tap View store details\nback\ntap Shop at store\nanswer Change\ntap myOrder\n");
 
-        var profile = After(output, "tap View store details");
+        var profile = Device.After(output, "tap View store details");
         Assert.Contains("455 Crown Street, Surry Hills NSW 2010", profile);
         Assert.Contains("Monday\n08:00am - 07:00pm", profile);
         var order = Device.LastScreen(output);
@@ -101,8 +89,8 @@ public class ShopTests
     {
         var output = Shop("tap More\ntap Pharmacy\ntap Change Pharmacy\n" + ToSurryHills + "tap Select Store\nback\ntap Pharmacy\ntap myOrder\n");
 
-        Assert.Contains("MelveNor Zalretor Pharmacy Newtown", After(output, "tap Pharmacy"));
-        Assert.Contains("MelveNor Zalretor Pharmacy Surry Hills\nClick & Collect Available", After(output, "tap Pharmacy", 2));
+        Assert.Contains("MelveNor Zalretor Pharmacy Newtown", Device.After(output, "tap Pharmacy"));
+        Assert.Contains("MelveNor Zalretor Pharmacy Surry Hills\nClick & Collect Available", Device.After(output, "tap Pharmacy", 2));
         Assert.Contains("home\nPharmacy Surry Hills", Device.LastScreen(output));
     }
 }

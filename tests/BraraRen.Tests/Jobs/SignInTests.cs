@@ -37,8 +37,6 @@ public class SignInTests : IClassFixture<InstalledPhone>
 
     public SignInTests(InstalledPhone phone) => _phone = phone;
 
-    private static string Fresh() => Path.Combine(Path.GetTempPath(), "brararen-test-" + Guid.NewGuid().ToString("N"));
-
     /// <summary>Changes the server's state file of a phone's data folder (read when the device starts the server).</summary>
     private static void EditServerState(string data, Action<JsonObject> edit)
     {
@@ -75,7 +73,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     [Fact]
     public void J3_a_customer_who_signed_in_without_a_password_is_offered_a_passkey()
     {
-        var data = Fresh();
+        var data = Device.NewDataFolder();
         try
         {
             Device.Run("screen\n", data);
@@ -92,7 +90,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     [Fact]
     public void J5_the_server_demanding_a_newer_version_stops_the_app_at_the_update_page()
     {
-        var data = Fresh();
+        var data = Device.NewDataFolder();
         try
         {
             EditServerState(data, s => s["appVersions"] = JsonNode.Parse("""{"Android":{"mandatoryVersion":"2.0.0","storeUrl":"https://play.example/app"}}"""));

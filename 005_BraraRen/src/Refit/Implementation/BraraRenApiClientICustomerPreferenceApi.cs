@@ -1,5 +1,4 @@
-// Client of ICustomerPreferenceApi in the form of the checked-in clients beside it, which lack one for it:
-// each call hands its arguments to the request builder Refit makes for the interface.
+// Client of ICustomerPreferenceApi, which the checked-in clients beside it lack (see RequestBuilderClient).
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,20 +9,11 @@ namespace Refit.Implementation
     static partial class Generated
     {
         [global::BraraRen.ApiClientRefitInternalGenerated.Preserve]
-        private class BraraRenApiClientICustomerPreferenceApi : global::BraraRen.ApiClient.ICustomerPreferenceApi
+        private class BraraRenApiClientICustomerPreferenceApi : RequestBuilderClient, global::BraraRen.ApiClient.ICustomerPreferenceApi
         {
-            readonly IRequestBuilder requestBuilder;
-
-            public HttpClient Client { get; }
-
-            public BraraRenApiClientICustomerPreferenceApi(HttpClient client, IRequestBuilder requestBuilder)
+            public BraraRenApiClientICustomerPreferenceApi(HttpClient client, IRequestBuilder requestBuilder) : base(client, requestBuilder)
             {
-                Client = client;
-                this.requestBuilder = requestBuilder;
             }
-
-            Task<TResponse> Send<TRequest, TResponse>(string method, TRequest request, CancellationToken canceller) =>
-                (Task<TResponse>)requestBuilder.BuildRestResultFuncForMethod(method, new[] { typeof(TRequest), typeof(CancellationToken) })(Client, new object[] { request, canceller });
 
             public Task<GetCustomerPreferenceListResponseDTO> GetCustomerPreferenceList(GetCustomerPreferenceListRequestDTO request, CancellationToken canceller) =>
                 Send<GetCustomerPreferenceListRequestDTO, GetCustomerPreferenceListResponseDTO>(nameof(GetCustomerPreferenceList), request, canceller);

@@ -1,5 +1,4 @@
-// Client of IMedicationApi in the form of the checked-in clients beside it, which lack one for it:
-// each call hands its arguments to the request builder Refit makes for the interface.
+// Client of IMedicationApi, which the checked-in clients beside it lack (see RequestBuilderClient).
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,20 +10,11 @@ namespace Refit.Implementation
     static partial class Generated
     {
         [global::BraraRen.ApiClientRefitInternalGenerated.Preserve]
-        private class BraraRenApiClientIMedicationApi : global::BraraRen.ApiClient.IMedicationApi
+        private class BraraRenApiClientIMedicationApi : RequestBuilderClient, global::BraraRen.ApiClient.IMedicationApi
         {
-            readonly IRequestBuilder requestBuilder;
-
-            public HttpClient Client { get; }
-
-            public BraraRenApiClientIMedicationApi(HttpClient client, IRequestBuilder requestBuilder)
+            public BraraRenApiClientIMedicationApi(HttpClient client, IRequestBuilder requestBuilder) : base(client, requestBuilder)
             {
-                Client = client;
-                this.requestBuilder = requestBuilder;
             }
-
-            Task<TResponse> Send<TRequest, TResponse>(string method, TRequest request, CancellationToken canceller) =>
-                (Task<TResponse>)requestBuilder.BuildRestResultFuncForMethod(method, new[] { typeof(TRequest), typeof(CancellationToken) })(Client, new object[] { request, canceller });
 
             public Task<GetMedicationListResponseDTO> GetMedicationList(GetMedicationListRequestDTO request, CancellationToken canceller) =>
                 Send<GetMedicationListRequestDTO, GetMedicationListResponseDTO>(nameof(GetMedicationList), request, canceller);

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Services.Core.Authentication.AuthTokenManager;
 using BraraRen.Mobile.Core.Services.Core.Authentication.Models;
 using BraraRen.Mobile.Core.Services.Core.KeyManager;
+using Microsoft.IdentityModel.Tokens;
 
 namespace BraraRen.Mobile.Core.Api.Support
 {
@@ -70,8 +71,8 @@ namespace BraraRen.Mobile.Core.Api.Support
         private string SignedToken(AuthData authData)
         {
             var now = DateTimeOffset.UtcNow;
-            var header = Base64Url(JsonSerializer.SerializeToUtf8Bytes(new { alg = "ES256", typ = "JWT", kid = authData.KeyId }));
-            var payload = Base64Url(JsonSerializer.SerializeToUtf8Bytes(new
+            var header = Base64UrlEncoder.Encode(JsonSerializer.SerializeToUtf8Bytes(new { alg = "ES256", typ = "JWT", kid = authData.KeyId }));
+            var payload = Base64UrlEncoder.Encode(JsonSerializer.SerializeToUtf8Bytes(new
             {
                 sub = authData.UserId,
                 iat = now.ToUnixTimeSeconds(),
@@ -80,7 +81,7 @@ namespace BraraRen.Mobile.Core.Api.Support
             var signingInput = $"{header}.{payload}";
 
             var signature = _keyManagerFactory.Value.Sign(Encoding.ASCII.GetBytes(signingInput));
-            return signature is null ? null : $"{signingInput}.{Base64Url(ToIeeeP1363(signature))}";
+            return signature is null ? null : $"{signingInput}.{Base64UrlEncoder.Encode(ToIeeeP1363(signature))}";
         }
 
         /// <summary>
@@ -106,9 +107,6 @@ namespace BraraRen.Mobile.Core.Api.Support
             integer = integer.TrimStart((byte)0);
             integer.CopyTo(destination[(destination.Length - integer.Length)..]);
         }
-
-        private static string Base64Url(byte[] bytes) =>
-            Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ namespace BraraRen.Mobile.Core.Resources.Images
 	/// </summary>
 	public static class Fa6FontFamily
 	{
-		public const string Regular = "fa6-regular";
-		public const string Solid = "fa6-solid";
+		public const string Regular = Fonts.FontAwesome;
+		public const string Solid = Fonts.FontAwesomeSolid;
 	}
 }

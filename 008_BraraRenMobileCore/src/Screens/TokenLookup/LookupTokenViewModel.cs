@@ -232,7 +232,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
                 if (IngestionMethod != TokenIngestionMethod.DeepLink || PresentingModallyFromDeepLink)
                     await NavigationService.GoBackAsync(new NavigationParameters { { "refresh", true } }, useModalNavigation: true, animated: true);
                 else
-                    await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService, animated: true);
+                    await LaunchRoutingService.DetermineLaunchDestination().Navigate(NavigationService, animated: true);
             }
             catch (Exception e)
             {
@@ -312,7 +312,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
             else if (IngestionMethod != TokenIngestionMethod.DeepLink)
                 await GoBackImpl();
             else
-                await LaunchRoutingService.DetermineLaunchDestination(new LaunchContext()).Navigate(NavigationService, animated: true);
+                await LaunchRoutingService.DetermineLaunchDestination().Navigate(NavigationService, animated: true);
         }
 
         private async Task OpenInBrowserImpl(CancellationToken canceller)

@@ -333,17 +333,22 @@ namespace BraraRen.Mobile.Core.Services.Order
     }
 
     /// <summary>
+    /// The state of the procurable's QualifiedIdentifier; see GetStateOf.
+    /// </summary>
+    public OrderItemState GetStateOfProcurable(IProcurable procurable) => this.GetStateOf(procurable.QualifiedIdentifier);
+
+    /// <summary>
     /// Requires OrderItems to be non-null. Items that don't expose a maximum purchase quantity
     /// report a maximum of 1.
     /// </summary>
-    public OrderItemState GetStateOfProcurable(IProcurable procurable)
+    public OrderItemState GetStateOf(string qualifiedIdentifier)
     {
-      OrderItem orderItem1 = this.OrderItems.FirstOrDefault<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetQualifiedIdentifier() == procurable.QualifiedIdentifier));
+      OrderItem orderItem1 = this.OrderItems.FirstOrDefault<OrderItem>((System.Func<OrderItem, bool>) (x => x.GetQualifiedIdentifier() == qualifiedIdentifier));
       if (orderItem1 == null)
         return new OrderItemState()
         {
           Status = ItemInOrderStatus.NotInOrder,
-          QualifiedProcurementCode = procurable.QualifiedIdentifier
+          QualifiedProcurementCode = qualifiedIdentifier
         };
       OrderItemState orderItem = new OrderItemState();
       orderItem.Status = ItemInOrderStatus.InOrder;

@@ -118,7 +118,7 @@ namespace BraraRen.Mobile.Core.Services.Order
         public async Task<OrderItemState> GetStateOfProcurable(IProcurable procurable)
         {
             await RestoreOrderIfMissing();
-            return StateOf(procurable.QualifiedIdentifier, CurrentOrder, procurable);
+            return StateOf(procurable.QualifiedIdentifier, CurrentOrder);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace BraraRen.Mobile.Core.Services.Order
         {
             await RestoreOrderIfMissing();
             var toAdd = dueAtStore
-                .Where(p => StateOf(p.QualifiedIdentifier, CurrentOrder, p).Status != ItemInOrderStatus.InOrder)
+                .Where(p => StateOf(p.QualifiedIdentifier, CurrentOrder).Status != ItemInOrderStatus.InOrder)
                 .GroupBy(p => p.QualifiedIdentifier)
                 .Select(g => g.First())
                 .ToList();
@@ -505,7 +505,7 @@ namespace BraraRen.Mobile.Core.Services.Order
                     foreach (var p in procurables)
                         _processing.Add(p.QualifiedIdentifier);
                 foreach (var p in procurables)
-                    _orderItemStateUpdates.OnNext(StateOf(p.QualifiedIdentifier, CurrentOrder, p));
+                    _orderItemStateUpdates.OnNext(StateOf(p.QualifiedIdentifier, CurrentOrder));
 
                 var before = CurrentOrder;
                 try
@@ -518,7 +518,7 @@ namespace BraraRen.Mobile.Core.Services.Order
                         foreach (var p in procurables)
                             _processing.Remove(p.QualifiedIdentifier);
                     foreach (var p in procurables)
-                        _orderItemStateUpdates.OnNext(StateOf(p.QualifiedIdentifier, CurrentOrder ?? before, p));
+                        _orderItemStateUpdates.OnNext(StateOf(p.QualifiedIdentifier, CurrentOrder ?? before));
                 }
             }
             finally
@@ -568,27 +568,18 @@ namespace BraraRen.Mobile.Core.Services.Order
                 .Distinct()
                 .ToList();
             foreach (var identifier in identifiers)
-                _orderItemStateUpdates.OnNext(StateOf(identifier, after, null));
+                _orderItemStateUpdates.OnNext(StateOf(identifier, after));
         }
 
-        private OrderItemState StateOf(string qualifiedIdentifier, MobileOrder order, IProcurable procurable)
+        private OrderItemState StateOf(string qualifiedIdentifier, MobileOrder order)
         {
             bool processing;
             lock (_processing)
                 processing = _processing.Contains(qualifiedIdentifier);
 
-            var item = order?.OrderItems?.FirstOrDefault(x => x.GetQualifiedIdentifier() == qualifiedIdentifier);
-            var state = item != null && procurable == null
-                ? new OrderItemState
-                {
-                    QualifiedProcurementCode = qualifiedIdentifier,
-                    Status = ItemInOrderStatus.InOrder,
-                    Quantity = item.Quantity,
-                    MaxQuantity = (item as IMaxPurchaseQuantity)?.MaxPurchaseQuantity ?? 1,
-                }
-                : order?.OrderItems != null && procurable != null
-                    ? order.GetStateOfProcurable(procurable)
-                    : new OrderItemState { QualifiedProcurementCode = qualifiedIdentifier, Status = ItemInOrderStatus.NotInOrder };
+            var state = order?.OrderItems != null
+                ? order.GetStateOf(qualifiedIdentifier)
+                : new OrderItemState { QualifiedProcurementCode = qualifiedIdentifier, Status = ItemInOrderStatus.NotInOrder };
 
             if (processing)
                 state.Status = ItemInOrderStatus.Processing;

@@ -19,7 +19,6 @@ namespace Xamarin.CommunityToolkit.Extensions
                 throw new ArgumentNullException(nameof(element));
             ToastShown?.Invoke(element, toastOptions);
             await Task.Delay(toastOptions.Duration).ConfigureAwait(false);
-            toastOptions.Result.TrySetResult(true);
         }
     }
 }

@@ -1,6 +1,5 @@
 // Stand-in for Xamarin.CommunityToolkit.UI.Views.Options: what a toast shows and for how long.
 using System;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace Xamarin.CommunityToolkit.UI.Views.Options
@@ -16,9 +15,6 @@ namespace Xamarin.CommunityToolkit.UI.Views.Options
         public Thickness CornerRadius { get; set; }
 
         public TimeSpan Duration { get; set; } = DefaultDuration;
-
-        // Completed with true when the toast has been shown for its Duration.
-        public TaskCompletionSource<bool> Result { get; } = new TaskCompletionSource<bool>();
     }
 
     public class MessageOptions

@@ -54,6 +54,9 @@ public class OnboardingStateTests
         Assert.Equal(OnboardingItemState.Completed, state.Checklist[OnboardingItem.SetPasskey]);
         Assert.Equal(OnboardingItemState.Completed, state.Checklist[OnboardingItem.Store]);
         Assert.Equal(OnboardingItemState.Incomplete, state.Checklist[OnboardingItem.SetPin]);
+        // No generics preference was chosen (Undecided): details and generics are still to confirm.
+        Assert.Equal(OnboardingItemState.Incomplete, state.Checklist[OnboardingItem.PersonalDetails]);
+        Assert.Equal(OnboardingItemState.Incomplete, state.Checklist[OnboardingItem.GenericsPreference]);
         Assert.Equal("Jo", state.RegistrationDetails.GivenName);
         Assert.Equal(ContinueExternalAuthenticationOutcomeKind.Authenticated, state.AccountStatus);
         Assert.Equal(MobileUserStatus.RegisteredWithMe, state.MobileStatus);
@@ -64,7 +67,6 @@ public class OnboardingStateTests
     [Theory]
     [InlineData(GenericMedicationsPreference.DoPreferGenerics, OnboardingItemState.Completed)]
     [InlineData(GenericMedicationsPreference.DontPreferGenerics, OnboardingItemState.Completed)]
-    [InlineData(GenericMedicationsPreference.Undecided, OnboardingItemState.Incomplete)]
     public async Task Returning_customer_confirms_details_and_generics_only_when_no_preference_was_chosen(GenericMedicationsPreference preference, OnboardingItemState expected)
     {
         var (service, _, _) = Create();

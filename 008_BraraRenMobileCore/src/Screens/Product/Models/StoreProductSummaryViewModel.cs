@@ -9,6 +9,7 @@ using ShoppingApi.Shared.Enum;
 using BraraRen.DTO.Markers;
 using BraraRen.Mobile.Core.Container.Markers;
 using BraraRen.Mobile.Core.Extensions;
+using BraraRen.Mobile.Core.Screens.Product.Views;
 using BraraRen.Mobile.Core.Services.Order;
 
 namespace BraraRen.Mobile.Core.Screens.Product.Models
@@ -16,7 +17,7 @@ namespace BraraRen.Mobile.Core.Screens.Product.Models
     /// <summary>
     /// Summary product for lists; it always uses the "ecommerce" source with no customer prefix.
     /// </summary>
-    public class StoreProductSummaryViewModel : RxObject, IProcurable, IRegisterAsSelf
+    public class StoreProductSummaryViewModel : RxObject, IProcurable, IRegisterAsSelf, IHaveSponsoredFlag
     {
         public CompositeDisposable Disposables { get; } = new CompositeDisposable();
 

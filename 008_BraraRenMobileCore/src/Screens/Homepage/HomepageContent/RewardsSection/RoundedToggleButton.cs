@@ -1,4 +1,5 @@
-using BraraRen.Mobile.Core.Style;
+using BraraRen.Mobile.Core.Extensions;
+using BraraRen.Mobile.Core.Screens.Scene.Models;
 using Xamarin.Forms;
 
 namespace BraraRen.Mobile.Core.Screens.Homepage.HomepageContent.RewardsSection;
@@ -23,17 +24,10 @@ public class RoundedToggleButton : Button
     {
         CornerRadius = 16;
         HeightRequest = 32;
-        BorderWidth = 1;
         FontSize = 13;
         Padding = new Thickness(12, 0);
         ApplyColours();
     }
 
-    private void ApplyColours()
-    {
-        var colours = Styles.Instance.AppColours;
-        BorderColor = colours.Accent;
-        BackgroundColor = IsToggled ? colours.Accent : colours.CardColour;
-        TextColor = IsToggled ? colours.CardColour : colours.Accent;
-    }
+    private void ApplyColours() => this.SetStyle(IsToggled ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Secondary);
 }

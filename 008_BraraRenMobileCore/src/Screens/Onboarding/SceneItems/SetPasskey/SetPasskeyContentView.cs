@@ -61,7 +61,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPasskey
             {
                 Command = new Command(_ =>
                 {
-                    Prism.PrismApplicationBase.Current.Container.Resolve<IBrowser>().OpenAsync(ViewModel.Url, BrowserLaunchMode.SystemPreferred).FireAndForgetSafeAsync();
+                    ViewModel.Browser.OpenAsync(ViewModel.Url, BrowserLaunchMode.SystemPreferred).FireAndForgetSafeAsync();
                 })
             });
         }
