@@ -46,6 +46,7 @@ public class ShopTests
                           "tap Continue\ntap Delivery\ntap Standard delivery\ntap Continue\ntap Place Order\n");
 
         Assert.Contains("Please bag separately", Device.After(output, "tap Add note"));
+        Assert.Contains("Total (Inc. GST)\n$14.94", Device.After(output, "tap Standard delivery"));
         var submitted = Device.LastScreen(output);
         Assert.Contains("== OrderDetailsPage", submitted);
         Assert.Contains("Your order number is 1000", submitted);

@@ -79,8 +79,7 @@ namespace BraraRen.Mobile.Core.Services.Order
         public IPhotoOrderItemUploadManager PhotoUploadManager => _photoUploadManager.Value;
 
         /// <summary>
-        /// Raises PropertyChanged on every set, also for the same instance, so SaveOrder can tell
-        /// subscribers that the order changed in place.
+        /// Raises PropertyChanged on every set, also for the same instance.
         /// </summary>
         public MobileOrder CurrentOrder
         {
@@ -224,9 +223,15 @@ namespace BraraRen.Mobile.Core.Services.Order
             return response;
         }
 
+        /// <summary>
+        /// Publishes an order changed in place. WhenAnyValue passes on only a value unlike the last,
+        /// and that last value is this same order, so null goes first: subscribers skip it (or wait
+        /// on it) and then see the order again.
+        /// </summary>
         public async Task SaveOrder(bool persist = true)
         {
             var order = CurrentOrder;
+            CurrentOrder = null;
             CurrentOrder = order;
             if (persist && order != null)
                 await Cache.Insert(CacheKey.ForCurrentOrder, new SavedOrder(order.OrderId, order.StoreId));
