@@ -111,8 +111,8 @@ public sealed class AccountApi(State state)
         c.Metadata.GivenName = d.GivenName.Trim();
         c.Metadata.Surname = d.Surname.Trim();
         c.Metadata.Gender = d.Gender;
-        c.Metadata.DateOfBirth = d.DateOfBirth;
-        c.Metadata.MobileNumber = d.MobileNumber;
+        c.Metadata.DateOfBirth = d.DateOfBirth ?? c.Metadata.DateOfBirth;
+        c.Metadata.MobileNumber = d.MobileNumber ?? c.Metadata.MobileNumber;
         c.Metadata.ContactEmail = d.ContactEmail ?? c.Email;
         c.MarketingConsent = d.ConsentsToRewardsPlusMarketing;
         c.Generics = request.Preferences?.GenericsPreference ?? c.Generics;

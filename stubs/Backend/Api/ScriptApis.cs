@@ -170,6 +170,8 @@ public sealed class TokenLookupApi(State state)
                 "dispensed" => PerformTokenLookupOutcome.Dispensed, "expired" => PerformTokenLookupOutcome.Expired,
                 "cancelled" => PerformTokenLookupOutcome.Cancelled, "ceased" => PerformTokenLookupOutcome.Ceased, _ => PerformTokenLookupOutcome.Found,
             };
+            if (response.Outcome != PerformTokenLookupOutcome.Found)
+                response.ErrorInfo = new ElectronicPrescriptionErrorInfoDTO { Message = $"This eScript has {(t.Status == "ceased" ? "been ceased by your prescriber" : "already been " + t.Status)}." };
             response.Payload = new PrescriptionDTO
             {
                 Patient = new TokenPatientStubDTO { GivenName = t.GivenName, FamilyName = t.FamilyName, DateOfBirth = t.DateOfBirth },

@@ -50,9 +50,11 @@ public class ScriptsTests
     [Fact]
     public void J8_a_typed_eScript_token_is_added_to_the_dependants_list()
     {
-        var screen = Screen(MyMeds + "tap Add scripts\ntap Add eScript\ntype Type or paste your 14-18 character token 3M8RJ4S0YZ5QM9UA\n" +
-                            "tap Lookup\ntap Add to medication list\ntap SAM CITIZEN\ntap Continue\nwait 1\n");
+        var output = Device.Run(Device.SignUp + MyMeds + "tap Add scripts\ntap Add eScript\ntype Type or paste your 14-18 character token 4N9SK5T1ZA6RN0VB\ntap Lookup\ntap chevron-left\n" +
+                                "tap Add scripts\ntap Add eScript\ntype Type or paste your 14-18 character token 3M8RJ4S0YZ5QM9UA\ntap Lookup\ntap Add to medication list\ntap SAM CITIZEN\ntap Continue\nwait 1\n");
+        var screen = Device.LastScreen(output);
 
+        Assert.Contains("This eScript has already been dispensed.", Device.After(output, "tap Lookup"));
         Assert.Matches(@"\* Sam Citizen ·.*\n\* 1 · rpts · Amoxicillin 500mg capsules · qrcode · eScript", screen);
     }
 
@@ -108,9 +110,10 @@ public class ScriptsTests
     public void J10_an_activation_code_links_My_Script_List_and_its_scripts_show_in_myMeds()
     {
         var output = Device.Run(Device.SignUp + "tap More\ntap My Script List (MySL)\ntap Alex Citizen\nwait 1\ntap I have a code for Alex\ntap Next\n" +
-                                "type Given Name Alex\ntype Surname Citizen\ntype ABC-123 or ABC-1234 ABC-1234\ntype Date of Birth -\ntype Date 1985-04-12\nanswer OK\n" +
-                                "wait 1\ntap Connect\nwait 1\ntap OK\ntap myMeds\nwait 1\n");
+                                "type Given Name Alex\ntype Surname Citizen\ntype ABC-123 or ABC-1234 ABC-1234\ntype Date of Birth -\ntype Date 1985-04-13\nanswer OK\nwait 1\ntap Connect\nwait 1\nanswer OK\n" +
+                                "type Date of Birth -\ntype Date 1985-04-12\nanswer OK\nwait 1\ntap Connect\nwait 1\ntap OK\ntap myMeds\nwait 1\n");
 
+        Assert.Contains("-- Alert: Unable to connect to My Script List --", Device.After(output, "tap Connect"));
         Assert.Contains("* Alex Citizen · Manage", output);
         Assert.Contains("* 2 · rpts · Perindopril 5mg tablets · qrcode · eScript", Device.LastScreen(output));
     }
