@@ -3,7 +3,8 @@
 // intent names (or the one whose [IntentFilter]/MainLauncher matches it, among the app assembly's
 // [Activity] classes), reuses a single-top activity on top (OnNewIntent), keeps the activity stack and
 // moves activities through created/started/resumed/paused/stopped/destroyed. An address no activity
-// of the app claims goes to the phone's browser. Everything runs on the main looper.
+// of the app claims goes to the phone's browser. The back key goes to an open AiForms dialog (its own
+// window, over the activity) before the activity. Everything runs on the main looper.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -182,8 +183,14 @@ namespace Android.App
             input();
         }
 
-        /// <summary>The back key, given to the activity on top.</summary>
-        public static void PressBack() => CurrentActivity?.PerformBackPressed();
+        /// <summary>
+        /// The back key: an open AiForms dialog's window gets it first; the activity on top gets it
+        /// only when no dialog is open.
+        /// </summary>
+        public static void PressBack()
+        {
+            if (!AiForms.Dialogs.Dialog.Instance.OnBackPressed()) CurrentActivity?.PerformBackPressed();
+        }
 
         internal static void StartActivity(Intent intent)
         {

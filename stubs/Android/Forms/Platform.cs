@@ -245,6 +245,7 @@ namespace Xamarin.Forms.Platform.Android
                     if (!element.IsPlatformEnabled) element.IsPlatformEnabled = true;
                     if (element is ScrollView scroll && scroll.GetValue(ScrollsProperty) == null) Scrolls(scroll);
                     if (element is DatePicker picker && picker.GetValue(DateDialogProperty) == null) DateDialog(picker);
+                    if (element is InputView input && input.GetValue(TakesFocusProperty) == null) TakesFocus(input);
                 }
                 if (root.Bounds.Size != size) root.Layout(new Rectangle(Point.Zero, size));
             }
@@ -268,6 +269,19 @@ namespace Xamarin.Forms.Platform.Android
                     ? controller.GetScrollPositionForElement(element, e.Position) : new Point(e.ScrollX, e.ScrollY);
                 controller.SetScrolledPosition(Math.Max(0, target.X), Math.Max(0, target.Y));
                 controller.SendScrollFinished();
+            };
+        }
+
+        private static readonly BindableProperty TakesFocusProperty = BindableProperty.CreateAttached("TakesFocus", typeof(object), typeof(Platform), null);
+
+        /// <summary>As the entry's and editor's renderers: a focus request from code focuses the field, Unfocus unfocuses it.</summary>
+        private static void TakesFocus(InputView input)
+        {
+            input.SetValue(TakesFocusProperty, input);
+            input.FocusChangeRequested += (_, e) =>
+            {
+                e.Result = true;
+                if (e.Focus != input.IsFocused) ((IElementController)input).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, e.Focus);
             };
         }
 

@@ -1,7 +1,8 @@
 // Stand-in for AiForms.Dialogs (not served): custom dialogs and the loading overlay as the app uses
 // them. Dialog.Instance.ShowAsync(view, viewModel) binds the view to the view model, shows it over the
 // current (top-most) page until the view's DialogNotifier completes (true) or cancels (false), and
-// returns that. Loading.Instance.Show/Hide mark the overlay shown while work runs. What is open is
+// returns that; the back key (OnBackPressed, from the Android stand-in) cancels the top dialog.
+// Loading.Instance.Show/Hide mark the overlay shown while work runs. What is open is
 // kept where the device can print it: Dialog.Instance.OpenViews and
 // Loading.Instance.IsShowing/Message. Toast, ToastView and LoadingView are not used by the app and
 // are left out; Dialog.Instance and Loading.Instance are typed as their classes (the app never
@@ -49,6 +50,19 @@ namespace AiForms.Dialogs
             view.TearDown();
             view.Parent = null;
             return completed;
+        }
+
+        /// <summary>
+        /// The back key, which the top dialog's window gets before the page: the dialog is cancelled
+        /// when it may be (IsCanceledOnTouchOutside) and takes the key either way. False when no
+        /// dialog is open, so the key goes on to the page.
+        /// </summary>
+        public bool OnBackPressed()
+        {
+            var top = OpenViews.LastOrDefault();
+            if (top == null) return false;
+            if (top.IsCanceledOnTouchOutside) top.DialogNotifier.Cancel();
+            return true;
         }
 
         /// <summary>The page the user sees: the top modal page, then the current page of containers.</summary>

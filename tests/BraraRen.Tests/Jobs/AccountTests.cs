@@ -64,11 +64,12 @@ public class AccountTests
     [Fact]
     public void J22_an_address_found_by_search_is_added_then_edited_and_removed()
     {
-        var output = More("tap Addresses\ntap Add address\ntype Location Name Work\ntype Address Illawarra\ntap 8 Illawarra Road\n" +
+        var output = More("tap Addresses\ntap Add address\ntype Address Illawarra\ntap 8 Illawarra Road\ntype Location Name Work\n" +
                           "type Unit/Apartment # 3\ntap Add address\ntap Work\ntap Set as Primary Address\ntap Update address\n" +
                           "tap Home\ntap Remove address\nanswer Yes\n");
 
         Assert.Contains("* 8 Illawarra Road, Marrickville NSW 2204", Device.After(output, "type Address Illawarra"));
+        Assert.DoesNotContain("Save Address", Device.After(output, "type Address Illawarra"));
         Assert.Contains("* Work · 3 8 Illawarra Road", Device.After(output, "tap Add address", 2));
         Assert.Contains("[Remove address]", Device.After(output, "tap Work"));
         Assert.Contains("* Home · 12 Wilson Street", Device.After(output, "tap Update address"));
