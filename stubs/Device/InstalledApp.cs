@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Android.Content;
 using Android.Runtime;
 using BraraRen.Mobile.Android;
@@ -16,6 +17,20 @@ namespace BraraRen.Device
             var application = new MobileApplication(0, JniHandleOwnership.DoNotTransfer);
             application.OnCreate();
             application.StartActivity(new Intent(Intent.ActionMain).AddCategory(Intent.CategoryLauncher).AddFlags(ActivityFlags.NewTask));
+        }
+
+        /// <summary>
+        /// Installs the development build instead: the same app, whose appsettings.json asset says
+        /// App:Environment "dev" (its assets are kept in the data folder).
+        /// </summary>
+        public static void InstallDevelopmentBuild(string data)
+        {
+            var assets = Path.Combine(data, "dev-build-assets");
+            Directory.CreateDirectory(assets);
+            var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "appsettings.json")));
+            settings["App"]["Environment"] = "dev";
+            File.WriteAllText(Path.Combine(assets, "appsettings.json"), settings.ToJsonString());
+            Android.Content.Res.AssetManager.Folder = assets;
         }
 
         /// <summary>The server address the app is built with (Api:Url of its appsettings.json asset).</summary>

@@ -7,7 +7,8 @@
 //
 //   screen | tap TEXT | type FIELD TEXT | back | answer TEXT | link URL | push JSON | photo [FILE] | wait SECONDS | quit
 //   options: --data DIR (the phone's data folder; default a fresh one; reuse it to start again as
-//            an installed app), --no-server (use a server already running at the app's address)
+//            an installed app), --no-server (use a server already running at the app's address),
+//            --dev (the app's development build: App:Environment "dev")
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -36,6 +37,7 @@ namespace BraraRen.Device
                 System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo("en-AU");
             string data = null;
             var useServer = true;
+            var developmentBuild = false;
             for (var i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -46,8 +48,11 @@ namespace BraraRen.Device
                     case "--no-server":
                         useServer = false;
                         break;
+                    case "--dev":
+                        developmentBuild = true;
+                        break;
                     default:
-                        Console.Error.WriteLine("usage: BraraRen.Device [--data DIR] [--no-server]");
+                        Console.Error.WriteLine("usage: BraraRen.Device [--data DIR] [--no-server] [--dev]");
                         return 2;
                 }
             }
@@ -55,6 +60,7 @@ namespace BraraRen.Device
             data ??= Path.Combine(Path.GetTempPath(), "brararen-phone-" + Guid.NewGuid().ToString("N")[..8]);
             Directory.CreateDirectory(data);
             DeviceHost.DataFolder = data;
+            if (developmentBuild) InstalledApp.InstallDevelopmentBuild(data);
             DeviceHost.OnRequest = request => Events.Enqueue($"[phone opened] {request}");
             VisualElementExtension.ToastShown += (_, toast) => Events.Enqueue($"[toast] {toast.MessageOptions?.Message}");
 

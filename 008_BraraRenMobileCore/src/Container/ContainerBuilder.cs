@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using CustomerApi.Shared.Converters;
 using BranchXamarinSDK;
+using DebugActions.Client;
 using DryIoc;
 using BraraRen.Mobile.Core.Api.Support;
 using BraraRen.Mobile.Core.Container.Markers;
@@ -15,6 +16,7 @@ using BraraRen.Mobile.Core.Services.Core.Cache;
 using BraraRen.Mobile.Core.Services.Core.InMemoryLog;
 using BraraRen.Mobile.Core.Services.Core.LazyView;
 using BraraRen.Mobile.Core.Services.Core.VmToView;
+using BraraRen.Mobile.Core.Services.DebugActions;
 using BraraRen.Mobile.Core.Services.Navigation;
 using BraraRen.Mobile.Core.Services.Order;
 using BraraRen.Mobile.Core.Style;
@@ -236,6 +238,10 @@ namespace BraraRen.Mobile.Core.Container
 						ifAlreadyRegistered: IfAlreadyRegistered.Replace,
 						nonPublicServiceTypes: true);
 				}
+
+				// The debug-actions service derives from the debug-actions client's base, not from
+				// ServiceBase, so the scan above leaves it out.
+				container.Register<IDebugActionService, DebugActionsService>(Reuse.Singleton);
 			}
 		}
 

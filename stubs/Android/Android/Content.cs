@@ -175,10 +175,14 @@ namespace Android.Content.Res
     /// <summary>The app's assets: the files under Assets/ in the app's folder (where its assembly is).</summary>
     public sealed class AssetManager : Java.Lang.Object
     {
+        /// <summary>Where the installed build's assets are, when the device installed another build than the one beside the assembly.</summary>
+        public static string Folder { get; set; }
+
         private static string Root
         {
             get
             {
+                if (Folder != null) return Folder;
                 var app = Application.Context ?? throw new InvalidOperationException("The application has not been created");
                 return Path.Combine(Path.GetDirectoryName(app.GetType().Assembly.Location) ?? AppContext.BaseDirectory, "Assets");
             }

@@ -45,9 +45,10 @@ public static class Device
 
     /// <summary>
     /// Runs the commands (a quit is added) on a fresh data folder, or on the one given; onLine sees each
-    /// printed line as it comes (the device echoes a command as "> command" before it runs it).
+    /// printed line as it comes (the device echoes a command as "> command" before it runs it); a
+    /// development build is the app with App:Environment "dev" (the device's --dev).
     /// </summary>
-    public static string Run(string commands, string data = null, Action<string> onLine = null)
+    public static string Run(string commands, string data = null, Action<string> onLine = null, bool developmentBuild = false)
     {
         var dir = Dir();
         var fresh = data == null;
@@ -55,6 +56,7 @@ public static class Device
         try
         {
             var info = new ProcessStartInfo("dotnet") { ArgumentList = { Path.Combine(dir, "BraraRen.Device.dll"), "--data", data }, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+            if (developmentBuild) info.ArgumentList.Add("--dev");
             using var process = Process.Start(info)!;
             var errors = process.StandardError.ReadToEndAsync();
             var output = Task.Run(() =>

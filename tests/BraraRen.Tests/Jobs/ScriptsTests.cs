@@ -48,6 +48,26 @@ public class ScriptsTests
     }
 
     [Fact]
+    public void J7b_on_a_development_build_Quick_Actions_offers_the_debug_actions_with_the_gesture_and_a_server_action_reaches_the_app()
+    {
+        var data = Device.NewDataFolder();
+        try
+        {
+            Device.Run(Device.SignUp, data, developmentBuild: true);
+            var output = Device.Run("tap image logo-navheader-lg.png\ntap Go to\ntap MedicationsListPage\nwait 1\ntap Quick Actions...\nanswer Pharmacy sends a message\nwait 4\n" +
+                                    "tap Quick Actions...\nback\nback\ntype Please authenticate to continue 1357\nwait 2\ntap More\n", data, developmentBuild: true);
+
+            Assert.Contains("-- Action sheet: debug actions --\n[Pharmacy sends a message]", Device.After(output, "tap Quick Actions..."));
+            Assert.Contains("What do you want to do?\nAdd ePrescription\nAdd all due at Pharmacy Newtown", Device.After(output, "tap Quick Actions...", 2));
+            Assert.Contains("Messages · 2", Device.LastScreen(output));
+        }
+        finally
+        {
+            Directory.Delete(data, true);
+        }
+    }
+
+    [Fact]
     public void J8_a_typed_eScript_token_is_added_to_the_dependants_list()
     {
         var output = Device.Run(Device.SignUp + MyMeds + "tap Add scripts\ntap Add eScript\ntype Type or paste your 14-18 character token 4N9SK5T1ZA6RN0VB\ntap Lookup\ntap chevron-left\n" +

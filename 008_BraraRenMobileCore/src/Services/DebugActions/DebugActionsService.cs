@@ -37,6 +37,25 @@ namespace BraraRen.Mobile.Core.Services.DebugActions
         }
 
         /// <summary>
+        /// On development builds, the debug display that a logo tap turns on in a MagicDebugHeader
+        /// counts as the gesture while a header on one of the open pages shows it. Using the
+        /// gesture hides that display again, so the next ask gets the screen's normal menu.
+        /// </summary>
+        public override async Task<bool> IsDebugActionGestureTriggered()
+        {
+            var main = Xamarin.Forms.Application.Current?.MainPage;
+            var header = main == null ? null : new[] { main }.Concat(main.Navigation.ModalStack)
+                .SelectMany(ElementTree).OfType<MagicDebugHeader>().FirstOrDefault(x => x.IsDisplayingDebugButtons);
+            if (!App.IsDevelopmentBuild || header == null)
+                return false;
+            await header.ToggleDebugDisplay();
+            return true;
+        }
+
+        private static IEnumerable<Element> ElementTree(Element element) =>
+            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(ElementTree));
+
+        /// <summary>
         /// Returns default, so both tuple members are null, on non-development builds; callers must
         /// tolerate that. The context set holds the input and every ancestor element, for use by
         /// follow-ups.

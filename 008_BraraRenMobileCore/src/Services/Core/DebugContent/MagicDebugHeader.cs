@@ -53,6 +53,8 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
             }
         }
 
+        public bool IsDisplayingDebugButtons => _displayingDebugButtons;
+
         public async Task ToggleDebugDisplay()
         {
             // The state flips before fading, so the target opacity matches the new state.
