@@ -11,6 +11,9 @@ namespace BraraRen.Device
     /// <summary>The app installed on the phone (007): its application class and its packed settings.</summary>
     public static class InstalledApp
     {
+        /// <summary>The app's packed settings (its appsettings.json asset).</summary>
+        private static string Settings => Path.Combine(AppContext.BaseDirectory, "Assets", "appsettings.json");
+
         /// <summary>What Android does when the app's icon is tapped: create the application, then open the launcher activity.</summary>
         public static void Launch()
         {
@@ -27,7 +30,7 @@ namespace BraraRen.Device
         {
             var assets = Path.Combine(data, "dev-build-assets");
             Directory.CreateDirectory(assets);
-            var settings = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "appsettings.json")));
+            var settings = JsonNode.Parse(File.ReadAllText(Settings));
             settings["App"]["Environment"] = "dev";
             File.WriteAllText(Path.Combine(assets, "appsettings.json"), settings.ToJsonString());
             Android.Content.Res.AssetManager.Folder = assets;
@@ -36,7 +39,7 @@ namespace BraraRen.Device
         /// <summary>The server address the app is built with (Api:Url of its appsettings.json asset).</summary>
         public static Uri ServerAddress()
         {
-            using var settings = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "appsettings.json")));
+            using var settings = JsonDocument.Parse(File.ReadAllText(Settings));
             return new Uri(settings.RootElement.GetProperty("Api").GetProperty("Url").GetString());
         }
     }

@@ -243,9 +243,9 @@ namespace Xamarin.Forms.Platform.Android
                 foreach (var element in Enumerable.Prepend(((IElementController)root).Descendants(), root).OfType<VisualElement>())
                 {
                     if (!element.IsPlatformEnabled) element.IsPlatformEnabled = true;
-                    if (element is ScrollView scroll && scroll.GetValue(ScrollsProperty) == null) Scrolls(scroll);
-                    if (element is DatePicker picker && picker.GetValue(DateDialogProperty) == null) DateDialog(picker);
-                    if (element is InputView input && input.GetValue(TakesFocusProperty) == null) TakesFocus(input);
+                    if (element is ScrollView scroll && scroll.GetValue(RendererSetUpProperty) == null) Scrolls(scroll);
+                    if (element is DatePicker picker && picker.GetValue(RendererSetUpProperty) == null) DateDialog(picker);
+                    if (element is InputView input && input.GetValue(RendererSetUpProperty) == null) TakesFocus(input);
                 }
                 if (root.Bounds.Size != size) root.Layout(new Rectangle(Point.Zero, size));
             }
@@ -256,12 +256,13 @@ namespace Xamarin.Forms.Platform.Android
             _shown = shown;
         }
 
-        private static readonly BindableProperty ScrollsProperty = BindableProperty.CreateAttached("Scrolls", typeof(object), typeof(Platform), null);
+        /// <summary>Set on a view once what its renderer does (below) is set up for it.</summary>
+        private static readonly BindableProperty RendererSetUpProperty = BindableProperty.CreateAttached("RendererSetUp", typeof(object), typeof(Platform), null);
 
         /// <summary>As the scroll view's renderer: a requested scroll moves to its position at once and reports it finished.</summary>
         private static void Scrolls(ScrollView scroll)
         {
-            scroll.SetValue(ScrollsProperty, scroll);
+            scroll.SetValue(RendererSetUpProperty, scroll);
             var controller = (IScrollViewController)scroll;
             controller.ScrollToRequested += (_, e) =>
             {
@@ -272,12 +273,10 @@ namespace Xamarin.Forms.Platform.Android
             };
         }
 
-        private static readonly BindableProperty TakesFocusProperty = BindableProperty.CreateAttached("TakesFocus", typeof(object), typeof(Platform), null);
-
         /// <summary>As the entry's and editor's renderers: a focus request from code focuses the field, Unfocus unfocuses it.</summary>
         private static void TakesFocus(InputView input)
         {
-            input.SetValue(TakesFocusProperty, input);
+            input.SetValue(RendererSetUpProperty, input);
             input.FocusChangeRequested += (_, e) =>
             {
                 e.Result = true;
@@ -285,15 +284,13 @@ namespace Xamarin.Forms.Platform.Android
             };
         }
 
-        private static readonly BindableProperty DateDialogProperty = BindableProperty.CreateAttached("DateDialog", typeof(object), typeof(Platform), null);
-
         /// <summary>
         /// As the date picker's renderer: focusing the picker opens the phone's date dialog; OK sets the
         /// picker's date, and either button closes it and leaves the picker unfocused.
         /// </summary>
         private void DateDialog(DatePicker picker)
         {
-            picker.SetValue(DateDialogProperty, picker);
+            picker.SetValue(RendererSetUpProperty, picker);
             var controller = (IElementController)picker;
             picker.FocusChangeRequested += (_, e) =>
             {

@@ -45,15 +45,12 @@ namespace BraraRen.Mobile.Core.Services.DebugActions
         {
             var main = Xamarin.Forms.Application.Current?.MainPage;
             var header = main == null ? null : new[] { main }.Concat(main.Navigation.ModalStack)
-                .SelectMany(ElementTree).OfType<MagicDebugHeader>().FirstOrDefault(x => x.IsDisplayingDebugButtons);
+                .SelectMany(page => page.Descendants()).OfType<MagicDebugHeader>().FirstOrDefault(x => x.IsDisplayingDebugButtons);
             if (!App.IsDevelopmentBuild || header == null)
                 return false;
             await header.ToggleDebugDisplay();
             return true;
         }
-
-        private static IEnumerable<Element> ElementTree(Element element) =>
-            new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(ElementTree));
 
         /// <summary>
         /// Returns default, so both tuple members are null, on non-development builds; callers must
