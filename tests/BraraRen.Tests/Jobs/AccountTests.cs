@@ -91,7 +91,7 @@ public class AccountTests
     [Fact]
     public void J24_a_card_is_made_primary_and_another_removed()
     {
-        var output = More("tap Payments\ntap 4444\ntap Set this as your primary payment method\ntap 4242\ntap Remove this payment method\nback\ntap Payments\n");
+        var output = More("tap Payments\ntap 4444\nback\ntap 4444\ntap Set this as your primary payment method\ntap 4242\ntap Remove this payment method\nback\ntap Payments\n");
 
         Assert.Contains("* cc-visa · **** **** **** 4242 · PRIMARY · cog · 08/29", Device.After(output, "tap Payments"));
         Assert.Contains("* cc-mastercard · **** **** **** 4444 · PRIMARY · cog · 11/27", Device.After(output, "tap Set this as your primary payment method"));

@@ -123,6 +123,8 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog
             await AiForms.Dialogs.Dialog.Instance.ShowAsync(
                 new ChoiceDialogView<TOption>(),
                 choiceVm);
+            // Closed by back or a tap outside, the dialog set no result: that is a cancel.
+            choiceVm.SetCancelled();
 
             return await choiceVm.Result;
         }
@@ -169,6 +171,8 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog
             var vm = new ActionSheetDialogViewModel(dialog);
 
             await DisplayCustom<ActionSheetDialogView>(vm);
+            // Closed by back or a tap outside, the sheet set no result: that is a cancel.
+            vm.SetCancelled();
 
             return await vm.Result;
         }
