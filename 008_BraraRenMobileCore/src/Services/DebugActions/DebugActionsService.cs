@@ -44,9 +44,11 @@ namespace BraraRen.Mobile.Core.Services.DebugActions
         public override async Task<bool> IsDebugActionGestureTriggered()
         {
             var main = Xamarin.Forms.Application.Current?.MainPage;
-            var header = main == null ? null : new[] { main }.Concat(main.Navigation.ModalStack)
+            if (!App.IsDevelopmentBuild || main == null)
+                return false;
+            var header = new[] { main }.Concat(main.Navigation.ModalStack)
                 .SelectMany(page => page.Descendants()).OfType<MagicDebugHeader>().FirstOrDefault(x => x.IsDisplayingDebugButtons);
-            if (!App.IsDevelopmentBuild || header == null)
+            if (header == null)
                 return false;
             await header.ToggleDebugDisplay();
             return true;
