@@ -150,7 +150,7 @@ public class ScriptsTests
     [Fact]
     public void J12_with_an_NDSS_number_a_product_is_added_to_the_NDSS_list()
     {
-        var screen = Screen("tap More\ntap Profile\nwait 1\ntap NDSS Number\ntype Alex Citizen 1234567\n" +
+        var screen = Screen("tap More\ntap Profile\nwait 1\ntap NDSS Number\nback\ntap NDSS Number\ntype Alex Citizen 1234567\n" +
                             "tap I consent to my Pharmacy using my NDSS registration number to process orders containing NDSS subsidised products.\n" +
                             "tap Continue\nwait 1\nanswer Ok\n" + MyMeds + "tap NDSS\ntap plus\nwait 1\ntype Search in Diabetes care strips\nwait 1\n" +
                             "tap View\nwait 1\ntap Manage NDSS Items\ntap Add product to my list\nwait 1\nback\ntap close\nwait 1\n");

@@ -18,7 +18,9 @@ namespace BraraRen.Mobile.Core.Screens.Ndss
             configure?.Invoke(configuration);
 
             var viewModel = invoker.ViewModelFactory(configuration);
-            await invoker.DialogService.DisplayCustom<NdssNumberDialogView>(viewModel);
+            // Closed by back or a tap outside, the dialog set no result: that is a cancel.
+            if (!await invoker.DialogService.DisplayCustom<NdssNumberDialogView>(viewModel))
+                viewModel.SetCancelled();
             var result = await viewModel.Result;
 
             if (result != NdssDialogOutcome.Cancel)

@@ -54,9 +54,10 @@ public interface IMobileDialogService
         string accept = "OK");
 
     /// <summary>
-    /// Shows a custom dialog view of type TView bound to the given view model.
+    /// Shows a custom dialog view of type TView bound to the given view model: true when it was
+    /// completed, false when cancelled (back or a tap outside).
     /// </summary>
-    Task DisplayCustom<TView>(IRxObject viewModel) where TView : DialogView;
+    Task<bool> DisplayCustom<TView>(IRxObject viewModel) where TView : DialogView;
 
     /// <summary>
     /// Shows a custom dialog registered under the identifier.

@@ -132,9 +132,9 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog
         /// <summary>
         /// TView must have a public parameterless constructor, because Activator creates it here.
         /// </summary>
-        public async Task DisplayCustom<TView>(IRxObject viewModel) where TView : DialogView
+        public async Task<bool> DisplayCustom<TView>(IRxObject viewModel) where TView : DialogView
         {
-            await AiForms.Dialogs.Dialog.Instance.ShowAsync(
+            return await AiForms.Dialogs.Dialog.Instance.ShowAsync(
                 Activator.CreateInstance<TView>(),
                 viewModel);
         }

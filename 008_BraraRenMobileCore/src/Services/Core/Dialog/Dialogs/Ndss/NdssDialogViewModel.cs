@@ -146,6 +146,8 @@ public class NdssDialogViewModel : ReactiveMarbles.Core.RxObject,
         _resultCompletionSource.TrySetResult(outcome);
     }
 
+    public void SetCancelled() => SetResult(NdssDialogOutcome.Cancel);
+
     private async Task Continue(CancellationToken canceller = default)
     {
         // Guards against the command running while validation has not passed.
