@@ -44,9 +44,9 @@ namespace BraraRen.Mobile.Core.Extensions
 			var choiceVm = new ChoiceDialogViewModel<T>(config);
 			// ShowAsync finishing does not guarantee a choice was made; the answer comes from
 			// choiceVm.Result.
-			await Dialog.Instance.ShowAsync(new ChoiceDialogView<T>(), choiceVm);
 			// Closed by back or a tap outside, the dialog set no result: that is a cancel.
-			choiceVm.SetCancelled();
+			if (!await Dialog.Instance.ShowAsync(new ChoiceDialogView<T>(), choiceVm))
+				choiceVm.SetCancelled();
 
 			return await choiceVm.Result;
 		}

@@ -120,11 +120,11 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog
         {
             var choiceVm = new ChoiceDialogViewModel<TOption>(config);
 
-            await AiForms.Dialogs.Dialog.Instance.ShowAsync(
-                new ChoiceDialogView<TOption>(),
-                choiceVm);
             // Closed by back or a tap outside, the dialog set no result: that is a cancel.
-            choiceVm.SetCancelled();
+            if (!await AiForms.Dialogs.Dialog.Instance.ShowAsync(
+                new ChoiceDialogView<TOption>(),
+                choiceVm))
+                choiceVm.SetCancelled();
 
             return await choiceVm.Result;
         }
@@ -170,9 +170,9 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog
 
             var vm = new ActionSheetDialogViewModel(dialog);
 
-            await DisplayCustom<ActionSheetDialogView>(vm);
             // Closed by back or a tap outside, the sheet set no result: that is a cancel.
-            vm.SetCancelled();
+            if (!await DisplayCustom<ActionSheetDialogView>(vm))
+                vm.SetCancelled();
 
             return await vm.Result;
         }
