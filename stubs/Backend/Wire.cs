@@ -43,7 +43,7 @@ public static class Wire
 
     /// <summary>
     /// Reads dashboard elements with 001's DashboardElementConverter; writes each as its own type,
-    /// since that converter writes nothing for the kinds it has no case for (medication_action_summary).
+    /// since that converter writes only the base fields for the kinds it has no case for (medication_action_summary).
     /// </summary>
     private sealed class ElementConverter : JsonConverter<CustomerApi.Shared.Dashboard.DashboardElement>
     {

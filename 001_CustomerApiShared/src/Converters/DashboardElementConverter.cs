@@ -77,7 +77,8 @@ public class DashboardElementConverter : JsonConverter<DashboardElement>
                                 if ((obj = value as ProductSuggestionElement) == null)
                                 {
                                     // Any other runtime type, including the base type itself,
-                                    // writes nothing.
+                                    // is written with default options, matching how Read reads it.
+                                    JsonSerializer.Serialize(writer, value, (JsonSerializerOptions)null);
                                     return;
                                 }
                                 JsonSerializer.Serialize(writer, (ProductSuggestionElement)obj, options);
