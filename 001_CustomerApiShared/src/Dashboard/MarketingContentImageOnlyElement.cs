@@ -19,9 +19,10 @@ public record MarketingContentImageOnlyElement(
 
     /// <summary>
     /// This is computed on write and never read back. For example, 1200 wide by 600 high gives 2,
-    /// and zero height gives infinity rather than an exception.
+    /// and zero height gives infinity, written as the string "Infinity" rather than an exception.
     /// </summary>
     [JsonPropertyName("image_ratio")]
+    [JsonNumberHandling(JsonNumberHandling.AllowNamedFloatingPointLiterals)]
     public double ImageRatio => ImageWidth / ImageHeight;
 
     [JsonPropertyName("image_url")]

@@ -43,6 +43,18 @@ public class DashboardElementConverterTests
         Assert.Equal("o1", element.GetProperty("order_id").GetString());
     }
 
+    [Fact]
+    public void An_element_of_an_unknown_kind_and_an_image_without_a_height_can_be_written_back()
+    {
+        var section = JsonSerializer.Deserialize<DashboardSection>("""{ "content": [ { "element_kind": "medication_action_summary", "element_identifier": "m1" } ] }""", Options)!;
+        section.Content.Add(new MarketingContentImageOnlyElement { ImageWidth = 1200 });
+
+        var content = JsonDocument.Parse(JsonSerializer.Serialize(section, Options)).RootElement.GetProperty("content");
+
+        Assert.Equal(("medication_action_summary", "m1"), (content[0].GetProperty("element_kind").GetString(), content[0].GetProperty("element_identifier").GetString()));
+        Assert.Equal("marketing_content_image_only", content[1].GetProperty("element_kind").GetString());
+    }
+
     [Theory]
     [InlineData("""{ "element_title": "no kind" }""")]
     [InlineData("""[]""")]
