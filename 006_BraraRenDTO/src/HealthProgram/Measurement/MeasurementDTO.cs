@@ -40,10 +40,10 @@ public record MeasurementDTO
 public record MeasurementDTO<T> : MeasurementDTO
 {
     /// <summary>
-    /// Renamed to "Value" so the typed property takes the base property's JSON name; serializing
+    /// Named "value" so the typed property takes the base property's JSON name; serializing
     /// through the derived type writes one Value of type T.
     /// </summary>
-    [JsonPropertyName("Value")] public new T Value { get => (T) base.Value; set => base.Value = value; }
+    [JsonPropertyName("value")] public new T Value { get => (T) base.Value; set => base.Value = value; }
 }
 
 // Add
