@@ -33,7 +33,7 @@ namespace BraraRen.Mobile.Android.Services.ImageResize
 				return stream;
 			}
 
-			return await ConvertAndRotate(imageStream, maxDimension, quality, ImageOrientation.Rotate90);
+			return await ConvertAndRotate(imageStream, maxDimension, quality, GetImageOrientation(filePath));
 		}
 
 		/// <summary>

@@ -62,7 +62,7 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript.Extensions
 
                     var stream = File.OpenRead(result.FullPath);
 
-                    var (compressedStream, resizeCompressTiming) = await ResizeAndCompress(stream, result.FileName, vm.ImageResizeService, MaxDimension);
+                    var (compressedStream, resizeCompressTiming) = await ResizeAndCompress(stream, result.FullPath, vm.ImageResizeService, MaxDimension);
                     // The original stream length is read after resizing; it needs a seekable
                     // stream.
                     timing.OriginalSize = stream.Length;
