@@ -444,9 +444,12 @@ namespace BraraRen.Mobile.Core.Container
 
 				foreach (var pair in prismTypes)
 				{
-					// Every Prism type is registered with the default (transient) reuse, so each
-					// resolution gets a new instance.
-					container.Register(pair.Key, pair.Value);
+					// The event aggregator and module catalog are shared singletons; every other
+					// Prism type is transient, so each resolution gets a new instance.
+					var reuse = pair.Key == typeof(IEventAggregator) || pair.Key == typeof(Prism.Modularity.IModuleCatalog)
+						? Reuse.Singleton
+						: Reuse.Transient;
+					container.Register(pair.Key, pair.Value, reuse);
 				}
 
 				// Intentionally not registered as singleton, needed by navigation service
