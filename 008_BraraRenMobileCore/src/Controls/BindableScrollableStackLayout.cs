@@ -176,18 +176,19 @@ namespace BraraRen.Mobile.Core.Controls
                     index = e.NewStartingIndex;
                     foreach (var newItem in e.NewItems)
                     {
-                        // Queued inserts run in order and share index, so two items added at 3
+                        // Inserts run in order and share index, so two items added at 3
                         // land at 3 and 4.
-                        Device.BeginInvokeOnMainThread(async () =>
-                        {
-                            _stackLayout.Children.Insert(index++, GetItemView(newItem));
-                            await Task.Delay(25);
-                            await ScrollToBottom(true);
-                        });
+                        _stackLayout.Children.Insert(index++, GetItemView(newItem));
                     }
+                    Device.BeginInvokeOnMainThread(async () =>
+                    {
+                        await Task.Delay(25);
+                        if (_stackLayout.Children.Any())
+                            await ScrollToBottom(true);
+                    });
                     break;
                 case NotifyCollectionChangedAction.Move:
-                    arrangement = collection[e.OldStartingIndex];
+                    arrangement = collection[e.NewStartingIndex];
                     _stackLayout.Children.RemoveAt(e.OldStartingIndex);
                     _stackLayout.Children.Insert(e.NewStartingIndex, GetItemView(arrangement));
                     break;
