@@ -53,6 +53,8 @@ namespace BraraRen.Mobile.Core.Controls
             "ItemsSource",
             typeof(IEnumerable),
             typeof(BindableStackLayout),
-            null);
+            null,
+            propertyChanged: (bindable, oldValue, newValue) =>
+                BindableLayout.SetItemsSource(bindable, (IEnumerable)newValue));
     }
 }
