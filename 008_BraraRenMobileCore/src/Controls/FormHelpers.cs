@@ -181,7 +181,7 @@ namespace BraraRen.Mobile.Core.Controls {
         /// focus unchanged. The parent must be a Layout&lt;View&gt;.
         /// </summary>
         private static void GotoNextField(View thisField) {
-            var nextField = (thisField.Parent as Layout<View>).Children.SkipWhile(x => x != thisField && !x.IsEnabled).Skip(1).FirstOrDefault();
+            var nextField = (thisField.Parent as Layout<View>).Children.SkipWhile(x => x != thisField).Skip(1).FirstOrDefault();
             Action focusNext;
             switch (nextField) {
                 case BraraRen.Mobile.Core.Playground.Controls.Input.FormEntry cardEntry:
