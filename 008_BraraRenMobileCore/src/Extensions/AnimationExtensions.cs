@@ -2,6 +2,7 @@ using Xamarin.Forms;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using AiForms.Dialogs.Renderers;
 
@@ -10,6 +11,8 @@ namespace BraraRen.Mobile.Core.Extensions
 #pragma warning disable IDE1006
     public static class AnimationExtensions
     {
+        static readonly ConditionalWeakTable<VisualElement, HashSet<string>> ColorToNames =
+            new ConditionalWeakTable<VisualElement, HashSet<string>>();
         /// <summary>
         /// Runs the optional before callback over every item first, then starts each action after a
         /// delay of index times delaySeconds, e.g. 0.1 gives 0 s, 0.1 s, 0.2 s.
@@ -30,10 +33,9 @@ namespace BraraRen.Mobile.Core.Extensions
             // The items are enumerated a second time here, so a lazy sequence is evaluated twice.
             var tasks = items.Select(async (t, i) =>
             {
-                // ContinueWith with an async lambda returns a nested task, so WhenAll completes
-                // once each action has started rather than finished.
-                return await Task.Delay(TimeSpan.FromSeconds(i * delaySeconds))
-                    .ContinueWith(async _ => { await action(t, i); });
+                // Each task completes once its action has finished.
+                await Task.Delay(TimeSpan.FromSeconds(i * delaySeconds));
+                await action(t, i);
             });
             await Task.WhenAll(tasks);
         }
@@ -49,7 +51,12 @@ namespace BraraRen.Mobile.Core.Extensions
 
             // A fresh GUID name lets overlapping ColorTo calls run side by side instead of
             // replacing each other.
-            return ColorAnimation(self, Guid.NewGuid().ToString(), ColorFunc, callback, length, easing);
+            var name = Guid.NewGuid().ToString();
+            var names = ColorToNames.GetOrCreateValue(self);
+            lock (names) names.Add(name);
+            var task = ColorAnimation(self, name, ColorFunc, callback, length, easing);
+            task.ContinueWith(_ => { lock (names) names.Remove(name); });
+            return task;
         }
 
         public static Task<bool> ColorTwo(this VisualElement self, Color fromColor1, Color toColor1, Action<Color> callback1,
@@ -69,13 +76,22 @@ namespace BraraRen.Mobile.Core.Extensions
             var task1 = ColorAnimation(self, "ColorTo1", ColorFunc1, callback1, length, easing);
             var task2 = ColorAnimation(self, "ColorTo2", ColorFunc2, callback2, length, easing);
             
-            // Always reports true, discarding whether either animation was cancelled.
-            return Task.WhenAll(new []{task1, task2}).ContinueWith(_ => true);
+            // Reports true when either animation was cancelled.
+            return Task.WhenAll(new []{task1, task2}).ContinueWith(t => t.Result.Any(c => c));
         }
         
         public static void CancelAnimation(this VisualElement self)
         {
             self.AbortAnimation("ColorTo");
+            self.AbortAnimation("ColorTo1");
+            self.AbortAnimation("ColorTo2");
+            if (ColorToNames.TryGetValue(self, out var names))
+            {
+                string[] pending;
+                lock (names) pending = names.ToArray();
+                foreach (var name in pending)
+                    self.AbortAnimation(name);
+            }
         }
         
         static Task<bool> ColorAnimation(VisualElement element, string name, Func<double, Color> transform, Action<Color> callback, uint length, Easing? easing)
