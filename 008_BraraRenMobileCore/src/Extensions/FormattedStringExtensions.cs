@@ -17,8 +17,8 @@ public static class FormattedStringExtensions
         {
             var fragment = fragments[i];
 
-            // An unclosed marker still flips every later fragment to an odd index, so "a*b" gives
-            // "b" no plain span.
+            // An unclosed marker still flips every later fragment to an odd index, so in "a*b"
+            // "b" goes through the marker checks below.
             if (i % 2 == 0)
             {
                 formattedString.Spans.Add(new Span
@@ -43,12 +43,20 @@ public static class FormattedStringExtensions
             }
             else if (text.Contains("_" + fragment + "_"))
             {
-                // An odd fragment that matches neither pair, such as "*x_", is dropped from the
-                // output.
                 formattedString.Spans.Add(new Span
                 {
                     Text = fragment,
                     FontAttributes = FontAttributes.Italic,
+                    FontSize = fontSize,
+                });
+            }
+            else
+            {
+                // An odd fragment that matches neither pair, such as "*x_", is kept as plain text.
+                formattedString.Spans.Add(new Span
+                {
+                    Text = fragment,
+                    FontFamily = "Regular",
                     FontSize = fontSize,
                 });
             }
