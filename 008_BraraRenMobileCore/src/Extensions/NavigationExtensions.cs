@@ -41,7 +41,9 @@ public static class NavigationExtensions
     public static bool HasViewModelConfiguration(
         this INavigationParameters? parameters,
         out Func<IViewModel, Task>? configure) =>
-        (configure = parameters?.GetValue<Func<IViewModel, Task>?>("ConfigureViewModel")) != null;
+        (configure = parameters?.GetValue<Func<ViewModelBase, Task>?>("ConfigureViewModel") is { } stored
+            ? (Func<IViewModel, Task>)(vm => stored((ViewModelBase)vm))
+            : null) != null;
 
     public static INavigationParameters WithHeaderRequest(
         this INavigationParameters parameters,
@@ -188,14 +190,12 @@ public static class NavigationExtensions
 
             // UseModalNavigation is read from the query and is also passed on as an ordinary
             // parameter.
-            await navigationService.NavigateAsync(temp[0], navParams, useModalNav);
+            return await navigationService.NavigateAsync(temp[0], navParams, useModalNav);
         }
         catch (Exception ex)
         {
             return new NavigationResult { Exception = ex };
         }
-        return new NavigationResult { Success = true };
-
     }
 
 }
