@@ -31,7 +31,7 @@ namespace BraraRen.Mobile.Core.Extensions.ServiceGenerator
 				// pass-throughs.
 				var cached = md.Name.StartsWith("Get") && CanBeCached<TApi>(md);
 
-				var pars = string.Join(", ", md.GetParameters().Select(p => $"{p.ParameterType.Name} {p.Name}"));
+				var pars = string.Join(", ", md.GetParameters().Select(p => $"{p.ParameterType.ToGenericTypeString()} {p.Name}"));
 
 				if (!cached)
 				{
