@@ -36,8 +36,13 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
                 {
                     return colour;
                 }
-                // Anything not in the table is parsed as a hex code; a string that cannot be
-                // parsed lands in the catch and yields the primary colour.
+                // Anything not in the table is parsed as a hex code; a string that is not
+                // valid hex yields the primary colour.
+                var hex = colourString.StartsWith("#") ? colourString.Substring(1) : colourString;
+                if (!new[] { 3, 4, 6, 8 }.Contains(hex.Length) || !hex.All(Uri.IsHexDigit))
+                {
+                    return Styles.AppColours.Primary;
+                }
                 return Color.FromHex(colourString);
             } 
             catch (Exception)

@@ -36,6 +36,11 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
                 {
                     return colour;
                 }
+                var hex = colourString.StartsWith("#") ? colourString.Substring(1) : colourString;
+                if (!new[] { 3, 4, 6, 8 }.Contains(hex.Length) || !hex.All(Uri.IsHexDigit))
+                {
+                    return Color.Black;
+                }
                 return Color.FromHex(colourString);
             } 
             catch (Exception)
