@@ -23,6 +23,8 @@ public class ControlHostPage : BasePage<ControlHostViewModel>
     public SelrefenDebugHeaderGrid Header;
     
     public View SelectedControl;
+
+    private readonly List<string> _demoAnimationNames = new List<string>();
     
     public ControlHostPage(ControlHostViewModel viewModel, IStyles styles) : base(viewModel, styles)
     {
@@ -111,6 +113,9 @@ public class ControlHostPage : BasePage<ControlHostViewModel>
         Header.DescriptionLabel.Text = def.Description;
         // GetControl builds a new view on every pick, so reselecting a configuration restarts its
         // sample instead of reusing the old one.
+        foreach (var name in _demoAnimationNames)
+            this.AbortAnimation(name);
+        _demoAnimationNames.Clear();
         SelectedControl = def.GetControl.Invoke();
         await SetContentConfiguration(def, SelectedControl);
     }
@@ -202,8 +207,10 @@ public class ControlHostPage : BasePage<ControlHostViewModel>
             }, 0, 360);
             
             // Each animation gets a unique name, so boxes never cancel each other. Returning true
-            // repeats it with no end.
-            rotation.Commit(this, Guid.NewGuid().ToString(), 8, 20000, null, null, () => true);
+            // repeats it until it is aborted when the next configuration is picked.
+            var rotationName = Guid.NewGuid().ToString();
+            _demoAnimationNames.Add(rotationName);
+            rotation.Commit(this, rotationName, 8, 20000, null, null, () => true);
 
             var corners = new Animation(x =>
             {
@@ -212,7 +219,9 @@ public class ControlHostPage : BasePage<ControlHostViewModel>
                 box.CornerRadius = x > 40 ? 80 - x : x;
             }, 0, 80);
             
-            corners.Commit(this, Guid.NewGuid().ToString(), 8, 5000, null, null, () => true);
+            var cornersName = Guid.NewGuid().ToString();
+            _demoAnimationNames.Add(cornersName);
+            corners.Commit(this, cornersName, 8, 5000, null, null, () => true);
 
             g.Children.Add(box);
 
