@@ -23,8 +23,7 @@ public class InfoSheetDialogViewModel :
     private readonly TaskCompletionSource<Unit> _resultCompletionSource = new();
 
     /// <summary>
-    /// Nothing in the view model completes this source, so code awaiting Result or Completed waits
-    /// until something else sets it.
+    /// Completed when the user continues or dismisses the sheet.
     /// </summary>
     public Task<Unit> Result => _resultCompletionSource.Task;
     public Task Completed => Result;
@@ -40,9 +39,13 @@ public class InfoSheetDialogViewModel :
     {
         Configuration = configuration;
 
-        // With no Dismiss delegate bound yet, the close command completes without doing anything.
+        // With no Dismiss delegate bound yet, the close command only completes the result.
         DismissCommand = ReactiveCommand
-            .CreateFromTask(() => Dismiss?.Invoke() ?? Task.CompletedTask);
+            .CreateFromTask(async () =>
+            {
+                await (Dismiss?.Invoke() ?? Task.CompletedTask);
+                _resultCompletionSource.TrySetResult(Unit.Default);
+            });
         DismissCommand.WithGlobalExceptionHandler();
 
         ContinueCommand = ReactiveCommand
@@ -61,6 +64,8 @@ public class InfoSheetDialogViewModel :
 
         // Dismiss is called without a null check, so Continue needs a bound view before it runs.
         await Dismiss();
+
+        _resultCompletionSource.TrySetResult(Unit.Default);
 
         Dispose();
     }
