@@ -36,6 +36,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
         protected ActivityIndicator BusyIndicator;
         private StackLayout ExpandedContentView;
         private bool _didSetHeaderStyle;
+        private View _movedRightContent;
 
         /// <summary>
         /// The root grid built in the constructor; Content below only swaps the inner area and
@@ -273,7 +274,11 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
             {
                 StatusBarColor = Styles.AppColours.Accent;
                 SetStatusBarColour(Styles.AppColours.Accent, true);
-                BusyIndicator.IsVisible = false;
+                BusyIndicator.IsVisible = style == SelrefenDetailPageHeaderStyle.CompactWithRightContentAndBusyIndicator;
+                var rightContent = RightContentView ?? _movedRightContent;
+                DetachFromParent(BusyIndicator);
+                DetachFromParent(rightContent);
+                _movedRightContent = rightContent;
                 HeaderBackgroundView.BackgroundColor = Styles.AppColours.Accent;
                 TopHeaderLabel.TextColor = Color.White;
                 TopHeaderBackButtonView.SetTextColour(Color.White);
@@ -296,7 +301,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
                                 LineBreakMode = LineBreakMode.TailTruncation
                             }.CenterVertical().Left().TextLeft().FillExpandHorizontal().Margins(0, 0, 4, 0),
                             BusyIndicator,
-                            RightContentView ?? new ContentView()
+                            rightContent ?? new ContentView()
                         }
                     }
                     : new StackLayout
@@ -313,7 +318,7 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
                                 MaxLines = 10,
                                 LineBreakMode = LineBreakMode.TailTruncation
                             }.CenterVertical().Left().TextLeft().FillExpandHorizontal().Margins(0, 0, 4, 0),
-                            RightContentView ?? new ContentView()
+                            rightContent ?? new ContentView()
                         }
                     };
                 // This only changes the back button's alignment, and no other branch sets it back.
@@ -326,6 +331,14 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
             // three compact styles. Every other style, including one with no branch above, shows
             // it.
             ExpandedContentView.IsVisible = style != SelrefenDetailPageHeaderStyle.Compact && style != SelrefenDetailPageHeaderStyle.CompactWithRightContent && style != SelrefenDetailPageHeaderStyle.CompactWithRightContentAndBusyIndicator;
+        }
+
+        private static void DetachFromParent(View view)
+        {
+            if (view?.Parent is Layout<View> layout)
+                layout.Children.Remove(view);
+            else if (view?.Parent is ContentView contentView && contentView.Content == view)
+                contentView.Content = null;
         }
 
         /// <summary>
