@@ -33,7 +33,15 @@ public abstract class ScreenStateV2ViewModel<T> : ScreenStateViewModel<T>
         base.OnNavigatedTo(parameters);
 
         // Cached data shows first, and the fetch runs without being awaited.
-        Data = await GetFromCache();
+        try
+        {
+            Data = await GetFromCache();
+        }
+        catch (Exception ex)
+        {
+            Log.Error(ex, "Failed to read cached data");
+        }
+
         FetchCommand.Execute().Subscribe();
     }
 }
