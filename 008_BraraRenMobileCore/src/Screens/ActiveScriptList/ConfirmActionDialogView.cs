@@ -103,6 +103,7 @@ namespace BraraRen.Mobile.Core.Screens.ActiveScriptList
             )
             {
                 _initialContent = initialContent;
+                CurrentContent = initialContent;
                 _loadingContent = loadingContent;
                 _action = action;
                 _successContentFunc = successContent;
