@@ -47,6 +47,8 @@ public class ManageMyScriptListPage : SelrefenDetailPage<ManageMyScriptListViewM
             .Subscribe(x =>
             {
                 ItemsCollectionView.IsRefreshing = x;
+                if (!x)
+                    ((RefreshView)EmptyCollectionView).IsRefreshing = false;
             })
             .DisposeWith(ViewModel.Disposables);
         

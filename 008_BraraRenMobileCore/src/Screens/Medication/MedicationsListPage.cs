@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Extensions;
 using BraraRen.Mobile.Core.Screens.Abstractions.Page;
@@ -87,6 +88,12 @@ namespace BraraRen.Mobile.Core.Screens.Medication
             // again on every later change, so the templates are in place before the first layout.
             this.WhenAnyValue( x => x.ViewModel.NeedsGrouping )
             .Subscribe( SetGrouping );
+
+            // A pull sets the RefreshView refreshing; it is cleared when the refresh ends.
+            this.WhenAnyObservable( x => x.ViewModel.RefreshIfNotAlreadyRefreshingCommand.IsExecuting )
+            .Where( x => !x )
+            .ObserveOn( System.Threading.SynchronizationContext.Current )
+            .Subscribe( _ => Refresher.IsRefreshing = false );
         }
 
         void SetGrouping(bool needs)

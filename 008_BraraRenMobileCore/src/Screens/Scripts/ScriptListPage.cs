@@ -207,6 +207,8 @@ namespace BraraRen.Mobile.Core.Screens.Scripts
                 {
                     ItemsCollectionView.IsRefreshing = x;
                     NdssItemsCollectionView.IsRefreshing = x;
+                    if (!x)
+                        ((RefreshView)EmptyCollectionView).IsRefreshing = false;
                 })
                 .DisposeWith(ViewModel.Disposables);
             
