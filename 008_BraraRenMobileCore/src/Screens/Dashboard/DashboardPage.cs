@@ -396,10 +396,16 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
                         }
                     }
                     .Center()
-                    .Bind(VisualElement.IsVisibleProperty, nameof(ViewModel.Data), convert: (GetAppDashboardResponse x) => x == null),
+                    .Assign(out StackLayout loadingPlaceholder),
                     FormHelpers.ErrorLabel("retrieve your braraRen dashboard").Assign(out ErrorContent)
                 }
             }.FillExpand().Assign(out MainContentGrid);
+
+            this.WhenAnyValue(x => x.ViewModel.Data, x => x.ViewModel.State,
+                    (data, state) => data == null && state != ScreenState.Error)
+                .ObserveOn(SynchronizationContext.Current)
+                .Subscribe(visible => loadingPlaceholder.IsVisible = visible)
+                .DisposeWith(Disposables);
 
             // Only Android gets a RefreshView. Other platforms refresh through the overscroll
             // observer in the constructor.
