@@ -764,12 +764,12 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
                         // negatives, and it is not checked against MaxPurchaseQuantity here.
                         if (!string.IsNullOrWhiteSpace(response) && Int32.TryParse(response, out var result))
                         {
-                            // Unlike the add path, this call dereferences Product.Extensions
-                            // without a null check.
+                            // Like the add path, this call allows Product.Extensions to be
+                            // null.
                             await OrderService.SetEcomItemQuantity(suggestion,
-                                new SponsorTags(suggestion.Product.Extensions.SponsorAdId,
-                                    suggestion.Product.Extensions.SponsorPageLocation,
-                                    suggestion.Product.Extensions.SponsorPageViewId), result);
+                                new SponsorTags(suggestion.Product.Extensions?.SponsorAdId,
+                                    suggestion.Product.Extensions?.SponsorPageLocation,
+                                    suggestion.Product.Extensions?.SponsorPageViewId), result);
                             Logger.Information("Update Qty");
                         }
                     }

@@ -566,7 +566,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
       // item or change its quantity.
       if (suggestion.OrderState.Status == ItemInOrderStatus.NotInOrder)
       {
-        await OrderService.SetEcomItemQuantity(suggestion, new SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId), 1);
+        await OrderService.SetEcomItemQuantity(suggestion, new SponsorTags(suggestion.Product.Extensions?.SponsorAdId, suggestion.Product.Extensions?.SponsorPageLocation, suggestion.Product.Extensions?.SponsorPageViewId), 1);
         return default;
       }
 
@@ -592,7 +592,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
         // against the max shown in the prompt.
         if (!string.IsNullOrWhiteSpace(result) && int.TryParse(result, out var newQty))
         {
-          await OrderService.SetEcomItemQuantity(suggestion, new SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId), newQty);
+          await OrderService.SetEcomItemQuantity(suggestion, new SponsorTags(suggestion.Product.Extensions?.SponsorAdId, suggestion.Product.Extensions?.SponsorPageLocation, suggestion.Product.Extensions?.SponsorPageViewId), newQty);
           Logger.Information("Update Qty");
         }
       }

@@ -136,7 +136,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             // already on it opens a remove-or-update choice instead.
             if (suggestion.OrderState.Status == ItemInOrderStatus.NotInOrder)
             {
-                await OrderService.SetEcomItemQuantity(suggestion, new BraraRen.Mobile.Core.Helpers.Ads.SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId), 1);
+                await OrderService.SetEcomItemQuantity(suggestion, new BraraRen.Mobile.Core.Helpers.Ads.SponsorTags(suggestion.Product.Extensions?.SponsorAdId, suggestion.Product.Extensions?.SponsorPageLocation, suggestion.Product.Extensions?.SponsorPageViewId), 1);
             }
             else
             {
@@ -155,7 +155,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
                    {
                         if (int.TryParse(response, out int responseQty))                        
                         {
-                            await OrderService.SetEcomItemQuantity(suggestion, new BraraRen.Mobile.Core.Helpers.Ads.SponsorTags(suggestion.Product.Extensions.SponsorAdId, suggestion.Product.Extensions.SponsorPageLocation, suggestion.Product.Extensions.SponsorPageViewId), responseQty);
+                            await OrderService.SetEcomItemQuantity(suggestion, new BraraRen.Mobile.Core.Helpers.Ads.SponsorTags(suggestion.Product.Extensions?.SponsorAdId, suggestion.Product.Extensions?.SponsorPageLocation, suggestion.Product.Extensions?.SponsorPageViewId), responseQty);
                             Logger.Information("Update Qty");
                         }
                    }
