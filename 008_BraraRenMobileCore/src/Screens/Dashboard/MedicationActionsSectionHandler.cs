@@ -40,8 +40,9 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
             FooterViews.Add(ActionsGrid);
             Content.Children.Add(ActionsGrid);
             // This section shows no empty-state card. The null footer entry from the base
-            // constructor is still counted in FooterViews.
+            // constructor is dropped from FooterViews so it is not counted.
             Content.Children.Remove(NoActionsView);
+            FooterViews.Remove(null);
         }
 
         /// <summary>
