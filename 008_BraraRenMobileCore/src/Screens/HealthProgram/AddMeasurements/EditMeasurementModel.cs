@@ -147,11 +147,12 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.AddMeasurements
             }
             var warnings = Warn(validateValue);
 
-            // Passing warning rules also write Value, even when the validation rules have rejected
+            // Passing warning rules also write Value, but only when the validation rules accept
             // it.
             if (!warnings.Any(x => x.State != ValidationState.Passed))
             {
-                Value = validateValue;
+                if (!Validate(validateValue).Any(x => x.State != ValidationState.Passed))
+                    Value = validateValue;
                 IsWarn = true;
 
                 return warnings;
