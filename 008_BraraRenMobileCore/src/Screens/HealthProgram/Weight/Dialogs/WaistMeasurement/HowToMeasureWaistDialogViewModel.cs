@@ -16,8 +16,8 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Dialogs.WaistMeasure
     public class HowToMeasureWaistDialogViewModel : RxObject, IRegisterAsSelf
     {
         /// <summary>
-        /// Result is only ever awaited here: nothing in this class sets the completion source, so
-        /// Result and Completed stay pending after Continue runs.
+        /// Result is completed by Continue once the dialog has been dismissed, so callers awaiting
+        /// Result or Completed resume after the dialog closes.
         /// </summary>
         public Task<Unit> Result => _resultCompletionSource.Task;
         public Task Completed => Result;
@@ -43,6 +43,7 @@ namespace BraraRen.Mobile.Core.Screens.HealthProgram.Weight.Dialogs.WaistMeasure
         private async Task Continue(CancellationToken canceller = default)
         {
             await Dismiss();
+            _resultCompletionSource.TrySetResult(Unit.Default);
             // Disposal follows the dismiss so subscriptions stay alive while the dialog closes; if
             // Dismiss throws, Disposables is left undisposed.
             Dispose();
