@@ -396,11 +396,7 @@ public class WeightOnboardingFlowViewModel : ViewModelBase
             await NavigationService.GoBackAsync(new NavigationParameters
             {
                 {
-                    "WeightOnboardingState", new WeightOnboardingState
-                    {
-                        CurrentWeight = CurrentWeight,
-                        CurrentWaist = CurrentWaist
-                    }
+                    "WeightOnboardingState", PackState()
                 }
             }, animated: false);
         }
