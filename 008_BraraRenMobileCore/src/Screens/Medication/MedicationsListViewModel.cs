@@ -219,10 +219,10 @@ namespace BraraRen.Mobile.Core.Screens.Medication
 			Device.BeginInvokeOnMainThread(() =>
 			{
 				Customers = Medications.Customers.ToDictionary(x => x.CustomerId);
-				// UserCustomer is null when no customer has the Self relationship, and the next
-				// line then throws on UserCustomer.CustomerId.
+				// UserCustomer is null when no customer has the Self relationship, and then every
+				// medication counts as belonging to another customer.
 				UserCustomer = Customers.FirstOrDefault(x => x.Value.RelationshipKind == CustomerRelationshipKind.Self).Value;
-				NeedsGrouping = Medications.Medications.Any(x => x.CustomerId != UserCustomer.CustomerId);
+				NeedsGrouping = Medications.Medications.Any(x => x.CustomerId != UserCustomer?.CustomerId);
 				MergeMedications(Medications.Medications);
 			});
 		}
