@@ -82,7 +82,13 @@ public class MakeBookingViewModel : ViewModelBase
 
         // SuccessfulBookingRegex is only set by InitializeAsync, so a navigation before that has
         // run has no pattern to match against.
-        var match = SuccessfulBookingRegex.Match(e.Url);
+        var regex = SuccessfulBookingRegex;
+        if (regex == null)
+        {
+            return;
+        }
+
+        var match = regex.Match(e.Url);
         if (match.Success)
         {
             await HandleSuccessfulBooking(e, match);
