@@ -275,16 +275,15 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
             // Failures are shown 0.2 s after they settle, while passes are shown immediately.
             var grace = TimeSpan.FromSeconds(0.2);
 
-            // Blank names are filtered out, so clearing the field keeps its last state instead of
-            // failing. A one-character name such as "A" fails after the grace delay, while a
-            // passing result is applied at once.
-            this.WhenAnyValue(x => x.GivenName).Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => x.Length < 2)
+            // Blank names fail; only the initial null is skipped. A one-character name such as
+            // "A" fails after the grace delay, while a passing result is applied at once.
+            this.WhenAnyValue(x => x.GivenName).Where(x => x != null)
+                .Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x => GivenNameValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 
-            this.WhenAnyValue(x => x.Surname).Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => x.Length < 2)
+            this.WhenAnyValue(x => x.Surname).Where(x => x != null)
+                .Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x => SurnameNameValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 

@@ -124,19 +124,19 @@ namespace BraraRen.Mobile.Core.Screens.More.Dependants.Dependants
                 RemoveCommand.ThrownExceptions.Subscribe(x => { IsUpdating = false; });
                 var grace = TimeSpan.FromSeconds(0.2);
 
-                // Blank input is filtered out, so clearing the field keeps the last validation
-                // state. A failing result is held back for 0.2 s, while a passing one applies at
+                // Blank input fails validation; only the initial null is skipped. A failing result
+                // is held back for 0.2 s, while a passing one applies at
                 // once. For example, "A" shows an error after 0.2 s, and "Al" clears it
                 // immediately.
                 this.WhenAnyValue(x => x.GivenName)
-                    .Where(x => !string.IsNullOrWhiteSpace(x))
-                    .Select(x => x.Length < 2)
+                    .Where(x => x != null)
+                    .Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                     .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                     .Subscribe(x => GivenNameValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 
                 this.WhenAnyValue(x => x.Surname)
-                    .Where(x => !string.IsNullOrWhiteSpace(x))
-                    .Select(x => x.Length < 2)
+                    .Where(x => x != null)
+                    .Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                     .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                     .Subscribe(x => SurnameNameValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 
