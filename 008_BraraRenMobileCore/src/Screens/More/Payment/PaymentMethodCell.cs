@@ -103,7 +103,7 @@ namespace BraraRen.Mobile.Core.Screens.More.Payment
 					.Row(2).Column(1, 3)
 					.Bind(".", BindingMode.OneWay,
 							convert: (CustomerPaymentMethodDTO pm) =>
-								pm?.Data.StoreName)
+								pm?.Data?.StoreName)
 			});
 		}
 
