@@ -404,8 +404,9 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
                                     .Column(0)
                                     .ColumnSpan(2)
                             }
-                        }.Assign(out FormContentView)
+                        }
                     }
+                    .Assign(out FormContentView)
                     .Row(0),
 
                     new ContentView
