@@ -427,8 +427,7 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
         /// <summary>
         /// The account is saved before the profile is refetched, so the cache holds the new values.
         /// The current order's contact details are updated after that, since they come from the
-        /// saved defaults. IsUpdating is reset only when every step succeeds; an exception leaves
-        /// it true.
+        /// saved defaults. IsUpdating is reset whether or not every step succeeds.
         /// </summary>
         public async Task Save(CancellationToken canceller)
         {
@@ -437,6 +436,8 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
             if (!CanSave) return;
 
             IsUpdating = true;
+            try
+            {
             await UserService.UpdateAccount(new UpdateAccountRequestDTO
             {
                 Account = new UpdateAccountPayloadDTO()
@@ -457,7 +458,11 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
             await UserService.FetchUserProfile(false, canceller);
             await UpdateCurrentOrderDetails();
             await NavigationService.GoBackAsync();
-            IsUpdating = false;
+            }
+            finally
+            {
+                IsUpdating = false;
+            }
         }
 
         /// <summary>
