@@ -94,12 +94,12 @@ namespace BraraRen.Mobile.Core.Screens.Offers
 						// The timer callback runs on a thread-pool thread, not the UI thread, and
 						// fires once after fifteen seconds because the period is infinite.
 						// Completed offers are acted on automatically; anything else, including a
-						// missing Data, is dismissed. Exceptions are swallowed here because
+						// missing Data, is closed as by its close button. Exceptions are swallowed here because
 						// nothing catches them on a timer thread.
 						if (ViewModel.Data?.State == "completed")
-							ViewModel.ActionCommand.Execute();
+							ViewModel.ActionCommand.Execute().Subscribe(_ => { }, _ => { });
 						else
-							ViewModel.DismissCommand.Execute();
+							ViewModel.CloseCommand.Execute().Subscribe(_ => { }, _ => { });
 					}
 					catch
 					{
