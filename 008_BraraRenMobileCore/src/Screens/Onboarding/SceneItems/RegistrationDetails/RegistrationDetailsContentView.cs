@@ -150,6 +150,10 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.RegistrationDetails
                         .FillExpandHorizontal()
                         .Row(rower.Next()).ColumnSpan(2),
                     
+                    //Date of birth
+                    GetDateOfBirthView()
+                        .Row(rower.Next()).ColumnSpan(2),
+                    
                     //Gender
                     GetGenderView()
                         .Row(rower.Next()).Column(0).ColumnSpan(2),
