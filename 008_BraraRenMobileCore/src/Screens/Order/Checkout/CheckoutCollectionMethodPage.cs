@@ -291,14 +291,15 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 								new BoxView { }.Height (10).Row (rower.Next ()).Assign (out BottomSpacerView),
 							}
 						}.AutoStackRows ()
-					}.FillExpand ().Assign (out MainScrollView).Row (CheckoutUpsellGridRow.Content, CheckoutUpsellGridRow.Summary)
-				.Bind (View.MarginProperty, "SummaryView.Height", BindingMode.OneWay, convert: (double h) => new Thickness (0, 0, 0, h), source: this),
+					}.FillExpand ().Assign (out MainScrollView).Row (CheckoutUpsellGridRow.Content, CheckoutUpsellGridRow.Summary),
 
 				OrderTotalsView.GetExpandedBackgroundView ().RowSpan (2).Assign (out SummaryViewExpandedBackground),
 
 				new OrderTotalsView (false, SummaryViewExpandedBackground, true) { BindingContext = ViewModel, Expander = { ExpandAnimationLength = 0 }, ActionButton = { Text = "Continue", Command = ViewModel.ContinueCommand } }.Row (CheckoutUpsellGridRow.Summary).Bottom().Assign (out SummaryView)
 			}
 		};
+
+			MainScrollView.Bind (View.MarginProperty, "Height", BindingMode.OneWay, convert: (double h) => new Thickness (0, 0, 0, h), source: SummaryView);
 		}
 
 		/// <summary>
