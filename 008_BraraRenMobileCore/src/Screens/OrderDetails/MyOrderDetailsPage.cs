@@ -116,10 +116,11 @@ namespace BraraRen.Mobile.Core.Screens.OrderDetails
                     OrderFooterView.FadeTo(1, 250);
                 }).DisposeWith(ViewModel.Disposables);
             
-            // SelectMany starts a new OnState for each state without cancelling the one still
-            // running. Quick state changes can therefore overlap their fades.
+            // Concat starts each state's fades only after the previous state's fades have finished.
+            var mainThread = SynchronizationContext.Current;
             this.WhenAnyValue(x => x.ViewModel.State)
-                .SelectMany(OnState)
+                .Select(state => Observable.FromAsync(() => OnState(state)).ObserveOn(mainThread))
+                .Concat()
                 .Subscribe()
                 .DisposeWith(Disposables);
         }

@@ -44,7 +44,8 @@ public class ScreenStateManager<TData>
                 ? TimeSpan.Zero
                 : TimeSpan.FromMilliseconds(200))
             .ObserveOn(SynchronizationContext.Current)
-            .SelectMany(async x => await OnState(x))
+            .Select(x => Observable.FromAsync(() => OnState(x)).ObserveOn(SynchronizationContext.Current))
+            .Concat()
             .Subscribe()
             .DisposeWith(disposables);
 

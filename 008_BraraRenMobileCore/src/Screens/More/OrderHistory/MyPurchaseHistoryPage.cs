@@ -42,11 +42,12 @@ namespace BraraRen.Mobile.Core.Screens.More.OrderHistory
 
         private void SetBindings()
         {
-            // SelectMany runs each state's fade animation as it arrives; a later state can start
-            // before an earlier one's fades finish.
+            // Concat starts each state's fades only after the previous state's fades have finished.
+            var mainThread = SynchronizationContext.Current;
             this
                 .WhenAnyValue(x => x.ViewModel.State)
-                .SelectMany(OnState)
+                .Select(state => Observable.FromAsync(() => OnState(state)).ObserveOn(mainThread))
+                .Concat()
                 .Subscribe()
                 .DisposeWith(Disposables);
 

@@ -44,9 +44,9 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 
         private void SetBindings()
         {
-            // Each state change runs its fade sequence on the UI context; SelectMany lets
-            // overlapping transitions run without waiting for earlier ones.
-            ViewModel.WhenAnyValue(x => x.State).ObserveOn(SynchronizationContext.Current).SelectMany(OnState).Subscribe().DisposeWith(Disposables);
+            // Each state change runs its fade sequence on the UI context; Concat starts each
+            // transition only after the previous one has finished.
+            ViewModel.WhenAnyValue(x => x.State).ObserveOn(SynchronizationContext.Current).Select(state => Observable.FromAsync(() => OnState(state)).ObserveOn(SynchronizationContext.Current)).Concat().Subscribe().DisposeWith(Disposables);
             ViewModel.WhenAnyValue(x => x.Suggestions).ObserveOn(SynchronizationContext.Current).Subscribe(SetSuggestions);
         }
 
