@@ -111,18 +111,18 @@ namespace BraraRen.Mobile.Core.Screens.ActiveScriptList
             // This is the delay applied only to failing results in the validators below.
             var grace = TimeSpan.FromSeconds(0.2);
 
-            // Empty or whitespace input is filtered out, so clearing the field keeps the last
-            // state instead of reverting. A failing result is held back by the 0.2 s grace so the
+            // Empty or whitespace input before the first entry is skipped; after that, clearing
+            // the field fails. A failing result is held back by the 0.2 s grace so the
             // error does not flash while the user types; a passing result is applied at once.
             this.WhenAnyValue(x => x.GivenName)
-                .Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => x.Length < 2)
+                .SkipWhile(string.IsNullOrWhiteSpace)
+                .Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                 .ThrottleToUI<bool>(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x => GivenNameValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 
             this.WhenAnyValue(x => x.Surname)
-                .Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => x.Length < 2)
+                .SkipWhile(string.IsNullOrWhiteSpace)
+                .Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                 .ThrottleToUI<bool>(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x => SurnameNameValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 
@@ -136,8 +136,8 @@ namespace BraraRen.Mobile.Core.Screens.ActiveScriptList
             // This uses the same grace rule as the name fields. For example, "ABC-1234" passes,
             // while "AB-123" and "ABC-12345" fail.
             this.WhenAnyValue(x => x.ActivationCode)
-                .Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => !_activationCodeValidator.Value.IsMatch(x))
+                .SkipWhile(string.IsNullOrWhiteSpace)
+                .Select(x => string.IsNullOrWhiteSpace(x) || !_activationCodeValidator.Value.IsMatch(x))
                 .ThrottleToUI<bool>(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x => ActivationCodeValidation.State = x ? ValidationState.Failed : ValidationState.Passed);
 
@@ -161,8 +161,8 @@ namespace BraraRen.Mobile.Core.Screens.ActiveScriptList
 
         /// <summary>
         /// Fields are prefilled from any earlier activation data. Missing text defaults to "",
-        /// which the validators skip, and a missing date leaves DateOfBirth null, which passes its
-        /// check.
+        /// which the validators skip until something is typed, and a missing date leaves
+        /// DateOfBirth null, which passes its check.
         /// </summary>
         public override async Task InitializeAsync(INavigationParameters parameters)
         {

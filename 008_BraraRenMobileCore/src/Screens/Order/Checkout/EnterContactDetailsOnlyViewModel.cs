@@ -144,14 +144,12 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
                 .Subscribe(x => FamilyNameValidation.State = x ? ValidationState.Passed : ValidationState.Failed);
 
             this.WhenAnyValue(x => x.Email)
-                .Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => x.IsValidEmail())
+                .Select(x => !string.IsNullOrWhiteSpace(x) && x.IsValidEmail())
                 .ThrottleToUI(x => x ? TimeSpan.Zero : grace)
                 .Subscribe(x => EmailValidation.State = x ? ValidationState.Passed : ValidationState.Failed);
 
             this.WhenAnyValue(x => x.Mobile)
-                .Where(x => !string.IsNullOrWhiteSpace(x))
-                .Select(x => _mobileRegexValidator.Value.IsMatch(x))
+                .Select(x => !string.IsNullOrWhiteSpace(x) && _mobileRegexValidator.Value.IsMatch(x))
                 .ThrottleToUI(x => x ? TimeSpan.Zero : grace)
                 .Subscribe(x => MobileValidation.State = x ? ValidationState.Passed : ValidationState.Failed);
 

@@ -99,10 +99,10 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.RegistrationDetails
 
             #region Given name field validation
             
-            // Blank values are filtered out, so clearing a field keeps its last state rather than
-            // failing. The delay selector gives failures a 0.75 s grace and passes none, so an
+            // Blanks before the first entry are skipped; after that, clearing a field fails. The
+            // delay selector gives failures a 0.75 s grace and passes none, so an
             // error appears only after typing pauses but clears at once.
-            this.WhenAnyValue(x => x.GivenName).Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => x.Length < 2)
+            this.WhenAnyValue(x => x.GivenName).SkipWhile(string.IsNullOrWhiteSpace).Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x =>
                 {
@@ -113,7 +113,7 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.RegistrationDetails
 
             #region Surname name field validation
 
-            this.WhenAnyValue(x => x.Surname).Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => x.Length < 2)
+            this.WhenAnyValue(x => x.Surname).SkipWhile(string.IsNullOrWhiteSpace).Select(x => string.IsNullOrWhiteSpace(x) || x.Length < 2)
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x =>
                 {
@@ -124,14 +124,14 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.RegistrationDetails
 
             #region Contact email field validation
 
-            this.WhenAnyValue(x => x.Email).Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => !x.IsValidEmail())
+            this.WhenAnyValue(x => x.Email).SkipWhile(string.IsNullOrWhiteSpace).Select(x => string.IsNullOrWhiteSpace(x) || !x.IsValidEmail())
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x =>
                 {
                     EmailValidation.State = x ? ValidationState.Failed : ValidationState.Passed;
                 });
 
-            this.WhenAnyValue(x => x.Email).Where(x => !string.IsNullOrWhiteSpace(x)).Select(x => !x.IsValidEmail())
+            this.WhenAnyValue(x => x.Email).SkipWhile(string.IsNullOrWhiteSpace).Select(x => string.IsNullOrWhiteSpace(x) || !x.IsValidEmail())
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
                 .Subscribe(x =>
                 {
@@ -143,7 +143,8 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.RegistrationDetails
             #region Mobile number field validation
 
             // Skip(1) ignores the value present at construction. After that, an empty or
-            // whitespace number fails, unlike the other text fields, which ignore blanks.
+            // whitespace number fails, unlike the other text fields, which skip blanks until
+            // the first entry.
             this.WhenAnyValue(x => x.Mobile).Skip(1)
                 .Select(x => string.IsNullOrWhiteSpace(this.Mobile) || !string.IsNullOrWhiteSpace(this.Mobile) && !_mobileRegexValidator.Value.IsMatch(x))
                 .ThrottleToUI(x => x ? grace : TimeSpan.Zero)
