@@ -149,11 +149,11 @@ public class SetAddressViewModel : ViewModelBase
                 ContactDetailsDescription = displayText;
             });
 
-        // An address on its own is enough. Contact details alone count only for Pickup.
+        // Valid contact details are always needed. An address is also needed unless the kind is Pickup.
         // ConsignmentKind is read here but not watched, so a kind change has no effect until
         // contact validity or the address changes.
         this.WhenAnyValue(x => x.ContactDetailsValid, x => x.SelectedAddress,
-                (c,a) => (c && ConsignmentKind == OrderConsignmentKind.Pickup) || a != null)
+                (c,a) => c && (ConsignmentKind == OrderConsignmentKind.Pickup || a != null))
             .Subscribe(x => {
                 AllDetailsValid = x;
             });
