@@ -18,12 +18,12 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript.Extensions
         /// </summary>
         public static async Task<MemoryStream> TryTakePhoto(this IPhotoScriptViewModel vm, PhotoScriptTiming timing)
         {
-            // The emulator has no real camera, so it falls back to picking from the library.
-            var isEmulator = vm.DeviceInfo.Model == "x86_64";
-            var mediaCaptureSupported = vm.MediaPicker.IsCaptureSupported;
-
             try
             {
+                // The emulator has no real camera, so it falls back to picking from the library.
+                var isEmulator = vm.DeviceInfo.Model == "x86_64";
+                var mediaCaptureSupported = vm.MediaPicker.IsCaptureSupported;
+
                 FileResult result;
                 if (!isEmulator && mediaCaptureSupported)
                 {
@@ -92,6 +92,13 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript.Extensions
             catch (Exception ex)
             {
                 SentrySdk.CaptureEvent(new SentryEvent(ex){Level = SentryLevel.Warning});
+                try
+                {
+                    AiForms.Dialogs.Loading.Instance.Hide();
+                }
+                catch (Exception)
+                {
+                }
                 await vm.DialogService.DisplayNativeAlertAsync("Something went wrong!", "Please try again later.", "Ok");
             }
 
