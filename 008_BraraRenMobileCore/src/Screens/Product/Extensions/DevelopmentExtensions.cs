@@ -27,7 +27,7 @@ public static class DevelopmentExtensions
                 .Bind(VisualElement.IsVisibleProperty, nameof(ICartHeaderViewModel.FixedCustomer), convert: (CustomerStubDTO customer) => customer is not null)
                 .Padding(5)
                 .Margin(20)
-                .Row(0, ((Grid)v).RowDefinitions.Count)
+                .Row(0, Math.Max(1, ((Grid)v).RowDefinitions.Count))
                 .Bind(Label.TextProperty, nameof(ICartHeaderViewModel.FixedCustomer), convert: (CustomerStubDTO customer) => $"Shopping for {customer?.GivenName ?? "null"} / {customer?.CustomerId} ")
                 .Do(x => configure?.Invoke(x))
         );
