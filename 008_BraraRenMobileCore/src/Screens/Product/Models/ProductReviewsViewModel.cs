@@ -177,8 +177,8 @@ namespace BraraRen.Mobile.Core.Screens.Product.Models
         {
             return (property, direction) switch
             {
-                ("date", "asc") => "Newest First",
-                ("date", "desc") => "Oldest First",
+                ("date", "asc") => "Oldest First",
+                ("date", "desc") => "Newest First",
                 ("rating", "asc") => "Rating - Low to High",
                 ("rating", "desc") => "Rating - High to Low",
                 _ => $"{property.Humanize(LetterCasing.Title)} - {direction.Humanize(LetterCasing.Title)}",
