@@ -56,7 +56,7 @@ namespace BraraRen.Mobile.Core.Screens.Product.Models
                     // A null MaxQuantity means no increment, since the comparison is false for
                     // null.
                     CanIncrement = state.Quantity < state.MaxQuantity && state.MaxQuantity != null;
-                });
+                }, ex => SentrySdk.CaptureException(ex));
         }
 
         public CompositeDisposable Disposables { get; } = new CompositeDisposable();
