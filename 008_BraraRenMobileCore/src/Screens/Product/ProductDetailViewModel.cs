@@ -150,7 +150,7 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
     // Refetch product when the store changes.
     this.WhenAnyValue(x => x.OrderService.CurrentOrder.Store)
       .DistinctUntilChanged(x => x?.StoreId)
-      .Where(x => Product != null && x.StoreId != StoreId)
+      .Where(x => Product != null && x != null && x.StoreId != StoreId)
       .ObserveOn(SynchronizationContext.Current!)
       .Subscribe((async x =>
       {
