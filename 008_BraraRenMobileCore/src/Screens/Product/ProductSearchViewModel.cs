@@ -205,6 +205,7 @@ namespace BraraRen.Mobile.Core.Screens.Product
           (x, _) => x)
         .Where(x => x != SelectedProductCategory?.CategoryName)
         .Throttle(TimeSpan.FromSeconds(.25))
+        .ObserveOn(SynchronizationContext.Current)
         .Select(x => SearchProductsCommand.Execute(x))
         .Switch()
         .ObserveOn(SynchronizationContext.Current)
