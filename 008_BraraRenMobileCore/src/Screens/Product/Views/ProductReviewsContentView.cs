@@ -158,7 +158,7 @@ namespace BraraRen.Mobile.Core.Screens.Product.Views
                                             .Bind(
                                                 Label.TextProperty,
                                                 "ReviewAuthor",
-                                                convert: (string name) => name?.Substring(0, 1)?.ToUpper())
+                                                convert: (string name) => string.IsNullOrEmpty(name) ? null : name.Substring(0, 1).ToUpper())
                                         }
                                         .Column(0)
                                         .Top()
@@ -355,7 +355,7 @@ namespace BraraRen.Mobile.Core.Screens.Product.Views
                             .Bind(
                                 Label.TextProperty,
                                 "ReviewAuthor",
-                                convert: (string name) => name?.Substring(0, 1)?.ToUpper())
+                                convert: (string name) => string.IsNullOrEmpty(name) ? null : name.Substring(0, 1).ToUpper())
                         }
                         .Column(0)
                         .Top()
