@@ -75,8 +75,9 @@ public class MyRewardsPage : SelrefenDetailPage<MyRewardsViewModel>, IScreenStat
                 HeaderGrid.FadeTo(x ? 0 : 1);
                 // The last label in the bar is the hidden "Not Setup" option, so this depends on
                 // the order of children in RewardsModeSelector. The first subscription fires on
-                // every Mode value, so this call also runs for non-NotSetup modes.
-                ChangeSelectionOnTap(RewardsModeSelectorBar.Children.OfType<Label>().Last(), RewardsScreenMode.NotSetup);
+                // every Mode value, but this call runs only for NotSetup.
+                if (x)
+                    ChangeSelectionOnTap(RewardsModeSelectorBar.Children.OfType<Label>().Last(), RewardsScreenMode.NotSetup);
             });
 
         this.WhenAnyValue(x => x.ViewModel.Mode)
