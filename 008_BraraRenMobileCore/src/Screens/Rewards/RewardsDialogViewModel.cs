@@ -99,12 +99,12 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
         /// </summary>
         public override bool CanCloseDialog() => CanCloseInternal;
 
-        public override void OnDialogOpened(IDialogParameters parameters)
+        public override async void OnDialogOpened(IDialogParameters parameters)
         {
             base.OnDialogOpened(parameters);
 
             //Fetch it from the API so we are sure to have it, cue tears
-            RewardsSummary = Task.Run(async () => await RewardsService.GetCachedRewardsSummary()).Result;
+            RewardsSummary = await RewardsService.GetCachedRewardsSummary();
 
             //Prefill text boxes so dumb unimaginative people can skip typing
             var mode = parameters.GetValue<RewardsDialogMode>("Mode");
@@ -144,7 +144,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                 }
                 else if (rewards.RewardsSummary.Verified)
                 {
-                    Successful(response.Summary);
+                    Successful(rewards.RewardsSummary);
                 }
 
             }
