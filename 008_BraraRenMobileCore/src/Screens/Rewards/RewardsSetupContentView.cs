@@ -1,4 +1,5 @@
 using System.Reactive;
+using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,6 +31,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
         public Button LinkRewardsNumberButton;
         public Button ResendCodeButton;
         public Button VerifyCodeButton;
+        private readonly CompositeDisposable _bindings = new CompositeDisposable();
 
         public RewardsSetupContentView(MyRewardsViewModel viewModel, IStyles styles) : base(viewModel, styles)
         {
@@ -144,18 +146,19 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
         }
 
         /// <summary>
-        /// Each call adds new subscriptions without disposing the earlier ones, and it runs on
-        /// every setup-mode rebuild. Every handler therefore null-checks the control fields it
+        /// Each call disposes the previous call's subscriptions before adding new ones, and it runs
+        /// on every setup-mode rebuild. Every handler null-checks the control fields it
         /// uses.
         /// </summary>
         private void SetBindings()
         {
+            _bindings.Clear();
             // While the countdown is above zero, the resend button is disabled and shows the
             // seconds left, for example "Resend Code (42)". At zero or below it becomes Secondary
             // with its plain label again.
             this.WhenAnyValue(x => x.ViewModel.SecondsUntilCanResendCode).Subscribe(x =>
                 ResendCodeButton?.SetState(new SelrefenButtonState(x <= 0 ? SelrefenButtonStyle.Secondary : SelrefenButtonStyle.Disabled,
-                    x <= 0 ? "Resend Code" : $"Resend Code ({x})")).FireAndForgetSafeAsync());
+                    x <= 0 ? "Resend Code" : $"Resend Code ({x})")).FireAndForgetSafeAsync()).DisposeWith(_bindings);
 
             // Mode is included only to re-trigger the update. The button keeps whatever text it
             // already has and changes only its enabled or disabled style.
@@ -166,11 +169,11 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                             x.Item1 ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled,
                             LinkRewardsNumberButton.Text))
                         .FireAndForgetSafeAsync();
-            });
+            }).DisposeWith(_bindings);
             this.WhenAnyValue(x => x.ViewModel.CanTryVerifyRewardsCode).Subscribe(x =>
                 VerifyCodeButton?.SetState(new SelrefenButtonState(x ? SelrefenButtonStyle.Primary : SelrefenButtonStyle.Disabled,
                         "Verify Code"))
-                    ?.FireAndForgetSafeAsync());
+                    ?.FireAndForgetSafeAsync()).DisposeWith(_bindings);
             // Skip(1) drops the first value, so the initial state shows no error before the user
             // has typed anything.
             this.WhenAnyValue(x => x.ViewModel.RewardsValidation.State).Skip(1)
@@ -178,24 +181,24 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                 {
                     if (RewardsNumberEntry != null)
                         RewardsNumberEntry.ValidationMessage = x ? ViewModel.RewardsValidation.Description : null;
-                });
+                }).DisposeWith(_bindings);
             this.WhenAnyValue(x => x.ViewModel.RewardsValidation.State).Skip(1)
                 .Select(x => x == ValidationState.Failed).Subscribe(x =>
                 {
                     if (RewardsNumberEntry != null)
                         RewardsNumberEntry.ValidationMessage = x ? ViewModel.RewardsValidation.Description : null;
-                });
+                }).DisposeWith(_bindings);
             this.WhenAnyValue(x => x.ViewModel.VerificationMessageIsError).Subscribe(x =>
             {
                 if (VerificationCodeEntry != null)
                     VerificationCodeEntry.ValidationView.Colour =
                         x ? Styles.AppColours.SELREFENRed : Styles.AppColours.Accent;
-            });
+            }).DisposeWith(_bindings);
             this.WhenAnyValue(x => x.ViewModel.VerificationCodeMessage).Subscribe(x =>
             {
                 if (VerificationCodeEntry != null)
                     VerificationCodeEntry.ValidationMessage = x;
-            });
+            }).DisposeWith(_bindings);
             // After a verification message arrives, the code entry is refocused once the 0.25 s
             // throttle has passed and all its text is selected. This lets a rejected code be typed
             // over straight away.
@@ -209,14 +212,14 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                     VerificationCodeEntry.Entry.Focus();
                     VerificationCodeEntry.Entry.CursorPosition = 0;
                     VerificationCodeEntry.Entry.SelectionLength = VerificationCodeEntry.Entry.Text?.Length ?? 0;
-                });
+                }).DisposeWith(_bindings);
             // Once the rewards number passes validation, the keyboard is dismissed.
             this
                 .WhenAnyValue(x => x.ViewModel.RewardsValidation.State)
                 .Where(x => x == ValidationState.Passed).Subscribe(x =>
                 {
                     RewardsNumberEntry?.Entry.Unfocus();
-                });
+                }).DisposeWith(_bindings);
             // The throttle lets the rebuild settle before the title and description change with a
             // transition, instead of the new text being set directly.
             this.WhenAnyValue(x => x.ViewModel.SetupMode).ThrottleToUI(_ => TimeSpan.FromSeconds(0.25)).ObserveOn(SynchronizationContext.Current).Subscribe(async x =>
@@ -227,7 +230,7 @@ namespace BraraRen.Mobile.Core.Screens.Rewards
                     (TitleLabel, title),
                     (DescriptionLabel, description)
                 }.TransitionChangedLabels().FireAndForgetSafeAsync();
-            });
+            }).DisposeWith(_bindings);
         }
 
         /// <summary>
