@@ -91,6 +91,16 @@ public class FreeTextItemDefinition
 
             var requirement = Requirements.FirstOrDefault(x => x.Identifier == nameof(IsEmail));
 
+            if (!value)
+            {
+                if (requirement != null)
+                {
+                    Requirements.Remove(requirement);
+                }
+
+                return;
+            }
+
             // The answer is trimmed before the email check; null fails.
             var newRequirement = requirement ?? new TextValidationDefinition(nameof(IsEmail))
             {
