@@ -5,6 +5,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using System.Threading.Tasks;
 using DryIoc;
 using BraraRen.Mobile.Core.Controls;
@@ -68,10 +69,12 @@ public class SceneRunnerPage : BasePage<SceneRunnerViewModel>, IExternalProceedB
 
     private void SetBindings()
     {
+        var mainThread = SynchronizationContext.Current;
         this
             .WhenAnyValue(x => x.ViewModel.CurrentItem)
             .WhereNotNull()
-            .SelectMany(OnNextItem)
+            .Select(x => Observable.FromAsync(() => OnNextItem(x)).ObserveOn(mainThread))
+            .Concat()
             .Subscribe()
             .DisposeWith(ViewModel!.Disposables);
             
@@ -99,9 +102,8 @@ public class SceneRunnerPage : BasePage<SceneRunnerViewModel>, IExternalProceedB
     }
 
     /// <summary>
-    /// Runs for every non-null CurrentItem. Because SelectMany does not wait for an earlier call to
-    /// finish, a step change during an animation starts a second pass that runs alongside the
-    /// first.
+    /// Runs for every non-null CurrentItem. Calls are queued, so a step change during an animation
+    /// starts its pass only after the earlier one has finished.
     /// </summary>
     public async Task<Unit> OnNextItem(SceneItemBase item)
     {
@@ -189,8 +191,8 @@ public class SceneRunnerPage : BasePage<SceneRunnerViewModel>, IExternalProceedB
             // on this step's content and item.
             this.BottomButton.Command = new Prism.Commands.DelegateCommand(async () =>
             {
-                // _currentState is whatever SetState last applied, possibly from an earlier step
-                // if this content never reported a state.
+                // _currentState is whatever SetState last applied for this step, or null if this
+                // content never reported a state.
                 if (_currentState?.Style == SelrefenButtonStyle.Disabled)
                 {
                     if (content is IControlExternalProceedButton ch)
@@ -222,6 +224,7 @@ public class SceneRunnerPage : BasePage<SceneRunnerViewModel>, IExternalProceedB
         }
 
         // Applied after the command is set. A null state leaves the button styled as before.
+        _currentState = null;
         if (content is IControlExternalProceedButton cec)
         {
             var state = cec.GetDesiredState();
