@@ -196,7 +196,7 @@ namespace BraraRen.Mobile.Core.Screens.Scripts
                                         x.ScriptGroup.Chains
                                             .SelectMany(c => c.Prescriptions)
                                             .Select(p => p.ProvidedOn ?? LocalDate.MinIsoValue)
-                                            .OrderBy(b => b)
+                                            .OrderByDescending(b => b)
                                             .FirstOrDefault())
                                     .ThenByAscending(x => x.DisplayName.ToLowerInvariant()),
                                 _ => SortExpressionComparer<ScriptGroupViewModel>.Ascending(x =>
