@@ -84,6 +84,9 @@ namespace BraraRen.Mobile.Core.Screens.StoreLookup
 		[RelayCommand]
 		public async Task ViewStoreDetails()
 		{
+			if (SelectedStore == default)
+				return;
+
 			// Passes both the id and the full store, so the profile page has the stub without
 			// another lookup.
 			await NavigationService.NavigateAsync("StoreProfilePage", new NavigationParameters
