@@ -436,7 +436,7 @@ namespace BraraRen.Mobile.Core.Screens.TokenLookup
             {
                 var result = await TokenLookupService.LookupToken(new LookupTokenRequestDTO()
                 {
-                    IngestionMethod = default(TokenIngestionMethod),
+                    IngestionMethod = IngestionMethod,
                     TokenOrUri = Token
                 });
                 this.TokenLookupResponse = result.Response;
