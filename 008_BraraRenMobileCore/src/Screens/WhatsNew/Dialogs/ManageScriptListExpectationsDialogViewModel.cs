@@ -37,8 +37,12 @@ namespace BraraRen.Mobile.Core.Screens.WhatsNew.Dialogs
 
         public ManageScriptListExpectationsDialogViewModel()
         {
-            // With no Dismiss set, the close button does nothing.
-            DismissCommand = ReactiveCommand.CreateFromTask(() => Dismiss?.Invoke() ?? Task.CompletedTask);
+            // With no Dismiss set, the close button only completes Result.
+            DismissCommand = ReactiveCommand.CreateFromTask(async () =>
+            {
+                await (Dismiss?.Invoke() ?? Task.CompletedTask);
+                _resultCompletionSource.TrySetResult(Unit.Default);
+            });
             DismissCommand.WithGlobalExceptionHandler();
             ContinueCommand = ReactiveCommand.CreateFromTask(Continue);
             ContinueCommand.WithGlobalExceptionHandler();
@@ -53,6 +57,7 @@ namespace BraraRen.Mobile.Core.Screens.WhatsNew.Dialogs
                 
             if (ShowScripts != null)
                 await ShowScripts();
+            _resultCompletionSource.TrySetResult(Unit.Default);
             // Disposables are released only on the Continue path, not when closed through the
             // close button.
             Dispose();
