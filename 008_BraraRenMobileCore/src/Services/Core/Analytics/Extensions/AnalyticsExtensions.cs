@@ -14,7 +14,7 @@ namespace BraraRen.Mobile.Core.Services.Core.Analytics.Extensions
         private static readonly Dictionary<Type, List<System.Reflection.PropertyInfo>> _typeCache = new();
 
         public static void LogEvent(this IAnalyticsService analyticsService, string eventKey, Dictionary<string, string> eventData) =>
-            LogEvent(analyticsService, eventKey, eventData.ToImmutableDictionary());
+            analyticsService.LogEvent(eventKey, eventData.ToImmutableDictionary(x => x.Key, x => (object)x.Value));
 
         public static void Identify(this IAnalyticsService analyticsService, Dictionary<string, object> properties) =>
             analyticsService.Identify(properties.ToImmutableDictionary());
