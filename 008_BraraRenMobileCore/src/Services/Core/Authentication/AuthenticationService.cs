@@ -154,12 +154,12 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication
             catch (Exception e)
             {
                 // Exceptions, cancellation included, are swallowed and reported as an unsuccessful
-                // login; the cleanup logout gets the same token and can throw if it was already
-                // cancelled.
+                // login; the cleanup logout runs without the token so that cancellation cannot
+                // stop it.
                 SentrySdk.CaptureException(e);
                 Logger.Error(e, "Failed to login");
 
-                await Logout(new LogoutRequest(false), canceller);
+                await Logout(new LogoutRequest(false), CancellationToken.None);
                 return new LoginResponse(false);
             }
         }
