@@ -11,6 +11,7 @@ using BraraRen.Mobile.Core.Screens.Abstractions.Page;
 using BraraRen.Mobile.Core.Screens.Abstractions.ViewModel;
 using BraraRen.Mobile.Core.Style;
 using NodaTime;
+using NodaTime.Text;
 using Prism.Navigation;
 using Prism.Services;
 using Serilog;
@@ -252,6 +253,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                                     new StandardEntry
                                     {
                                         Placeholder=p.Name.ToHumanString(),
+                                        Text=LocalDatePattern.CreateWithInvariantCulture("dd/MM/yyyy").Format((LocalDate)value),
                                         Behaviors =
                                         {
                                             new MaskedBehavior
@@ -265,6 +267,14 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                                     {
                                         x.Focused +=(sender, args) =>
                                         {
+                                        };
+                                        x.TextChanged += (sender, args) =>
+                                        {
+                                            var result = LocalDatePattern.CreateWithInvariantCulture("dd/MM/yyyy").Parse(args.NewTextValue ?? "");
+                                            if (result.Success && p.CanWrite)
+                                            {
+                                                p.SetValue(vm, result.Value);
+                                            }
                                         };
                                     })
                                 }
