@@ -121,6 +121,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                     BackgroundColor = Color.Transparent,
                     TextColor = Styles.Instance.AppColours.Accent,
                     Text = "Go to",
+                    InputTransparent = !App.IsDevelopmentBuild,
                     Command = new AsyncCommand(this.GoToAny)
                 }
                 .Top(),
@@ -133,6 +134,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                     BackgroundColor = Color.Transparent,
                     TextColor = Styles.Instance.AppColours.Accent,
                     Text = "Pop",
+                    InputTransparent = !App.IsDevelopmentBuild,
                     Command = _viewModel?.PopCommand,
                 }
                 .Top(),
@@ -144,6 +146,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                     BackgroundColor = Color.Transparent,
                     TextColor = Styles.Instance.AppColours.Accent,
                     Text = "Back",
+                    InputTransparent = !App.IsDevelopmentBuild,
                     Command = _viewModel?.GoBackCommand,
                 }
                 .Top()
