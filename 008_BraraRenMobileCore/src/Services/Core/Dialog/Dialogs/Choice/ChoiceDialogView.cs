@@ -178,17 +178,22 @@ namespace BraraRen.Mobile.Core.Services.Core.Dialog.Dialogs.Choice
                                                     // SelectedOption changes; this subscription is
                                                     // created for every option row and disposed with the
                                                     // view model.
-                                                    var d = ViewModel.WhenAnyValue(vm => vm.SelectedOption).Subscribe(_ =>
+                                                    void UpdateMarker()
                                                     {
+                                                        var isSelected = ViewModel != null && x.BindingContext is TOption option && Equals(option, ViewModel.SelectedOption);
                                                         x.Content = new Frame
                                                         {
                                                             CornerRadius = 12,
                                                             Padding = 0,
                                                             HasShadow = false,
+                                                            BackgroundColor = isSelected ? Styles.Instance.AppColours.Accent : Color.White,
                                                             BorderColor = Styles.Instance.AppColours.Accent,
-                                                            Content = new Label { Text = "\uF00C", TextColor = Color.White, FontFamily = "fa6-regular", FontSize = 16 }.Fill().TextCenter().Fill()
+                                                            Content = new Label { IsVisible = isSelected, Text = "\uF00C", TextColor = Color.White, FontFamily = "fa6-regular", FontSize = 16 }.Fill().TextCenter().Fill()
                                                         }.Fill();
-                                                    });
+                                                    }
+
+                                                    var d = ViewModel.WhenAnyValue(vm => vm.SelectedOption).Subscribe(_ => UpdateMarker());
+                                                    x.BindingContextChanged += (_, __) => UpdateMarker();
 
                                                     // Without this the per-row subscriptions would
                                                     // outlive the dialog.
