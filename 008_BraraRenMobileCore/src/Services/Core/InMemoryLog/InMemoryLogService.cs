@@ -15,6 +15,7 @@ namespace BraraRen.Mobile.Core.Services.Core.InMemoryLog
         IInMemoryLogService
     {
         private readonly MessageTemplateTextFormatter _formatter;
+        private readonly object _logEventsLock = new object();
         public ObservableCollection<LogEvent> LogEvents { get; set; } = new();
 
         public InMemoryLogService()
@@ -32,7 +33,10 @@ namespace BraraRen.Mobile.Core.Services.Core.InMemoryLog
             }
 
             // Inserting at index 0 keeps the newest event first.
-            LogEvents.Insert(0, logEvent);
+            lock (_logEventsLock)
+            {
+                LogEvents.Insert(0, logEvent);
+            }
         }
     }
 }
