@@ -103,11 +103,11 @@ namespace BraraRen.Mobile.Core.Services.Core.LifecycleActions
                     {
                         yield return ("update-device-details",
                             () => WhenUserProfileCached(UserService,
-                                Device.InvokeOnMainThreadAsync(() => UserService.SubmitDeviceDetails(new SubmitDeviceDetailsRequest(null)))));
+                                () => Device.InvokeOnMainThreadAsync(() => UserService.SubmitDeviceDetails(new SubmitDeviceDetailsRequest(null)))));
 
                         yield return ("get-dynamic-values", () => DynamicValueService.FetchDynamicValues());
                         yield return ("upgrade-auth", () => WhenUserProfileCached(UserService,
-                            AuthenticationService.RotateKey(force: false)));
+                            () => AuthenticationService.RotateKey(force: false)));
                         // ClearBadge is synchronous, so it is wrapped in a completed task to fit
                         // the Func<Task> shape.
                         yield return ("clear-badge", () =>
@@ -150,17 +150,14 @@ namespace BraraRen.Mobile.Core.Services.Core.LifecycleActions
         }
 
         /// <summary>
-        /// Hands back the given task only when a cached user profile exists, otherwise a completed
-        /// task. The returned inner task is not awaited here.
+        /// Starts and awaits the given action only when a cached user profile exists.
         /// </summary>
-        internal static async Task<Task> WhenUserProfileCached(IUserService userService, Task task)
+        internal static async Task WhenUserProfileCached(IUserService userService, Func<Task> action)
         {
             if (await userService.GetCachedUserProfile() != null)
             {
-                return task;
+                await action();
             }
-
-            return Task.CompletedTask;
         }
     }
 }
