@@ -40,9 +40,10 @@ namespace BraraRen.Mobile.Core.Services.Navigation
         {
             try
             {
-                // A null useModalNavigation is treated as non-modal for this lookup only, and the
-                // base call still receives the original value.
-                var backTarget = PageUtilities.GetOnNavigatedToTarget(this.GetCurrentPage(), this._applicationProvider.MainPage, useModalNavigation ?? false);
+                // A null useModalNavigation is resolved from the current page for this lookup only,
+                // and the base call still receives the original value.
+                var currentPage = this.GetCurrentPage();
+                var backTarget = PageUtilities.GetOnNavigatedToTarget(currentPage, this._applicationProvider.MainPage, ResolveModalGoBack(currentPage, useModalNavigation));
                 if (backTarget != null)
                 {
                     if (backTarget.BindingContext is IEarlyModalPopListener listener)
@@ -56,6 +57,22 @@ namespace BraraRen.Mobile.Core.Services.Navigation
             }
 
             return await base.GoBackInternal(parameters, useModalNavigation, animated);
+        }
+
+        private static bool ResolveModalGoBack(Page currentPage, bool? useModalNavigation)
+        {
+            if (useModalNavigation.HasValue)
+            {
+                return useModalNavigation.Value;
+            }
+
+            var navPage = currentPage as NavigationPage ?? currentPage?.Parent as NavigationPage;
+            if (navPage == null)
+            {
+                return true;
+            }
+
+            return navPage.CurrentPage == navPage.RootPage && navPage.Navigation.ModalStack.Count > 0;
         }
 
         protected override Task<INavigationResult> NavigateInternal(
