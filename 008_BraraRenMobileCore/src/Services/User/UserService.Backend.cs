@@ -198,11 +198,14 @@ namespace BraraRen.Mobile.Core.Services.User
 
         /// <summary>
         /// Uses the email from the cached profile as the username. If no profile has been cached
-        /// yet, userProfile is null and dereferencing it throws. The cancellation token is not
+        /// yet, false is returned. The cancellation token is not
         /// passed to the request.
         /// </summary>
         public async Task<bool> RequestChangeUsername(CancellationToken canceller) {
             var userProfile = await GetCachedUserProfile();
+            if (userProfile is null) {
+                return false;
+            }
             var result = await LocalUserAccountApi.RequestChangeUsername(new RequestUserAccountAction {
                 Username = userProfile.Email
             });
@@ -212,10 +215,13 @@ namespace BraraRen.Mobile.Core.Services.User
         }
 
         /// <summary>
-        /// Same precondition as RequestChangeUsername: a profile must already be cached.
+        /// Same as RequestChangeUsername: false is returned if no profile is cached.
         /// </summary>
         public async Task<bool> RequestChangePassword(CancellationToken canceller) {
             var userProfile = await GetCachedUserProfile();
+            if (userProfile is null) {
+                return false;
+            }
             var result = await LocalUserAccountApi.RequestChangePassword(new RequestUserAccountAction {
                 Username = userProfile.Email
             });
@@ -268,10 +274,13 @@ namespace BraraRen.Mobile.Core.Services.User
 
         /// <summary>
         /// Only dependants with a non-blank NDSS number are returned. This needs a cached profile;
-        /// with no profile, the null dereference throws.
+        /// with no profile, an empty list is returned.
         /// </summary>
         public async Task<List<CustomerStubDTO>> GetCustomersWithNdssNumbers() {
             var userProfile = await GetCachedUserProfile();
+            if (userProfile is null) {
+                return new List<CustomerStubDTO>();
+            }
             return userProfile.Customers.Where(x => !string.IsNullOrWhiteSpace(x.NdssNumber)).ToList();
         }
 
