@@ -29,6 +29,14 @@ public class PrescriptionSourceJsonConverterTests
     }
 
     [Fact]
+    public void A_name_inside_a_nested_object_is_passed_over()
+    {
+        var json = Json("""{ "extra": { "name": "pharmacy" }, "value": "v", "asl_id": "a7", "name": "asl" }""");
+
+        Assert.Equal("a7", Assert.IsType<Shopping.AslPrescriptionSource>(JsonSerializer.Deserialize<Shopping.Prescription>(json)!.Source).AslId);
+    }
+
+    [Fact]
     public void A_source_without_a_name_is_rejected()
     {
         var json = Json("""{ "value": "v" }""");

@@ -25,11 +25,12 @@ public class PrescriptionSourceJsonConverter : JsonConverter<IPrescriptionSource
         {
             // Reaching the end of the object means no "name" key exists, so the kind cannot be
             // chosen.
-            if (lookahead.TokenType == JsonTokenType.EndObject)
+            if (lookahead.TokenType == JsonTokenType.EndObject && lookahead.CurrentDepth == reader.CurrentDepth)
                 throw new JsonException();
-            // This also matches a "name" key inside a nested object, since the scan does not track
-            // depth.
+            // Only a "name" key directly inside this object counts; nested objects are passed
+            // over by depth.
             if (lookahead.TokenType == JsonTokenType.PropertyName &&
+                lookahead.CurrentDepth == reader.CurrentDepth + 1 &&
                 lookahead.GetString() == "name")
             {
                 lookahead.Read();
