@@ -1,7 +1,10 @@
 using NodaTime;
 using ShoppingApi.Shared.DTO.Prescriptions.Converters;
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
 using System.Text.Json.Serialization;
 
 namespace ShoppingApi.Shared.DTO.Prescriptions;
@@ -215,14 +218,55 @@ public record Prescription
     /// FollowedByPrescriptionId and must be rebuilt by the caller.
     /// </summary>
     [JsonIgnore]
-    public Prescription? FollowedBy { get; set; }
+    public Prescription? FollowedBy { get => _followedBy?.Target; set => _followedBy = value is null ? null : new Link(value); }
+
+    private Link? _followedBy;
 
     /// <summary>
     /// Same as FollowedBy: only PrecededByPrescriptionId is written to JSON, and this object link
     /// is lost on deserialization.
     /// </summary>
     [JsonIgnore]
-    public Prescription? PrecededBy { get; set; }
+    public Prescription? PrecededBy { get => _precededBy?.Target; set => _precededBy = value is null ? null : new Link(value); }
+
+    private Link? _precededBy;
+
+    [ThreadStatic]
+    private static HashSet<Prescription>? _printing;
+
+    public override string ToString()
+    {
+        _printing ??= new HashSet<Prescription>(ReferenceEqualityComparer.Instance);
+        if (!_printing.Add(this))
+            return $"{GetType().Name} {{ {nameof(PrescriptionId)} = {PrescriptionId} }}";
+        try
+        {
+            var builder = new StringBuilder();
+            builder.Append(GetType().Name).Append(" { ");
+            if (PrintMembers(builder))
+                builder.Append(' ');
+            builder.Append('}');
+            return builder.ToString();
+        }
+        finally
+        {
+            _printing.Remove(this);
+        }
+    }
+
+    /// <summary>
+    /// Holds a linked prescription so record equality and hashing compare the link by instance.
+    /// </summary>
+    private sealed class Link
+    {
+        public Link(Prescription target) => Target = target;
+
+        public Prescription Target { get; }
+
+        public override bool Equals(object? obj) => obj is Link other && ReferenceEquals(Target, other.Target);
+
+        public override int GetHashCode() => RuntimeHelpers.GetHashCode(Target);
+    }
 }
 
 /// <summary>
