@@ -37,7 +37,7 @@ public record StoreProductSummaryDTO : ProductSummaryDTO
     public decimal PriceExcludingTax
     {
         // Price is tax-inclusive and tax is one eleventh of it, e.g. 110 gives 110 - 10 = 100.
-        get => this.Extensions.IsTaxable ? Price - Price / 11 : Price;
+        get => this.Extensions?.IsTaxable == true ? Price - Price / 11 : Price;
     }
 
     [JsonPropertyName("price_including_tax")]
@@ -84,7 +84,7 @@ public record StoreProductSummaryDTO : ProductSummaryDTO
                 return null;
             }
 
-            if (!this.Extensions.IsTaxable)
+            if (this.Extensions?.IsTaxable != true)
             {
                 return this.PriceOnSale;
             }
