@@ -438,26 +438,26 @@ namespace BraraRen.Mobile.Core.Screens.More.UserProfile
             IsUpdating = true;
             try
             {
-            await UserService.UpdateAccount(new UpdateAccountRequestDTO
-            {
-                Account = new UpdateAccountPayloadDTO()
+                await UserService.UpdateAccount(new UpdateAccountRequestDTO
                 {
-                    GivenName = GivenName,
-                    Surname = Surname,
-                    Email = Email,
-                    Mobile = Mobile,
-                    DateOfBirth = DateOfBirth,
-                    Gender = Gender,
-                    GenericBrandPreferred = PrefersGenerics,
-                    ConsentSettings = new CustomerConsentSettingsDTO
+                    Account = new UpdateAccountPayloadDTO()
                     {
-                        ConsentsToRewardsPlusMarketing = ConsentsToRewardsPlusMarketing
+                        GivenName = GivenName,
+                        Surname = Surname,
+                        Email = Email,
+                        Mobile = Mobile,
+                        DateOfBirth = DateOfBirth,
+                        Gender = Gender,
+                        GenericBrandPreferred = PrefersGenerics,
+                        ConsentSettings = new CustomerConsentSettingsDTO
+                        {
+                            ConsentsToRewardsPlusMarketing = ConsentsToRewardsPlusMarketing
+                        }
                     }
-                }
-            }, canceller);
-            await UserService.FetchUserProfile(false, canceller);
-            await UpdateCurrentOrderDetails();
-            await NavigationService.GoBackAsync();
+                }, canceller);
+                await UserService.FetchUserProfile(false, canceller);
+                await UpdateCurrentOrderDetails();
+                await NavigationService.GoBackAsync();
             }
             finally
             {
