@@ -338,8 +338,8 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             {
                 var deliveryZone = await StoreLookupService.GetDeliveryZoneForConsignment(Order.StoreId, consignment, canceller);
                 
-                // A null zone is sent as "Unset", and that same sentinel marks the address invalid
-                // below even if options come back.
+                // A null zone is sent as "Unset". The lookup itself never returns "Unset", so an
+                // address counts as valid whenever options come back.
                 var optionsResponse = await OrderService.GetDeliveryOptions(consignment, deliveryZone ?? "Unset", canceller);
                 
                 var options = optionsResponse.DeliveryOptions;
