@@ -1,5 +1,6 @@
 // Stand-in for the pharmacy app's server: an ASP.NET Core minimal API on a loopback port that
-// serves the routes of the app's Refit interfaces (005, 011, 002 and 008's identity/ping) and the
+// serves the routes of the app's Refit interfaces (BraraRen.ApiClient, ShoppingApi.Client, DebugActions
+// and BraraRen.Mobile.Core's identity/ping) and the
 // app's plain HTTP calls (browser sign-in, logout, analytics, photo upload, receipts, the bookings
 // pages), with the app's own DTOs. State lives in memory, starting from seed.json (and the state file).
 //
@@ -130,7 +131,7 @@ Plain("POST", "/upload-order-item-image", (caller, ctx) =>
     return Results.Json(new { orderId = order.OrderId, images = list.Count }, Wire.Json);
 });
 
-// 008's identity API (ILocalUserAccountApi): the stand-in applies a username change at once.
+// BraraRen.Mobile.Core's identity API (ILocalUserAccountApi): the stand-in applies a username change at once.
 Plain("PUT", "/v2/localUserAccounts/connect/requestChangeUsername", (caller, ctx) =>
 {
     var customer = Required(caller);

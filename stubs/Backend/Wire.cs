@@ -30,7 +30,7 @@ public sealed record Caller(Customer Customer, Auth.Session Session);
 
 public static class Wire
 {
-    /// <summary>The JSON of 008-NOTES.md: web defaults, enums by name, NodaTime, dashboard elements.</summary>
+    /// <summary>The app's JSON: web defaults, enums by name, NodaTime, dashboard elements.</summary>
     public static readonly JsonSerializerOptions Json = new JsonSerializerOptions(JsonSerializerDefaults.Web)
     {
         Converters = { new JsonStringEnumConverter(), new ElementConverter() }
@@ -42,7 +42,7 @@ public static class Wire
     }.ConfigureForNodaTime(DateTimeZoneProviders.Tzdb);
 
     /// <summary>
-    /// Reads dashboard elements with 001's DashboardElementConverter; writes each as its own type,
+    /// Reads dashboard elements with CustomerApi.Shared's DashboardElementConverter; writes each as its own type,
     /// since that converter writes only the base fields for the kinds it has no case for (medication_action_summary).
     /// </summary>
     private sealed class ElementConverter : JsonConverter<CustomerApi.Shared.Dashboard.DashboardElement>

@@ -8,7 +8,7 @@ using BraraRen.Mobile.Android;
 
 namespace BraraRen.Device
 {
-    /// <summary>The app installed on the phone (007): its application class and its packed settings.</summary>
+    /// <summary>The app installed on the phone (BraraRen.Mobile.Android): its application class and its packed settings.</summary>
     public static class InstalledApp
     {
         /// <summary>The app's packed settings (its appsettings.json asset).</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Android.Content (+ .PM, .Res), Android.Net.Uri and Android.Provider.Settings as 007
+// Stand-in for Android.Content (+ .PM, .Res), Android.Net.Uri and Android.Provider.Settings as BraraRen.Mobile.Android
 // uses them: a Context opens the app's assets (the files packed under Assets/ beside the app's
 // assembly), answers its label and system services, and starts activities (through ActivityThread);
 // Intent carries an action, data, categories, extras and flags; ANDROID_ID is made once per install

@@ -1,4 +1,4 @@
-// Stand-in for Android.Runtime (Mono.Android's bridge to Java) as 007 uses it: the handle-ownership
+// Stand-in for Android.Runtime (Mono.Android's bridge to Java) as BraraRen.Mobile.Android uses it: the handle-ownership
 // argument of peer constructors, JavaCast, and the resource id refresh the generated Resource classes
 // call. There is no Java side here, so a cast is a plain .NET cast and resource ids are fixed.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Android view classes that 007 touches: the activity's Window (status bar colour and
+// Stand-in for the Android view classes that BraraRen.Mobile.Android touches: the activity's Window (status bar colour and
 // the decor view's system UI flags), and the widgets behind the Xamarin.Forms renderers (TextView,
 // EditText, Button) holding the properties the renderers set. Nothing is drawn: the device shows the
 // Xamarin.Forms elements as text.

@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin.Forms.Platform.Android renderers that 007 derives from (ButtonRenderer,
+// Stand-in for the Xamarin.Forms.Platform.Android renderers that BraraRen.Mobile.Android derives from (ButtonRenderer,
 // EditorRenderer with its FormsEditText) and the helpers it calls (ElementChangedEventArgs,
 // Color.ToAndroid). A renderer given an element makes its native control (CreateNativeControl) and
 // raises OnElementChanged, where a subclass adjusts the control, and registers itself as the element's

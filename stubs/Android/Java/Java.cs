@@ -1,4 +1,4 @@
-// Stand-in for the Java runtime classes of Mono.Android that 007 calls: Java.Lang.Object (the base of
+// Stand-in for the Java runtime classes of Mono.Android that BraraRen.Mobile.Android calls: Java.Lang.Object (the base of
 // every Android object), Runnable, System.currentTimeMillis, java.util.Random and Executor.
 using System;
 using Android.Runtime;

@@ -1,6 +1,7 @@
 // Stand-in for ReactiveMarbles.CacheDatabase.Core (not served): the serializer contract that
-// 010's SystemJsonSerializer implements and the static registration through which 008's
-// ContainerBuilder hands it to 009's EncryptedSqliteBlobCache.
+// ReactiveMarbles.CacheDatabase.SystemTextJson's SystemJsonSerializer implements and the static
+// registration through which BraraRen.Mobile.Core's ContainerBuilder hands it to
+// ReactiveMarbles.CacheDatabase.EncryptedSqlite3's EncryptedSqliteBlobCache.
 
 namespace ReactiveMarbles.CacheDatabase.Core
 {

@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Essentials.Interfaces: the injectable interfaces over the Xamarin.Essentials
-// features, with the members that 007/008 call (same names and shapes as the package), plus the
+// features, with the members that BraraRen.Mobile.Android and BraraRen.Mobile.Core call (same names and shapes as
+// the package), plus the
 // members the device stand-in needs to make a feature do its job (IShare, IFileSystem, IGeolocation).
 using System.Threading.Tasks;
 
