@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 
 namespace BraraRen.Tests.Jobs;
 
-/// <summary>The account side of the More tab (J21-J24, J26-J28 and the menu), each run from a new sign-up.</summary>
+/// <summary>The account side of the More tab and its menu, each run from a new sign-up.</summary>
 [Collection("device")]
 public class AccountTests
 {
@@ -29,7 +29,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J21_profile_edits_are_saved_and_shown_when_the_profile_opens_again()
+    public void Profile_edits_are_saved_and_shown_when_the_profile_opens_again()
     {
         var output = More("tap Profile\ntype Given Name Alexis\ntype Mobile Number 0400 111 222\nwait 1\ntap Update\ntap Profile\n");
 
@@ -39,7 +39,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J21_an_invalid_mobile_or_name_keeps_the_profile_from_saving()
+    public void An_invalid_mobile_or_name_keeps_the_profile_from_saving()
     {
         var output = More("tap Profile\ntype Mobile Number 12\ntype Given Name A\nwait 1\ntap Update\ntap chevron-left\ntap Profile\n");
 
@@ -53,7 +53,7 @@ public class AccountTests
     [Theory]
     [InlineData("Change Sign-in Email", "Change Email Address")]
     [InlineData("Change Password", "Change Password")]
-    public void J21_a_change_of_sign_in_email_or_password_is_requested_after_confirming(string link, string title)
+    public void A_change_of_sign_in_email_or_password_is_requested_after_confirming(string link, string title)
     {
         var output = More($"tap Profile\ntap {link}\nanswer Ok\n");
 
@@ -62,7 +62,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J22_an_address_found_by_search_is_added_then_edited_and_removed()
+    public void An_address_found_by_search_is_added_then_edited_and_removed()
     {
         var output = More("tap Addresses\ntap Add address\ntype Address Illawarra\ntap 8 Illawarra Road\ntype Location Name Work\n" +
                           "type Unit/Apartment # 3\ntap Add address\ntap Work\ntap Set as Primary Address\ntap Update address\n" +
@@ -79,7 +79,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J23_a_dependant_is_renamed_then_removed()
+    public void A_dependant_is_renamed_then_removed()
     {
         var output = More("tap Family Mode\ntap Sam Citizen\ntype Given Name Samuel\nwait 1\ntap Update\ntap Samuel Citizen\ntap Remove\nanswer Remove\nback\ntap Family Mode\n");
 
@@ -89,7 +89,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J24_a_card_is_made_primary_and_another_removed()
+    public void A_card_is_made_primary_and_another_removed()
     {
         var output = More("tap Payments\ntap 4444\nback\ntap 4444\ntap Set this as your primary payment method\ntap 4242\ntap Remove this payment method\nback\ntap Payments\n");
 
@@ -100,7 +100,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J26_push_notifications_turn_off_after_confirming_and_on_again_registering_the_token()
+    public void Push_notifications_turn_off_after_confirming_and_on_again_registering_the_token()
     {
         var data = Device.NewDataFolder();
         try
@@ -122,7 +122,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J27_the_notification_centre_lists_past_notifications()
+    public void The_notification_centre_lists_past_notifications()
     {
         var output = More("tap Notification Centre\n");
 
@@ -130,7 +130,7 @@ public class AccountTests
     }
 
     [Fact]
-    public void J28_support_calls_mails_and_opens_the_legal_pages()
+    public void Support_calls_mails_and_opens_the_legal_pages()
     {
         var output = More("tap Support\ntap Call Us\ntap Email\ntap FAQs\ntap Terms of Use\ntap Collection Statement\n");
 

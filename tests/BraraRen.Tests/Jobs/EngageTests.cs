@@ -13,7 +13,7 @@ public class EngageTests
                                        "type \"For your security\" 246810\ntap Verify Code\n";
 
     [Fact]
-    public void J6_the_dashboard_shows_its_sections_and_runs_their_actions()
+    public void The_dashboard_shows_its_sections_and_runs_their_actions()
     {
         var output = Device.Run(Device.SignUp + "tap image flu-vaccination.png\ntap image healthy-weight.png\nback\ntap \uF4B6\nback\ntap Are 300 BONUS points\n");
 
@@ -29,7 +29,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J6_after_an_order_the_feedback_request_shows_once_and_ends_when_sent()
+    public void After_an_order_the_feedback_request_shows_once_and_ends_when_sent()
     {
         var output = Device.Run(Device.SignUp + "tap Add to order\ntap myOrder\ntap Checkout\ntap Continue\ntap Continue\ntap Continue\ntap Place Order\n" +
                                 "answer Done\ntap Done\nwait 2\ntap Not Really\ntap Yes sure\ntype \"Tell us about your experience\" Collect was slow\ntap Submit\n");
@@ -42,7 +42,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J17_a_message_to_the_pharmacy_is_sent_and_its_reply_shows()
+    public void A_message_to_the_pharmacy_is_sent_and_its_reply_shows()
     {
         const string reply = "Yes, it is ready to collect.";
         var output = Device.Run(Device.SignUp + "tap More\ntap Messages\ntap MelveNor Zalretor Pharmacy Newtown\n" +
@@ -67,7 +67,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J18_a_rewards_number_is_linked_verified_and_an_offer_activated()
+    public void A_rewards_number_is_linked_verified_and_an_offer_activated()
     {
         var output = Device.Run(Device.SignUp + LinkRewards + "tap Double points on vitamins\ntap Activate\nback\nback\n");
 
@@ -83,7 +83,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J18_the_rewards_card_leads_to_settings_and_to_a_change_of_number()
+    public void The_rewards_card_leads_to_settings_and_to_a_change_of_number()
     {
         var output = Device.Run(Device.SignUp + LinkRewards + "tap image card.png\ntap Rewards Settings\nback\ntap image card.png\ntap Change Rewards Card\n" +
                                 "type \"Please enter your card number\" S87654321\ntap Change Rewards Number\n");
@@ -96,7 +96,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J19_joining_the_weight_program_records_measurements_and_opens_its_dashboard()
+    public void Joining_the_weight_program_records_measurements_and_opens_its_dashboard()
     {
         var output = Device.Run(Device.SignUp + "tap View invitation\ntap View invitation\ntap Join program\ntap Next\ntap Next\n" +
                                 "type \"\" 92.5\ntap Next\ntype \"\" 98\ntap Next\nwait 5\ntap Log measurement\ntype Weight (kg) 91\ntap Log measurements\n" +
@@ -113,7 +113,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J20_bookings_list_the_upcoming_one_and_a_new_booking_opens_the_booking_site()
+    public void Bookings_list_the_upcoming_one_and_a_new_booking_opens_the_booking_site()
     {
         var output = Device.Run(Device.SignUp + "tap More\ntap Bookings\ntap Make a new booking\n");
 
@@ -122,7 +122,7 @@ public class EngageTests
     }
 
     [Fact]
-    public void J30_whats_new_shows_once_after_onboarding()
+    public void Whats_new_shows_once_after_onboarding()
     {
         var data = Device.NewDataFolder();
         try

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace BraraRen.Tests.Jobs;
 
-/// <summary>The prescription side (J1, J7-J10, J12), each run from a new sign-up.</summary>
+/// <summary>The prescription side, each run from a new sign-up.</summary>
 [Collection("device")]
 public class ScriptsTests
 {
@@ -13,7 +13,7 @@ public class ScriptsTests
     private static string Screen(string commands) => Device.LastScreen(Device.Run(Device.SignUp + commands));
 
     [Fact]
-    public void J1_the_tab_host_shows_each_of_its_five_tabs()
+    public void The_tab_host_shows_each_of_its_five_tabs()
     {
         var output = Device.Run(Device.SignUp + "tap myMeds\ntap Shopping\ntap myOrder\ntap More\ntap braraRen\n");
 
@@ -23,7 +23,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J7_a_reminder_set_on_a_script_shows_when_the_script_opens_again()
+    public void A_reminder_set_on_a_script_shows_when_the_script_opens_again()
     {
         var screen = Screen(MyMeds + "tap Metformin 500mg tablets\ntap Preferences\ntap When repeats are low\nwait 1\nback\nwait 1\ntap Metformin 500mg tablets\n");
 
@@ -32,7 +32,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J7_the_list_groups_scripts_by_person_a_tap_collapses_a_person_and_archiving_moves_a_script_to_archived()
+    public void The_list_groups_scripts_by_person_a_tap_collapses_a_person_and_archiving_moves_a_script_to_archived()
     {
         var output = Device.Run(Device.SignUp + MyMeds + "tap Alex Citizen\ntap Alex Citizen\n" +
                                 "tap Atorvastatin 20mg tablets\ntap Archive script\nanswer Yes\nwait 1\ntap Archived\n");
@@ -48,7 +48,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J7b_on_a_development_build_Quick_Actions_offers_the_debug_actions_with_the_gesture_and_a_server_action_reaches_the_app()
+    public void On_a_development_build_Quick_Actions_offers_the_debug_actions_with_the_gesture_and_a_server_action_reaches_the_app()
     {
         var data = Device.NewDataFolder();
         try
@@ -68,7 +68,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J8_a_typed_eScript_token_is_added_to_the_dependants_list()
+    public void A_typed_eScript_token_is_added_to_the_dependants_list()
     {
         var output = Device.Run(Device.SignUp + MyMeds + "tap Add scripts\ntap Add eScript\ntype Type or paste your 14-18 character token 4N9SK5T1ZA6RN0VB\ntap Lookup\ntap chevron-left\n" +
                                 "tap Add scripts\ntap Add eScript\ntype Type or paste your 14-18 character token 3M8RJ4S0YZ5QM9UA\ntap Lookup\ntap Add to medication list\ntap SAM CITIZEN\ntap Continue\nwait 1\n");
@@ -79,7 +79,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J8_an_eScript_link_opens_the_token_and_adds_it()
+    public void An_eScript_link_opens_the_token_and_adds_it()
     {
         var output = Device.Run(Device.SignUp + "link https://ausscripts.erx.com.au/scripts/5P0TL6U2AB7SO1WC\nwait 1\n" +
                                 "tap Add to medication list\ntap ALEX CITIZEN\ntap Continue\n" + MyMeds);
@@ -89,7 +89,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J8_a_link_opened_on_the_PIN_screen_shows_its_token_once_unlocked()
+    public void A_link_opened_on_the_PIN_screen_shows_its_token_once_unlocked()
     {
         var data = Device.NewDataFolder();
         try
@@ -108,7 +108,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J9_a_photo_of_a_paper_script_goes_into_the_order()
+    public void A_photo_of_a_paper_script_goes_into_the_order()
     {
         var photo = Path.Combine(Path.GetTempPath(), $"script-{Guid.NewGuid():N}.png");
         File.WriteAllBytes(photo, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGM4ceIEAAS0AlkWLoFAAAAAAElFTkSuQmCC"));
@@ -127,7 +127,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J10_an_activation_code_links_My_Script_List_and_its_scripts_show_in_myMeds()
+    public void An_activation_code_links_My_Script_List_and_its_scripts_show_in_myMeds()
     {
         var output = Device.Run(Device.SignUp + "tap More\ntap My Script List (MySL)\ntap Alex Citizen\nwait 1\ntap I have a code for Alex\ntap Next\n" +
                                 "type Given Name Alex\ntype Surname Citizen\ntype ABC-123 or ABC-1234 ABC-1234\ntype Date of Birth -\ntype Date 1985-04-13\nanswer OK\nwait 1\ntap Connect\nwait 1\nanswer OK\n" +
@@ -139,7 +139,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J10_a_wrong_activation_code_is_refused()
+    public void A_wrong_activation_code_is_refused()
     {
         var screen = Screen("tap More\ntap My Script List (MySL)\ntap Alex Citizen\nwait 1\ntap I have a code for Alex\ntap Next\n" +
                             "type Given Name Alex\ntype Surname Citizen\ntype ABC-123 or ABC-1234 XYZ-9999\nwait 1\ntap Connect\nwait 1\n");
@@ -148,7 +148,7 @@ public class ScriptsTests
     }
 
     [Fact]
-    public void J12_with_an_NDSS_number_a_product_is_added_to_the_NDSS_list()
+    public void With_an_NDSS_number_a_product_is_added_to_the_NDSS_list()
     {
         var screen = Screen("tap More\ntap Profile\nwait 1\ntap NDSS Number\nback\ntap NDSS Number\ntype Alex Citizen 1234567\n" +
                             "tap I consent to my Pharmacy using my NDSS registration number to process orders containing NDSS subsidised products.\n" +

@@ -1,6 +1,6 @@
 namespace BraraRen.Tests.Jobs;
 
-/// <summary>The shopping side (J11, J13-J16), each run from a new sign-up at Pharmacy Newtown.</summary>
+/// <summary>The shopping side, each run from a new sign-up at Pharmacy Newtown.</summary>
 [Collection("device")]
 public class ShopTests
 {
@@ -11,7 +11,7 @@ public class ShopTests
     private static string Shop(string commands) => Device.Run(Device.SignUp + commands);
 
     [Fact]
-    public void J11_categories_and_search_find_products_and_the_detail_page_adds_one_to_the_order()
+    public void Categories_and_search_find_products_and_the_detail_page_adds_one_to_the_order()
     {
         var output = Shop("tap Shopping\ntap Pain relief\ntap Muscle pain\ntap chevron-left\ntap chevron-left\n" +
                           "type Search for products and brands para\ntap Paracetamol 500mg 20 tablets^\ntap Description\ntap Add to order\ntap +\ntap myOrder\n");
@@ -26,7 +26,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J13_cart_quantities_keep_to_the_product_limit_and_the_total_follows()
+    public void Cart_quantities_keep_to_the_product_limit_and_the_total_follows()
     {
         var output = Shop("tap myOrder\ntap Add items\ntype Search for products and brands para\ntap Add to order\n" +
                           "type Search for products and brands throat\ntap Add to order\ntap close\ntap +\ntap +\ntap -\ntap -\n");
@@ -40,7 +40,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J14_checkout_by_standard_delivery_submits_the_order_with_the_delivery_fee()
+    public void Checkout_by_standard_delivery_submits_the_order_with_the_delivery_fee()
     {
         var output = Shop(AddParacetamol + "tap myOrder\ntap Checkout\ntap Continue\ntap Add\ntype Note to pharmacist Please bag separately\ntap Add note\n" +
                           "tap Continue\ntap Delivery\ntap Standard delivery\ntap Continue\ntap Place Order\n");
@@ -55,7 +55,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J15_a_submitted_order_is_in_the_purchase_history_with_its_details_and_an_in_store_receipt_opens()
+    public void A_submitted_order_is_in_the_purchase_history_with_its_details_and_an_in_store_receipt_opens()
     {
         var output = Shop(AddParacetamol + "tap myOrder\ntap Checkout\ntap Continue\ntap Continue\ntap Continue\ntap Place Order\nanswer Done\ntap Done\nwait 1\n" +
                           "tap Not Really\ntap Not right now\ntap More\ntap Purchase History\nwait 2\ntap Order #R-58213\ntap Click & Collect Order #100001\n");
@@ -71,7 +71,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J16_shopping_at_another_store_moves_the_order_there_without_what_it_does_not_stock()
+    public void Shopping_at_another_store_moves_the_order_there_without_what_it_does_not_stock()
     {
         var output = Shop("tap Shopping\ntype Search for products and brands heat\ntap Add to order\ntype Search for products and brands para\ntap Add to order\n" +
                           "tap Change\n" + ToSurryHills + "tap View store details\nback\ntap Shop at store\nanswer Change\ntap myOrder\n");
@@ -86,7 +86,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J16_a_new_primary_store_is_saved_and_an_empty_order_follows_it()
+    public void A_new_primary_store_is_saved_and_an_empty_order_follows_it()
     {
         var output = Shop("tap More\ntap Pharmacy\ntap Change Pharmacy\n" + ToSurryHills + "tap Select Store\nback\ntap Pharmacy\ntap myOrder\n");
 

@@ -48,7 +48,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     }
 
     [Fact]
-    public void J4_a_second_start_asks_for_the_PIN_refusing_a_wrong_one()
+    public void A_second_start_asks_for_the_PIN_refusing_a_wrong_one()
     {
         var output = Device.Run(Unlock + "1111\n" + Unlock + "1357\n", _phone.Copy());
 
@@ -57,7 +57,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     }
 
     [Fact]
-    public void J31_J2_log_out_then_a_returning_customer_signs_in_without_onboarding_again()
+    public void J2_log_out_then_a_returning_customer_signs_in_without_onboarding_again()
     {
         var output = Device.Run(Unlock + "1357\ntap More\ntap Log out\ntap Get Started\ntap Continue\n" +
                                 "type Please select a PIN to secure your app 2468\ntap Set PIN\ntap Continue\n", _phone.Copy());
@@ -71,7 +71,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     }
 
     [Fact]
-    public void J3_a_customer_who_signed_in_without_a_password_is_offered_a_passkey()
+    public void A_customer_who_signed_in_without_a_password_is_offered_a_passkey()
     {
         var data = Device.NewDataFolder();
         try
@@ -88,7 +88,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     }
 
     [Fact]
-    public void J5_the_server_demanding_a_newer_version_stops_the_app_at_the_update_page()
+    public void The_server_demanding_a_newer_version_stops_the_app_at_the_update_page()
     {
         var data = Device.NewDataFolder();
         try
@@ -104,7 +104,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     }
 
     [Fact]
-    public void J25_a_changed_PIN_unlocks_the_next_start_and_the_old_one_does_not()
+    public void A_changed_PIN_unlocks_the_next_start_and_the_old_one_does_not()
     {
         var data = _phone.Copy();
         var change = Device.Run(Unlock + "1357\ntap More\ntap Security\ntap Change PIN\n" + Unlock + "1357\ntype Pin 2580\ntap Set PIN\n", data);
@@ -117,7 +117,7 @@ public class SignInTests : IClassFixture<InstalledPhone>
     }
 
     [Fact]
-    public void J29_a_cancelled_account_is_gone_when_the_customer_signs_in_again()
+    public void A_cancelled_account_is_gone_when_the_customer_signs_in_again()
     {
         var output = Device.Run(Unlock + "1357\ntap More\ntap Profile\ntap Cancel Account\ntype \"Once cancelled\" Citizen\ntap Confirm\nwait 2\n" +
                                 "answer Ok\ntap Get Started\n", _phone.Copy());

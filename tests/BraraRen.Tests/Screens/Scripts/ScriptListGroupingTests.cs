@@ -10,7 +10,7 @@ using DynamicData.Binding;
 namespace BraraRen.Tests.Screens.Scripts;
 
 /// <summary>
-/// The script list (J7) groups scripts per patient with ObservableGroupedCollection: each group
+/// The script list groups scripts per patient with ObservableGroupedCollection: each group
 /// shows the scripts of the current mode that are not collapsed, sorted, and an empty group gets
 /// no header (IGroupedCollection.Count 0).
 /// </summary>

@@ -6,7 +6,7 @@ using ShoppingApi.Shared.Enum;
 namespace BraraRen.Tests.Services.Order;
 
 /// <summary>
-/// The totals panels of the cart and checkout (J13/J14) read everything from GetOrderTotalsInfo.
+/// The totals panels of the cart and checkout read everything from GetOrderTotalsInfo.
 /// </summary>
 public class MobileOrderTotalsTests
 {

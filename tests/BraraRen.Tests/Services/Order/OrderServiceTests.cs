@@ -19,7 +19,7 @@ using Xamarin.Essentials.Interfaces;
 namespace BraraRen.Tests.Services.Order;
 
 /// <summary>
-/// The add-to-order buttons of the script list, medication and token screens (J7, J8, J13) go
+/// The add-to-order buttons of the script list, medication and token screens go
 /// through ToggleMedicationInOrder; the server here keeps one draft order.
 /// </summary>
 public class OrderServiceTests

@@ -5,7 +5,7 @@ using Serilog;
 namespace BraraRen.Tests.Services.TokenLookup;
 
 /// <summary>
-/// The eScript check behind typing, pasting and opening a token (J8): a bare token, or an https link
+/// The eScript check behind typing, pasting and opening a token: a bare token, or an https link
 /// whose last segment is the token; the token is what the lookup is given.
 /// </summary>
 public class EscriptTokenFormatTests
