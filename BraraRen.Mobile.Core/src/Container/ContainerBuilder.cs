@@ -258,12 +258,12 @@ namespace BraraRen.Mobile.Core.Container
 		{
 			using (var m = this.ProfileMethodStep())
 			{
-				foreach (var asmbly in assemblies)
+				foreach (var assembly in assemblies)
 				{
-					if (!_asmTypes.TryGetValue(asmbly, out var asmTypes))
+					if (!_asmTypes.TryGetValue(assembly, out var asmTypes))
 					{
-						asmTypes = asmbly.GetTypes();
-						_asmTypes[asmbly] = asmTypes;
+						asmTypes = assembly.GetTypes();
+						_asmTypes[assembly] = asmTypes;
 					}
 					foreach (var type in asmTypes)
 					{

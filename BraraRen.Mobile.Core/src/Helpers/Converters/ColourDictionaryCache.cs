@@ -6,7 +6,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
     public partial class HealthProgramStylingToColourConverter
     {
         /// <summary>
-        /// The colour names table, built for the colour set whose hash is _lashColoursHashCode.
+        /// The colour names table, built for the colour set whose hash is _lastColoursHashCode.
         /// </summary>
         private Dictionary<string, Color> _colourDictionary;
     }
@@ -14,7 +14,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
     public partial class StyleColourResolver
     {
         /// <summary>
-        /// The colour names table, built for the colour set whose hash is _lashColoursHashCode.
+        /// The colour names table, built for the colour set whose hash is _lastColoursHashCode.
         /// </summary>
         private Dictionary<string, Color> _colourDictionary;
     }

@@ -15,7 +15,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
         public static HealthProgramStylingToColourConverter Instance => _instance.Value;
         public Styles Styles { get; }
 
-        private int _lashColoursHashCode = 0;
+        private int _lastColoursHashCode = 0;
 
         public HealthProgramStylingToColourConverter(Styles? style = null)
         {
@@ -55,9 +55,9 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
         {
             // The cached table is rebuilt only when the colour set's hash code changes, so
             // swapping the theme's colour set invalidates it on the next call.
-            if (_colourDictionary != null && Styles.AppColours.GetHashCode() == _lashColoursHashCode) { return _colourDictionary; }
+            if (_colourDictionary != null && Styles.AppColours.GetHashCode() == _lastColoursHashCode) { return _colourDictionary; }
 
-            _lashColoursHashCode = Styles.AppColours.GetHashCode();
+            _lastColoursHashCode = Styles.AppColours.GetHashCode();
 
             // Keys are the slugged property names with "t-w-c" replaced by "selrefen" and any
             // "-colour" suffix removed, so XAML can refer to theme colours by short names.

@@ -15,7 +15,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
         public static StyleColourResolver Instance => _instance.Value;
         public Styles Styles { get; }
 
-        private int _lashColoursHashCode = 0;
+        private int _lastColoursHashCode = 0;
 
         public StyleColourResolver(Styles? style = null)
         {
@@ -51,9 +51,9 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
         
         private Dictionary<string, Color> GetColoursDictionary()
         {
-            if (_colourDictionary != null && Styles.AppColours.GetHashCode() == _lashColoursHashCode) { return _colourDictionary; }
+            if (_colourDictionary != null && Styles.AppColours.GetHashCode() == _lastColoursHashCode) { return _colourDictionary; }
 
-            _lashColoursHashCode = Styles.AppColours.GetHashCode();
+            _lastColoursHashCode = Styles.AppColours.GetHashCode();
 
             // Unlike the styling converter this builds the table with ToDictionary directly, so
             // two properties that slug to the same key throw, and the catch then returns black for

@@ -210,13 +210,13 @@ namespace BraraRen.Mobile.Core.Screens.ActiveScriptList
                         // The newest ActivatedAt is taken to be the list just linked. First()
                         // throws on an empty Items list, and that is caught below so it cannot
                         // fail an activation that already succeeded.
-                        var mostRecentlyActived = activationResponse.Summary.Items
+                        var mostRecentlyActivated = activationResponse.Summary.Items
                                                       .OrderByDescending(x => x.ActivatedAt)
                                                       .First();
 
                         await ActiveScriptListService.GetAsl(new GetAslRequestDTO
                         {
-                            AslId = mostRecentlyActived.ActiveScriptListId
+                            AslId = mostRecentlyActivated.ActiveScriptListId
                         });
 
                         await ActiveScriptListService.FetchAslsSummary(new GetAslsSummaryRequestDTO());

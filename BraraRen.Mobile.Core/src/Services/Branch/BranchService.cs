@@ -143,9 +143,9 @@ namespace BraraRen.Mobile.Core.Services.Branch
                 }
             }
 
-            if (maybePs.TryGetValue(ReferringLinkParameterKey, out var maybeRefferingUrl))
+            if (maybePs.TryGetValue(ReferringLinkParameterKey, out var maybeReferringUrl))
             {
-                var maybeReferringUrlString = maybeRefferingUrl?.ToString();
+                var maybeReferringUrlString = maybeReferringUrl?.ToString();
                 // Only links starting with the expected prefix are rewritten. The part after the
                 // prefix stays as it is.
                 if (maybeReferringUrlString != null && maybeReferringUrlString.StartsWith(ExpectedReferralLinkPrefix))

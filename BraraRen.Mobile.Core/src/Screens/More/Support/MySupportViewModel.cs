@@ -149,7 +149,7 @@ public partial class MySupportViewModel : ObservableViewModelBase
     /// Each call creates a new command that navigates to the given path through the Prism
     /// navigation service.
     /// </summary>
-    public ICommand NavigateToComand(string path)
+    public ICommand NavigateToCommand(string path)
     {
         return CreateCommand(_ => NavigationService.NavigateAsync(path));
     }

@@ -100,7 +100,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
                                         VerticalTextAlignment = TextAlignment.Center
                                     }
                                     .Bind<Label, AddMedicationsGroup, string>("Key", convert: g => g.Customer.GivenName + "'s Medications")
-                                    .Bind<Label, AddMedicationsGroup, bool>(Label.IsVisibleProperty, "Key", convert: g => g != null && ViewModel.ShowCustomerHeaderforMedicationStatus(g.Customer.CustomerId, g.Status))
+                                    .Bind<Label, AddMedicationsGroup, bool>(Label.IsVisibleProperty, "Key", convert: g => g != null && ViewModel.ShowCustomerHeaderForMedicationStatus(g.Customer.CustomerId, g.Status))
                                     .Padding(24,8),
                                     new Label { TextColor = Styles.AppColours.GreyBlue, FontFamily = "Semibold" }
                                         .Bind<Label, AddMedicationsGroup, string>("Key", convert: (x) => x.Status == AddMedsToOrderMedicationStatus.Due ? "Medications due" : "Medications available to order")

@@ -89,7 +89,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
         /// customer with both statuses gets a single header. The indexer throws for a customer id
         /// missing from CustomerMedsStatus.
         /// </summary>
-        public bool ShowCustomerHeaderforMedicationStatus(string customerId, AddMedsToOrderMedicationStatus status)
+        public bool ShowCustomerHeaderForMedicationStatus(string customerId, AddMedsToOrderMedicationStatus status)
         {
             if (!AnyDependants)
             {

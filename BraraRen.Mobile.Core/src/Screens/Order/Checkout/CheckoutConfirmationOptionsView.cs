@@ -47,7 +47,7 @@ public class CheckoutConfirmationOptionsView : BaseContentView<CheckoutConfirmat
                           new Frame
                           {
                               // The warning text and "Please check your order" share row 1;
-                              // TogglePharamacistOnlyMedicines shows exactly one of them.
+                              // TogglePharmacistOnlyMedicines shows exactly one of them.
                               BackgroundColor = Styles.AppColours.Primary,
                               BorderColor = Styles.AppColours.TextOnPrimaryColour,
                               Padding = new Thickness(10, 0, 10, 5),
@@ -174,7 +174,7 @@ public class CheckoutConfirmationOptionsView : BaseContentView<CheckoutConfirmat
     /// The accepted argument is not applied to the checkbox here; only visibility, border colour
     /// and margin change.
     /// </summary>
-    public void TogglePharamacistOnlyMedicines(bool display, bool accepted)
+    public void TogglePharmacistOnlyMedicines(bool display, bool accepted)
     {
         PharmacistOnlyWarningLabel.IsVisible = display;
         AgreeToPharmacistOnlyCheckBox.IsVisible = display;

@@ -61,7 +61,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
             ViewModel
                 .WhenAnyValue(x => x.Order.OrderContainsPharmacistOnlyMedicines, x => x.Order.AgreeToPharmacistOnlyMedicinesRequirement)
                 .ObserveOn(SynchronizationContext.Current)
-                .Subscribe(x => CheckoutConfirmationOptionsView.TogglePharamacistOnlyMedicines(x.Item1, x.Item2))
+                .Subscribe(x => CheckoutConfirmationOptionsView.TogglePharmacistOnlyMedicines(x.Item1, x.Item2))
                 .DisposeWith(Disposables);
 
             ViewModel

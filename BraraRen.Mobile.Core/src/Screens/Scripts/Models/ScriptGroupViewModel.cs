@@ -106,8 +106,8 @@ namespace BraraRen.Mobile.Core.Screens.Scripts.Models
         private bool _reminderIsSet;
         public bool ReminderIsSet { get => _reminderIsSet; set => RaiseAndSetIfChanged(ref _reminderIsSet, value); }
         
-        private PrescriptionWrapper _lastestScript;
-        public PrescriptionWrapper LatestScriptW { get => _lastestScript; set => RaiseAndSetIfChanged(ref _lastestScript, value); }
+        private PrescriptionWrapper _latestScript;
+        public PrescriptionWrapper LatestScriptW { get => _latestScript; set => RaiseAndSetIfChanged(ref _latestScript, value); }
         public Prescription LatestScript => ScriptGroup.Current;
         
         private bool _isArchiveGroup;
