@@ -493,8 +493,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
                     // the cache.
                     case OperationCanceledException:
                         {
-                            var dataFromCache = await GetFromCache();
-                            return dataFromCache;
+                            return await GetFromCache();
                         }
                     // 401 means the session has expired. The user is logged out and routed to the
                     // launch destination, and the fetch returns null.
@@ -512,8 +511,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
                     // toast.
                     case HttpRequestException when _retry:
                         TryShowToast("Failed to refresh data");
-                        var token = await GetFromCache();
-                        return token;
+                        return await GetFromCache();
                     // The first HttpRequestException retries the whole Fetch once, immediately.
                     // That retry starts the side fetches again as well.
                     case HttpRequestException:
@@ -522,8 +520,7 @@ namespace BraraRen.Mobile.Core.Screens.Dashboard
                     default:
                         {
                             TryShowToast("Failed to refresh data");
-                            var dataFromCache = await GetFromCache();
-                            return dataFromCache;
+                            return await GetFromCache();
                         }
                 }
             }

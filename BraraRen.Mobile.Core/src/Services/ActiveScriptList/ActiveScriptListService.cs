@@ -117,8 +117,7 @@ namespace BraraRen.Mobile.Core.Services.ActiveScriptList
             CancellationToken canceller)
         {
             // The response is returned unchanged, and no cached summary or list is updated.
-            var response = await ActiveScriptListApi.DeactivateAsl(request, canceller);
-            return response;
+            return await ActiveScriptListApi.DeactivateAsl(request, canceller);
         }
     }
 }

@@ -159,7 +159,7 @@ namespace BraraRen.Mobile.Core.Services.Order
       set
       {
         base.PaymentMethod = value;
-        this.PropertyChanged?.Invoke((object) this, new PropertyChangedEventArgs(nameof (PaymentMethod)));
+        this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof (PaymentMethod)));
       }
     }
 
@@ -318,7 +318,7 @@ namespace BraraRen.Mobile.Core.Services.Order
 
     public event PropertyChangedEventHandler PropertyChanged;
 
-    protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null) => this.PropertyChanged?.Invoke((object) this, new PropertyChangedEventArgs(propertyName));
+    protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null) => this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
     /// <summary>
     /// Returns false and raises nothing when the default comparer finds the values equal.

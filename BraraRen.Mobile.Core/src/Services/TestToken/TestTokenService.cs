@@ -50,9 +50,7 @@ public class TestTokenService : ServiceBase<TestTokenService>, ITestTokenService
         using var jsonStream = assembly.GetManifestResourceStream(resourcePath);
         using var jsonStreamReader = new StreamReader(jsonStream);
         var json = jsonStreamReader.ReadToEnd();
-        var tokens = JsonSerializer.Deserialize<List<TestToken>>(json);
-
-        return tokens;
+        return JsonSerializer.Deserialize<List<TestToken>>(json);
     }
 
     /// <summary>

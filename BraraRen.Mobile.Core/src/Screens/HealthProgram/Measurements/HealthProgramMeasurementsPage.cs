@@ -422,8 +422,8 @@ public class HealthProgramMeasurementsPage : SelrefenDetailPage<HealthProgramMea
 
         // These are the largest and smallest readings, taken from one descending sort as its first
         // and last elements.
-        var largestValue = data.Measurements.Select(x => (double)x.Value).OrderByDescending(x => x).Select(x => (double)x).FirstOrDefault();
-        var smallestValue = data.Measurements.Select(x => (double)x.Value).OrderByDescending(x => x).Select(x => (double)x).LastOrDefault();
+        var largestValue = data.Measurements.Select(x => (double)x.Value).OrderByDescending(x => x).FirstOrDefault();
+        var smallestValue = data.Measurements.Select(x => (double)x.Value).OrderByDescending(x => x).LastOrDefault();
         // The lower bound is whichever is lower: 92% of the largest value or 95% of the smallest.
         // For example, with a largest of 80 and a smallest of 70, min(73.6, 66.5) gives 66.5, and
         // the top limit is 80 × 1.01 = 80.8.

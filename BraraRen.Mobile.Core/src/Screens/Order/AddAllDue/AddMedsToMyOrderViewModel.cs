@@ -96,12 +96,11 @@ namespace BraraRen.Mobile.Core.Screens.Order.AddAllDue
                 return false;
             }
 
-            var result = status switch
+            return status switch
             {
                 AddMedsToOrderMedicationStatus.Due => CustomerMedsStatus[customerId].HasDue,
                 AddMedsToOrderMedicationStatus.AvailableToOrder => !CustomerMedsStatus[customerId].HasDue
             };
-            return result;
         }
 
         private readonly Lazy<IMedicationService> _medicationService;
