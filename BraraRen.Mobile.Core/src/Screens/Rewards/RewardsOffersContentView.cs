@@ -81,9 +81,6 @@ public class RewardsOffersContentView : BaseContentView<MyRewardsViewModel>
                             (
                                 RoundedToggleButton.IsToggledProperty,
                                 nameof(MyRewardsViewModel.OffersMode),
-                                // E.g. R-30-9: Offers tab - Choosing "All" mode
-                                // E.g. R-30-17: Offers tab - Choosing "For you" mode
-                                // E.g. R-30-25: Offers tab - Choosing "Activated" mode
                                 convert: (RewardsScreenOffersMode x) => x == RewardsScreenOffersMode.All
                             )
                             .Bind(Button.CommandProperty, nameof(MyRewardsViewModel.ChangeRewardsOfferModeCommand)),
@@ -170,7 +167,6 @@ public class RewardsOffersContentView : BaseContentView<MyRewardsViewModel>
     /// </summary>
     private View HorizontalJustForYouOffersList()
     {
-        // E.g. R-30-10: Offers tab - All offers
         const string text = "Offers just for you";
 
         // A two-column header sits over a full-width scroller. "View all" calls
@@ -228,7 +224,6 @@ public class RewardsOffersContentView : BaseContentView<MyRewardsViewModel>
                 // Heading
                 new Label
                     {
-                        // E.g. R-30-10: Offers tab - All offers
                         Text = "Offers just for you",
                         TextColor = Styles.AppColours.TextColour,
                         FontSize = 16,
@@ -314,7 +309,6 @@ public class RewardsOffersContentView : BaseContentView<MyRewardsViewModel>
                 // Message shown when the list (next object) is empty
                 new Label
                     {
-                        // E.g. R-30-26: Offers tab - Activated offers
                         Text = "At the moment, you don't have any activated offers.",
                         TextColor = Styles.AppColours.GreyBlue,
                         FontSize = 16,
