@@ -38,8 +38,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
                 }
                 // Anything not in the table is parsed as a hex code; a string that is not
                 // valid hex yields the primary colour.
-                var hex = colourString.StartsWith("#") ? colourString.Substring(1) : colourString;
-                if (!new[] { 3, 4, 6, 8 }.Contains(hex.Length) || !hex.All(Uri.IsHexDigit))
+                if (!colourString.IsHexColour())
                 {
                     return Styles.AppColours.Primary;
                 }

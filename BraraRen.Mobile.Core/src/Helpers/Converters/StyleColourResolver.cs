@@ -36,8 +36,7 @@ namespace BraraRen.Mobile.Core.Helpers.Converters
                 {
                     return colour;
                 }
-                var hex = colourString.StartsWith("#") ? colourString.Substring(1) : colourString;
-                if (!new[] { 3, 4, 6, 8 }.Contains(hex.Length) || !hex.All(Uri.IsHexDigit))
+                if (!colourString.IsHexColour())
                 {
                     return Color.Black;
                 }
