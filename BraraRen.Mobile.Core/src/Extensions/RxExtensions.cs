@@ -32,6 +32,14 @@ namespace BraraRen.Mobile.Core.Extensions
                 .ObserveOn(SynchronizationContext.Current);
         }
 
+        /// <summary>
+        /// Runs the task for each value only after the previous value's task has finished, and
+        /// starts each one on the given context (a finished task's completion arrives on a pool
+        /// thread, which would otherwise start the next one there).
+        /// </summary>
+        public static IObservable<TResult> SelectInTurn<T, TResult>(this IObservable<T> obs, Func<T, Task<TResult>> selector, SynchronizationContext context) =>
+            obs.Select(x => Observable.FromAsync(() => selector(x)).ObserveOn(context)).Concat();
+
         public static void TryShowToast(this string message, TimeSpan? duration = null)
         {
             // Always marshals to the main thread, so it can be called from background threads and

@@ -117,10 +117,8 @@ namespace BraraRen.Mobile.Core.Screens.OrderDetails
                 }).DisposeWith(ViewModel.Disposables);
             
             // Concat starts each state's fades only after the previous state's fades have finished.
-            var mainThread = SynchronizationContext.Current;
             this.WhenAnyValue(x => x.ViewModel.State)
-                .Select(state => Observable.FromAsync(() => OnState(state)).ObserveOn(mainThread))
-                .Concat()
+                .SelectInTurn(OnState, SynchronizationContext.Current)
                 .Subscribe()
                 .DisposeWith(Disposables);
         }

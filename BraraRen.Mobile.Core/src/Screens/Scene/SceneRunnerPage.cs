@@ -69,12 +69,10 @@ public class SceneRunnerPage : BasePage<SceneRunnerViewModel>, IExternalProceedB
 
     private void SetBindings()
     {
-        var mainThread = SynchronizationContext.Current;
         this
             .WhenAnyValue(x => x.ViewModel.CurrentItem)
             .WhereNotNull()
-            .Select(x => Observable.FromAsync(() => OnNextItem(x)).ObserveOn(mainThread))
-            .Concat()
+            .SelectInTurn(OnNextItem, SynchronizationContext.Current)
             .Subscribe()
             .DisposeWith(ViewModel!.Disposables);
             

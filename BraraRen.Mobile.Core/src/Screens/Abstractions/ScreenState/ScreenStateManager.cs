@@ -44,8 +44,7 @@ public class ScreenStateManager<TData>
                 ? TimeSpan.Zero
                 : TimeSpan.FromMilliseconds(200))
             .ObserveOn(SynchronizationContext.Current)
-            .Select(x => Observable.FromAsync(() => OnState(x)).ObserveOn(SynchronizationContext.Current))
-            .Concat()
+            .SelectInTurn(OnState, SynchronizationContext.Current)
             .Subscribe()
             .DisposeWith(disposables);
 

@@ -43,11 +43,9 @@ namespace BraraRen.Mobile.Core.Screens.More.OrderHistory
         private void SetBindings()
         {
             // Concat starts each state's fades only after the previous state's fades have finished.
-            var mainThread = SynchronizationContext.Current;
             this
                 .WhenAnyValue(x => x.ViewModel.State)
-                .Select(state => Observable.FromAsync(() => OnState(state)).ObserveOn(mainThread))
-                .Concat()
+                .SelectInTurn(OnState, SynchronizationContext.Current)
                 .Subscribe()
                 .DisposeWith(Disposables);
 

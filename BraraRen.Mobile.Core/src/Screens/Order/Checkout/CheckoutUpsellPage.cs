@@ -46,7 +46,7 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
         {
             // Each state change runs its fade sequence on the UI context; Concat starts each
             // transition only after the previous one has finished.
-            ViewModel.WhenAnyValue(x => x.State).ObserveOn(SynchronizationContext.Current).Select(state => Observable.FromAsync(() => OnState(state)).ObserveOn(SynchronizationContext.Current)).Concat().Subscribe().DisposeWith(Disposables);
+            ViewModel.WhenAnyValue(x => x.State).ObserveOn(SynchronizationContext.Current).SelectInTurn(OnState, SynchronizationContext.Current).Subscribe().DisposeWith(Disposables);
             ViewModel.WhenAnyValue(x => x.Suggestions).ObserveOn(SynchronizationContext.Current).Subscribe(SetSuggestions);
         }
 
