@@ -235,6 +235,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                 //Property is a DATE
                 else if (p.PropertyType == typeof(LocalDate))
                 {
+                    var datePattern = LocalDatePattern.CreateWithInvariantCulture("dd/MM/yyyy");
                     StackLayout stackLayout = new StackLayout
                     {
                         Orientation = StackOrientation.Vertical,
@@ -253,7 +254,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                                     new StandardEntry
                                     {
                                         Placeholder=p.Name.ToHumanString(),
-                                        Text=LocalDatePattern.CreateWithInvariantCulture("dd/MM/yyyy").Format((LocalDate)value),
+                                        Text=datePattern.Format((LocalDate)value),
                                         Behaviors =
                                         {
                                             new MaskedBehavior
@@ -270,7 +271,7 @@ namespace BraraRen.Mobile.Core.Services.Core.DebugContent
                                         };
                                         x.TextChanged += (sender, args) =>
                                         {
-                                            var result = LocalDatePattern.CreateWithInvariantCulture("dd/MM/yyyy").Parse(args.NewTextValue ?? "");
+                                            var result = datePattern.Parse(args.NewTextValue ?? "");
                                             if (result.Success && p.CanWrite)
                                             {
                                                 p.SetValue(vm, result.Value);
