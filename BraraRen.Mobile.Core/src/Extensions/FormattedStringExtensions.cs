@@ -17,9 +17,10 @@ public static class FormattedStringExtensions
         {
             var fragment = fragments[i];
 
-            // An unclosed marker still flips every later fragment to an odd index, so in "a*b"
-            // "b" goes through the marker checks below.
-            if (i % 2 == 0)
+            // An even index is plain text, and so is an odd fragment that matches neither marker
+            // pair, such as "*x_". An unclosed marker still flips every later fragment to an odd
+            // index, so in "a*b" "b" is checked against the pairs and comes out plain.
+            if (i % 2 == 0 || !text.Contains("*" + fragment + "*") && !text.Contains("_" + fragment + "_"))
             {
                 formattedString.Spans.Add(new Span
                 {
@@ -41,22 +42,12 @@ public static class FormattedStringExtensions
                     FontSize = fontSize,
                 });
             }
-            else if (text.Contains("_" + fragment + "_"))
+            else
             {
                 formattedString.Spans.Add(new Span
                 {
                     Text = fragment,
                     FontAttributes = FontAttributes.Italic,
-                    FontSize = fontSize,
-                });
-            }
-            else
-            {
-                // An odd fragment that matches neither pair, such as "*x_", is kept as plain text.
-                formattedString.Spans.Add(new Span
-                {
-                    Text = fragment,
-                    FontFamily = "Regular",
                     FontSize = fontSize,
                 });
             }
