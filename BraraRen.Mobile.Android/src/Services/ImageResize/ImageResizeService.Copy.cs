@@ -46,6 +46,7 @@ namespace BraraRen.Mobile.Android.Services.ImageResize
             {
                 switch (orientation)
                 {
+                    case ImageOrientation.Rotate180:
                     case ImageOrientation.FlipVertical:
                         {
                             matrix.PreRotate(180);
