@@ -9,10 +9,12 @@ namespace CustomerApi.Shared.DTO
     /// </summary>
     public record ToggleEnabledStateRequestDTO
     {
+        public string? CustomerMedicationId { get; set; }
+
         /// <summary>
-        /// A single keyed property gives the PUT body an object shape instead of a bare boolean.
+        /// The requested state, keyed so the PUT body has an object shape instead of a bare boolean.
         /// Being a record, instances compare by value.
         /// </summary>
-        public string? CustomerMedicationId { get; set; }
+        public bool Enabled { get; set; }
     }
 }
