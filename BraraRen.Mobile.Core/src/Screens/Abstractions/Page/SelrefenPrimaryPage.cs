@@ -24,8 +24,8 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
     {
         private ContentView InnerContentView;
         /// <summary>
-        /// This field is never assigned in this class, so HeaderTitle works only if something else
-        /// sets it first.
+        /// This field is never assigned in this class, so HeaderTitle reads null and ignores sets
+        /// while it is unset.
         /// </summary>
         private SelrefenDebugHeaderGrid HeaderGrid;
         protected Grid HeaderContainerGrid;
@@ -40,8 +40,8 @@ namespace BraraRen.Mobile.Core.Screens.Abstractions.Page
 
         public string HeaderTitle
         {
-            get => HeaderGrid.TitleLabel.Text;
-            set => HeaderGrid.TitleLabel.Text = value;
+            get => HeaderGrid?.TitleLabel.Text;
+            set { if (HeaderGrid != null) HeaderGrid.TitleLabel.Text = value; }
         }
 
         /// <summary>
