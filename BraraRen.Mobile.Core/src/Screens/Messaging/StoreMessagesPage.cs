@@ -244,7 +244,7 @@ namespace BraraRen.Mobile.Core.Screens.Messaging
 						if (args.PropertyName == nameof(x.Elevated))
 						{
 							// The margin is pulled in at once for the elevated layout. It is reset
-							// to zero only in the closed branch, and only when there are messages.
+							// to zero in the closed branch.
 							OuterContent.Margin = new Thickness(0, -20, 0, -40);
 							_storeInfoView.IsVisible = !x.Elevated;
 							// The wait lets the layout settle after the keyboard animation;
@@ -264,10 +264,10 @@ namespace BraraRen.Mobile.Core.Screens.Messaging
 							}
 							else
 							{
+								OuterContent.Margin = new Thickness(0, 0, 0, 0);
 								var message = ViewModel?.GroupedStoreMessages?.LastOrDefault();
 								if (message is not null)
 								{
-									OuterContent.Margin = new Thickness(0, 0, 0, 0);
 									_messagesListView.ScrollTo(message.LastOrDefault(), message, ScrollToPosition.End, false);
 								}
 							}
