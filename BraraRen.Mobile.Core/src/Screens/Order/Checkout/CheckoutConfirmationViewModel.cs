@@ -133,11 +133,11 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 				.Subscribe(_ => NavigateAwayBecauseOrderIsEmpty())
 				.DisposeWith(Disposables);
 
-			// Skip(1) leaves the first order to InitializeAsync, which sets the toggle itself;
-			// later orders are rechecked here.
+			// Skip(1) drops only the value read at subscription, when no order has been delivered
+			// yet; every delivered order, the first included, is checked here.
 			this.WhenAnyValue(x => x.Order)
-				.WhereNotNull()
 				.Skip(1)
+				.WhereNotNull()
 				.SelectMany(x => x.ContainsMedicationsWithoutGenericFlagSet(ScriptListService, UserService))
 				.Subscribe(x => ShouldShowGenericPreferenceToggle = x)
 				.DisposeWith(Disposables);
@@ -176,8 +176,9 @@ namespace BraraRen.Mobile.Core.Screens.Order.Checkout
 
 			UserFirstName = (await UserService.GetCachedUserProfile()).Metadata.GivenName;
 			// Order may still be null here if the current order has not been delivered on the
-			// dispatcher yet.
-			ShouldShowGenericPreferenceToggle = await this.Order.ContainsMedicationsWithoutGenericFlagSet(ScriptListService, UserService);
+			// dispatcher yet; the Order subscription checks it once it arrives.
+			if (this.Order is not null)
+				ShouldShowGenericPreferenceToggle = await this.Order.ContainsMedicationsWithoutGenericFlagSet(ScriptListService, UserService);
 		}
 
 		/// <summary>
