@@ -517,11 +517,15 @@ public class LookupTokenPage : SelrefenDetailPage<LookupTokenViewModel>
 		// Enabled only for the exact status "Active"; a null payload, as on error, also disables
 		// it.
 		OrderNowButton.IsEnabled			= prescript?.Status == "Active";
-		// The disabled style is applied here but never reset for an active script, so the style
-		// depends on what earlier responses set.
+		// The style follows the enabled state, so an active script after an inactive one gets
+		// the normal style back.
 		if (prescript?.Status != "Active")
 		{
 			OrderNowButton.SetStyle(SelrefenButtonStyle.Disabled);
+		}
+		else
+		{
+			OrderNowButton.SetStyle(SelrefenButtonStyle.Primary);
 		}
 
 		// A scanned QR code never offers adding to the medication list.
