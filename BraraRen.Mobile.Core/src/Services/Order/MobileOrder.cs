@@ -433,9 +433,10 @@ namespace BraraRen.Mobile.Core.Services.Order
       OrderDeliveryFeeKind deliveryFee1 = feeForDelivery.Item2;
       decimal? nullable6 = o.DeliveryFee;
       decimal num6 = 0M;
-      // Any positive stored fee replaces the computed amount, whatever kind was returned. The kind
-      // itself is left unchanged and still drives the label for drafts.
-      if (nullable6.GetValueOrDefault() > num6 & nullable6.HasValue)
+      // On a submitted order any positive stored fee replaces the computed amount, whatever kind
+      // was returned. A draft keeps the computed amount, which agrees with the label its kind
+      // drives: 0 when not delivered or waived.
+      if (!this.IsNewOrder & nullable6.GetValueOrDefault() > num6 & nullable6.HasValue)
       {
         nullable6 = o.DeliveryFee;
         deliveryFeeAmount = nullable6.Value;

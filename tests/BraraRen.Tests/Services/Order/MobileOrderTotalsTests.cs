@@ -81,4 +81,20 @@ public class MobileOrderTotalsTests
         Assert.True(info.ShowDeliveryFee);
         Assert.Equal(expected, info.DeliveryPriceDisplay);
     }
+
+    [Theory]
+    [InlineData(OrderConsignmentKind.Delivery, 60, "FREE", "$60.00")]
+    [InlineData(OrderConsignmentKind.Click, 40, "", "$40.00")]
+    public void A_stored_fee_that_a_draft_does_not_charge_stays_out_of_its_total(OrderConsignmentKind collection, double shopTotal, string delivery, string total)
+    {
+        var order = Draft(collection, Item("ecommerce", "E1", (decimal)shopTotal));
+        order.ShipTo = new OrderConsignment { Line1 = "1 Main St" };
+        order.DeliveryFee = 9.95m;
+        order.DeliveryFeeFreeThreshold = 50m;
+
+        var info = order.GetOrderTotalsInfo();
+
+        Assert.Equal(delivery, info.DeliveryPriceDisplay);
+        Assert.Equal(total, info.TotalPriceDisplay);
+    }
 }
