@@ -214,8 +214,8 @@ public class SceneRunnerViewModel : ViewModelBase
                             result = await tcs.Task;
                         }
 
-                        // Validation runs on every result, Back and Skip included.
-                        if (CurrentItem.Validate == null || await CurrentItem.Validate())
+                        // Validation runs on answers; Back and Skip pass straight through.
+                        if (result is SceneRunnerDirectionInput || CurrentItem.Validate == null || await CurrentItem.Validate())
                         {
                             break;
                         }
@@ -342,8 +342,8 @@ public class SceneRunnerViewModel : ViewModelBase
         {
             var item = Items[index];
 
-            // Checked on every visit, including after Back, so a Back landing on a failing item
-            // moves forward past it.
+            // Checked on every visit. Back already steps over items whose condition fails, so
+            // this only moves forward past them.
             if (item.Condition != null && !await item.Condition())
             {
                 Logger.Warning("Skipping item {Item} because condition was not met", item.Identifier);
@@ -393,7 +393,7 @@ public class SceneRunnerViewModel : ViewModelBase
                     result = await tcs.Task;
                 }
 
-                if (CurrentItem.Validate == null || await CurrentItem.Validate())
+                if (result is SceneRunnerDirectionInput || CurrentItem.Validate == null || await CurrentItem.Validate())
                 {
                     break;
                 }
@@ -417,8 +417,9 @@ public class SceneRunnerViewModel : ViewModelBase
 
             if (result is SceneRunnerDirectionInput && ((SceneRunnerDirectionInput)result) == SceneRunnerDirectionInput.Back)
             {
-                // Steps back over items with IncludeInBackStack false. Going below 0 dismisses the
-                // screen and returns without showing the completed item.
+                // Steps back over items with IncludeInBackStack false or a condition that is not
+                // met. Going below 0 dismisses the screen and returns without showing the
+                // completed item.
                 do
                 {
                     if (--index < 0)
@@ -427,7 +428,7 @@ public class SceneRunnerViewModel : ViewModelBase
 
                         return;
                     }
-                } while (!Items[index].IncludeInBackStack);
+                } while (!Items[index].IncludeInBackStack || (Items[index].Condition != null && !await Items[index].Condition()));
 
                 continue;
             }
