@@ -48,6 +48,16 @@ namespace BraraRen.Mobile.Core.Services.Core.Analytics
         }
 
         /// <summary>
+        /// Sends the properties to every provider; one provider failing does not stop the rest.
+        /// </summary>
+        public ValueTask Identify(ImmutableDictionary<string, object> properties) =>
+            ForEachProvider(p =>
+            {
+                p.Identify(properties);
+                return default;
+            }, "identify");
+
+        /// <summary>
         /// Each failure is logged with the provider's identifier and then skipped, so this method
         /// itself does not throw for a provider's error.
         /// </summary>

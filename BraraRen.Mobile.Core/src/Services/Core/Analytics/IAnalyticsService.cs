@@ -17,4 +17,11 @@ public interface IAnalyticsService
     /// <param name="canceller">A token that can cancel the task.</param>
     /// <returns>A task to log the event.</returns>
     ValueTask LogEvent(string name, ImmutableDictionary<string, object>? data = null, CancellationToken canceller = default);
+
+    /// <summary>
+    /// Identifies the user with the given properties.
+    /// </summary>
+    /// <param name="properties">The user's properties.</param>
+    /// <returns>A task to identify the user.</returns>
+    ValueTask Identify(ImmutableDictionary<string, object> properties);
 }

@@ -26,4 +26,12 @@ public interface IAnalyticsProvider
         string name,
         ImmutableDictionary<string, object> data,
         CancellationToken canceller = default);
+
+    /// <summary>
+    /// Identifies the user; a provider without identify support ignores it.
+    /// </summary>
+    /// <param name="properties">The user's properties.</param>
+    void Identify(ImmutableDictionary<string, object> properties)
+    {
+    }
 }
