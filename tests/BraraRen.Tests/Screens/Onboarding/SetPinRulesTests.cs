@@ -1,7 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using BraraRen.Mobile.Core.Helpers.Validation;
 using BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPin;
+using BraraRen.Mobile.Core.Screens.Scene.Models;
 using BraraRen.Mobile.Core.Services.Core.Pin;
 using Prism.Navigation;
 using Serilog;
@@ -51,5 +54,19 @@ public class SetPinRulesTests
 
         var saved = Assert.Single(pins.CallsTo(nameof(IPinService.SetPin)));
         Assert.Equal(new object[] { "2580", false }, saved);
+    }
+
+    [Fact]
+    public void A_pin_that_fails_to_save_leaves_the_button_disabled()
+    {
+        var (vm, pins) = Create();
+        pins.On(nameof(IPinService.SetPin), _ => Task.FromException(new IOException("storage full")));
+        var button = Fake<IExternalProceedButtonStateController>.Create();
+        vm.ProceedButtonStateController = button.Object;
+
+        vm.PIN = "2580";
+
+        var last = (SelrefenButtonState)button.CallsTo(nameof(IExternalProceedButtonStateController.SetState)).Last()[0]!;
+        Assert.Equal(SelrefenButtonStyle.Disabled, last.Style);
     }
 }

@@ -73,7 +73,22 @@ namespace BraraRen.Mobile.Core.Screens.Onboarding.SceneItems.SetPin
                     );
                 })
                 .Where(isValid => isValid && AutomaticallySetPinWhenValid)
-                .SelectMany(async x => await PinService.SetPin(PIN, UseBio).ContinueWith(_ => Unit.Default))
+                .SelectMany(async x =>
+                {
+                    // A PIN that fails to save disables the button again, so the step cannot be
+                    // passed without a stored PIN.
+                    try
+                    {
+                        await PinService.SetPin(PIN, UseBio);
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Error(e, "Error setting PIN");
+                        ProceedButtonStateController?.SetState(new SelrefenButtonState(SelrefenButtonStyle.Disabled, "Set PIN"));
+                    }
+
+                    return Unit.Default;
+                })
                 .Subscribe();
         }
 
