@@ -246,9 +246,9 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
       ProductSku = ProductSku,
       Extensions = BuildSponsorExtensions(SummaryExtensions)
     }, canceller);
-    var product = result.Product;
+    var product = result?.Product;
 
-    // A missing product shows an alert and leaves the screen instead of rendering an empty page.
+    // A failed request or a missing product shows an alert and leaves the screen instead of rendering an empty page.
     if (product == null)
     {
       // Bad things have happened.

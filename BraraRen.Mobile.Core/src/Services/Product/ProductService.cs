@@ -32,16 +32,25 @@ namespace BraraRen.Mobile.Core.Services.Product
 			_productApiFactory = productApiFactory;
 		}
 		/// <summary>
-		/// Calls go straight to the API with no caching or catching, so errors and cancellation
-		/// reach the caller unchanged.
+		/// Calls go straight to the API with no caching. Only the detail call catches, so errors
+		/// and cancellation of the others reach the caller unchanged.
 		/// </summary>
 		public Task<GetProductListResponseDTO> GetProductList(GetProductListRequestDTO request, CancellationToken canceller)
 		{
 			return ProductApi.GetProductList(request, canceller);
 		}
-		public Task<GetProductDetailResponseDTO> GetProductDetail(GetProductDetailRequestDTO request, CancellationToken canceller)
+		public async Task<GetProductDetailResponseDTO> GetProductDetail(GetProductDetailRequestDTO request, CancellationToken canceller)
 		{
-			return ProductApi.GetProductDetail(request, canceller);
+			try
+			{
+				return await ProductApi.GetProductDetail(request, canceller);
+			}
+			catch (Exception e)
+			{
+				// The interface promises null for a failed request.
+				Logger.Error(e, "Error getting product detail");
+				return null;
+			}
 		}
 		/// <summary>
 		/// Unlike list and detail, the category and review calls let callers omit the token.
