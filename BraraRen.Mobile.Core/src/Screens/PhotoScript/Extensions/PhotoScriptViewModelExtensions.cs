@@ -74,19 +74,19 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript.Extensions
             }
             catch (FeatureNotSupportedException fnsEx)
             {
-                await vm.DialogService.DisplayNativeAlertAsync("Couldn't access camera", "It looks like your device doesn't support this feature.", "Ok");
+                await (vm.DialogService?.DisplayNativeAlertAsync("Couldn't access camera", "It looks like your device doesn't support this feature.", "Ok") ?? Task.CompletedTask);
             }
             catch (PermissionException pEx)
             {
-                var goToSettings = await vm.DialogService.DisplayNativeAlertAsync(
+                var goToSettings = await (vm.DialogService?.DisplayNativeAlertAsync(
                     "Couldn't access camera",
                     "We don't have permission to access your camera. Please grant permissions if you want to use this feature.",
                     "Go to Settings",
-                    "Not right now");
+                    "Not right now") ?? Task.FromResult(false));
 
                 if (goToSettings)
                 {
-                    vm.AppInfo.ShowSettingsUI();
+                    vm.AppInfo?.ShowSettingsUI();
                 }
             }
             catch (Exception ex)
@@ -99,7 +99,7 @@ namespace BraraRen.Mobile.Core.Screens.PhotoScript.Extensions
                 catch (Exception)
                 {
                 }
-                await vm.DialogService.DisplayNativeAlertAsync("Something went wrong!", "Please try again later.", "Ok");
+                await (vm.DialogService?.DisplayNativeAlertAsync("Something went wrong!", "Please try again later.", "Ok") ?? Task.CompletedTask);
             }
 
             return null;
