@@ -168,7 +168,7 @@ public class NdssDialogViewModel : ReactiveMarbles.Core.RxObject,
         // saved number.
         await UserService.FetchUserProfile(false, canceller);
 
-        // With AfterPull, the caller resumes as soon as the profile refresh finishes, before the
+        // With BeforePrompt, the caller resumes as soon as the profile refresh finishes, before the
         // popup closes and before the confirmation alert.
         if (Configuration.SetResult == NdssSetResult.BeforePrompt)
         {
