@@ -248,7 +248,8 @@ public class ProductDetailViewModel : ViewModelBase, IInvokeNdssNumberDialog
     }, canceller);
     var product = result?.Product;
 
-    // A failed request or a missing product shows an alert and leaves the screen instead of rendering an empty page.
+    // A failed request or a missing product shows an alert and leaves the screen instead of
+    // rendering an empty page.
     if (product == null)
     {
       // Bad things have happened.
