@@ -100,9 +100,9 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthProvider
             return authenticationResult;
         }
 
-        public Task<LogoutResult> Logout(CancellationToken canceller = default(CancellationToken))
+        public Task Logout(CancellationToken canceller = default(CancellationToken))
         {
-            return _authClient.LogoutAsync(canceller);
+            return _authClient.Logout(canceller);
         }
     }
 }

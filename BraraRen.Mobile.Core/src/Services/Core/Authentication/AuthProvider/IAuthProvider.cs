@@ -12,6 +12,6 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthProvider
     public interface IAuthProvider
     {
         Task<AuthenticationResult> Login(LoginConfig config, CancellationToken canceller = default);
-        Task<LogoutResult> Logout(CancellationToken canceller = default);
+        Task Logout(CancellationToken canceller = default);
     }
 }

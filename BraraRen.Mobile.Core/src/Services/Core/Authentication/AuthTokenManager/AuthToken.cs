@@ -15,6 +15,10 @@ namespace BraraRen.Mobile.Core.Services.Core.Authentication.AuthTokenManager
 
         public string TokenType { get; set; }
 
+        public string IdToken { get; set; }
+
+        public DateTimeOffset? AuthenticatedAt { get; set; }
+
         public DateTimeOffset ExpiresAt { get; set; }
 
         /// <summary>
